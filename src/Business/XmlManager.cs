@@ -1,0 +1,14 @@
+namespace ConfigurationManager.Business
+{
+    class XmlManager
+    {
+        public void MakeXml()
+        {
+            
+        }
+        public void ParseXml()
+        {
+            
+        }
+    }
+}

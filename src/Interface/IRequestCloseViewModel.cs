@@ -1,0 +1,9 @@
+using System;
+
+namespace ConfigurationManager.Interface
+{
+    public interface IRequestCloseViewModel
+    {
+        event EventHandler RequestClose;
+    }
+}

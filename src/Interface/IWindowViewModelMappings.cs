@@ -1,0 +1,10 @@
+using System;
+
+namespace ConfigurationManager.Interface
+{
+    public interface IWindowViewModelMappings
+    {
+        Type GetWindowTypeFromViewModelType(Type viewModelType);
+        void AddWindowViewModelMapping(Type windowType, Type viewModelType);
+    }
+}

@@ -1,0 +1,9 @@
+namespace ConfigurationManager.ViewModel {
+	
+	public class EposConnectoinInfoViewModel : DeviceConnectionInfoBaseViewModel {
+		public EposConnectoinInfoViewModel(ConfigurationManager.Model.UnitModel selectedUnit) : base(selectedUnit) {
+		}
+
+	}
+
+}
