@@ -7,11 +7,9 @@ using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using CommonLib;
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.AdmAssistance;
 using CommonLib.Control;
 using CommonLib.Helpers;
 using LogLib;
-using ConfigurationManager.Business.Helpers;
 using UnitNode = CommonLib.Channels.DataCenter.UnitNode;
 using ConfigNode = CommonLib.Channels.DataCenter.ConfigNode;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using CommonLib.Channels;
-using ConfigurationManager.Enum;
 using ConfigurationManager.Model;
 using CommonLib;
 using Microsoft.Practices.Unity;
@@ -11,7 +10,6 @@ using ConfigurationManager.Interface;
 using ConfigurationManager.ViewModel;
 using ConfigurationManager.View;
 using System.Windows;
-using ConfigurationManager.ViewModel.CMPopup;
 using CommonCustomControlLib.View.Windows;
 using System.Windows.Forms;
 
@@ -191,7 +189,7 @@ namespace ConfigurationManager.Infrastructure
             else
             {
                 results = from e in units
-                          where typeFilter.Exists(o => o == e.GetType().BaseType)
+                          where typeFilter.Exists(o => o.IsInstanceOfType(e))
                           orderby ((BaseUnit)e).CreateTime
                           select new UnitModel(e);
             }

@@ -7,7 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Collections.ObjectModel;
 using CommonLib;
 using CommonLib.Channels;
-using CommonLib.Channels.SiteTable;
+using static CommonLib.Channels.SiteTable;
 using CommonLib.Control;
 using Microsoft.Practices.Unity;
 using ConfigurationManager.Interface;
@@ -29,7 +29,7 @@ namespace ConfigurationManager.Infrastructure
                 if ((dep.DisplayIndex == 3) || (dep.DisplayIndex == 4) ||
                     (dep.DisplayIndex == 6) || (dep.DisplayIndex == 8))
                 {
-                    IMessengerService messenger = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
+                    IMessengerService messenger = Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
                     messenger.PopCameraResolutionOneDlgCamera(dep);
                 }
             }
@@ -40,7 +40,7 @@ namespace ConfigurationManager.Infrastructure
                     (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.DENOISE) || (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.BITRATE_SETTING) ||
                     (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.CODEC) || (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.MOTION))
                 {
-                    IMessengerService messenger = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
+                    IMessengerService messenger = Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
                     messenger.PopCameraResolutionOneDlgHigh(dep);
                 }
             }
@@ -51,7 +51,7 @@ namespace ConfigurationManager.Infrastructure
                     (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.DENOISE) || (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.BITRATE_SETTING) ||
                     (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.CODEC) || (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.MOTION))
                 {
-                    IMessengerService messenger = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
+                    IMessengerService messenger = Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
                     messenger.PopCameraResolutionOneDlgLow(dep);
                 }
             }
@@ -62,7 +62,7 @@ namespace ConfigurationManager.Infrastructure
                     (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.DENOISE) || (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.BITRATE_SETTING) ||
                     (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.CODEC) || (dep.DisplayIndex == (int)Constants.CAM_FPS_COULUMN_NUM.MOTION))
                 {
-                    IMessengerService messenger = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
+                    IMessengerService messenger = Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer());
                     messenger.PopCameraResolutionOneDlgRec(dep);
                 }
             }
@@ -75,7 +75,7 @@ namespace ConfigurationManager.Infrastructure
                     if (selectedRecs.Count() > 0)
                     {
                         ComboBoxViewModel vm = new ComboBoxViewModel();
-                        IDialogService dialogService = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<IDialogService>(App.GetContainer());
+                        IDialogService dialogService = Unity.UnityContainerExtensions.Resolve<IDialogService>(App.GetContainer());
                         if (dep.DisplayIndex == (int)Constants.MS_CAM_REC_COULUMN_NUM.NORMAL_AUDIO)
                         {
                             //Audio Recording 모두 동일하기 때문에 첫번째 것을 가지고 와서 값 가져온다
@@ -160,7 +160,7 @@ namespace ConfigurationManager.Infrastructure
                     if(selectedRecs.Count() > 0)
                     {
                         ComboBoxViewModel vm = new ComboBoxViewModel();
-                        IDialogService dialogService = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<IDialogService>(App.GetContainer());
+                        IDialogService dialogService = Unity.UnityContainerExtensions.Resolve<IDialogService>(App.GetContainer());
                         if(dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.MOTION_PRE ||
                             dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.ALARM_INPUT_PRE ||
                             dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.VIDEO_CHANGED_PRE ||

@@ -4,7 +4,6 @@ using CommonLib.Control;
 using CommonLib.Control.Command;
 using CommonLib.Package;
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.Infrastructure.Threading;
 using ConfigurationManager.Model;
 using System;
 using System.Collections.Generic;
@@ -25,13 +24,14 @@ namespace ConfigurationManager.Interface
 
         void DeviceAutoScan(BaseCommand deviceIpScan);
 
-        void LogInRespone(object[] items);
+        void LogInResponse(object[] items);
 
         //for DevMan
         void AddUnitList(IEnumerable<BaseObj> unitList);
         void DeleteUnitList(IEnumerable<BaseObj> unitList);
         //for DevMan
         void ChangeConfigView(string[] oldAndNewMenu);
+        void OnLogoutEvent(string[] oldAndNewMenu);
 
         void UpdateUnitList(IEnumerable<BaseObj> unitList);
 
@@ -217,7 +217,7 @@ namespace ConfigurationManager.Interface
 
         void ReqMediaOpen(Guid camUID);
         void ReqCancelPano(bool isCancelled);
-        void CreatePanoramaImage(bool createOrClose);
+        void ReqCreatePanoramaImage(bool createOrClose);
         void MoveGoogleMapControl(bool isVisible);
         void WindowStateChangeGoogleMapControl(WindowState WinState);
         void RenameCameras(bool isOK, string nameToReplace);

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using CommonLib;
 using CommonLib.Channels;
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.View.Configuration.Model;
 using System.Data;
 
 namespace ConfigurationManager.Model
@@ -62,7 +61,7 @@ namespace ConfigurationManager.Model
         }
 
         
-        public object UuID
+        public dynamic UuID
         {
             get {
                 if (modelType == MODEL_TYPE.BACKUP) return backup.m_nBackupListUID;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Media;
-using CommonLib.Channels.ScheduleInfo;
+using static CommonLib.Channels.ScheduleInfo;
 using ConfigurationManager.Infrastructure;
 
 namespace ConfigurationManager.Model
@@ -28,7 +28,7 @@ namespace ConfigurationManager.Model
         protected bool[] continuousDailyScheduleInfo;
 
 
-        public DailyRecordSchedule(DailySchedule[] dailyScheduleInfos, NameOfDay nameOfDay)
+        public DailyRecordSchedule(CommonLib.Channels.ScheduleInfo.DailySchedule[] dailyScheduleInfos, NameOfDay nameOfDay)
         {
             this.nameOfDay = nameOfDay;
 

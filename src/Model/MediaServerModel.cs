@@ -9,6 +9,7 @@ using CameraSchedules = NetComManMS.MSPeer.CameraSchedules;
 using System.Windows;
 using System.Windows.Threading;
 using ConfigurationManager.Infrastructure.Localization;
+using CommonLib;
 using CommonLib.Channels;
 using TransactionStatusManaged;
 
@@ -225,6 +226,11 @@ namespace ConfigurationManager.Model
 
                 RaisePropertyChanged("NameWithoutIP");
             }
+        }
+
+        public void RefreshName()
+        {
+            RaisePropertyChanged("Name");
         }
 
         public string Name

@@ -8,7 +8,7 @@ namespace ConfigurationManager.Model
     {
         CommonLib.Channels.ClientConfig clientConfig;
 
-        public MgmtServerModel(BaseUnit channel, ClientConfig clientConfig) : base(channel)
+        public MgmtServerModel(BaseUnit channel, ClientConfig clientConfig = null) : base(channel)
         {
             this.clientConfig = clientConfig;
             this.BaseConfig = clientConfig;

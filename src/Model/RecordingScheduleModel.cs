@@ -315,14 +315,14 @@ namespace ConfigurationManager.Model
                 DailyRecordSchedule.NameOfDay d;
                 switch (i)
                 {
-                    case 0: d = DailyRecordSchedule.NameOfDay.SUN; break;
-                    case 1: d = DailyRecordSchedule.NameOfDay.MON; break;
-                    case 2: d = DailyRecordSchedule.NameOfDay.TUE; break;
-                    case 3: d = DailyRecordSchedule.NameOfDay.WED; break;
-                    case 4: d = DailyRecordSchedule.NameOfDay.THU; break;
-                    case 5: d = DailyRecordSchedule.NameOfDay.FRI; break;
-                    case 6: d = DailyRecordSchedule.NameOfDay.SAT; break;
-                    default: d = DailyRecordSchedule.NameOfDay.MON; break;
+                    case 0: d = DailyRecordSchedule.NameOfDay.Sunday; break;
+                    case 1: d = DailyRecordSchedule.NameOfDay.Monday; break;
+                    case 2: d = DailyRecordSchedule.NameOfDay.Tuesday; break;
+                    case 3: d = DailyRecordSchedule.NameOfDay.Wednesday; break;
+                    case 4: d = DailyRecordSchedule.NameOfDay.Thursday; break;
+                    case 5: d = DailyRecordSchedule.NameOfDay.Friday; break;
+                    case 6: d = DailyRecordSchedule.NameOfDay.Saturday; break;
+                    default: d = DailyRecordSchedule.NameOfDay.Monday; break;
                 }
 
                 DailyRecordSchedule sched = new DailyRecordSchedule(dailyScheds, d);

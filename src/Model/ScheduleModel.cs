@@ -14,8 +14,6 @@ using CommonLib.Channels;
 using Xceed.Wpf.Toolkit;
 
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.View.General;
-using ConfigurationManager.Properties;
 using ConfigurationManager.Utilities;
 
 using CommonLib;
@@ -29,7 +27,6 @@ using System.Windows.Forms;
 
 using XceedFilteredDataGrid.Infrastructure;
 using System.Windows.Media;
-using ConfigurationManager.View.Treeview;
 
 namespace ConfigurationManager.Model
 {

@@ -9,8 +9,6 @@ using CommonLib.Channels;
 using Xceed.Wpf.Toolkit;
 
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.View.General;
-using ConfigurationManager.Properties;
 using ConfigurationManager.Utilities;
 
 using CommonLib;
@@ -23,7 +21,6 @@ using CommonLib.Message;
 using System.Windows.Forms;
 
 using XceedFilteredDataGrid.Infrastructure;
-using ConfigurationManager.View.Treeview;
 
 namespace ConfigurationManager.Model
 {

@@ -168,12 +168,12 @@ namespace ConfigurationManager.View
                 Longitude = { Type = PointType.Lng, Degrees = lngD, Minutes = lngM, Seconds = lngS }
             });
 
-            if (this.xComboBoxLatType.Text == Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE"))
+            if (this.xComboBoxLatType.Text == CommonLib.Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE"))
             {
                 dddLocation.Latitude = dddLocation.Latitude * -1;
             }
 
-            if (this.xComboBoxLngType.Text == Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE"))
+            if (this.xComboBoxLngType.Text == CommonLib.Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE"))
             {
                 dddLocation.Longitude = dddLocation.Longitude * -1;
             }
@@ -190,13 +190,13 @@ namespace ConfigurationManager.View
             DmsLocation dmsLocation = GMapDMSDDDConverter.Convert(decLocation);
 
             //Lat
-            if (dmsLocation.Latitude.Degrees < 0) xComboBoxLatType.Text = Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE"); else xComboBoxLatType.Text = Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
+            if (dmsLocation.Latitude.Degrees < 0) xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE"); else xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
             xTextBoxDMSLatD.Text = dmsLocation.Latitude.Degrees.ToString();
             xTextBoxDMSLatM.Text = dmsLocation.Latitude.Minutes.ToString();
             xTextBoxDMSLatS.Text = dmsLocation.Latitude.Seconds.ToString();
 
             //Lng
-            if (dmsLocation.Longitude.Degrees < 0) xComboBoxLngType.Text = Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE"); else xComboBoxLngType.Text = Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
+            if (dmsLocation.Longitude.Degrees < 0) xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE"); else xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
             xTextBoxDMSLngD.Text = dmsLocation.Longitude.Degrees.ToString();
             xTextBoxDMSLngM.Text = dmsLocation.Longitude.Minutes.ToString();
             xTextBoxDMSLngS.Text = dmsLocation.Longitude.Seconds.ToString();
@@ -271,7 +271,7 @@ namespace ConfigurationManager.View
 
             if (string.IsNullOrWhiteSpace(name))
             {
-                this.ShowPopup(Language.GetInstance().GetText("IDS_CMS_CONFIRM_NAME"));
+                this.ShowPopup(CommonLib.Language.GetInstance().GetText("IDS_CMS_CONFIRM_NAME"));
                 return;
             }
 
@@ -297,7 +297,7 @@ namespace ConfigurationManager.View
 
             if (existSameName == true)
             {
-                this.ShowPopup(Language.GetInstance().GetText("IDS_CMS_EXIST_SAME_NAME"));
+                this.ShowPopup(CommonLib.Language.GetInstance().GetText("IDS_CMS_EXIST_SAME_NAME"));
                 return;
             }
 
@@ -330,7 +330,7 @@ namespace ConfigurationManager.View
                 double.TryParse(xTextBoxTextSize.Text, out size);
                 if (size < 10 || size > 20)
                 {
-                    this.ShowPopup(Language.GetInstance().GetText("IDS_CMS_GMAP_TEXT_SIZE"));
+                    this.ShowPopup(CommonLib.Language.GetInstance().GetText("IDS_CMS_GMAP_TEXT_SIZE"));
                     return;
                 }
 
@@ -347,7 +347,7 @@ namespace ConfigurationManager.View
 
             if (System.IO.File.Exists(xTextBoxFilePath.Text) == false)
             {
-                this.ShowPopup(Language.GetInstance().GetText("IDS_CMS_MSG_FILE_WRONG"));
+                this.ShowPopup(CommonLib.Language.GetInstance().GetText("IDS_CMS_MSG_FILE_WRONG"));
                 return;
             }
 
@@ -436,7 +436,7 @@ namespace ConfigurationManager.View
             {
                 if (System.IO.File.Exists(dlg.FileName) == false)
                 {
-                    this.ShowPopup(Language.GetInstance().GetText("IDS_CMS_MSG_FILE_WRONG"));
+                    this.ShowPopup(CommonLib.Language.GetInstance().GetText("IDS_CMS_MSG_FILE_WRONG"));
                     return;
                 }
 

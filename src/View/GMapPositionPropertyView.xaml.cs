@@ -70,9 +70,9 @@ namespace ConfigurationManager.View
             DmsLocation location = new DmsLocation { Latitude = { Type = PointType.LATITUDE, Degrees = latD, Minutes = latM, Seconds = latS } , Longitude = { Type = PointType.LONGITUDE, Degrees = lngD, Minutes = lngM, Seconds = lngS } };
             DecimalLocation location2 = GMapDMSDDDConverter.Convert(location);
 
-            if (this.xComboBoxLatType.Text == Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE"))
+            if (this.xComboBoxLatType.Text == CommonLib.Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE"))
                 location2.Latitude = location2.Latitude * -1;
-            if (this.xComboBoxLngType.Text == Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE"))
+            if (this.xComboBoxLngType.Text == CommonLib.Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE"))
                 location2.Longitude = location2.Longitude * -1;
 
             return location2;
@@ -87,9 +87,9 @@ namespace ConfigurationManager.View
 
             // Latitude
             if (dmsLocation.Latitude.Degrees < 0)
-                this.xComboBoxLatType.Text = Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE");
+                this.xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE");
             else
-                this.xComboBoxLatType.Text = Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
+                this.xComboBoxLatType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_NORTH_LATITUDE");
 
             this.xTextBoxDMSLatD.Text = dmsLocation.Latitude.Degrees.ToString();
             this.xTextBoxDMSLatM.Text = dmsLocation.Latitude.Minutes.ToString();
@@ -97,9 +97,9 @@ namespace ConfigurationManager.View
 
             // Longitude
             if (dmsLocation.Longitude.Degrees < 0)
-                this.xComboBoxLngType.Text = Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE");
+                this.xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE");
             else
-                this.xComboBoxLngType.Text = Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
+                this.xComboBoxLngType.Text = CommonLib.Language.GetInstance().GetText("IDS_CMS_EAST_LONGITUDE");
 
             this.xTextBoxDMSLngD.Text = dmsLocation.Longitude.Degrees.ToString();
             this.xTextBoxDMSLngM.Text = dmsLocation.Longitude.Minutes.ToString();

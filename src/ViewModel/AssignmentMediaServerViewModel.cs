@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using ConfigurationManager.Model;
 
-using ConfigurationManager.Command;
-using ConfigurationManager.Command.EventArg;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using Microsoft.Practices.Unity;

@@ -7,7 +7,6 @@ using CommonLib.Message;
 using CommonLib.Unit;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Model;
-using ConfigurationManager.Model.Unit.Child;
 
 namespace ConfigurationManager.ViewModel
 {

@@ -5,7 +5,6 @@ using ConfigurationManager.Model;
 using System.Collections.ObjectModel;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
-using ConfigurationManager.Message;
 using LogLib;
 using ConfigurationManager.ViewModel;
 using CommonLib.Channels;

@@ -133,7 +133,7 @@ namespace ConfigurationManager.ViewModel
             set
             {
                 cameraSiteDictionary = value;
-                RaisePropertyChanged("CameraUserGroupDictionary");
+                RaisePropertyChanged("CameraSiteDictionary");
             }
         }
 

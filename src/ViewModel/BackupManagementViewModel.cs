@@ -5,8 +5,6 @@ using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using ConfigurationManager.ViewModel.NotificationAction;
-using ConfigurationManager.ViewModel.Validation;
 using Microsoft.Practices.Unity;
 using SBCommonLib;
 using System;

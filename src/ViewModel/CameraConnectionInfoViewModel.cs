@@ -3,7 +3,6 @@ using System;
 using CommonLib;
 using CommonLib.Channels;
 using Microsoft.Practices.Unity;
-using ConfigurationManager.Command;
 using ConfigurationManager.Interface;
 using CommonLib.Channels.Entities;
 

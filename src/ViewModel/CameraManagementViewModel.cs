@@ -16,6 +16,7 @@ using CommonLib.Control;
 using Microsoft.Practices.Unity;
 using System.Windows.Input;
 using LogLib;
+using LOG_TYPE = LogLib.LOG_TYPE;
 
 namespace ConfigurationManager.ViewModel
 {
@@ -291,7 +292,7 @@ namespace ConfigurationManager.ViewModel
             {
                 //ExtraRecorder이고, 연결상태이면
                 if (((Recorder)unit.Unit).RecorderType == RECORDER_TYPE.ExtraRecorder &&
-                    (((Recorder)unit.Unit).Status & (uint)CommonLib.Def.PERSON_STATUS_TYPE.OUT_CON_ONLINE) == (uint)CommonLib.Def.PERSON_STATUS_TYPE.OUT_CON_ONLINE)
+                    ((long)((Recorder)unit.Unit).Status & (uint)CommonLib.Def.PERSON_STATUS_TYPE.OUT_CON_ONLINE) == (uint)CommonLib.Def.PERSON_STATUS_TYPE.OUT_CON_ONLINE)
                 {
 
                     MediaServerConfig req = new MediaServerConfig();
@@ -657,8 +658,8 @@ namespace ConfigurationManager.ViewModel
                 {
                     // 최대 프레임 레이트를 지원하는 카메라는 LstFrameRate_MaxFR 사용
                     ObservableCollection<string> curLstFrameRate;
-                    if (((dataGridSelectedItems[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
-                        ((dataGridSelectedItems[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
+                    if ((((ulong)dataGridSelectedItems[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
+                        (((ulong)dataGridSelectedItems[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
                         curLstFrameRate = selectedVideoModel.LstFrameRate_MaxFR;
                     else
 
@@ -1035,8 +1036,8 @@ namespace ConfigurationManager.ViewModel
                     tmpHighInfo.m_Resolution = videoHigh.CodecInfo.m_lstResolutionInfo[Resolutions[i].Cbo_Resolution_SelIdx];
 
                     // 최대 프레임 레이트 사용한다면 LstFrameRate_MaxFR에서 선택, 아니라면 기존 방식대로 사용
-                    if (((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
-                        ((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
+                    if ((((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
+                        (((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
                     {
                         tmpHighInfo.m_FrameRate = Convert.ToUInt16(videoHigh.LstFrameRate_MaxFR[Resolutions[i].Cbo_FrameRate_SelIdx]);
                         tmpHighInfo.m_FrameRate *= 1000; // 초당 프레임처럼 나타내기 위해 뒷자리에 임의로 0을 붙임
@@ -1097,8 +1098,8 @@ namespace ConfigurationManager.ViewModel
                     tmpLowInfo.m_Resolution = videoLow.CodecInfo.m_lstResolutionInfo[Resolutions[i].Cbo_Resolution_Low_SelIdx];
 
                     // 최대 프레임 레이트 사용한다면 LstFrameRate_MaxFR에서 선택, 아니라면 기존 방식대로 사용
-                    if (((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
-                        ((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
+                    if ((((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
+                        (((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
                     {
                         tmpLowInfo.m_FrameRate = Convert.ToUInt16(videoLow.LstFrameRate_MaxFR[Resolutions[i].Cbo_FrameRate_Low_SelIdx]);
                         tmpLowInfo.m_FrameRate *= 1000; // 초당 프레임처럼 나타내기 위해 뒷자리에 임의로 0을 붙임
@@ -1160,8 +1161,8 @@ namespace ConfigurationManager.ViewModel
                     tmpMobileInfo.m_Resolution = videoMobile.CodecInfo.m_lstResolutionInfo[Resolutions[i].Cbo_Resolution_Mobile_SelIdx];
 
                     // 최대 프레임 레이트 사용한다면 LstFrameRate_MaxFR에서 선택, 아니라면 기존 방식대로 사용
-                    if (((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
-                        ((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
+                    if ((((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
+                        (((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
                     {
                         tmpMobileInfo.m_FrameRate = Convert.ToUInt16(videoMobile.LstFrameRate_MaxFR[Resolutions[i].Cbo_FrameRate_Mobile_SelIdx]);
                         tmpMobileInfo.m_FrameRate *= 1000; // 초당 프레임처럼 나타내기 위해 뒷자리에 임의로 0을 붙임
@@ -1222,8 +1223,8 @@ namespace ConfigurationManager.ViewModel
                     tmpRecInfo.m_Resolution = videoRec.CodecInfo.m_lstResolutionInfo[Resolutions[i].Cbo_Resolution_Rec_SelIdx];
 
                     // 최대 프레임 레이트 사용한다면 LstFrameRate_MaxFR에서 선택, 아니라면 기존 방식대로 사용
-                    if (((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
-                        ((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
+                    if ((((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
+                        (((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
                     {
                         tmpRecInfo.m_FrameRate = Convert.ToUInt16(videoRec.LstFrameRate_MaxFR[Resolutions[i].Cbo_FrameRate_Rec_SelIdx]);
                         tmpRecInfo.m_FrameRate *= 1000; // 초당 프레임처럼 나타내기 위해 뒷자리에 임의로 0을 붙임
@@ -1288,8 +1289,8 @@ namespace ConfigurationManager.ViewModel
                     tmpVAInfo.m_Resolution = videoVA.CodecInfo.m_lstResolutionInfo[Resolutions[i].Cbo_Resolution_VA_SelIdx];
 
                     // 최대 프레임 레이트 사용한다면 LstFrameRate_MaxFR에서 선택, 아니라면 기존 방식대로 사용
-                    if (((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
-                        ((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
+                    if ((((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
+                        (((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
                     {
                         tmpVAInfo.m_FrameRate = Convert.ToUInt16(videoVA.LstFrameRate_MaxFR[Resolutions[i].Cbo_FrameRate_VA_SelIdx]);
                         tmpVAInfo.m_FrameRate *= 1000; // 초당 프레임처럼 나타내기 위해 뒷자리에 임의로 0을 붙임
@@ -1350,8 +1351,8 @@ namespace ConfigurationManager.ViewModel
                     tmpERInfo.m_Resolution = videoER.CodecInfo.m_lstResolutionInfo[Resolutions[i].Cbo_Resolution_ER_SelIdx];
 
                     // 최대 프레임 레이트 사용한다면 LstFrameRate_MaxFR에서 선택, 아니라면 기존 방식대로 사용
-                    if (((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
-                        ((Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
+                    if ((((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME) ||
+                        (((ulong)Resolutions[i].Camera.UnitCap & (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL) == (ulong)CommonLib.Def.CAMERA_CAPABILITY.SUPPORT_MAX_FRAME_REAL))
                     {
                         tmpERInfo.m_FrameRate = Convert.ToUInt16(videoER.LstFrameRate_MaxFR[Resolutions[i].Cbo_FrameRate_ER_SelIdx]);
                         tmpERInfo.m_FrameRate *= 1000; // 초당 프레임처럼 나타내기 위해 뒷자리에 임의로 0을 붙임

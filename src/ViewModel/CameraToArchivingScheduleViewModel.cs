@@ -44,7 +44,7 @@ namespace ConfigurationManager.ViewModel
             set
             {
                 mediaServerArchivingScheduleViewModel = value;
-                this.RaisePropertyChanged("AssignmentMediaServerViewModel");
+                this.RaisePropertyChanged("MediaServerArchivingScheduleViewModel");
             }
         }
 

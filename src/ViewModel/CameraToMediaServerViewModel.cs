@@ -11,7 +11,7 @@ using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using DataManMS.Enumerations;
+using static DataManMS.Enumerations;
 using Microsoft.Practices.Unity;
 
 namespace ConfigurationManager.ViewModel

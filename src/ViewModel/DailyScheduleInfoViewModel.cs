@@ -1,6 +1,6 @@
 using System;
 
-using CommonLib.Channels.ScheduleInfo;
+using static CommonLib.Channels.ScheduleInfo;
 using CommonModuleLib.Logic.GaurdManage;
 
 using ConfigurationManager.Model;

@@ -15,6 +15,8 @@ namespace ConfigurationManager.ViewModel
 {
     public class DeviceConnectionInfoBaseViewModel : ObservableObject
     {
+        public enum ScheduleScreenTouchMode { ASSIGN, ASSIGN_FOR_WCLOCK, REMOVE }
+
         protected readonly IDialogService mm;
 
         public Func<CommonLib.Channels.ScheduleInfo.DailySchedule, ConfigurationManager.Model.DailySchedule.NameOfDay, int, bool, bool> ApplyScheduleSetting;

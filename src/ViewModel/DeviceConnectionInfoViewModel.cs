@@ -9,7 +9,6 @@ using Microsoft.Win32;
 using System.Linq;
 using ConfigurationManager.Interface;
 using Microsoft.Practices.Unity;
-using ConfigurationManager.Service;
 using ConfigurationManager.Infrastructure;
 using System.Timers;
 using CommonLib.Control;
@@ -141,7 +140,7 @@ namespace ConfigurationManager.ViewModel
             set
             {
                 ((DeviceModel)SelectedUnit).AdditionalPassword1 = value;
-                RaisePropertyChanged("Password");
+                RaisePropertyChanged("Password1");
             }
         }
         public string Password2
@@ -153,7 +152,7 @@ namespace ConfigurationManager.ViewModel
             set
             {
                 ((DeviceModel)SelectedUnit).AdditionalPassword2 = value;
-                RaisePropertyChanged("Password");
+                RaisePropertyChanged("Password2");
             }
         }
         public string Password3
@@ -165,7 +164,7 @@ namespace ConfigurationManager.ViewModel
             set
             {
                 ((DeviceModel)SelectedUnit).AdditionalPassword3 = value;
-                RaisePropertyChanged("Password");
+                RaisePropertyChanged("Password3");
             }
         }
 
@@ -591,7 +590,7 @@ namespace ConfigurationManager.ViewModel
         }
         public bool IsConnectDevice
         {
-            get { return !((selectedUnit.STATUS & 0x01L) == 0x01); }
+            get { return !(((long)selectedUnit.STATUS & 0x01L) == 0x01); }
             set
             {
                 RaisePropertyChanged("IsConnectDevice");
@@ -599,7 +598,7 @@ namespace ConfigurationManager.ViewModel
         }
         public bool IsDisConnectDevice
         {
-            get { return (selectedUnit.STATUS & 0x01L) == 0x01; }
+            get { return ((long)selectedUnit.STATUS & 0x01L) == 0x01; }
             set
             {
                 RaisePropertyChanged("IsDisConnectDevice");

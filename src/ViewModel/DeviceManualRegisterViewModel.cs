@@ -186,14 +186,14 @@ namespace ConfigurationManager.ViewModel
                 ompVM.MessageType = IMAGE_TYPE.WARNING_ICON;
                 dialog.ShowDialog(this, ompVM);
             }
-            else if (ManualAddDevice.IsIPVisible && !ipAddr.IsValidIP())
+            else if (ManualAddDevice.IsIPVisible && !CMCommUtil.IsValidIP(ipAddr))
             {
                 ompVM = new OneBtnMessageViewModel();
                 ompVM.Message = (string)TranslationManager.Instance.Translate("IDS_CMS_CHECK_IP_ADDR");
                 ompVM.MessageType = IMAGE_TYPE.WARNING_ICON;
                 dialog.ShowDialog(this, ompVM);
             }
-            else if (ManualAddDevice.IsMACVisible && !((DeviceModel)ManualAddDevice.SelectedUnit).MACAll.IsValidMAC())
+            else if (ManualAddDevice.IsMACVisible && !CMCommUtil.IsValidMAC(((DeviceModel)ManualAddDevice.SelectedUnit).MACAll))
             {
                 ompVM = new OneBtnMessageViewModel();
                 ompVM.Message = (string)TranslationManager.Instance.Translate("IDS_CMS_CHECK_MAC_ADDR") + "\nMAC 주소는 6개의 16진수로 구성됩니다.";

@@ -3,7 +3,6 @@ using CommonLib.Channels;
 using CommonLib.Control;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
-using ConfigurationManager.Infrastructure.Service;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using System;
@@ -275,7 +274,7 @@ namespace ConfigurationManager.ViewModel
                             || rec.NetInfo.m_strID != targetUnit.NetInfo.m_strID
                             || rec.NetInfo.m_nMedProtocolType != targetUnit.NetInfo.m_nMedProtocolType;
 
-                SelectedUnit.Unit.PeerAddress = rec.PeerAddress;
+                SelectedUnit.BaseUnit.PeerAddress = rec.PeerAddress;
                 if (((Recorder)SelectedUnit.Unit).NetInfo.m_nConnectType == CONNECT_TYPE.IP)
                 {
                     ((Recorder)SelectedUnit.Unit).NetInfo.SetAddress(ADDRESS_TYPE.LOCAL, ip);

@@ -10,12 +10,10 @@ using CommonLib.Control.NVR;
 using CommonLib.VideoDevice;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Model;
-using ConfigurationManager.Providers;
 using ConfigurationManager.View;
 using ConfigurationManager.Infrastructure.Localization;
 using System.Windows.Controls;
 using ConfigurationManager.Interface;
-using ConfigurationManager.ConfigEventHander;
 using LogLib;
 
 namespace ConfigurationManager.ViewModel

@@ -13,7 +13,6 @@ using System.Security.Cryptography;
 using Microsoft.Practices.Unity;
 using Microsoft.Win32;
 using ConfigurationManager.Model;
-using ConfigurationManager.Properties;
 using CommonMessageForms;
 using CommonLib.Comm;
 

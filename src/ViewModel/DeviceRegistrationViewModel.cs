@@ -38,15 +38,15 @@ namespace ConfigurationManager.ViewModel
                 typeof(MediaGateway), typeof(TransactionServer), typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay), typeof(Epos)
             };
 
-            this.Devices = CMCommUtil.SortUnitListAsUnitModels(message.Payload, new EnhancedTreeViewItem(), types,
+            this.Devices = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types,
                 x => (x.UnitType == typeof(MediaGateway)
                 || x.UnitType == typeof(TransactionServer)) &&
                     ((BaseComponent)x.BaseUnit).SystemUuid == DEF_VALUE.LOCAL_SYSTEM_GUID);
 
             CMCommUtil.GetLinearUnitModelsFromRootUnitModels(Devices, ref linearDevices);
 
-            List<BaseObj> foundRootSite = message.Payload.Where(e => e.GetType() == typeof(Site) && ((BaseUnit)e).Uuid == DEF_VALUE.DEFAULT_SITE_UID).Select(e => e).ToList();
-            List<BaseObj> foundAdminUser = message.Payload.Where(e => e.GetType() == typeof(UserGroup) && ((BaseConfig)e).Uuid == DEF_VALUE.DEFAULT_USER_GROUP_UID).Select(e => e).ToList();
+            List<BaseObj> foundRootSite = ((IEnumerable<BaseObj>)message.Payload).Where(e => e.GetType() == typeof(Site) && ((BaseUnit)e).Uuid == DEF_VALUE.DEFAULT_SITE_UID).Select(e => e).ToList();
+            List<BaseObj> foundAdminUser = ((IEnumerable<BaseObj>)message.Payload).Where(e => e.GetType() == typeof(UserGroup) && ((BaseConfig)e).Uuid == DEF_VALUE.DEFAULT_USER_GROUP_UID).Select(e => e).ToList();
 
             foreach (BaseUnit s in foundRootSite)
             {
@@ -261,7 +261,7 @@ namespace ConfigurationManager.ViewModel
 
         private void OnAddUnitList(Message message)
         {
-            var addingUnits = message.Payload.ToList();
+            var addingUnits = ((IEnumerable<BaseObj>)message.Payload).ToList();
 
             ObservableCollection<EnhancedTreeViewItem> rootUnits = new ObservableCollection<EnhancedTreeViewItem>();
 
@@ -281,7 +281,7 @@ namespace ConfigurationManager.ViewModel
                 var target = this.Devices.FirstOrDefault(u => ((UnitModel)u).UID == selectedUnit.UID) as UnitModel;
 
                 if (target != null)
-                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(message.Payload, target, types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, null, null, false);
+                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), target, types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, null, null, false);
             }
             else if (addingUnits[0] is Camera)
             {
@@ -291,11 +291,11 @@ namespace ConfigurationManager.ViewModel
                 {
                     var child = other[0];
 
-                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(message.Payload, child, types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => child, false);
+                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), child, types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => child, false);
                 }
             }
             else
-                rootUnits = CMCommUtil.SortUnitListAsUnitModels(message.Payload, new EnhancedTreeViewItem(), types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
+                rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
 
             CMCommUtil.GetLinearUnitModelsFromRootUnitModels(rootUnits, ref linearDevices);
 
@@ -454,7 +454,7 @@ namespace ConfigurationManager.ViewModel
 
         private void OnDeleteUnitList(Message message)
         {
-            var deletedUnits = message.Payload.ToList();
+            var deletedUnits = ((IEnumerable<BaseObj>)message.Payload).ToList();
 
             ObservableCollection<EnhancedTreeViewItem> rootUnits = new ObservableCollection<EnhancedTreeViewItem>();
 
@@ -463,7 +463,7 @@ namespace ConfigurationManager.ViewModel
                     typeof(MediaGateway), typeof(TransactionServer), typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay), typeof(Epos)
                 };
 
-            rootUnits = CMCommUtil.SortUnitListAsUnitModels(message.Payload, new EnhancedTreeViewItem(), types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
+            rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
 
             Action removeDevices = () =>
             {

@@ -411,9 +411,9 @@ namespace ConfigurationManager.ViewModel
 
                         List<BaseUnit> fixedPTZList = m_DataCenter.GetChannelList(CHANNEL_TYPE.CAMERA);
                         var fixedPTZLayout = from item in fixedPTZList
-                                             where (item.Capability & (long)CONFIG_CAP_INDEX.PTZ_CONTROL) == (long)CONFIG_CAP_INDEX.PTZ_CONTROL
-                                                   && (((item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ) == (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ
-                                                       || ((item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.PTZ) == (long)UNIT_CHANNEL_SUBTYPE.PTZ)
+                                             where ((long)item.Capability & (long)CONFIG_CAP_INDEX.PTZ_CONTROL) == (long)CONFIG_CAP_INDEX.PTZ_CONTROL
+                                                   && (((long)(item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ) == (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ
+                                                       || ((long)(item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.PTZ) == (long)UNIT_CHANNEL_SUBTYPE.PTZ)
                                                    && this.AssignmentSiteViewModel.cameraSiteDictionary.ContainsKey((item as Camera).Uuid)
                                              select item;
                         fixedPTZList = fixedPTZLayout.ToList();

@@ -1,5 +1,5 @@
 using CommonLib.Channels;
-using CommonLib.Channels.Email;
+using static CommonLib.Channels.Email;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Interface;

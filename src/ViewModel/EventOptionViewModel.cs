@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using CommonLib;
 using ConfigurationManager.Model;
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.View.UserControl;
 using Microsoft.Practices.Unity;
 using ConfigurationManager.Interface;
 using System.Collections.ObjectModel;
-using ConfigurationManager.ViewModel.UnitTreeHandling;
 using ConfigurationManager.Infrastructure.Localization;
 using CommonLib.Channels;
 

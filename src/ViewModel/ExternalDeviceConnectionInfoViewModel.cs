@@ -3,7 +3,6 @@ using CommonLib.Channels;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Model;
-using ConfigurationManager.Router;
 using System;
 
 namespace ConfigurationManager.ViewModel

@@ -1,5 +1,4 @@
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.Infrastructure.EventAggregatorClasses;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using CommonLib;
@@ -19,7 +18,6 @@ using CommonLib.Communication;
 using System.ComponentModel;
 using CommonLib.Channels;
 using CommonLib.Control;
-using ConfigurationManager.CommonViews;
 namespace ConfigurationManager.ViewModel
 {
     public class FederationApprovalViewModel : ConfigViewModel

@@ -393,7 +393,7 @@ namespace ConfigurationManager.ViewModel
             ObservableCollection<EnhancedTreeViewItem> sites = new ObservableCollection<EnhancedTreeViewItem>();
             List<Type> type = new List<Type>(){typeof(FederationSiteInfo)};
 
-            FederatedSites = CMCommUtil.SortFederationSiteList(message.Payload, new EnhancedTreeViewItem(),
+            FederatedSites = CMCommUtil.SortFederationSiteList(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(),
                 type,
                 x => x.ParentUuid == Guid.Empty,
                 null, 

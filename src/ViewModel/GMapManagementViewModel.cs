@@ -1666,7 +1666,7 @@ namespace ConfigurationManager.ViewModel
             linearDevices = new SortedList<Guid, List<UnitModel>>();
             List<Type> TypesForFascination = new List<Type>() { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) };
 
-            Devices = CMCommUtil.SortUnitListAsUnitModels(message.Payload,
+            Devices = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload),
                                                           root,
                                                           TypesForFascination,
                                                           x1 => x1.UnitType == typeof(Recorder),

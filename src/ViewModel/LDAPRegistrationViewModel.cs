@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
+using Localization = ConfigurationManager.Infrastructure.Localization;
 using System.Windows.Input;
 using System.Windows.Threading;
 

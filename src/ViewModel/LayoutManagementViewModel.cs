@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using Localization = ConfigurationManager.Infrastructure.Localization;
 using System.Windows.Input;
 using System.Windows.Interactivity;
 using System.Windows.Media;
@@ -77,7 +78,7 @@ namespace ConfigurationManager.ViewModel
             this.messenger.Messenger.Register<Message>("DeleteUnitList", OnDeleteUnitList);
             this.messenger.Messenger.Register<Message>("UpdateUnitList", OnUpdateUnitList);
 
-            configMan.RequestCall(REQ_TYPE.MGMT_MESSAGE + REQ_TYPE.MGMT_GENERAL, SUB_REQ_TYPE.SUB_REQ_LAYOUT_TREE_DEFAULT, new List<BaseObj>());
+            configMan.RequestCall(REQ_TYPE.MGMT_MESSAGE, SUB_REQ_TYPE.SUB_REQ_LAYOUT_TREE_DEFAULT, new List<BaseObj>());
         }
         public override void StartService()
         {
@@ -89,7 +90,7 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("UseDevicesName", OnChangeUseDeviceNameOption);
 
             messenger.Messenger.Register<Message>("ChangeLanguage", OnChangeLanguage);
-            configMan.RequestCall(REQ_TYPE.MGMT_MESSAGE + REQ_TYPE.MGMT_GENERAL, SUB_REQ_TYPE.SUB_REQ_LAYOUT_TREE_DEFAULT, new List<BaseObj>());
+            configMan.RequestCall(REQ_TYPE.MGMT_MESSAGE, SUB_REQ_TYPE.SUB_REQ_LAYOUT_TREE_DEFAULT, new List<BaseObj>());
 
             if (this.editLayoutViewModel != null) this.editLayoutViewModel.RefreshLongitudeAndLatitudeLanguage();
         }
@@ -423,7 +424,7 @@ namespace ConfigurationManager.ViewModel
                         (rootModel as UnitModel).Parent = findParent;
                         if (((rootModel as UnitModel).Unit) is Layout && ((findParent as UnitModel).Unit) is Layout)
                             ((rootModel as UnitModel).Unit as Layout).m_nOwnerShip = ((findParent as UnitModel).Unit as Layout).m_nOwnerShip;
-                        configMan.RequestCall(REQ_TYPE.MGMT_UPDATE + REQ_TYPE.MGMT_GENERAL, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { (rootModel as UnitModel).Unit });
+                        configMan.RequestCall(REQ_TYPE.MGMT_UPDATE, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { (rootModel as UnitModel).Unit });
                     }
                 }
 
@@ -701,7 +702,7 @@ namespace ConfigurationManager.ViewModel
                 newDeviceDatum.m_nPattern = LAYOUT_PATTERN.PATTERN_2X2;
             }
             
-            configMan.RequestCall(REQ_TYPE.MGMT_ADD + REQ_TYPE.MGMT_GENERAL, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
+            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
         }
         #endregion
         #region Add Group
@@ -723,7 +724,7 @@ namespace ConfigurationManager.ViewModel
             newDeviceDatum.Name = configMan.GetNewName(newDeviceDatum);
             newDeviceDatum.m_nScreenMode = CommonLib.SCREEN_MODE.PANORAMA_TOP;
 
-            configMan.RequestCall(REQ_TYPE.MGMT_ADD + REQ_TYPE.MGMT_GENERAL, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
+            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
         }
         #endregion
         #region Add Panorama
@@ -756,7 +757,7 @@ namespace ConfigurationManager.ViewModel
             newDeviceDatum.m_PanoramaInfo.m_fVerFov = 0.0f;
 
             newDeviceDatum.Name = configMan.GetNewName(newDeviceDatum);
-            configMan.RequestCall(REQ_TYPE.MGMT_ADD + REQ_TYPE.MGMT_GENERAL, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
+            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
         }
         #endregion
         #region Delete
@@ -797,7 +798,7 @@ namespace ConfigurationManager.ViewModel
                 return;
             }
 
-            configMan.RequestCall(REQ_TYPE.MGMT_DELETE + REQ_TYPE.MGMT_GENERAL, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { this.SelectedUnit.Unit });
+            configMan.RequestCall(REQ_TYPE.MGMT_DELETE, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { this.SelectedUnit.Unit });
         }
         #endregion
 

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
-using ConfigurationManager.Infrastructure.Themes;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using Microsoft.Practices.Unity;
@@ -401,13 +400,13 @@ namespace ConfigurationManager.ViewModel
                             }
                             else if (SelectedConfigViewModel.GetType() == typeof(SiteRegistrationViewModel))
                             {
-                                fullMenuNameOfFirstDepth = "Registration";
+                                fullMenuNameOfFirstDepth = "Assignment";
                                 fullMenuNameOfSecondDepth = "SiteRegistration";
 
                             }
                             else if (SelectedConfigViewModel.GetType() == typeof(UserRegistrationViewModel))
                             {
-                                fullMenuNameOfFirstDepth = "Registration";
+                                fullMenuNameOfFirstDepth = "System Manager";
                                 fullMenuNameOfSecondDepth = "UserGroupRegistration";
 
                             }
@@ -569,7 +568,7 @@ namespace ConfigurationManager.ViewModel
                             }
                             else if (SelectedConfigViewModel.GetType() == typeof(FederationApprovalViewModel))
                             {
-                                fullMenuNameOfFirstDepth = "Federation Configuration";
+                                fullMenuNameOfFirstDepth = "Federation";
                                 fullMenuNameOfSecondDepth = "Federation Approval";
                             }
 

@@ -173,7 +173,7 @@ namespace ConfigurationManager.ViewModel
                     UnitModel rm = selectedItem;
                     while (rm.BaseUnit.ChannelType != ChannelType.CHANNEL_TYPE_RECORDER)
                     {
-                        rm = rm.Parent;
+                        rm = (UnitModel)rm.Parent;
                     }
                     Recorder selectedRecoreder = (Recorder)rm.BaseUnit;
                     if (selectedRecoreder.RecorderType != RECORDER_TYPE.RECORDER_TYPE_MEDIA_SERVER)

@@ -11,7 +11,6 @@ using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Model;
 using CommonLib;
 using Microsoft.Practices.Unity;
-using ConfigurationManager.ViewModel.Proxy;
 using ConfigurationManager.Interface;
 using System.Windows.Threading;
 using CommonLib.Generic;

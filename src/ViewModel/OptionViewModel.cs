@@ -166,12 +166,12 @@ namespace ConfigurationManager.ViewModel
             }
 
             List<Type> types = new List<Type> { typeof(ManagementServer) };
-            ObservableCollection<EnhancedTreeViewItem> MgmtServerItems = CMCommUtil.SortUnitListAsUnitModels(message.Payload, new EnhancedTreeViewItem(), types, (x => x.UnitType == typeof(ManagementServer)));
+            ObservableCollection<EnhancedTreeViewItem> MgmtServerItems = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, (x => x.UnitType == typeof(ManagementServer)));
             if (MgmtServerItems.Count != 0)
                 MgmtServerInfo = new MgmtServerModel(((UnitModel)MgmtServerItems[0]).BaseUnit);
 
             types = new List<Type> { typeof(SystemInfo) };
-            ObservableCollection<EnhancedTreeViewItem> systemInfoItems = CMCommUtil.SortUnitListAsUnitModels(message.Payload, new EnhancedTreeViewItem(), types, (x => x.UnitType == typeof(SystemInfo)));
+            ObservableCollection<EnhancedTreeViewItem> systemInfoItems = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, (x => x.UnitType == typeof(SystemInfo)));
             if (systemInfoItems.Count != 0)
                 SystemInfo = new SystemInfoModel(((UnitModel)systemInfoItems[0]).BaseConfig);
 

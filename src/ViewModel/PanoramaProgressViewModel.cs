@@ -1,7 +1,6 @@
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using ConfigurationManager.View.Panorama;
 using CommonLib;
 using Microsoft.Practices.Unity;
 using System.Windows;

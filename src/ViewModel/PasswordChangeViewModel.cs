@@ -1,4 +1,3 @@
-using ConfigurationManager.Domain;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
@@ -8,6 +7,7 @@ using Microsoft.Practices.Unity;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Localization = ConfigurationManager.Infrastructure.Localization;
 using System.Windows.Input;
 using System.Windows.Controls;
 

@@ -26,7 +26,6 @@ using DllSystemMan.CoreController;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
-using ConfigurationManager.ViewModel.TreeModel;
 using ConfigurationManager.Model;
 
 namespace ConfigurationManager.ViewModel
@@ -526,7 +525,7 @@ namespace ConfigurationManager.ViewModel
 
 			if (this.AssignmentSiteViewModel.SelectedUnit.UnitType == typeof(CommonLib.Channels.Camera))
 			{
-				if ((this.AssignmentSiteViewModel.SelectedUnit.BaseUnit.Status & ((ulong)RecorderRunningStatus.RECORDER_RUNNING_STATUS_RUNNING)) != ((ulong)RecorderRunningStatus.RECORDER_RUNNING_STATUS_RUNNING))
+				if (((ulong)this.AssignmentSiteViewModel.SelectedUnit.BaseUnit.Status & ((ulong)RecorderRunningStatus.RECORDER_RUNNING_STATUS_RUNNING)) != ((ulong)RecorderRunningStatus.RECORDER_RUNNING_STATUS_RUNNING))
 					return;
 
 				CntPTZNotReady = 0;

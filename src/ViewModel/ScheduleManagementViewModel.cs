@@ -232,7 +232,7 @@ namespace ConfigurationManager.ViewModel
             var classList = new List<Type>() { typeof(ScheduleInfo) };
             var rootItem = new UnitModel(new BaseUnit(CHANNEL_TYPE.MGMT));
 
-            Schedules = CMCommUtil.SortUnitListAsUnitModels(message.Payload
+            Schedules = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload)
                                                             , rootItem
                                                             , classList
                                                             , x => x.UnitType == typeof(ScheduleInfo) && ((ScheduleInfo)x.BaseConfig).m_nTimeCycle != ScheduleInfo.TIME_CYCLE.HOLIDAY
@@ -262,7 +262,7 @@ namespace ConfigurationManager.ViewModel
 
         private void OnAddUnitList(Message message)
         {
-            var units = from e in message.Payload where e.GetType() == typeof(ScheduleInfo) select e;
+            var units = from e in ((IEnumerable<BaseObj>)message.Payload) where e.GetType() == typeof(ScheduleInfo) select e;
             foreach (ScheduleInfo unit in units)
             {
                 Schedules.Add(new UnitModel(unit));
@@ -271,7 +271,7 @@ namespace ConfigurationManager.ViewModel
 
         private void OnDeleteUnitList(Message message)
         {
-            var units = from e in message.Payload where e.GetType() == typeof(ScheduleInfo) select e;
+            var units = from e in ((IEnumerable<BaseObj>)message.Payload) where e.GetType() == typeof(ScheduleInfo) select e;
             foreach (ScheduleInfo unit in units)
             {
                 Schedules.RemoveAt(Schedules.ToList().FindIndex(u => ((UnitModel)u).UID == unit.Uuid));
@@ -347,7 +347,7 @@ namespace ConfigurationManager.ViewModel
                 return;
             }
 
-            BaseConfig requestUnit = null;
+            BaseObj requestUnit = null;
             if (isForHoliday)
                 requestUnit = HolidayScheduleSettingViewModel.SelectedUnit.Unit;
             else
@@ -377,12 +377,12 @@ namespace ConfigurationManager.ViewModel
             if (invokeFrom == (int)DeviceConnectionInfoBaseViewModel.ScheduleScreenTouchMode.ASSIGN ||
                 invokeFrom == (int)DeviceConnectionInfoBaseViewModel.ScheduleScreenTouchMode.REMOVE)
             {
-                selectedCells = SelectedViewModel.SelectedCells;
+                selectedCells = SelectedViewModel.SelectedCells as IList<System.Windows.Controls.DataGridCellInfo>;
                 upperSchedule = ((ScheduleModel)SelectedViewModel.SelectedUnit);
             }
             else
             {
-                selectedCells = HolidayScheduleSettingViewModel.SelectedCells;
+                selectedCells = HolidayScheduleSettingViewModel.SelectedCells as IList<System.Windows.Controls.DataGridCellInfo>;
                 upperSchedule = ((ScheduleModel)HolidayScheduleSettingViewModel.SelectedUnit);
             }
 

@@ -1,9 +1,7 @@
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Infrastructure.Localization;
-using ConfigurationManager.Infrastructure.Service;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using ConfigurationManager.Properties;
 using CommonLib;
 using CommonLib.Control;
 using System;

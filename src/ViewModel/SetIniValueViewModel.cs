@@ -1,6 +1,5 @@
 using CommonLib;
 using ConfigurationManager.Infrastructure;
-using ConfigurationManager.Infrastructure.Service;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 using Microsoft.Practices.Unity;

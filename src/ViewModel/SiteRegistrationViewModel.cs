@@ -116,7 +116,7 @@ namespace ConfigurationManager.ViewModel
         {
             List<Type> unitTypes = new List<Type>() { typeof(Site) };
 
-            var units = from x in message.Payload
+            var units = from x in ((IEnumerable<BaseObj>)message.Payload)
                         where x.GetType() == typeof(Site) && ((Site)x).SystemGuid == DEF_VALUE.LOCAL_SYSTEM_GUID
                         orderby ((BaseUnit)x).Name ascending 
                         select x;
@@ -127,7 +127,7 @@ namespace ConfigurationManager.ViewModel
         private void OnAddUnitList(Message message)
         {
             // 생성된 unit 정보만 갱신한다.
-            List<BaseObj> addingUnits = message.Payload.ToList();
+            List<BaseObj> addingUnits = ((IEnumerable<BaseObj>)message.Payload).ToList();
             ObservableCollection<EnhancedTreeViewItem> models = new ObservableCollection<EnhancedTreeViewItem>();
             List<Type> unitTypes = new List<Type>() { typeof(Site) };
             models = CMCommUtil.SortUnitListAsUnitModels(addingUnits, new EnhancedTreeViewItem(), unitTypes, x => !addingUnits.Exists(y => ((BaseUnit)y).Uuid == x.ParentUuid));
@@ -144,7 +144,7 @@ namespace ConfigurationManager.ViewModel
 
         private void OnDeleteUnitList(Message message)
         {
-            List<BaseObj> deletedUnits = message.Payload.ToList();
+            List<BaseObj> deletedUnits = ((IEnumerable<BaseObj>)message.Payload).ToList();
             ObservableCollection<EnhancedTreeViewItem> models = new ObservableCollection<EnhancedTreeViewItem>();
             List<Type> unitTypes = new List<Type>() { typeof(Site) };
             models = CMCommUtil.SortUnitListAsUnitModels(deletedUnits, new EnhancedTreeViewItem(), unitTypes, x => !deletedUnits.Exists(y => ((BaseUnit)y).Uuid == x.ParentUuid));

@@ -3,7 +3,6 @@ using CommonLib.Channels;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
-using ConfigurationManager.View.Frame;
 using LogLib;
 using Microsoft.Practices.Unity;
 using System;
@@ -140,7 +139,7 @@ namespace ConfigurationManager.ViewModel
 
         protected void OnGetUnitList(Message message)
         {
-            IEnumerable<BaseObj> camList = message.Payload.Where(e => (e is Camera) || (e.GetType() == typeof(Recorder) && ((Recorder)e).RecorderType != CommonLib.Channels.RECORDER_TYPE.RECORDER_FISHEYE));
+            IEnumerable<BaseObj> camList = ((IEnumerable<BaseObj>)message.Payload).Where(e => (e is Camera) || (e.GetType() == typeof(Recorder) && ((Recorder)e).RecorderType != CommonLib.Channels.RECORDER_TYPE.RECORDER_FISHEYE));
             CMCommUtil.IsFederationRequiredForDevices = true;
 
             List<Type> paramList = new List<Type> { typeof(Recorder), typeof(Camera) };

@@ -16,7 +16,6 @@ using CommonLib.Security;
 using ConfigurationManager.Interface;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Model;
-using ConfigurationManager.UserControl;
 using System.Windows.Threading;
 using CommonLib.Util;
 using Xceed.Wpf.Toolkit;

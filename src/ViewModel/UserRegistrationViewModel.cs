@@ -10,7 +10,6 @@ using CommonLib.BaseObject;
 
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
-using ConfigurationManager.Infrastructure.DataTypes;
 using ConfigurationManager.Infrastructure.Localization;
 using ConfigurationManager.Model;
 using ConfigurationManager.View;
@@ -48,7 +47,7 @@ namespace ConfigurationManager.ViewModel
             this.messenger.Messenger.Register<Message>("DeleteUnitList", OnDeleteUnitList);
             this.messenger.Messenger.Register<Message>("UpdateUnitList", OnUpdateUnitList);
 
-            configMan.RequestCall(REQ_TYPE.SEL_TYPE.SELECT, REQ_TYPE.SUB.UNIT, new List<BaseObj>());
+            configMan.RequestCall(REQ_TYPE.SELECT, SUB_REQ_TYPE.UNIT, new List<BaseObj>());
         }
 
         public ObservableCollection<EnhancedTreeViewItem> Users
@@ -118,7 +117,7 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("DeleteUnitList", OnDeleteUnitList);
             messenger.Messenger.Register<Message>("UpdateUnitList", OnUpdateUnitList);
 
-            configMan.RequestCall(REQ_TYPE.SEL_TYPE.SELECT, REQ_TYPE.SUB.UNIT, new List<BaseObj>());
+            configMan.RequestCall(REQ_TYPE.SELECT, SUB_REQ_TYPE.UNIT, new List<BaseObj>());
         }
 
         public override void StopService()
@@ -284,11 +283,11 @@ namespace ConfigurationManager.ViewModel
             Type unitType = SelectedUnit.UnitType;
 
             if (unitType == (typeof(UserGroup)))
-                subType = REQ_TYPE.SUB.UNITGROUP;
+                subType = SUB_REQ_TYPE.UNITGROUP;
             else if (unitType == (typeof(User)))
-                subType = REQ_TYPE.SUB.USER;
+                subType = SUB_REQ_TYPE.USER;
             else
-                subType = REQ_TYPE.SUB.NONE;
+                subType = SUB_REQ_TYPE.NONE;
 
             if (subType == SUB_REQ_TYPE.USER)
             {
@@ -298,7 +297,7 @@ namespace ConfigurationManager.ViewModel
                 ((User)selectedUnit.Unit).m_bEncryption = false;
             }
  
-            configMan.RequestCall(REQ_TYPE.SEL_TYPE.UPDATE, subType,
+            configMan.RequestCall(REQ_TYPE.UPDATE, subType,
                 new List<BaseObj> { SelectedUnit.BaseConfig });
         }
 
@@ -379,7 +378,7 @@ namespace ConfigurationManager.ViewModel
             unit.Name = configMan.GetNewName(unit);
             unit.m_nPermission = USER_CAP.CAP_ACCESS_MONITORING;
 
-            configMan.RequestCall(REQ_TYPE.SEL_TYPE.INSERT, REQ_TYPE.SUB.UNITGROUP, new List<BaseObj>() { unit });
+            configMan.RequestCall(REQ_TYPE.INSERT, SUB_REQ_TYPE.UNITGROUP, new List<BaseObj>() { unit });
         }
 
         public ICommand AddUserCommand
@@ -457,7 +456,7 @@ namespace ConfigurationManager.ViewModel
                 unit.ParentUuid = selectedUnit.UID;
                 unit.m_strPassword = AddUser.Password;
 
-                configMan.RequestCall(REQ_TYPE.SEL_TYPE.INSERT, REQ_TYPE.SUB.USER, new List<BaseObj>() { unit });
+                configMan.RequestCall(REQ_TYPE.INSERT, SUB_REQ_TYPE.USER, new List<BaseObj>() { unit });
                 AddUser.SelectedUnit = new UnitModel(new User(Guid.Empty, Guid.Empty)); // 다시 사용자 등록을 할 수도 있기 때문에 초기화
 
                 AddUser.Password = string.Empty;
@@ -513,11 +512,11 @@ namespace ConfigurationManager.ViewModel
             Type unitType = selectedUnit.UnitType;
 
             if (unitType == (typeof(UserGroup)))
-                subType = REQ_TYPE.SUB.UNITGROUP;
+                subType = SUB_REQ_TYPE.UNITGROUP;
             else if (unitType == (typeof(User)))
-                subType = REQ_TYPE.SUB.USER;
+                subType = SUB_REQ_TYPE.USER;
             else
-                subType = REQ_TYPE.SUB.NONE;
+                subType = SUB_REQ_TYPE.NONE;
 
             if (subType != SUB_REQ_TYPE.NONE)
             {
@@ -532,7 +531,7 @@ namespace ConfigurationManager.ViewModel
 
 
             // 자식 우선 삭제 처리
-            if( subType == REQ_TYPE.SUB.UNITGROUP )
+            if( subType == SUB_REQ_TYPE.UNITGROUP )
             {
                 var rootModel = (UnitModel)Users.ToList().Find(u => ((UnitModel)u).UID == selectedUnit.UID);
 
@@ -545,12 +544,12 @@ namespace ConfigurationManager.ViewModel
                         {
                             childrenList.Add(child.BaseConfig);
                         }
-                        configMan.RequestCall(REQ_TYPE.SEL_TYPE.DELETE, REQ_TYPE.SUB.USER, childrenList);
+                        configMan.RequestCall(REQ_TYPE.DELETE, SUB_REQ_TYPE.USER, childrenList);
                     }
                 }
             }
 
-            configMan.RequestCall(REQ_TYPE.SEL_TYPE.DELETE, subType,
+            configMan.RequestCall(REQ_TYPE.DELETE, subType,
                 new List<BaseObj>() { (selectedUnit.BaseConfig) });
         }
         #endregion

@@ -1,0 +1,35 @@
+using System;
+using System.Text.RegularExpressions;
+using CommonLib;
+using ConfigurationManager.Model;
+
+namespace ConfigurationManager.Infrastructure
+{
+    public partial class CMCommUtil
+    {
+        public static bool IsFederationRequiredForDevices { get; set; }
+
+        public static bool IsValidIP(string ip)
+        {
+            return ip != null && Regex.IsMatch(ip, @"^((25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)\.){3}(25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)$");
+        }
+
+        public static bool IsValidMAC(string mac)
+        {
+            return mac != null && Regex.IsMatch(mac, "^([0-9A-Fa-f]{2}[:-]){5}[0-9A-Fa-f]{2}$");
+        }
+
+        public static string GetTreeHeaderImageString(EnhancedTreeViewItem item)
+        {
+            BaseUnit unit = (item as UnitModel)?.BaseUnit;
+            Type type = item.UnitType ?? item.GetType();
+            bool connected = unit == null || ((long)unit.Status & 1L) == 1L;
+            return "/ConfigurationManager;component/Images/Tree/" + type.Name + (connected ? "" : "_Off") + ".png";
+        }
+
+        public static void MoveGoogleMapControl(bool isVisible)
+        {
+            MessengerService.Instance?.MoveGoogleMapControl(isVisible);
+        }
+    }
+}

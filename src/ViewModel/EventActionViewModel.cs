@@ -1,0 +1,332 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using CommonLib;
+using CommonLib.Channels;
+using CommonLib.Control;
+using ConfigurationManager.Infrastructure;
+using ConfigurationManager.Interface;
+using ConfigurationManager.Model;
+using Microsoft.Practices.Unity;
+
+namespace ConfigurationManager.ViewModel
+{
+    public class EventActionViewModel : ConfigViewModel
+    {
+        #region -- Field --
+        private IConfigurationMan configMan;
+        private IMessengerService messenger;
+        private IDialogService dialog;
+        private List<BaseObj> units = new List<BaseObj>();
+        private ObservableCollection<EventInfoModel> events;
+        private EventInfoModel selectedEvent;
+        private ObservableCollection<UnitModel> eventActions;
+        private UnitModel selectedEventAction;
+        private EventActionTable action;
+        private ObservableCollection<EnhancedTreeViewItem> devices;
+        private UnitModel selectedDevice;
+        private ObservableCollection<UnitModel> checkedOutputs = new ObservableCollection<UnitModel>();
+        private ObservableCollection<EventsSequenceModel> eventsSequence = new ObservableCollection<EventsSequenceModel>();
+        private bool isInstantViewer, isInstantPlayer, isRecordingStart, isRecordingStop;
+        #endregion
+
+        #region -- Property --
+        public ObservableCollection<EventInfoModel> Events
+        {
+            get { return events; }
+            set { events = value; RaisePropertyChanged("Events"); }
+        }
+
+        public EventInfoModel SelectedEvent
+        {
+            get { return selectedEvent; }
+            set
+            {
+                selectedEvent = value;
+                RaisePropertyChanged("SelectedEvent");
+                RefreshEventActions();
+            }
+        }
+
+        public ObservableCollection<UnitModel> EventActions
+        {
+            get { return eventActions; }
+            set { eventActions = value; RaisePropertyChanged("EventActions"); }
+        }
+
+        public UnitModel SelectedEventAction
+        {
+            get { return selectedEventAction; }
+            set
+            {
+                selectedEventAction = value;
+                action = value == null ? null : ((EventActionTable)value.BaseConfig).Copy();
+                EventsSequence = new ObservableCollection<EventsSequenceModel>(action == null ? new EventsSequenceModel[0] :
+                    action.m_lstEvent.Select((e, i) => new EventsSequenceModel() { DeviceUuid = e.m_Uuid, DeviceName = UnitName(e.m_Uuid), EventIndex = i }));
+                RefreshCheckedOutputs();
+                foreach (string name in new[] { "SelectedEventAction", "Name", "Enable", "Level", "ScheduleGuid", "Email", "Sound", "PopupMsg", "BroadcastFileName" })
+                    RaisePropertyChanged(name);
+            }
+        }
+
+        public string Name { get { return action == null ? null : action.Name; } set { action.Name = value; RaisePropertyChanged("Name"); } }
+        public bool Enable { get { return action != null && action.m_bEnable; } set { action.m_bEnable = value; RaisePropertyChanged("Enable"); } }
+        public int Level { get { return action == null ? 0 : action.m_nLevel; } set { action.m_nLevel = value; RaisePropertyChanged("Level"); } }
+        public Guid ScheduleGuid { get { return action == null ? Guid.Empty : action.m_nScheduleGuid; } set { action.m_nScheduleGuid = value; RaisePropertyChanged("ScheduleGuid"); } }
+        public bool Email { get { return action != null && action.m_bEmail; } set { action.m_bEmail = value; RaisePropertyChanged("Email"); } }
+        public bool Sound { get { return action != null && action.m_bSound; } set { action.m_bSound = value; RaisePropertyChanged("Sound"); } }
+        public bool PopupMsg { get { return action != null && action.m_bPopupMsg; } set { action.m_bPopupMsg = value; RaisePropertyChanged("PopupMsg"); } }
+        public string BroadcastFileName { get { return action == null ? null : action.m_strBroadcastFileName; } }
+
+        public IEnumerable<ScheduleInfo> Schedules
+        {
+            get { return units.OfType<ScheduleInfo>(); }
+        }
+
+        public ObservableCollection<EnhancedTreeViewItem> Devices
+        {
+            get { return devices; }
+            set { devices = value; RaisePropertyChanged("Devices"); }
+        }
+
+        public UnitModel SelectedDevice
+        {
+            get { return selectedDevice; }
+            set { selectedDevice = value; RaisePropertyChanged("SelectedDevice"); }
+        }
+
+        public ObservableCollection<UnitModel> CheckedOutputs
+        {
+            get { return checkedOutputs; }
+            set { checkedOutputs = value; RaisePropertyChanged("CheckedOutputs"); }
+        }
+
+        public ObservableCollection<EventsSequenceModel> EventsSequence
+        {
+            get { return eventsSequence; }
+            set { eventsSequence = value; RaisePropertyChanged("EventsSequence"); }
+        }
+
+        public bool IsInstantViewer { get { return isInstantViewer; } set { isInstantViewer = value; RaisePropertyChanged("IsInstantViewer"); } }
+        public bool IsInstantPlayer { get { return isInstantPlayer; } set { isInstantPlayer = value; RaisePropertyChanged("IsInstantPlayer"); } }
+        public bool IsRecordingStart { get { return isRecordingStart; } set { isRecordingStart = value; RaisePropertyChanged("IsRecordingStart"); } }
+        public bool IsRecordingStop { get { return isRecordingStop; } set { isRecordingStop = value; RaisePropertyChanged("IsRecordingStop"); } }
+        #endregion
+
+        #region -- Singleton Pattern --
+        private static EventActionViewModel instance;
+        private EventActionViewModel()
+        {
+            configMan = App.GetContainer().Resolve<IConfigurationMan>();
+            messenger = App.GetContainer().Resolve<IMessengerService>();
+            dialog = App.GetContainer().Resolve<IDialogService>();
+        }
+        public static EventActionViewModel Instance
+        {
+            get
+            {
+                if (instance == null) instance = new EventActionViewModel();
+                return instance;
+            }
+        }
+        #endregion
+
+        public override void StartService()
+        {
+            messenger.Messenger.Register<Message>("GetUnitList", OnGetUnitList);
+            messenger.Messenger.Register<Message>("AddUnitList", OnChangedUnitList);
+            messenger.Messenger.Register<Message>("UpdateUnitList", OnChangedUnitList);
+            messenger.Messenger.Register<Message>("DeleteUnitList", OnChangedUnitList);
+            messenger.Messenger.Register<Message>("OnResEventTable", (x) => Events = new ObservableCollection<EventInfoModel>(((EventTable)x.Payload).GetList().Select(e => new EventInfoModel(e))));
+            messenger.Messenger.Register<Message>("SetEventList", (x) => Events = new ObservableCollection<EventInfoModel>((List<EventInfoModel>)x.Payload));
+            messenger.Messenger.Register<Message>("ResGetBrodcastFilePath", OnResGetBrodcastFilePath);
+            messenger.Messenger.Register<Message>("RdoDeviceChecked", (x) => SelectedDevice = (UnitModel)x.Payload);
+            messenger.Messenger.Register<Message>("DeviceCheckedChanged", OnDeviceCheckedChanged);
+            messenger.Messenger.Register<Message>("UpdateCheckedOutputTree", (x) => RefreshCheckedOutputs());
+            messenger.Messenger.Register<Message>("UpdateEventsSequenceList", OnUpdateEventsSequenceList);
+            messenger.Messenger.Register<Message>("DeleteEventSequenceList", (x) => EventsSequence = new ObservableCollection<EventsSequenceModel>());
+            messenger.Messenger.Register<Message>("CloseEditEventAction", OnCloseEditEventAction);
+            messenger.Messenger.Register<Message>("CheckedInstantViewer", (x) => IsInstantViewer = (bool)x.Payload);
+            messenger.Messenger.Register<Message>("CheckedInstantPlayer", (x) => IsInstantPlayer = (bool)x.Payload);
+            messenger.Messenger.Register<Message>("CheckedRecordingStart", (x) => IsRecordingStart = (bool)x.Payload);
+            messenger.Messenger.Register<Message>("CheckedRecordingStop", (x) => IsRecordingStop = (bool)x.Payload);
+            configMan.RequestCall(REQ_TYPE.GET_EVENT_TABLE, SUB_REQ_TYPE.NONE, null);
+            configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
+        }
+
+        public override void StopService()
+        {
+            messenger.Messenger.DeRegister(this);
+        }
+
+        public override bool CheckModification()
+        {
+            return false;
+        }
+
+        #region -- Functions --
+        private string UnitName(Guid uid)
+        {
+            BaseUnit unit = configMan.GetUnitWithUID(uid);
+            return unit == null ? uid.ToString() : unit.Name;
+        }
+
+        private void OnGetUnitList(Message message)
+        {
+            units = ((IEnumerable<BaseObj>)message.Payload).ToList();
+            List<BaseUnit> channels = units.OfType<BaseUnit>().ToList();
+            ObservableCollection<EnhancedTreeViewItem> roots = new ObservableCollection<EnhancedTreeViewItem>();
+            foreach (Recorder recorder in channels.OfType<Recorder>().OrderBy(r => r.CreateTime))
+            {
+                UnitModel root = new UnitModel(recorder);
+                foreach (BaseUnit child in channels.Where(u => u.ParentUuid == recorder.Uuid && (u is Camera || u is Sensor || u is Relay)))
+                    root.AddChild(new UnitModel(child));
+                roots.Add(root);
+            }
+            Devices = roots;
+            RaisePropertyChanged("Schedules");
+            RefreshEventActions();
+        }
+
+        private void OnChangedUnitList(Message message)
+        {
+            if (((IEnumerable<BaseObj>)message.Payload).Any(x => x is EventActionTable))
+                configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
+        }
+
+        private void RefreshEventActions()
+        {
+            Guid selected = action == null ? Guid.Empty : action.Uuid;
+            EventActions = new ObservableCollection<UnitModel>(units.OfType<EventActionTable>()
+                .Where(t => SelectedEvent != null && t.m_nCompositeEventType == (int)SelectedEvent.LogType).Select(t => new UnitModel(t)));
+            SelectedEventAction = EventActions.FirstOrDefault(m => m.UID == selected);
+        }
+
+        private void RefreshCheckedOutputs()
+        {
+            CheckedOutputs = new ObservableCollection<UnitModel>(action == null ? new UnitModel[0] :
+                action.m_lstAction.Select(a => configMan.GetUnitWithUID(a.m_Uuid)).Where(u => u != null).Select(u => new UnitModel(u)));
+        }
+
+        private void OnDeviceCheckedChanged(Message message)
+        {
+            UnitModel device = (UnitModel)message.Payload;
+            if (action == null || device == null)
+                return;
+            if (action.m_lstAction.RemoveAll(a => a.m_Uuid == device.UID) == 0)
+                action.m_lstAction.Add(new EventActionTable.BaseAction() { m_Uuid = device.UID });
+            RefreshCheckedOutputs();
+        }
+
+        private void OnUpdateEventsSequenceList(Message message)
+        {
+            object[] payload = (object[])message.Payload;
+            LOG_TYPE logType = (LOG_TYPE)payload[0];
+            if (SelectedDevice == null)
+                return;
+            EventsSequenceModel found = EventsSequence.FirstOrDefault(e => e.DeviceUuid == SelectedDevice.UID && e.EventActionType == logType);
+            if ((bool)payload[1] && found == null)
+                EventsSequence.Add(new EventsSequenceModel() { DeviceUuid = SelectedDevice.UID, DeviceName = SelectedDevice.Name, EventActionType = logType,
+                    EventActionName = Events == null ? logType.ToString() : Events.Where(e => e.LogType == logType).Select(e => e.EventName).FirstOrDefault(), EventIndex = EventsSequence.Count });
+            else if (!(bool)payload[1] && found != null)
+                EventsSequence.Remove(found);
+        }
+
+        private void OnCloseEditEventAction(Message message)
+        {
+            if ((bool)message.Payload)
+                ApplyExecute();
+            else
+                SelectedEventAction = SelectedEventAction;
+        }
+
+        private void OnResGetBrodcastFilePath(Message message)
+        {
+            EventActionTable table = (EventActionTable)message.Payload;
+            if (action == null || table.Uuid != action.Uuid)
+                return;
+            action.m_strBroadcastPath = table.m_strBroadcastPath;
+            action.m_strBroadcastFileName = table.m_strBroadcastFileName;
+            action.m_nBroadcastFileIndex = table.m_nBroadcastFileIndex;
+            RaisePropertyChanged("BroadcastFileName");
+        }
+        #endregion
+
+        #region -- Command --
+        public ICommand AddCommand
+        {
+            get { return new RelayCommand(AddExecute); }
+        }
+        private void AddExecute()
+        {
+            if (SelectedEvent == null)
+                return;
+            EventActionTable table = new EventActionTable();
+            table.Name = SelectedEvent.EventName;
+            table.m_bEnable = true;
+            table.m_nLevel = 1;
+            table.m_nScheduleGuid = configMan.GetAlwaysScheduleUID();
+            table.m_nCompositeEventType = (int)SelectedEvent.LogType;
+            configMan.RequestCall(REQ_TYPE.INSERT_UNIT, SUB_REQ_TYPE.NONE, new List<BaseObj>() { table });
+        }
+
+        public ICommand ApplyCommand
+        {
+            get { return new RelayCommand(ApplyExecute); }
+        }
+        private void ApplyExecute()
+        {
+            if (action == null)
+                return;
+            action.m_lstEvent = EventsSequence.Select(e => new EventActionTable.BaseEvent() { m_Uuid = e.DeviceUuid }).ToList();
+            configMan.RequestCall(REQ_TYPE.UPDATE_UNIT, SUB_REQ_TYPE.NONE, new List<BaseObj>() { action.Copy() });
+        }
+
+        public ICommand DeleteCommand
+        {
+            get { return new RelayCommand(DeleteExecute); }
+        }
+        private void DeleteExecute()
+        {
+            if (action == null)
+                return;
+            TwoBtnMessageViewModel confirm = new TwoBtnMessageViewModel();
+            confirm.Message = Language.GetInstance().GetText("IDS_CMS_MSG_CONFIRM_DELETE");
+            confirm.MessageType = IMAGE_TYPE.WARNING_ICON;
+            if (dialog.ShowDialog(this, confirm) == true)
+                configMan.RequestCall(REQ_TYPE.DEL_UNIT, SUB_REQ_TYPE.NONE, new List<BaseObj>() { action.Copy() });
+        }
+
+        public ICommand GetBroadcastFileCommand
+        {
+            get { return new RelayCommand(GetBroadcastFileExecute); }
+        }
+        private void GetBroadcastFileExecute()
+        {
+            if (action != null)
+                configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, (SUB_REQ_TYPE)EventActionType.BRODCASTCONTINUESRECORDING_STATUS, new List<BaseObj>() { action.Copy() });
+        }
+
+        public ICommand PopEmailOptionCommand
+        {
+            get { return new RelayCommand(PopEmailOptionExecute); }
+        }
+        private void PopEmailOptionExecute()
+        {
+            ManagementServer server = units.OfType<ManagementServer>().FirstOrDefault();
+            if (server == null)
+                return;
+            ClientConfig config = units.OfType<ClientConfig>().FirstOrDefault();
+            EventOptionViewModel option = EventOptionViewModel.Instance;
+            option.MgmtServerInfo = new MgmtServerModel(server.Copy(), config == null ? new ClientConfig() : config.Copy());
+            option.Users = CMCommUtil.SortUnitListAsUnitModels(units, new EnhancedTreeViewItem(), new List<Type>() { typeof(UserGroup), typeof(User) },
+                x => x.UnitType == typeof(UserGroup));
+            option.StartService();
+            dialog.ShowDialog(this, option);
+            option.StopService();
+        }
+        #endregion
+    }
+}

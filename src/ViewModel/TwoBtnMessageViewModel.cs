@@ -1,0 +1,102 @@
+using System.Windows;
+using System.Windows.Input;
+using ConfigurationManager.Infrastructure;
+
+namespace ConfigurationManager.ViewModel
+{
+    public class TwoBtnMessageViewModel : ObservableObject
+    {
+        #region -- Field --
+        private string title;
+        private string message;
+        private IMAGE_TYPE messageType;
+        private Visibility isNoteTextBoxVisible = Visibility.Collapsed;
+        private string note;
+        private bool isMSCamera;
+        private bool isCheckedDelRecordFile;
+        #endregion
+
+        #region -- Property --
+        public string Title
+        {
+            get { return title; }
+            set
+            {
+                title = value;
+                RaisePropertyChanged("Title");
+            }
+        }
+
+        public string Message
+        {
+            get { return message; }
+            set
+            {
+                message = value;
+                RaisePropertyChanged("Message");
+            }
+        }
+
+        public IMAGE_TYPE MessageType
+        {
+            get { return messageType; }
+            set
+            {
+                messageType = value;
+                RaisePropertyChanged("MessageType");
+            }
+        }
+
+        public Visibility IsNoteTextBoxVisible
+        {
+            get { return isNoteTextBoxVisible; }
+            set
+            {
+                isNoteTextBoxVisible = value;
+                RaisePropertyChanged("IsNoteTextBoxVisible");
+            }
+        }
+
+        public string Note
+        {
+            get { return note; }
+            set
+            {
+                note = value;
+                RaisePropertyChanged("Note");
+            }
+        }
+
+        // shows the "delete the recordings too" check box
+        public bool IsMSCamera
+        {
+            get { return isMSCamera; }
+            set
+            {
+                isMSCamera = value;
+                RaisePropertyChanged("IsMSCamera");
+            }
+        }
+
+        public bool IsCheckedDelRecordFile
+        {
+            get { return isCheckedDelRecordFile; }
+            set
+            {
+                isCheckedDelRecordFile = value;
+                RaisePropertyChanged("IsCheckedDelRecordFile");
+            }
+        }
+        #endregion
+
+        public ICommand OKCommand
+        {
+            get { return new RelayCommand<Window>(w => w.DialogResult = true); }
+        }
+
+        public ICommand CancelCommand
+        {
+            get { return new RelayCommand<Window>(w => w.DialogResult = false); }
+        }
+    }
+}

@@ -1,0 +1,59 @@
+// Stands in for DllGoogleMapViewerMan's map-file transfer (GoogleMapFileManagemenet, GoogleMapFileIndex): the map file
+// is sent to and fetched from the management server as FILE_MANAGE requests; locally it lives in GMapConstSet's folders.
+using System.Collections.Generic;
+using System.IO;
+using CommonLib;
+using CommonLib.Control;
+using DllGoogleMapViewerMan.Common;
+
+namespace DllGoogleMapViewerMan
+{
+    public static class GoogleMapFileIndex
+    {
+        public static int m_nGoogleCapIndex;
+    }
+
+    public class GoogleMapFileManagemenet
+    {
+        public string m_strGMapControlXml = Path.GetFileName(GMapConstSet.GMapControlFullPath);
+        public string m_strGoogleCapFileName = Path.GetFileName(GMapConstSet.GMapControlFullPath);
+
+        internal static RequestObj CreateRequest(int index)
+        {
+            var ctrl = new FileManageCtrl();
+            ctrl.m_lstFile.Add(new FileManageCtrl.FileItem { m_nFileType = FILE_TYPE.GOOGLE_MAP, m_nIndex = index });
+            return new RequestObj(REQ_TYPE.FILE_MANAGE) { m_lstData = new List<BaseObj> { ctrl } };
+        }
+
+        public void ClearDirectory()
+        {
+            foreach (string file in Directory.GetFiles(GMapConstSet.GMapDataPath))
+            {
+                File.Delete(file);
+            }
+        }
+
+        public RequestObj Get_ReqFileDownload(GMapApplicationType type)
+        {
+            return CreateRequest(GoogleMapFileIndex.m_nGoogleCapIndex);
+        }
+
+        public void OnResponse(RequestObj resObj)
+        {
+            var ctrl = resObj.m_lstData.Count > 0 ? resObj.m_lstData[0] as FileManageCtrl : null;
+            if (ctrl != null && ctrl.m_lstFile.Count > 0 && ctrl.m_lstFile[0].m_nIndex != 0)
+            {
+                GoogleMapFileIndex.m_nGoogleCapIndex = ctrl.m_lstFile[0].m_nIndex;
+            }
+        }
+
+        public void ExtractFiles(string fromFile, string toDir)
+        {
+            if (File.Exists(fromFile))
+            {
+                Directory.CreateDirectory(toDir);
+                File.Copy(fromFile, Path.Combine(toDir, Path.GetFileName(fromFile)), true);
+            }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for CommonLib sub-namespaces that the program imports but takes no type from.
+// A namespace is seen from another assembly only when it holds a type, hence the internal markers.
+namespace CommonLib.BaseObject { internal static class NamespaceMarker { } }
+namespace CommonLib.Comm { internal static class NamespaceMarker { } }
+namespace CommonLib.CommandSet { internal static class NamespaceMarker { } }
+namespace CommonLib.Communication { internal static class NamespaceMarker { } }
+namespace CommonLib.Control.Command { internal static class NamespaceMarker { } }
+namespace CommonLib.Control.LayoutInfo { internal static class NamespaceMarker { } }
+namespace CommonLib.Control.NVR { internal static class NamespaceMarker { } }
+namespace CommonLib.Control.Process.ResultMessage { internal static class NamespaceMarker { } }
+namespace CommonLib.DB { internal static class NamespaceMarker { } }
+namespace CommonLib.Exceptions { internal static class NamespaceMarker { } }
+namespace CommonLib.Facility { internal static class NamespaceMarker { } }
+namespace CommonLib.Generic { internal static class NamespaceMarker { } }
+namespace CommonLib.Helpers { internal static class NamespaceMarker { } }
+namespace CommonLib.License { internal static class NamespaceMarker { } }
+namespace CommonLib.LPR { internal static class NamespaceMarker { } }
+namespace CommonLib.Message { internal static class NamespaceMarker { } }
+namespace CommonLib.Messages { internal static class NamespaceMarker { } }
+namespace CommonLib.MessageBoxEx { internal static class NamespaceMarker { } }
+namespace CommonLib.Package { internal static class NamespaceMarker { } }
+namespace CommonLib.Protocol { internal static class NamespaceMarker { } }
+namespace CommonLib.Resource { internal static class NamespaceMarker { } }
+namespace CommonLib.Security { internal static class NamespaceMarker { } }
+namespace CommonLib.Unit { internal static class NamespaceMarker { } }
+namespace CommonLib.UnitConfig { internal static class NamespaceMarker { } }
+namespace CommonLib.Util { internal static class NamespaceMarker { } }
+namespace CommonLib.Utility { internal static class NamespaceMarker { } }
+namespace CommonLib.VideoDevice { internal static class NamespaceMarker { } }
+namespace CommonLib.View { internal static class NamespaceMarker { } }
+namespace CommonLib.ViewModels { internal static class NamespaceMarker { } }

@@ -1,0 +1,329 @@
+// Stands in for the management server's database (and the recording servers' object lists behind it): one in-memory
+// store of the configuration, starting as a fresh system, mirrored into DataCenter, plus the stand-in network read from
+// network.xml next to this assembly (the devices a scan finds and a registration may connect to).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Xml.Linq;
+using CommonLib;
+using CommonLib.Channels;
+using CommonLib.Channels.Entities;
+using CommonLib.Control;
+
+namespace DllSystemMan
+{
+    public class NetDevice
+    {
+        public string Kind, Address, Vendor, Model, Mac, ID, Password, Protocol;
+        public ushort Port, HttpPort;
+        public int Cameras, Sensors, Relays;
+
+        public bool IsRecordingServer
+        {
+            get { return Kind == "MEDIA_SERVER"; }
+        }
+
+        // Passwords reach the server plain or as StrongPW hex.
+        public bool PasswordMatches(string strPassword)
+        {
+            return strPassword == Password || strPassword == BitConverter.ToString(new StrongPW().EncryptPW(Password));
+        }
+    }
+
+    public class ServerStore
+    {
+        public const string ADMIN_ID = "admin", ADMIN_PASSWORD = "Config#2468";
+        public static readonly Guid ALWAYS_SCHEDULE_UID = new Guid("00000000-0000-0000-0000-000000000010");
+        public static readonly Guid ADMIN_USER_UID = new Guid("00000000-0000-0000-0000-000000000011");
+        public static readonly Guid SYSTEM_INFO_UID = new Guid("00000000-0000-0000-0000-001234567890");
+
+        #region -- Field --
+        private static readonly ServerStore m_Instance = new ServerStore();
+        private readonly DataCenter m_DataCenter = DataCenter.GetInstance();
+        private readonly Dictionary<Guid, BaseUnit> m_lstUnit = new Dictionary<Guid, BaseUnit>();
+        private readonly Dictionary<Guid, BaseConfig> m_lstConfig = new Dictionary<Guid, BaseConfig>();
+        private readonly Dictionary<Guid, ObjectList> m_lstMsObj = new Dictionary<Guid, ObjectList>();
+        private readonly Dictionary<Guid, SystemSettingInfo> m_lstMsSetting = new Dictionary<Guid, SystemSettingInfo>();
+        private readonly Dictionary<Guid, PanoramaAssignInfo> m_lstPanorama = new Dictionary<Guid, PanoramaAssignInfo>();
+        private readonly Dictionary<string, int> m_lstLoginFail = new Dictionary<string, int>();
+        #endregion
+
+        private ServerStore()
+        {
+            Network = LoadNetwork();
+            Put(new Site(DEF_VALUE.DEFAULT_SITE_UID, Guid.Empty) { Name = "Site", IsTopSite = true });
+            ManagementServer mgmt = new ManagementServer(DEF_VALUE.DEFAULT_MGMT_UID, Guid.Empty)
+            {
+                Name = "Management Server", Status = ENTITY_STATUS.CONNECTED, m_nLogExpireDay = 30, m_nLogInFailCnt = 5
+            };
+            mgmt.NetInfo.SetAddress(ADDRESS_TYPE.IP, "127.0.0.1", 9000);
+            Put(mgmt);
+            Put(new UserGroup(DEF_VALUE.DEFAULT_USER_GROUP_UID, Guid.Empty)
+            {
+                Name = "Administrators", m_userGroupType = USER_GROUP_TYPE.USERGROUP_ADMIN,
+                m_nPermission = (USER_CAP)Enum.GetValues(typeof(USER_CAP)).Cast<long>().Sum()
+            });
+            Put(new User(ADMIN_USER_UID, DEF_VALUE.DEFAULT_USER_GROUP_UID) { Name = ADMIN_ID, m_strUserName = "Administrator", m_strPassword = ADMIN_PASSWORD });
+            Put(new ScheduleInfo { Uuid = ALWAYS_SCHEDULE_UID, Name = "Always", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.ALWAYS });
+            Put(new SystemInfo { Uuid = SYSTEM_INFO_UID, Name = "System" });
+            Put(new ClientConfig { Uuid = Guid.NewGuid(), Name = "Client", m_nLogInLockTime = 5 });
+            LOG_TYPE[] events = { LOG_TYPE.EVT_LOG_SMART_STT_MOTION, LOG_TYPE.EVT_LOG_SMART_STT_TAMPERING, LOG_TYPE.EVT_LOG_IVS_STT_INTRUSION,
+                LOG_TYPE.EVT_LOG_IVS_STT_LINE_CROSSING, LOG_TYPE.EVT_LOG_IVS_STT_FACE, LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION };
+            foreach (LOG_TYPE logType in events)
+            {
+                m_DataCenter.EvtTable.Add(new EventInfo
+                {
+                    m_nLogType = logType, m_strName = m_DataCenter.EvtTable.GetDefaultEventName(logType), m_nUnitType = UNIT_TYPE.UT_CAMERA,
+                    m_strDescription = m_DataCenter.EvtTable.GetDefaultEventDescription(logType), m_nUseType = EVENT_USE_TYPE.EUT_RECORDING,
+                    m_Color = System.Drawing.Color.Orange, m_bEventAction = true
+                });
+            }
+        }
+
+        #region -- Property --
+        public static ServerStore Instance
+        {
+            get { return m_Instance; }
+        }
+
+        public object Lock
+        {
+            get { return this; }
+        }
+
+        public List<NetDevice> Network { get; private set; }
+        public Guid LoginUser { get; set; }
+        #endregion
+
+        public static T Copy<T>(T obj)
+        {
+            if (obj == null)
+                return obj;
+
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(stream, obj);
+                stream.Position = 0;
+                return (T)formatter.Deserialize(stream);
+            }
+        }
+
+        public List<BaseObj> All()
+        {
+            return m_lstUnit.Values.Cast<BaseObj>().Concat(m_lstConfig.Values).Select(Copy).ToList();
+        }
+
+        public BaseUnit Unit(Guid uuid)
+        {
+            m_lstUnit.TryGetValue(uuid, out BaseUnit unit);
+            return unit;
+        }
+
+        public BaseConfig Config(Guid uuid)
+        {
+            m_lstConfig.TryGetValue(uuid, out BaseConfig config);
+            return config;
+        }
+
+        public BaseObj Find(BaseObj obj)
+        {
+            return obj is BaseUnit ? Unit(obj.Uuid) : obj is BaseConfig ? Config(obj.Uuid) : null;
+        }
+
+        public List<T> Configs<T>() where T : BaseConfig
+        {
+            return m_lstConfig.Values.OfType<T>().ToList();
+        }
+
+        public List<BaseUnit> Children(Guid uuid)
+        {
+            return m_lstUnit.Values.Where(u => u.ParentUuid == uuid && u.Uuid != uuid).ToList();
+        }
+
+        public User FindUser(string strID)
+        {
+            return m_lstConfig.Values.OfType<User>().FirstOrDefault(u => u.Name == strID);
+        }
+
+        public int LoginFailed(string strID, bool bFailed)
+        {
+            m_lstLoginFail.TryGetValue(strID ?? "", out int nCnt);
+            m_lstLoginFail[strID ?? ""] = nCnt = bFailed ? nCnt + 1 : 0;
+            return nCnt;
+        }
+
+        // Stores the object and mirrors a copy into DataCenter (with a camera's entities, a group's tables).
+        public void Put(BaseObj obj)
+        {
+            if (obj is BaseUnit unit)
+            {
+                m_lstUnit[unit.Uuid] = unit;
+                m_DataCenter.AddUnit(Copy(unit));
+                if (unit is BaseChannel channel)
+                {
+                    foreach (BaseEntity entity in channel.m_lstEntity.Values)
+                        m_DataCenter.AddEntity(Copy(entity));
+                }
+                if (unit is Site)
+                    SiteTable(DEF_VALUE.DEFAULT_SITE_UID).AddNode(unit.Uuid, unit.ParentUuid, CHANNEL_TYPE.SITE);
+            }
+            else if (obj is BaseConfig config)
+            {
+                m_lstConfig[config.Uuid] = config;
+                m_DataCenter.AddConfig(Copy(config));
+                if (config is UserGroup && m_DataCenter.GetLayoutList(config.Uuid) == null)
+                {
+                    SiteTable(config.Uuid).AddNode(DEF_VALUE.DEFAULT_SITE_UID, Guid.Empty, CHANNEL_TYPE.SITE);
+                    m_DataCenter.SetLayoutTable(new LayoutTable(config.Uuid));
+                }
+            }
+        }
+
+        public void Remove(BaseObj obj)
+        {
+            if (obj is BaseUnit unit)
+            {
+                m_lstUnit.Remove(unit.Uuid);
+                m_lstMsObj.Remove(unit.Uuid);
+                m_lstPanorama.Remove(unit.Uuid);
+                m_DataCenter.RemoveUnit(unit.Uuid);
+                if (unit is BaseChannel channel)
+                {
+                    foreach (Guid entity in channel.m_lstEntity.Keys)
+                        m_DataCenter.RemoveEntity(entity);
+                }
+                foreach (SiteTable table in AllSiteTables())
+                    table.RemoveNode(unit.Uuid);
+            }
+            else if (obj is BaseConfig config)
+            {
+                m_lstConfig.Remove(config.Uuid);
+                m_DataCenter.RemoveConfig(config.Uuid);
+                if (config is UserGroup)
+                {
+                    m_DataCenter.RemoveSiteTable(config.Uuid);
+                    m_DataCenter.RemoveLayoutTable(config.Uuid);
+                }
+                else if (config is Layout)
+                {
+                    foreach (LayoutTable table in m_DataCenter.GetAllLayoutList())
+                        table.List.RemoveAll(n => n.m_Uuid == config.Uuid || n.m_parentUuid == config.Uuid);
+                }
+            }
+        }
+
+        public SiteTable SiteTable(Guid uuid)
+        {
+            SiteTable table = m_DataCenter.GetSiteTable(uuid);
+            if (table == null)
+                m_DataCenter.SetSiteTable(table = new SiteTable(uuid));
+            return table;
+        }
+
+        public LayoutTable LayoutTable(Guid uuid)
+        {
+            LayoutTable table = m_DataCenter.GetLayoutList(uuid);
+            if (table == null)
+                m_DataCenter.SetLayoutTable(table = new LayoutTable(uuid));
+            return table;
+        }
+
+        private IEnumerable<SiteTable> AllSiteTables()
+        {
+            return new[] { DEF_VALUE.DEFAULT_SITE_UID }.Concat(m_lstConfig.Values.OfType<UserGroup>().Select(g => g.Uuid))
+                .Select(m_DataCenter.GetSiteTable).Where(t => t != null).ToList();
+        }
+
+        public PanoramaAssignInfo Panorama(Guid uuid)
+        {
+            if (!m_lstPanorama.TryGetValue(uuid, out PanoramaAssignInfo info))
+                m_lstPanorama[uuid] = info = new PanoramaAssignInfo { Uuid = uuid };
+            return info;
+        }
+
+        public ObjectList MsObj(Guid uuid)
+        {
+            m_lstMsObj.TryGetValue(uuid, out ObjectList obj);
+            return obj;
+        }
+
+        public SystemSettingInfo MsSetting(Guid uuid)
+        {
+            if (!m_lstMsSetting.TryGetValue(uuid, out SystemSettingInfo info))
+                m_lstMsSetting[uuid] = info = new SystemSettingInfo { UseRestarting = 0, RestartDurationDay = 7, RestartDurationTime = 3 };
+            return info;
+        }
+
+        // A recording server's objects: its disks, record info, SSL option and one MsCamera per camera.
+        public void AddMsObj(Guid uuid)
+        {
+            string strGuid = uuid.ToString();
+            m_lstMsObj[uuid] = new ObjectList
+            {
+                DbGuid = strGuid, MsCamera = new MsCamera[0], MsArchivingSchedule = new MsArchivingSchedule[0],
+                DiskInfo = new[] { "D:", "E:" }.Select((d, i) => new DiskInfo
+                {
+                    Uuid = Guid.NewGuid(), DbParentGuid = strGuid, DiskName = d, diskname = d, diskpath = d + "\\", DiskStatus = 1, diskstatus = 1,
+                    DiskType = 1, TotalSpace = 2000000, UsedSpace = 250000u * (uint)(i + 1), FreeSpace = 2000000 - 250000u * (uint)(i + 1)
+                }).ToArray(),
+                RecordInfo = new[] { new RecordInfo { DbParentGuid = strGuid, Type = 0x29, MaxPreRec = 10, UseOverwrite = 1 } },
+                MsSSLCfg = new[] { new MsSSLCfg { Uuid = uuid, UseSSL = 0 } }
+            };
+        }
+
+        public void AddMsCamera(Camera camera)
+        {
+            ObjectList obj = MsObj(camera.ParentUuid);
+            if (obj == null)
+                return;
+
+            obj.MsCamera = obj.MsCamera.Where(c => c.DbGuid != camera.Uuid.ToString()).Concat(new[] { new MsCamera
+            {
+                Uuid = camera.Uuid, DbGuid = camera.Uuid.ToString(), DbParentGuid = camera.ParentUuid.ToString(), ScheduleGuid = ALWAYS_SCHEDULE_UID.ToString(),
+                OID = camera.Name, Disk = 1, NormalRecFps = 30, EventRecOn = 1, EventRecFps = 30, AudioRecOn = 0, RecExpHour = 720,
+                MotionPre = 5, MotionPost = 10, AlarmPre = 5, AlarmPost = 10, IvPre = 5, IvPost = 10, AudioPre = 5, AudioPost = 10
+            } }).ToArray();
+        }
+
+        // A camera gets live and playback entities, which the console reads from DataCenter at login.
+        public Camera NewCamera(Guid parentUuid, NetDevice device, int nIndex)
+        {
+            Camera camera = new Camera(Guid.NewGuid(), parentUuid)
+            {
+                Name = string.Format("CAM {0:D2}", nIndex + 1), Status = ENTITY_STATUS.CONNECTED, Order = nIndex,
+                ChannelSubType = CHANNEL_SUB_TYPE.CHANNEL_SUB_NETWORK_CAMERA, m_bVideoOn = true
+            };
+            camera.Name2 = camera.Name;
+            camera.m_lstProfile[PROFILE_TYPE.PT_PRIMARY] = 1;
+            camera.m_lstProfile[PROFILE_TYPE.PT_SECOND] = 2;
+            camera.NetInfo.SetAddress(ADDRESS_TYPE.IP, device.Address, device.Port);
+            camera.NetInfo.m_strModelName = device.Model;
+            camera.NetInfo.m_strVendorName = device.Vendor;
+            camera.NetInfo.m_strMacAddress = device.Mac;
+            BaseEntity live = new LiveVideoEntity { Uuid = Guid.NewGuid(), ParentUuid = camera.Uuid, m_nVideoCodecCap = CODEC_TYPE.H264 };
+            BaseEntity playback = new PlaybackVideoEntity { Uuid = Guid.NewGuid(), ParentUuid = camera.Uuid, m_nPlayCap = 1, m_nSpeedCap = 1 };
+            camera.m_lstEntity[live.Uuid] = live;
+            camera.m_lstEntity[playback.Uuid] = playback;
+            return camera;
+        }
+
+        private static List<NetDevice> LoadNetwork()
+        {
+            string strPath = Path.Combine(Path.GetDirectoryName(typeof(ServerStore).Assembly.Location) ?? "", "network.xml");
+            if (!File.Exists(strPath))
+                return new List<NetDevice>();
+
+            return XDocument.Load(strPath).Root.Elements("Device").Select(e => new NetDevice
+            {
+                Kind = (string)e.Attribute("Kind"), Address = (string)e.Attribute("Address"), Vendor = (string)e.Attribute("Vendor"),
+                Model = (string)e.Attribute("Model"), Mac = (string)e.Attribute("Mac") ?? "", ID = (string)e.Attribute("ID"),
+                Password = (string)e.Attribute("Password"), Protocol = (string)e.Attribute("Protocol") ?? "SUNAPI",
+                Port = (ushort?)(int?)e.Attribute("Port") ?? 4520, HttpPort = (ushort?)(int?)e.Attribute("HttpPort") ?? 80,
+                Cameras = (int?)e.Attribute("Cameras") ?? 0, Sensors = (int?)e.Attribute("Sensors") ?? 0, Relays = (int?)e.Attribute("Relays") ?? 0
+            }).ToList();
+        }
+    }
+}

@@ -1,0 +1,586 @@
+// Stands in for the management server (with the data, recording/media and transaction servers behind it) as SystemMan
+// talks to it: each request ConfigurationMan forwards is done on ServerStore and answered through ResponseEx/EventEx with
+// the data ConfigurationMan's Response/Event read. What it can't do is answered with an error code.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CommonLib;
+using CommonLib.Channels;
+using CommonLib.Control;
+using XmlLib;
+
+namespace DllSystemMan
+{
+    public partial class SystemMan
+    {
+        private delegate RES_CODE Handler(RequestObj reqObj, List<BaseObj> lstRes);
+
+        private Dictionary<REQ_TYPE, Handler> m_lstHandler;
+        private readonly ServerStore m_Store = ServerStore.Instance;
+
+        partial void Serve(RequestObj reqObj, ref bool bServed)
+        {
+            if (m_lstHandler == null)
+            {
+                m_lstHandler = new Dictionary<REQ_TYPE, Handler>
+                {
+                    { REQ_TYPE.LOGIN, LogIn }, { REQ_TYPE.LOGOUT, LogOut }, { REQ_TYPE.CONFIG_SEND_MONITORING, LogOut },
+                    { REQ_TYPE.RES_USER_UPDATE_PWD, ChangePassword }, { REQ_TYPE.GET_UNIT_LIST, GetList },
+                    { REQ_TYPE.INSERT_UNIT, Insert }, { REQ_TYPE.UPDATE_UNIT, Update }, { REQ_TYPE.DEL_UNIT, Delete },
+                    { REQ_TYPE.DB_SERVER_SET, Update },
+                    { REQ_TYPE.GET_UNIT, GetUnits }, { REQ_TYPE.GET_UNIT_INFO, GetUnits }, { REQ_TYPE.GET_UNIT_STATUS, GetUnits },
+                    { REQ_TYPE.GET_UNIT_STATUS_INFO, GetUnits },
+                    { REQ_TYPE.INSERT_EVENT_TABLE, EventTable }, { REQ_TYPE.UPDATE_EVENT_TABLE, EventTable }, { REQ_TYPE.DELETE_EVENT_TABLE, EventTable },
+                    { REQ_TYPE.RES_TEST_EVENT_EMAIL, TestEmail },
+                    { REQ_TYPE.GET_PANORAMA_ASSIGN_INFO, Panorama }, { REQ_TYPE.INSERT_PANORAMA, Panorama }, { REQ_TYPE.DELETE_PANORAMA, Panorama },
+                    { REQ_TYPE.ASSIGN_PANORAMA, Panorama }, { REQ_TYPE.UPDATE_PANORAMA, Panorama },
+                    { REQ_TYPE.RES_MS_CONFIG, MediaServer }, { REQ_TYPE.CONFIG_SCAN, Scan }, { REQ_TYPE.DEVICE, Scan },
+                    { REQ_TYPE.REQ_GET_LICENSE_INFO, (r, l) => RES_CODE.SUCCESS }
+                };
+            }
+
+            if (!m_lstHandler.TryGetValue(reqObj.m_nCommand, out Handler handler))
+                return;
+
+            List<BaseObj> lstRes = new List<BaseObj>();
+            RES_CODE resCode;
+            lock (m_Store.Lock)
+            {
+                resCode = handler(reqObj, lstRes);
+            }
+            bServed = resCode != NOT_SERVED;
+            if (resCode == NOT_SERVED || resCode == NO_REPLY)
+                return;
+
+            RequestObj resObj = new RequestObj(reqObj.m_nCommand, reqObj.m_nSubCommand)
+            {
+                Uuid = reqObj.Uuid, m_nSeqID = reqObj.m_nSeqID, m_nParam = reqObj.m_nParam, m_nResCode = resCode, m_lstData = lstRes
+            };
+            ResponseEx(resObj, MAN_TYPE.UI);
+            if (reqObj.m_nCommand == REQ_TYPE.GET_UNIT_LIST && reqObj.m_nSubCommand == SUB_REQ_TYPE.DOWNLOAD)
+                EventEx(new EventObj(EVENT_TYPE.LOADING_COMPLETE, SUB_EVENT_TYPE.NONE), MAN_TYPE.UI);
+        }
+
+        // A handler returns the result code with the data in lstRes; NO_REPLY answers nothing, NOT_SERVED leaves it to NOT_READY.
+        private const RES_CODE NO_REPLY = (RES_CODE)(-1), NOT_SERVED = (RES_CODE)(-2);
+
+        private static List<BaseObj> Data(RequestObj reqObj)
+        {
+            return reqObj.m_lstData ?? new List<BaseObj>();
+        }
+
+        #region -- Session --
+        private RES_CODE LogIn(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            LogInInfo info = Data(reqObj).OfType<LogInInfo>().FirstOrDefault() ?? new LogInInfo();
+            User user = m_Store.FindUser(info.m_strID);
+            UserGroup group = user == null ? null : m_Store.Config(user.ParentUuid) as UserGroup;
+            RES_CODE resCode = user == null ? RES_CODE.NO_WRONGID : user.m_strPassword != info.m_strPassword ? RES_CODE.NO_NOTMATCH_PW
+                : group == null || (group.m_nPermission & (USER_CAP.PERM_SETUP | USER_CAP.PERM_CONFIG_ACCESS_SYSTEM | USER_CAP.PERM_CONFIG_ACCESS_LAYOUT)) == 0
+                ? (RES_CODE)613 : RES_CODE.SUCCESS;
+            info.m_nLogInFailCnt = m_Store.LoginFailed(info.m_strID, resCode == RES_CODE.NO_NOTMATCH_PW);
+            if (resCode != RES_CODE.SUCCESS)
+            {
+                lstRes.Add(ServerStore.Copy(info));
+                return resCode;
+            }
+
+            m_Store.LoginUser = user.Uuid;
+            EventObj evtObj = new EventObj(EVENT_TYPE.LOGIN, SUB_EVENT_TYPE.NONE);
+            evtObj.m_lstData.Add(ServerStore.Copy(user));
+            evtObj.m_lstData.Add(ServerStore.Copy(group));
+            EventEx(evtObj, MAN_TYPE.UI);
+            return NO_REPLY;
+        }
+
+        private RES_CODE LogOut(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            m_Store.LoginUser = Guid.Empty;
+            return NO_REPLY;
+        }
+
+        private RES_CODE ChangePassword(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            PasswordChangeInfo info = Data(reqObj).OfType<PasswordChangeInfo>().FirstOrDefault();
+            User user = info == null ? null : m_Store.FindUser(info.m_strUserID);
+            if (user == null)
+                return RES_CODE.NO_WRONGID;
+            if (user.m_strPassword != info.m_strOldPassword)
+                return RES_CODE.NO_NOTMATCH_PW;
+            if (!CommUtil.CheckPasswordValidation(info.m_strNewPassword))
+                return RES_CODE.ERR_PASSWORD_MISMATCH;
+
+            user.m_strPassword = info.m_strNewPassword;
+            m_Store.Put(user);
+            return RES_CODE.SUCCESS;
+        }
+        #endregion
+
+        #region -- Lists --
+        private RES_CODE GetList(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            uint nSub = (uint)reqObj.m_nSubCommand;
+            if (reqObj.m_nSubCommand == SUB_REQ_TYPE.DOWNLOAD || nSub == (uint)EventActionType.UPDATE_UNIT_LIST)
+                lstRes.AddRange(m_Store.All());
+            else if (reqObj.m_nSubCommand == SUB_REQ_TYPE.EVENT_EMAIL)
+                lstRes.AddRange(m_Store.Configs<Email>().Select(ServerStore.Copy));
+            else if (reqObj.m_nSubCommand == SUB_REQ_TYPE.SCHEDULE)
+                lstRes.AddRange(m_Store.Configs<ScheduleInfo>().Select(ServerStore.Copy));
+            else if (nSub == (uint)FederationReqType.FEDERATION_SITE)
+                lstRes.AddRange(m_Store.Configs<FederationSiteInfo>().Select(ServerStore.Copy));
+            else if (nSub == (uint)FederationReqType.FEDERATION_REQUEST)
+                lstRes.AddRange(m_Store.Configs<FederationSiteRequestInfo>().Select(ServerStore.Copy));
+            else if (nSub == (uint)FederationReqType.GET_FEDERATION_EVENT)
+                return RES_CODE.SUCCESS;
+            else if (nSub == (uint)FederationReqType.GET_FEDERATION_ACTION)
+            {
+                foreach (FederationSiteInfo site in m_Store.Configs<FederationSiteInfo>())
+                    site.syncObj.lastSync = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                lstRes.AddRange(m_Store.Configs<FederationSiteInfo>().Select(ServerStore.Copy));
+            }
+            else if (nSub == (uint)EventActionType.UPDATE_GIS_SERVER_INFO)
+            {
+                GISServerInfo gis = Data(reqObj).OfType<GISServerInfo>().FirstOrDefault() ?? new GISServerInfo();
+                lstRes.Add(ServerStore.Copy(m_Store.Configs<GISServerInfo>().FirstOrDefault(g => g.m_nGisType == gis.m_nGisType)) ?? gis);
+            }
+            else if (nSub == (uint)EventActionType.BRODCASTCONTINUESRECORDING_STATUS && Data(reqObj).FirstOrDefault() is EventActionTable table)
+                lstRes.Add(ServerStore.Copy(m_Store.Config(table.Uuid) as EventActionTable) ?? table);
+            else
+                return NOT_SERVED;
+            return RES_CODE.SUCCESS;
+        }
+
+        private RES_CODE GetUnits(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            lstRes.AddRange(Data(reqObj).Select(o => m_Store.Unit(o.Uuid)).Where(u => u != null).Select(ServerStore.Copy));
+            return lstRes.Count == 0 ? RES_CODE.DB_ERR_NOT_EXIST_ITEM : RES_CODE.SUCCESS;
+        }
+        #endregion
+
+        #region -- Insert / Update / Delete --
+        private RES_CODE Insert(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            List<BaseObj> lstData = Data(reqObj).Select(ServerStore.Copy).ToList();
+            if (lstData.Count == 0 || lstData.Any(o => !(o is BaseUnit || o is BaseConfig)))
+                return NOT_SERVED;
+
+            foreach (BaseObj obj in lstData)
+            {
+                RES_CODE resCode = CheckInsert(obj);
+                if (resCode != RES_CODE.SUCCESS)
+                {
+                    lstRes.AddRange(Data(reqObj));
+                    return resCode;
+                }
+            }
+            foreach (BaseObj obj in lstData)
+            {
+                if (obj.Uuid == Guid.Empty)
+                    obj.Uuid = Guid.NewGuid();
+                if (obj is BaseUnit unit && unit.ParentUuid == Guid.Empty && unit is Site)
+                    unit.ParentUuid = DEF_VALUE.DEFAULT_SITE_UID;
+                lstRes.AddRange(Connect(obj).Select(ServerStore.Copy));
+            }
+            return RES_CODE.SUCCESS;
+        }
+
+        private RES_CODE CheckInsert(BaseObj obj)
+        {
+            if (obj.Uuid != Guid.Empty && m_Store.Find(obj) != null)
+                return RES_CODE.ERR_DB_ADD_CONFLICT;
+            if (obj is User user && (string.IsNullOrEmpty(user.Name) || m_Store.FindUser(user.Name) != null))
+                return RES_CODE.ERR_DUPLICATE_LOGIN;
+            if (obj is User && !(m_Store.Config(obj.ParentUuid) is UserGroup))
+                return RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+            if (obj is FederationSiteInfo site)
+            {
+                NetDevice remote = m_Store.Network.FirstOrDefault(d => d.Kind == "MANAGEMENT_SERVER" && d.Address == site.m_strServerIP);
+                return remote == null ? RES_CODE.FEDERATION_SITE_NOT_AVAILABLE
+                    : remote.ID != site.m_strUsername || !remote.PasswordMatches(site.m_strPassword) ? RES_CODE.FEDERATION_FAILED_TO_ADD_SITE : RES_CODE.SUCCESS;
+            }
+            if (!(obj is Recorder) && !(obj is Camera && m_Store.MsObj(obj.ParentUuid) != null))
+                return RES_CODE.SUCCESS;
+
+            BaseComponent component = obj as BaseComponent;
+            NetworkInfo net = component != null ? component.NetInfo : ((Camera)obj).NetInfo;
+            string strAddress = net.GetAddress(ADDRESS_TYPE.IP);
+            NetDevice device = m_Store.Network.FirstOrDefault(d => d.Address == strAddress && (d.Kind == "MEDIA_SERVER") == (component is Recorder r && r.RecorderType == RECORDER_TYPE.MEDIA_SEVER));
+            if (device == null || device.Kind == "MANAGEMENT_SERVER")
+                return RES_CODE.ERR_CONNECT_NO_DEVICE;
+            if (device.ID != net.m_strID)
+                return RES_CODE.ERR_LOGIN_ID_INCORRECT;
+            if (!device.PasswordMatches(net.m_strPassword))
+                return RES_CODE.ERR_LOGIN_PW_INCORRECT;
+            bool bDuplicated = m_Store.All().Any(o => o is Recorder x && x.NetInfo.GetAddress(ADDRESS_TYPE.IP) == strAddress
+                || o is Camera c && m_Store.MsObj(c.ParentUuid) != null && c.NetInfo.GetAddress(ADDRESS_TYPE.IP) == strAddress);
+            return bDuplicated ? RES_CODE.ERR_CONFIGURATION_IS_MISSING_TYPE1 : RES_CODE.SUCCESS;
+        }
+
+        // Stores a new object; a device found on the network is connected and gets its channels.
+        private List<BaseObj> Connect(BaseObj obj)
+        {
+            List<BaseObj> lstNew = new List<BaseObj> { obj };
+            NetworkInfo net = obj is Recorder recorder ? recorder.NetInfo : obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null ? camera.NetInfo : null;
+            NetDevice device = net == null ? null : m_Store.Network.FirstOrDefault(d => d.Address == net.GetAddress(ADDRESS_TYPE.IP) && d.ID == net.m_strID && d.PasswordMatches(net.m_strPassword));
+            if (obj is FederationSiteInfo site)
+            {
+                site.m_fedStatus = FederationStatus.Approved;
+                site.syncObj.siteGUID = site.Uuid;
+            }
+            if (device == null)
+            {
+                m_Store.Put(obj);
+                return lstNew;
+            }
+
+            BaseUnit unit = (BaseUnit)obj;
+            unit.Status = ENTITY_STATUS.CONNECTED;
+            unit.Name = string.IsNullOrEmpty(unit.Name) ? device.Model : unit.Name;
+            net.m_strModelName = device.Model;
+            net.m_strVendorName = device.Vendor;
+            net.m_strMacAddress = device.Mac;
+            net.SetPort(ADDRESS_TYPE.IP, device.Port);
+            net.SetPort(ADDRESS_TYPE.HTTP, device.HttpPort);
+            if (obj is Camera cam)
+            {
+                Camera connected = m_Store.NewCamera(cam.ParentUuid, device, m_Store.Children(cam.ParentUuid).Count);
+                cam.m_lstEntity = connected.m_lstEntity;
+                foreach (var entity in cam.m_lstEntity.Values)
+                    entity.ParentUuid = cam.Uuid;
+                m_Store.Put(cam);
+                m_Store.AddMsCamera(cam);
+                lstNew.AddRange(cam.m_lstEntity.Values);
+                return lstNew;
+            }
+
+            m_Store.Put(unit);
+            if (device.IsRecordingServer)
+            {
+                m_Store.AddMsObj(unit.Uuid);
+                return lstNew;
+            }
+            for (int i = 0; i < device.Cameras; i++)
+            {
+                Camera child = m_Store.NewCamera(unit.Uuid, device, i);
+                m_Store.Put(child);
+                lstNew.Add(child);
+                lstNew.AddRange(child.m_lstEntity.Values);
+            }
+            for (int i = 0; i < device.Sensors + device.Relays; i++)
+            {
+                BaseChannel child = i < device.Sensors ? new Sensor(Guid.NewGuid(), unit.Uuid) { Name = string.Format("Alarm In {0:D2}", i + 1) }
+                    : (BaseChannel)new Relay(Guid.NewGuid(), unit.Uuid) { Name = string.Format("Alarm Out {0:D2}", i - device.Sensors + 1) };
+                child.Status = ENTITY_STATUS.CONNECTED;
+                child.Order = i;
+                m_Store.Put(child);
+                lstNew.Add(child);
+            }
+            return lstNew;
+        }
+
+        private RES_CODE Update(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            List<BaseObj> lstData = Data(reqObj).Select(ServerStore.Copy).ToList();
+            if (lstData.Count == 0)
+                return NOT_SERVED;
+
+            RES_CODE resCode = RES_CODE.SUCCESS;
+            foreach (BaseObj obj in lstData)
+            {
+                BaseObj stored = m_Store.Find(obj);
+                if (obj is SiteTableInfo siteInfo)
+                    AssignSite(siteInfo);
+                else if (obj is LayoutTableInfo layoutInfo)
+                    AssignLayout(layoutInfo);
+                else if (obj is GISServerInfo gis && stored == null)
+                {
+                    GISServerInfo old = m_Store.Configs<GISServerInfo>().FirstOrDefault(g => g.m_nGisType == gis.m_nGisType);
+                    gis.Uuid = old == null ? Guid.NewGuid() : old.Uuid;
+                    m_Store.Put(gis);
+                }
+                else if (stored == null || stored.GetType() != obj.GetType())
+                {
+                    if (!(obj is BaseUnit || obj is BaseConfig))
+                        return NOT_SERVED;
+                    resCode = RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+                }
+                else
+                {
+                    if (obj is BaseUnit unit)
+                    {
+                        unit.Status = ((BaseUnit)stored).Status;
+                        if (unit is BaseChannel channel)
+                            channel.m_lstEntity = ((BaseChannel)stored).m_lstEntity;
+                    }
+                    if (obj is User user && user.m_strPassword == null)
+                        user.m_strPassword = ((User)stored).m_strPassword;
+                    m_Store.Put(obj);
+                    if (obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null)
+                        m_Store.AddMsCamera(camera);
+                }
+                lstRes.Add(ServerStore.Copy(m_Store.Find(obj) ?? obj));
+            }
+            return resCode;
+        }
+
+        private void AssignSite(SiteTableInfo info)
+        {
+            SiteTable table = m_Store.SiteTable(info.Uuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.Uuid);
+            Guid parent = info.ParentNodeGuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.ParentNodeGuid;
+            if (table.GetNode(parent) == null)
+                table.AddNode(parent, Guid.Empty, CHANNEL_TYPE.SITE);
+            foreach (SiteTableInfo.ChannelAssignInfo node in info.ChannelNodeList)
+            {
+                if (info.Operation == SiteTableInfo.OPERATION.DELETE || info.Operation == SiteTableInfo.OPERATION.CANCEL_ASSIGN)
+                    table.RemoveNode(node.ChannelNodeGuid);
+                else
+                    table.AddNode(node.ChannelNodeGuid, parent, node.ChannelType);
+            }
+        }
+
+        private void AssignLayout(LayoutTableInfo info)
+        {
+            LayoutTable table = m_Store.LayoutTable(info.Uuid);
+            foreach (LayoutTableInfo.LayoutAssignInfo node in info.LayoutAssignList)
+            {
+                table.List.RemoveAll(n => n.m_Uuid == node.NodeGuid && n.m_parentUuid == node.ParentNodeGuid);
+                if (info.Operation == LayoutTableInfo.OPERATION.ASSIGN)
+                    table.List.Add(new LayoutTable.LayoutNode { m_Uuid = node.NodeGuid, m_parentUuid = node.ParentNodeGuid });
+            }
+        }
+
+        private RES_CODE Delete(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            List<BaseObj> lstData = Data(reqObj).Where(o => o is BaseUnit || o is BaseConfig).ToList();
+            if (lstData.Count == 0)
+                return Data(reqObj).Count == 0 ? NOT_SERVED : RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+
+            RES_CODE resCode = RES_CODE.SUCCESS;
+            foreach (BaseObj obj in lstData)
+            {
+                BaseObj stored = m_Store.Find(obj);
+                if (stored == null)
+                    resCode = RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+                else if (stored.Uuid == DEF_VALUE.DEFAULT_SITE_UID || stored.Uuid == DEF_VALUE.DEFAULT_MGMT_UID || stored.Uuid == DEF_VALUE.DEFAULT_USER_GROUP_UID
+                    || stored.Uuid == ServerStore.ALWAYS_SCHEDULE_UID || stored.Uuid == ServerStore.ADMIN_USER_UID || stored is SystemInfo)
+                    resCode = RES_CODE.ERR_NOT_PERMITTED;
+                else
+                {
+                    lstRes.Add(ServerStore.Copy(stored));
+                    Cascade(stored, lstRes);
+                }
+            }
+            return resCode;
+        }
+
+        // Removes the object with what hangs on it: sub-units, a group's users, a panorama layout's children; record
+        // schedules pointing at a deleted schedule fall back to the ALWAYS schedule. Removed configs the Repository
+        // wouldn't remove itself are added to the reply.
+        private void Cascade(BaseObj obj, List<BaseObj> lstRes)
+        {
+            List<BaseConfig> lstChild = new List<BaseConfig>();
+            if (obj is BaseUnit)
+            {
+                foreach (BaseUnit child in m_Store.Children(obj.Uuid))
+                    Cascade(child, lstRes);
+                if (obj is Camera camera && m_Store.MsObj(camera.ParentUuid) is ObjectList msObj)
+                    msObj.MsCamera = msObj.MsCamera.Where(c => c.DbGuid != camera.Uuid.ToString()).ToArray();
+            }
+            else if (obj is UserGroup)
+                lstChild.AddRange(m_Store.Configs<User>().Where(u => u.ParentUuid == obj.Uuid));
+            else if (obj is Layout)
+                lstChild.AddRange(m_Store.Configs<Layout>().Where(l => l.ParentUuid == obj.Uuid));
+            else if (obj is ScheduleInfo)
+            {
+                foreach (RecordSchedule schedule in m_Store.Configs<RecordSchedule>())
+                {
+                    for (int i = 0; i < schedule.m_nRecordScheduleGuidArray.Length; i++)
+                        schedule.m_nRecordScheduleGuidArray[i] = schedule.m_nRecordScheduleGuidArray[i] == obj.Uuid ? ServerStore.ALWAYS_SCHEDULE_UID : schedule.m_nRecordScheduleGuidArray[i];
+                    m_Store.Put(schedule);
+                }
+            }
+            foreach (BaseConfig child in lstChild)
+            {
+                lstRes.Add(ServerStore.Copy(child));
+                Cascade(child, lstRes);
+            }
+            m_Store.Remove(obj);
+        }
+        #endregion
+
+        #region -- Events, e-mail, panorama --
+        private RES_CODE EventTable(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            EventTable request = Data(reqObj).OfType<EventTable>().FirstOrDefault();
+            if (request == null)
+                return NOT_SERVED;
+
+            DataCenter dataCenter = DataCenter.GetInstance();
+            EventTable table = new EventTable();
+            List<EventInfo> lstEvent = request.GetList();
+            foreach (EventInfo info in dataCenter.EvtTable.GetList())
+            {
+                if (reqObj.m_nCommand != REQ_TYPE.DELETE_EVENT_TABLE || !lstEvent.Exists(e => e.m_nLogType == info.m_nLogType && e.m_strExtKey == info.m_strExtKey))
+                    table.Add(info);
+            }
+            if (reqObj.m_nCommand != REQ_TYPE.DELETE_EVENT_TABLE)
+                lstEvent.ForEach(table.Add);
+            dataCenter.EvtTable = table;
+            lstRes.Add(ServerStore.Copy(table));
+            return RES_CODE.SUCCESS;
+        }
+
+        private RES_CODE TestEmail(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            Email email = Data(reqObj).OfType<Email>().FirstOrDefault();
+            if (email == null)
+                return NOT_SERVED;
+
+            lstRes.Add(email);
+            try
+            {
+                using (System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient(email.m_strSenderServer, email.m_nSMTPPort) { EnableSsl = email.m_bUseSSL, Timeout = 5000 })
+                {
+                    if (email.m_nUseAuthentication != 0)
+                        client.Credentials = new System.Net.NetworkCredential(email.m_strSenderID, email.m_strSenderPwd);
+                    System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage(email.m_strSenderAddr, string.Join(",", email.m_lstReceiver.Select(r => r.m_strAddress)), email.m_strSubject ?? "Test", "Test mail");
+                    client.Send(message);
+                }
+                return RES_CODE.SUCCESS;
+            }
+            catch (Exception)
+            {
+                return RES_CODE.NOT_SEND_EMAIL;
+            }
+        }
+
+        private RES_CODE Panorama(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            PanoramaAssignInfo request = Data(reqObj).OfType<PanoramaAssignInfo>().FirstOrDefault();
+            if (request == null)
+                return reqObj.m_nCommand == REQ_TYPE.GET_PANORAMA_ASSIGN_INFO ? RES_CODE.DB_ERR_NOT_EXIST_ITEM : NOT_SERVED;
+
+            PanoramaAssignInfo info = m_Store.Panorama(request.Uuid);
+            if (reqObj.m_nCommand == REQ_TYPE.ASSIGN_PANORAMA || reqObj.m_nCommand == REQ_TYPE.UPDATE_PANORAMA)
+                info.m_lstPanoramaAssignCamInfo.Clear();
+            if (reqObj.m_nCommand != REQ_TYPE.GET_PANORAMA_ASSIGN_INFO)
+            {
+                info.m_lstPanoramaAssignCamInfo.RemoveAll(c => request.m_lstPanoramaAssignCamInfo.Exists(r => r.m_BoxCamUuid == c.m_BoxCamUuid));
+                if (reqObj.m_nCommand != REQ_TYPE.DELETE_PANORAMA)
+                    info.m_lstPanoramaAssignCamInfo.AddRange(request.m_lstPanoramaAssignCamInfo);
+            }
+            lstRes.Add(ServerStore.Copy(info));
+            return RES_CODE.SUCCESS;
+        }
+        #endregion
+
+        #region -- Devices and recording servers --
+        // The devices of the stand-in network answer a scan one DEVICE_IP event each.
+        private RES_CODE Scan(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            DeviceIpScan request = Data(reqObj).OfType<DeviceIpScan>().FirstOrDefault() ?? new DeviceIpScan();
+            foreach (NetDevice device in m_Store.Network.Where(d => d.Kind != "MANAGEMENT_SERVER"))
+            {
+                EventObj evtObj = new EventObj(EVENT_TYPE.DEVICE_IP, SUB_EVENT_TYPE.NONE);
+                evtObj.m_lstData.Add(new DeviceIpScan
+                {
+                    Uuid = request.Uuid, m_MediaServerUuid = request.Uuid, m_strVendorName = device.Protocol == "ONVIF" ? "ONVIF" : device.Vendor,
+                    m_strModelName = device.Model, m_strDeviceName = device.Model, m_strModelType = device.Protocol == "ONVIF" ? "ONVIF" : device.Kind,
+                    m_strIPAddress = device.Address, m_strMACAddress = device.Mac, m_strSubnetMask = "255.255.255.0", m_nPort = device.Port,
+                    m_nHttpPort = device.HttpPort, m_nUnitType = CHANNEL_TYPE.DEVICE_RECORDER,
+                    m_nDeviceProtocolType = device.Protocol == "ONVIF" ? DEVICE_PROTOCOL_TYPE.ONVIF : DEVICE_PROTOCOL_TYPE.SUNAPI
+                });
+                EventEx(evtObj, MAN_TYPE.UI);
+            }
+            return NO_REPLY;
+        }
+
+        private RES_CODE MediaServer(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            MediaServerConfig request = Data(reqObj).OfType<MediaServerConfig>().FirstOrDefault();
+            if (request == null)
+                return NOT_SERVED;
+
+            MediaServerConfig config = ServerStore.Copy(request);
+            lstRes.Add(config);
+            ObjectList msObj = m_Store.MsObj(request.Uuid);
+            if (msObj == null)
+                return RES_CODE.RES_ERR_NOT_CONNECTED_FROM_DEVICE;
+
+            MsReqType command = (MsReqType)request.m_nMsCommand;
+            MsSubReqType sub = (MsSubReqType)request.m_nMsSubCommand;
+            ObjectList reqList = command == MsReqType.REQ_GET || string.IsNullOrEmpty(request.m_strXmlData) ? new ObjectList()
+                : XMLSerializeManager.DeserializeObject<ObjectList>(request.m_strXmlData);
+            string strGuid = request.Uuid.ToString();
+            if (command == MsReqType.REQ_GET)
+            {
+                switch (sub)
+                {
+                    case MsSubReqType.MS_OBJECT_INFO:
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(msObj);
+                        break;
+                    case MsSubReqType.MS_DISK_DEVICE_INFO:
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(new DiskInfoList { DbParentGuid = strGuid, DiskInfo = msObj.DiskInfo });
+                        break;
+                    case MsSubReqType.MS_RECORD_INFO:
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(msObj.RecordInfo[0]);
+                        break;
+                    case MsSubReqType.MS_SYSTEM_SETTING_INFOMATION:
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(m_Store.MsSetting(request.Uuid));
+                        break;
+                    case MsSubReqType.MS_CAM_CONFIG:
+                    case MsSubReqType.MS_CAM_CONFIG_FOR_ALL:
+                    case MsSubReqType.MS_REC_PROFILE_CONFIG:
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsCamera = msObj.MsCamera });
+                        break;
+                    case MsSubReqType.MS_SSL_OPTION_CONFIG:
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsSSLCfg = msObj.MsSSLCfg });
+                        break;
+                    case MsSubReqType.MS_ARCHIVING_SCHEDULE:
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsArchivingSchedule = msObj.MsArchivingSchedule });
+                        break;
+                    default:
+                        return RES_CODE.NOT_AVAILABLE_DATA;
+                }
+                return RES_CODE.SUCCESS;
+            }
+
+            if (sub == MsSubReqType.MS_ARCHIVING_SCHEDULE && command != MsReqType.REQ_SET && command != MsReqType.REQ_ADD && command != MsReqType.REQ_DELETE)
+                return RES_CODE.NOT_AVAILABLE_DATA;
+            if (sub == MsSubReqType.MS_ARCHIVING_SCHEDULE)
+            {
+                MsArchivingSchedule[] lstSchedule = reqList.MsArchivingSchedule ?? new MsArchivingSchedule[0];
+                foreach (MsArchivingSchedule schedule in lstSchedule)
+                {
+                    schedule.uid = schedule.uid == Guid.Empty ? Guid.NewGuid() : schedule.uid;
+                    schedule.DbParentGuid = strGuid;
+                }
+                msObj.MsArchivingSchedule = msObj.MsArchivingSchedule.Where(s => !lstSchedule.Any(x => x.uid == s.uid))
+                    .Concat(command == MsReqType.REQ_DELETE ? new MsArchivingSchedule[0] : lstSchedule).ToArray();
+                config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsArchivingSchedule = lstSchedule });
+                return RES_CODE.SUCCESS;
+            }
+            if (command != MsReqType.REQ_SET && !(command == MsReqType.REQ_ADD && sub == MsSubReqType.MS_CAM_CONFIG))
+                return RES_CODE.NOT_AVAILABLE_DATA;
+
+            if (reqList.MsCamera != null)
+            {
+                if (reqList.MsCamera.Any(c => !msObj.MsCamera.Any(x => x.DbGuid == c.DbGuid)) && command == MsReqType.REQ_SET)
+                    return RES_CODE.GUID_NOT_FOUND_MS_CAM;
+                msObj.MsCamera = msObj.MsCamera.Where(c => !reqList.MsCamera.Any(x => x.DbGuid == c.DbGuid)).Concat(reqList.MsCamera).ToArray();
+            }
+            if (reqList.DiskInfo != null)
+                msObj.DiskInfo = msObj.DiskInfo.Select(d => reqList.DiskInfo.FirstOrDefault(x => x.DiskName == d.DiskName) ?? d).ToArray();
+            if (reqList.RecordInfo != null && reqList.RecordInfo.Length > 0)
+                msObj.RecordInfo = reqList.RecordInfo;
+            if (reqList.MsSSLCfg != null && reqList.MsSSLCfg.Length > 0)
+                msObj.MsSSLCfg = reqList.MsSSLCfg;
+            if (sub == MsSubReqType.MS_DISK_DEVICE_INFO)
+                config.m_strXmlData = XMLSerializeManager.SerializeString((reqList.DiskInfo ?? msObj.DiskInfo)[0]);
+            else if (sub == MsSubReqType.MS_RECORD_INFO)
+                config.m_strXmlData = XMLSerializeManager.SerializeString(msObj.RecordInfo[0]);
+            return RES_CODE.SUCCESS;
+        }
+        #endregion
+    }
+}
