@@ -44,7 +44,8 @@ namespace SBCommonLib
         public XMLConnection(Action<SBRequest> callBackFunc)
         {
             m_CallBack = callBackFunc;
-            CommUtil.SetRegValueEx("ScheduleBackup", "IsOverWrite", "TRUE");
+            if (CommUtil.GetRegValueEx("ScheduleBackup", "IsOverWrite") != "TRUE")
+                CommUtil.SetRegValueEx("ScheduleBackup", "IsOverWrite", "TRUE");
         }
 
         public bool IsScheduleBackup { get; set; }

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Reflection;
+using CommonLib;
+using CommonLib.Control;
+using ConfigurationManager.Business;
+using ConfigurationManager.Infrastructure;
+
+namespace ConfigurationManager.Tests
+{
+    // ConfigurationMan as App starts it, with the stand-in servers behind it. Its OnResponse/OnEvent hop onto the
+    // WPF dispatcher through Dispatcher.BeginInvoke(Delegate, object[]), which Mono doesn't implement: here the
+    // answers are queued instead and Pump() runs the next step (ConfigurationMan's own Response/Event) on the test thread.
+    public class TestConfigurationMan : ConfigurationMan, IDisposable
+    {
+        private static readonly MethodInfo ResponseMethod = typeof(ConfigurationMan).GetMethod("Response", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly MethodInfo EventMethod = typeof(ConfigurationMan).GetMethod("Event", BindingFlags.NonPublic | BindingFlags.Instance);
+        private readonly BlockingCollection<Action> pending = new BlockingCollection<Action>();
+
+        public TestConfigurationMan(MessengerService messenger) : base(messenger)
+        {
+            Messenger = messenger;
+        }
+
+        public MessengerService Messenger { get; }
+
+        public void Dispose()
+        {
+            Exit(true);
+        }
+
+        public override int OnResponse(RequestObj ResObj)
+        {
+            pending.Add(() => ResponseMethod.Invoke(this, new object[] { ResObj }));
+            return 0;
+        }
+
+        public override int OnEvent(EventObj EvtObj)
+        {
+            pending.Add(() => EventMethod.Invoke(this, new object[] { EvtObj }));
+            return 0;
+        }
+
+        // Runs the queued answers until the messenger has published `name`, then returns its payload.
+        public object WaitFor(string name, Action send)
+        {
+            object payload = null;
+            bool received = false;
+            Action<Message> handler = m => { payload = m.Payload; received = true; };
+            Messenger.Messenger.Register<Message>(name, handler);
+            try
+            {
+                send();
+                DateTime until = DateTime.Now.AddSeconds(10);
+                while (!received && DateTime.Now < until)
+                {
+                    Action next;
+                    if (pending.TryTake(out next, 100))
+                        next();
+                }
+            }
+            finally
+            {
+                Messenger.Messenger.DeRegister(name, handler);
+            }
+            if (!received)
+                throw new TimeoutException("No " + name);
+            return payload;
+        }
+
+        public static TestConfigurationMan LoggedIn(string id = "admin", string password = "Config#2468")
+        {
+            var cm = new TestConfigurationMan(new MessengerService());
+            var info = new LogInInfo { m_strID = id, m_strPassword = password, m_strAddress = "127.0.0.1" };
+            cm.Messenger.SetLoginInfo(info);
+            var res = (object[])cm.WaitFor("LogInResponse", () => cm.RequestCall(REQ_TYPE.MAIN, SUB_REQ_TYPE.LOG_IN, new List<BaseObj> { info }));
+            if ((int)res[0] != 0)
+                throw new InvalidOperationException("login refused: " + res[0]);
+            return cm;
+        }
+    }
+}
