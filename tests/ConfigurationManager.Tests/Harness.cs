@@ -11,19 +11,16 @@ namespace ConfigurationManager.Tests
 {
     // ConfigurationMan as App starts it, with the stand-in servers behind it. Its OnResponse/OnEvent hop onto the
     // WPF dispatcher through Dispatcher.BeginInvoke(Delegate, object[]), which Mono doesn't implement: here the
-    // answers are queued instead and Pump() runs the next step (ConfigurationMan's own Response/Event) on the test thread.
+    // answers are queued instead and WaitFor() runs the next step (ConfigurationMan's own Response/Event) on the test thread.
     public class TestConfigurationMan : ConfigurationMan, IDisposable
     {
         private static readonly MethodInfo ResponseMethod = typeof(ConfigurationMan).GetMethod("Response", BindingFlags.NonPublic | BindingFlags.Instance);
         private static readonly MethodInfo EventMethod = typeof(ConfigurationMan).GetMethod("Event", BindingFlags.NonPublic | BindingFlags.Instance);
         private readonly BlockingCollection<Action> pending = new BlockingCollection<Action>();
 
-        public TestConfigurationMan(MessengerService messenger) : base(messenger)
+        public TestConfigurationMan() : base(new MessengerService())
         {
-            Messenger = messenger;
         }
-
-        public MessengerService Messenger { get; }
 
         public void Dispose()
         {
@@ -48,7 +45,7 @@ namespace ConfigurationManager.Tests
             object payload = null;
             bool received = false;
             Action<Message> handler = m => { payload = m.Payload; received = true; };
-            Messenger.Messenger.Register<Message>(name, handler);
+            m_Messenger.Messenger.Register<Message>(name, handler);
             try
             {
                 send();
@@ -62,19 +59,25 @@ namespace ConfigurationManager.Tests
             }
             finally
             {
-                Messenger.Messenger.DeRegister(name, handler);
+                m_Messenger.Messenger.DeRegister(name, handler);
             }
             if (!received)
                 throw new TimeoutException("No " + name);
             return payload;
         }
 
-        public static TestConfigurationMan LoggedIn(string id = "admin", string password = "Config#2468")
+        // Sends the log-in as LogInViewModel does and returns LogInResponse's payload: code, lock time, fail count.
+        public object[] LogIn(string id, string password)
         {
-            var cm = new TestConfigurationMan(new MessengerService());
             var info = new LogInInfo { m_strID = id, m_strPassword = password, m_strAddress = "127.0.0.1" };
-            cm.Messenger.SetLoginInfo(info);
-            var res = (object[])cm.WaitFor("LogInResponse", () => cm.RequestCall(REQ_TYPE.MAIN, SUB_REQ_TYPE.LOG_IN, new List<BaseObj> { info }));
+            m_Messenger.SetLoginInfo(info);
+            return (object[])WaitFor("LogInResponse", () => RequestCall(REQ_TYPE.MAIN, SUB_REQ_TYPE.LOG_IN, new List<BaseObj> { info }));
+        }
+
+        public static TestConfigurationMan LoggedIn()
+        {
+            var cm = new TestConfigurationMan();
+            var res = cm.LogIn("admin", "Config#2468");
             if ((int)res[0] != 0)
                 throw new InvalidOperationException("login refused: " + res[0]);
             return cm;
