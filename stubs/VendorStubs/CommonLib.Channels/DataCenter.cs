@@ -1,6 +1,6 @@
-// Stands in for the vendor's CommonLib.Channels.DataCenter: the process-wide store of the units, configurations,
-// entities, site tables, layout tables and event table received from the management server. The server stand-in
-// keeps it in step through the Add/Remove/Set methods.
+// Stands in for the vendor's CommonLib.Channels.DataCenter: the process-wide store of the units (with their channels'
+// entities), configurations, site tables, layout tables and event table received from the management server. The
+// server stand-in keeps it in step through the Add/Remove/Set methods.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,7 +39,6 @@ namespace CommonLib.Channels
         private readonly object m_Lock = new object();
         private readonly Dictionary<Guid, BaseUnit> m_lstUnit = new Dictionary<Guid, BaseUnit>();
         private readonly Dictionary<Guid, BaseConfig> m_lstConfig = new Dictionary<Guid, BaseConfig>();
-        private readonly Dictionary<Guid, BaseEntity> m_lstEntity = new Dictionary<Guid, BaseEntity>();
         private readonly Dictionary<Guid, SiteTable> m_lstSiteTable = new Dictionary<Guid, SiteTable>();
         private readonly Dictionary<Guid, LayoutTable> m_lstLayoutTable = new Dictionary<Guid, LayoutTable>();
 
@@ -47,7 +46,6 @@ namespace CommonLib.Channels
 
         private DataCenter()
         {
-            Clear();
         }
 
         #region -- Property --
@@ -59,21 +57,6 @@ namespace CommonLib.Channels
         public static DataCenter GetInstance()
         {
             return m_Instance;
-        }
-
-        public void Clear()
-        {
-            lock (m_Lock)
-            {
-                m_lstUnit.Clear();
-                m_lstConfig.Clear();
-                m_lstEntity.Clear();
-                m_lstSiteTable.Clear();
-                m_lstLayoutTable.Clear();
-                SiteTable root = new SiteTable(DEF_VALUE.DEFAULT_SITE_UID);
-                root.AddNode(DEF_VALUE.DEFAULT_SITE_UID, Guid.Empty, CHANNEL_TYPE.SITE);
-                m_lstSiteTable[root.Uuid] = root;
-            }
         }
 
         public void AddUnit(BaseUnit unit)
@@ -105,22 +88,6 @@ namespace CommonLib.Channels
             lock (m_Lock)
             {
                 m_lstConfig.Remove(uuid);
-            }
-        }
-
-        public void AddEntity(BaseEntity entity)
-        {
-            lock (m_Lock)
-            {
-                m_lstEntity[entity.Uuid] = entity;
-            }
-        }
-
-        public void RemoveEntity(Guid uuid)
-        {
-            lock (m_Lock)
-            {
-                m_lstEntity.Remove(uuid);
             }
         }
 
@@ -185,7 +152,7 @@ namespace CommonLib.Channels
         {
             lock (m_Lock)
             {
-                return m_lstEntity.Values.ToList();
+                return m_lstUnit.Values.OfType<BaseChannel>().SelectMany(c => c.m_lstEntity.Values).ToList();
             }
         }
 
@@ -204,6 +171,14 @@ namespace CommonLib.Channels
             {
                 m_lstLayoutTable.TryGetValue(uuid, out LayoutTable table);
                 return table;
+            }
+        }
+
+        public List<SiteTable> GetAllSiteTables()
+        {
+            lock (m_Lock)
+            {
+                return m_lstSiteTable.Values.ToList();
             }
         }
 

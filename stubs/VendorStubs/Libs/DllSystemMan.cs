@@ -1,6 +1,7 @@
 // Stand-in for the vendor's DllSystemMan, DllDataMan, DllMediaMan and DllTSMan: the managers that talk to the
 // management, data, media and transaction servers, as BaseMan peers of ConfigurationMan. SystemMan's requests go to
-// the server stand-in (Server/SystemMan.Serve.cs); what it doesn't serve is answered RES_CODE.NOT_READY.
+// the server stand-in (Server/SystemMan.Serve.cs); what it doesn't serve is answered RES_CODE.NOT_READY. Nothing
+// sends requests to the other three.
 using System;
 using CommonLib;
 using CommonLib.IManager;
@@ -16,14 +17,12 @@ namespace DllSystemMan
             AddInput(new IConfigInput(this, MAN_TYPE.TS));
         }
 
-        // A server store implements this in another part of the class and sets bServed when it answered.
-        partial void Serve(RequestObj reqObj, ref bool bServed);
+        // The server stand-in's part of the class; false for a request it doesn't serve.
+        private partial bool Serve(RequestObj reqObj);
 
         public override int Request(ref RequestObj reqObj)
         {
-            bool bServed = false;
-            Serve(reqObj, ref bServed);
-            if (bServed)
+            if (Serve(reqObj))
                 return 0;
 
             reqObj.m_nResCode = RES_CODE.NOT_READY;
@@ -36,11 +35,6 @@ namespace DllDataMan
 {
     public class DataMan : BaseMan
     {
-        public override int Request(ref RequestObj reqObj)
-        {
-            reqObj.m_nResCode = RES_CODE.NOT_READY;
-            return ResponseEx(reqObj, MAN_TYPE.DATA);
-        }
     }
 }
 
@@ -48,11 +42,6 @@ namespace DllMediaMan
 {
     public class MediaMan : BaseMan
     {
-        public override int Request(ref RequestObj reqObj)
-        {
-            reqObj.m_nResCode = RES_CODE.NOT_READY;
-            return ResponseEx(reqObj, MAN_TYPE.MEDIA);
-        }
     }
 }
 
@@ -60,11 +49,6 @@ namespace DllTSMan
 {
     public class TSMan : BaseMan
     {
-        public override int Request(ref RequestObj reqObj)
-        {
-            reqObj.m_nResCode = RES_CODE.NOT_READY;
-            return ResponseEx(reqObj, MAN_TYPE.TS);
-        }
     }
 }
 

@@ -94,7 +94,6 @@ namespace DllSystemMan
         }
 
         public List<NetDevice> Network { get; private set; }
-        public Guid LoginUser { get; set; }
         #endregion
 
         public static T Copy<T>(T obj)
@@ -111,9 +110,9 @@ namespace DllSystemMan
             }
         }
 
-        public List<BaseObj> All()
+        public IEnumerable<BaseObj> All()
         {
-            return m_lstUnit.Values.Cast<BaseObj>().Concat(m_lstConfig.Values).Select(Copy).ToList();
+            return m_lstUnit.Values.Cast<BaseObj>().Concat(m_lstConfig.Values);
         }
 
         public BaseUnit Unit(Guid uuid)
@@ -148,6 +147,11 @@ namespace DllSystemMan
             return m_lstConfig.Values.OfType<User>().FirstOrDefault(u => u.Name == strID);
         }
 
+        public GISServerInfo FindGis(GISServerInfo.GIS_TYPE gisType)
+        {
+            return m_lstConfig.Values.OfType<GISServerInfo>().FirstOrDefault(g => g.m_nGisType == gisType);
+        }
+
         public int LoginFailed(string strID, bool bFailed)
         {
             m_lstLoginFail.TryGetValue(strID ?? "", out int nCnt);
@@ -155,20 +159,15 @@ namespace DllSystemMan
             return nCnt;
         }
 
-        // Stores the object and mirrors a copy into DataCenter (with a camera's entities, a group's tables).
+        // Stores the object and mirrors a copy into DataCenter (with a site's node, a group's tables).
         public void Put(BaseObj obj)
         {
             if (obj is BaseUnit unit)
             {
                 m_lstUnit[unit.Uuid] = unit;
                 m_DataCenter.AddUnit(Copy(unit));
-                if (unit is BaseChannel channel)
-                {
-                    foreach (BaseEntity entity in channel.m_lstEntity.Values)
-                        m_DataCenter.AddEntity(Copy(entity));
-                }
                 if (unit is Site)
-                    SiteTable(DEF_VALUE.DEFAULT_SITE_UID).AddNode(unit.Uuid, unit.ParentUuid, CHANNEL_TYPE.SITE);
+                    EditSiteTable(DEF_VALUE.DEFAULT_SITE_UID, t => t.AddNode(unit.Uuid, unit.ParentUuid, CHANNEL_TYPE.SITE));
             }
             else if (obj is BaseConfig config)
             {
@@ -176,8 +175,8 @@ namespace DllSystemMan
                 m_DataCenter.AddConfig(Copy(config));
                 if (config is UserGroup && m_DataCenter.GetLayoutList(config.Uuid) == null)
                 {
-                    SiteTable(config.Uuid).AddNode(DEF_VALUE.DEFAULT_SITE_UID, Guid.Empty, CHANNEL_TYPE.SITE);
-                    m_DataCenter.SetLayoutTable(new LayoutTable(config.Uuid));
+                    EditSiteTable(config.Uuid, t => t.AddNode(DEF_VALUE.DEFAULT_SITE_UID, Guid.Empty, CHANNEL_TYPE.SITE));
+                    EditLayoutTable(config.Uuid, t => { });
                 }
             }
         }
@@ -189,14 +188,11 @@ namespace DllSystemMan
                 m_lstUnit.Remove(unit.Uuid);
                 m_lstMsObj.Remove(unit.Uuid);
                 m_lstPanorama.Remove(unit.Uuid);
+                if (unit is Camera && MsObj(unit.ParentUuid) is ObjectList msObj)
+                    msObj.MsCamera = msObj.MsCamera.Where(c => c.DbGuid != unit.Uuid.ToString()).ToArray();
                 m_DataCenter.RemoveUnit(unit.Uuid);
-                if (unit is BaseChannel channel)
-                {
-                    foreach (Guid entity in channel.m_lstEntity.Keys)
-                        m_DataCenter.RemoveEntity(entity);
-                }
-                foreach (SiteTable table in AllSiteTables())
-                    table.RemoveNode(unit.Uuid);
+                foreach (SiteTable table in m_DataCenter.GetAllSiteTables().Where(t => t.GetNode(unit.Uuid) != null))
+                    EditSiteTable(table.Uuid, t => t.RemoveNode(unit.Uuid));
             }
             else if (obj is BaseConfig config)
             {
@@ -209,32 +205,26 @@ namespace DllSystemMan
                 }
                 else if (config is Layout)
                 {
-                    foreach (LayoutTable table in m_DataCenter.GetAllLayoutList())
-                        table.List.RemoveAll(n => n.m_Uuid == config.Uuid || n.m_parentUuid == config.Uuid);
+                    Predicate<LayoutTable.LayoutNode> hit = n => n.m_Uuid == config.Uuid || n.m_parentUuid == config.Uuid;
+                    foreach (LayoutTable table in m_DataCenter.GetAllLayoutList().Where(t => t.List.Exists(hit)))
+                        EditLayoutTable(table.Uuid, t => t.List.RemoveAll(hit));
                 }
             }
         }
 
-        public SiteTable SiteTable(Guid uuid)
+        // Site and layout tables change on a copy that then replaces DataCenter's, as the console may be reading it.
+        public void EditSiteTable(Guid uuid, Action<SiteTable> edit)
         {
-            SiteTable table = m_DataCenter.GetSiteTable(uuid);
-            if (table == null)
-                m_DataCenter.SetSiteTable(table = new SiteTable(uuid));
-            return table;
+            SiteTable table = Copy(m_DataCenter.GetSiteTable(uuid)) ?? new SiteTable(uuid);
+            edit(table);
+            m_DataCenter.SetSiteTable(table);
         }
 
-        public LayoutTable LayoutTable(Guid uuid)
+        public void EditLayoutTable(Guid uuid, Action<LayoutTable> edit)
         {
-            LayoutTable table = m_DataCenter.GetLayoutList(uuid);
-            if (table == null)
-                m_DataCenter.SetLayoutTable(table = new LayoutTable(uuid));
-            return table;
-        }
-
-        private IEnumerable<SiteTable> AllSiteTables()
-        {
-            return new[] { DEF_VALUE.DEFAULT_SITE_UID }.Concat(m_lstConfig.Values.OfType<UserGroup>().Select(g => g.Uuid))
-                .Select(m_DataCenter.GetSiteTable).Where(t => t != null).ToList();
+            LayoutTable table = Copy(m_DataCenter.GetLayoutList(uuid)) ?? new LayoutTable(uuid);
+            edit(table);
+            m_DataCenter.SetLayoutTable(table);
         }
 
         public PanoramaAssignInfo Panorama(Guid uuid)
@@ -274,13 +264,20 @@ namespace DllSystemMan
             };
         }
 
-        public void AddMsCamera(Camera camera)
+        // A new camera of a recording server gets default recording settings; an updated one keeps them, with its new name.
+        public void PutMsCamera(Camera camera)
         {
             ObjectList obj = MsObj(camera.ParentUuid);
             if (obj == null)
                 return;
 
-            obj.MsCamera = obj.MsCamera.Where(c => c.DbGuid != camera.Uuid.ToString()).Concat(new[] { new MsCamera
+            MsCamera stored = obj.MsCamera.FirstOrDefault(c => c.DbGuid == camera.Uuid.ToString());
+            if (stored != null)
+            {
+                stored.OID = camera.Name;
+                return;
+            }
+            obj.MsCamera = obj.MsCamera.Concat(new[] { new MsCamera
             {
                 Uuid = camera.Uuid, DbGuid = camera.Uuid.ToString(), DbParentGuid = camera.ParentUuid.ToString(), ScheduleGuid = ALWAYS_SCHEDULE_UID.ToString(),
                 OID = camera.Name, Disk = 1, NormalRecFps = 30, EventRecOn = 1, EventRecFps = 30, AudioRecOn = 0, RecExpHour = 720,
@@ -288,7 +285,6 @@ namespace DllSystemMan
             } }).ToArray();
         }
 
-        // A camera gets live and playback entities, which the console reads from DataCenter at login.
         public Camera NewCamera(Guid parentUuid, NetDevice device, int nIndex)
         {
             Camera camera = new Camera(Guid.NewGuid(), parentUuid)
@@ -303,11 +299,18 @@ namespace DllSystemMan
             camera.NetInfo.m_strModelName = device.Model;
             camera.NetInfo.m_strVendorName = device.Vendor;
             camera.NetInfo.m_strMacAddress = device.Mac;
-            BaseEntity live = new LiveVideoEntity { Uuid = Guid.NewGuid(), ParentUuid = camera.Uuid, m_nVideoCodecCap = CODEC_TYPE.H264 };
-            BaseEntity playback = new PlaybackVideoEntity { Uuid = Guid.NewGuid(), ParentUuid = camera.Uuid, m_nPlayCap = 1, m_nSpeedCap = 1 };
-            camera.m_lstEntity[live.Uuid] = live;
-            camera.m_lstEntity[playback.Uuid] = playback;
+            AddEntities(camera);
             return camera;
+        }
+
+        // A connected camera gets live and playback entities, which the console reads from DataCenter at login.
+        public void AddEntities(Camera camera)
+        {
+            camera.m_lstEntity = new BaseEntity[]
+            {
+                new LiveVideoEntity { Uuid = Guid.NewGuid(), ParentUuid = camera.Uuid, m_nVideoCodecCap = CODEC_TYPE.H264 },
+                new PlaybackVideoEntity { Uuid = Guid.NewGuid(), ParentUuid = camera.Uuid, m_nPlayCap = 1, m_nSpeedCap = 1 }
+            }.ToDictionary(e => e.Uuid);
         }
 
         private static List<NetDevice> LoadNetwork()

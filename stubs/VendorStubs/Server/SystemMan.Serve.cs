@@ -18,13 +18,13 @@ namespace DllSystemMan
         private Dictionary<REQ_TYPE, Handler> m_lstHandler;
         private readonly ServerStore m_Store = ServerStore.Instance;
 
-        partial void Serve(RequestObj reqObj, ref bool bServed)
+        private partial bool Serve(RequestObj reqObj)
         {
             if (m_lstHandler == null)
             {
                 m_lstHandler = new Dictionary<REQ_TYPE, Handler>
                 {
-                    { REQ_TYPE.LOGIN, LogIn }, { REQ_TYPE.LOGOUT, LogOut }, { REQ_TYPE.CONFIG_SEND_MONITORING, LogOut },
+                    { REQ_TYPE.LOGIN, LogIn }, { REQ_TYPE.LOGOUT, (r, l) => NO_REPLY }, { REQ_TYPE.CONFIG_SEND_MONITORING, (r, l) => NO_REPLY },
                     { REQ_TYPE.RES_USER_UPDATE_PWD, ChangePassword }, { REQ_TYPE.GET_UNIT_LIST, GetList },
                     { REQ_TYPE.INSERT_UNIT, Insert }, { REQ_TYPE.UPDATE_UNIT, Update }, { REQ_TYPE.DEL_UNIT, Delete },
                     { REQ_TYPE.DB_SERVER_SET, Update },
@@ -40,7 +40,7 @@ namespace DllSystemMan
             }
 
             if (!m_lstHandler.TryGetValue(reqObj.m_nCommand, out Handler handler))
-                return;
+                return false;
 
             List<BaseObj> lstRes = new List<BaseObj>();
             RES_CODE resCode;
@@ -48,9 +48,8 @@ namespace DllSystemMan
             {
                 resCode = handler(reqObj, lstRes);
             }
-            bServed = resCode != NOT_SERVED;
             if (resCode == NOT_SERVED || resCode == NO_REPLY)
-                return;
+                return resCode == NO_REPLY;
 
             RequestObj resObj = new RequestObj(reqObj.m_nCommand, reqObj.m_nSubCommand)
             {
@@ -59,6 +58,7 @@ namespace DllSystemMan
             ResponseEx(resObj, MAN_TYPE.UI);
             if (reqObj.m_nCommand == REQ_TYPE.GET_UNIT_LIST && reqObj.m_nSubCommand == SUB_REQ_TYPE.DOWNLOAD)
                 EventEx(new EventObj(EVENT_TYPE.LOADING_COMPLETE, SUB_EVENT_TYPE.NONE), MAN_TYPE.UI);
+            return true;
         }
 
         // A handler returns the result code with the data in lstRes; NO_REPLY answers nothing, NOT_SERVED leaves it to NOT_READY.
@@ -67,6 +67,12 @@ namespace DllSystemMan
         private static List<BaseObj> Data(RequestObj reqObj)
         {
             return reqObj.m_lstData ?? new List<BaseObj>();
+        }
+
+        // The network address of what the server connects to: a recorder, or a camera of a recording server.
+        private NetworkInfo DeviceNet(BaseObj obj)
+        {
+            return obj is Recorder recorder ? recorder.NetInfo : obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null ? camera.NetInfo : null;
         }
 
         #region -- Session --
@@ -85,17 +91,10 @@ namespace DllSystemMan
                 return resCode;
             }
 
-            m_Store.LoginUser = user.Uuid;
             EventObj evtObj = new EventObj(EVENT_TYPE.LOGIN, SUB_EVENT_TYPE.NONE);
             evtObj.m_lstData.Add(ServerStore.Copy(user));
             evtObj.m_lstData.Add(ServerStore.Copy(group));
             EventEx(evtObj, MAN_TYPE.UI);
-            return NO_REPLY;
-        }
-
-        private RES_CODE LogOut(RequestObj reqObj, List<BaseObj> lstRes)
-        {
-            m_Store.LoginUser = Guid.Empty;
             return NO_REPLY;
         }
 
@@ -117,31 +116,37 @@ namespace DllSystemMan
         #endregion
 
         #region -- Lists --
+        // The sub-codes of GET_UNIT_LIST that ask for every configuration of one type.
+        private static readonly Dictionary<uint, Type> m_lstListType = new Dictionary<uint, Type>
+        {
+            { (uint)SUB_REQ_TYPE.EVENT_EMAIL, typeof(Email) }, { (uint)SUB_REQ_TYPE.SCHEDULE, typeof(ScheduleInfo) },
+            { (uint)FederationReqType.FEDERATION_SITE, typeof(FederationSiteInfo) },
+            { (uint)FederationReqType.FEDERATION_REQUEST, typeof(FederationSiteRequestInfo) },
+            { (uint)FederationReqType.GET_FEDERATION_ACTION, typeof(FederationSiteInfo) }
+        };
+
         private RES_CODE GetList(RequestObj reqObj, List<BaseObj> lstRes)
         {
             uint nSub = (uint)reqObj.m_nSubCommand;
-            if (reqObj.m_nSubCommand == SUB_REQ_TYPE.DOWNLOAD || nSub == (uint)EventActionType.UPDATE_UNIT_LIST)
-                lstRes.AddRange(m_Store.All());
-            else if (reqObj.m_nSubCommand == SUB_REQ_TYPE.EVENT_EMAIL)
-                lstRes.AddRange(m_Store.Configs<Email>().Select(ServerStore.Copy));
-            else if (reqObj.m_nSubCommand == SUB_REQ_TYPE.SCHEDULE)
-                lstRes.AddRange(m_Store.Configs<ScheduleInfo>().Select(ServerStore.Copy));
-            else if (nSub == (uint)FederationReqType.FEDERATION_SITE)
-                lstRes.AddRange(m_Store.Configs<FederationSiteInfo>().Select(ServerStore.Copy));
-            else if (nSub == (uint)FederationReqType.FEDERATION_REQUEST)
-                lstRes.AddRange(m_Store.Configs<FederationSiteRequestInfo>().Select(ServerStore.Copy));
-            else if (nSub == (uint)FederationReqType.GET_FEDERATION_EVENT)
-                return RES_CODE.SUCCESS;
-            else if (nSub == (uint)FederationReqType.GET_FEDERATION_ACTION)
+            if (nSub == (uint)FederationReqType.GET_FEDERATION_ACTION)
             {
                 foreach (FederationSiteInfo site in m_Store.Configs<FederationSiteInfo>())
+                {
                     site.syncObj.lastSync = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                lstRes.AddRange(m_Store.Configs<FederationSiteInfo>().Select(ServerStore.Copy));
+                    m_Store.Put(site);
+                }
             }
+
+            if (reqObj.m_nSubCommand == SUB_REQ_TYPE.DOWNLOAD || nSub == (uint)EventActionType.UPDATE_UNIT_LIST)
+                lstRes.AddRange(m_Store.All().Select(ServerStore.Copy));
+            else if (m_lstListType.TryGetValue(nSub, out Type type))
+                lstRes.AddRange(m_Store.All().Where(type.IsInstanceOfType).Select(ServerStore.Copy));
+            else if (nSub == (uint)FederationReqType.GET_FEDERATION_EVENT)
+                return RES_CODE.SUCCESS;
             else if (nSub == (uint)EventActionType.UPDATE_GIS_SERVER_INFO)
             {
                 GISServerInfo gis = Data(reqObj).OfType<GISServerInfo>().FirstOrDefault() ?? new GISServerInfo();
-                lstRes.Add(ServerStore.Copy(m_Store.Configs<GISServerInfo>().FirstOrDefault(g => g.m_nGisType == gis.m_nGisType)) ?? gis);
+                lstRes.Add(ServerStore.Copy(m_Store.FindGis(gis.m_nGisType)) ?? gis);
             }
             else if (nSub == (uint)EventActionType.BRODCASTCONTINUESRECORDING_STATUS && Data(reqObj).FirstOrDefault() is EventActionTable table)
                 lstRes.Add(ServerStore.Copy(m_Store.Config(table.Uuid) as EventActionTable) ?? table);
@@ -164,28 +169,32 @@ namespace DllSystemMan
             if (lstData.Count == 0 || lstData.Any(o => !(o is BaseUnit || o is BaseConfig)))
                 return NOT_SERVED;
 
-            foreach (BaseObj obj in lstData)
+            NetDevice[] lstDevice = new NetDevice[lstData.Count];
+            for (int i = 0; i < lstData.Count; i++)
             {
-                RES_CODE resCode = CheckInsert(obj);
+                RES_CODE resCode = CheckInsert(lstData[i], out lstDevice[i]);
                 if (resCode != RES_CODE.SUCCESS)
                 {
                     lstRes.AddRange(Data(reqObj));
                     return resCode;
                 }
             }
-            foreach (BaseObj obj in lstData)
+            for (int i = 0; i < lstData.Count; i++)
             {
+                BaseObj obj = lstData[i];
                 if (obj.Uuid == Guid.Empty)
                     obj.Uuid = Guid.NewGuid();
                 if (obj is BaseUnit unit && unit.ParentUuid == Guid.Empty && unit is Site)
                     unit.ParentUuid = DEF_VALUE.DEFAULT_SITE_UID;
-                lstRes.AddRange(Connect(obj).Select(ServerStore.Copy));
+                lstRes.AddRange(Connect(obj, lstDevice[i]).Select(ServerStore.Copy));
             }
             return RES_CODE.SUCCESS;
         }
 
-        private RES_CODE CheckInsert(BaseObj obj)
+        // device: the network device a recorder or recording-server camera connects to.
+        private RES_CODE CheckInsert(BaseObj obj, out NetDevice device)
         {
+            device = null;
             if (obj.Uuid != Guid.Empty && m_Store.Find(obj) != null)
                 return RES_CODE.ERR_DB_ADD_CONFLICT;
             if (obj is User user && (string.IsNullOrEmpty(user.Name) || m_Store.FindUser(user.Name) != null))
@@ -198,30 +207,29 @@ namespace DllSystemMan
                 return remote == null ? RES_CODE.FEDERATION_SITE_NOT_AVAILABLE
                     : remote.ID != site.m_strUsername || !remote.PasswordMatches(site.m_strPassword) ? RES_CODE.FEDERATION_FAILED_TO_ADD_SITE : RES_CODE.SUCCESS;
             }
-            if (!(obj is Recorder) && !(obj is Camera && m_Store.MsObj(obj.ParentUuid) != null))
+            NetworkInfo net = DeviceNet(obj);
+            if (net == null)
                 return RES_CODE.SUCCESS;
 
-            BaseComponent component = obj as BaseComponent;
-            NetworkInfo net = component != null ? component.NetInfo : ((Camera)obj).NetInfo;
             string strAddress = net.GetAddress(ADDRESS_TYPE.IP);
-            NetDevice device = m_Store.Network.FirstOrDefault(d => d.Address == strAddress && (d.Kind == "MEDIA_SERVER") == (component is Recorder r && r.RecorderType == RECORDER_TYPE.MEDIA_SEVER));
-            if (device == null || device.Kind == "MANAGEMENT_SERVER")
+            bool bRecordingServer = obj is Recorder r && r.RecorderType == RECORDER_TYPE.MEDIA_SEVER;
+            NetDevice found = m_Store.Network.FirstOrDefault(d => d.Address == strAddress && d.IsRecordingServer == bRecordingServer);
+            if (found == null || found.Kind == "MANAGEMENT_SERVER")
                 return RES_CODE.ERR_CONNECT_NO_DEVICE;
-            if (device.ID != net.m_strID)
+            if (found.ID != net.m_strID)
                 return RES_CODE.ERR_LOGIN_ID_INCORRECT;
-            if (!device.PasswordMatches(net.m_strPassword))
+            if (!found.PasswordMatches(net.m_strPassword))
                 return RES_CODE.ERR_LOGIN_PW_INCORRECT;
-            bool bDuplicated = m_Store.All().Any(o => o is Recorder x && x.NetInfo.GetAddress(ADDRESS_TYPE.IP) == strAddress
-                || o is Camera c && m_Store.MsObj(c.ParentUuid) != null && c.NetInfo.GetAddress(ADDRESS_TYPE.IP) == strAddress);
-            return bDuplicated ? RES_CODE.ERR_CONFIGURATION_IS_MISSING_TYPE1 : RES_CODE.SUCCESS;
+            if (m_Store.All().Any(o => DeviceNet(o) is NetworkInfo other && other.GetAddress(ADDRESS_TYPE.IP) == strAddress))
+                return RES_CODE.ERR_CONFIGURATION_IS_MISSING_TYPE1;
+            device = found;
+            return RES_CODE.SUCCESS;
         }
 
-        // Stores a new object; a device found on the network is connected and gets its channels.
-        private List<BaseObj> Connect(BaseObj obj)
+        // Stores a new object; the device CheckInsert found for it is connected and gets its channels.
+        private List<BaseObj> Connect(BaseObj obj, NetDevice device)
         {
             List<BaseObj> lstNew = new List<BaseObj> { obj };
-            NetworkInfo net = obj is Recorder recorder ? recorder.NetInfo : obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null ? camera.NetInfo : null;
-            NetDevice device = net == null ? null : m_Store.Network.FirstOrDefault(d => d.Address == net.GetAddress(ADDRESS_TYPE.IP) && d.ID == net.m_strID && d.PasswordMatches(net.m_strPassword));
             if (obj is FederationSiteInfo site)
             {
                 site.m_fedStatus = FederationStatus.Approved;
@@ -233,6 +241,7 @@ namespace DllSystemMan
                 return lstNew;
             }
 
+            NetworkInfo net = DeviceNet(obj);
             BaseUnit unit = (BaseUnit)obj;
             unit.Status = ENTITY_STATUS.CONNECTED;
             unit.Name = string.IsNullOrEmpty(unit.Name) ? device.Model : unit.Name;
@@ -243,12 +252,9 @@ namespace DllSystemMan
             net.SetPort(ADDRESS_TYPE.HTTP, device.HttpPort);
             if (obj is Camera cam)
             {
-                Camera connected = m_Store.NewCamera(cam.ParentUuid, device, m_Store.Children(cam.ParentUuid).Count);
-                cam.m_lstEntity = connected.m_lstEntity;
-                foreach (var entity in cam.m_lstEntity.Values)
-                    entity.ParentUuid = cam.Uuid;
+                m_Store.AddEntities(cam);
                 m_Store.Put(cam);
-                m_Store.AddMsCamera(cam);
+                m_Store.PutMsCamera(cam);
                 lstNew.AddRange(cam.m_lstEntity.Values);
                 return lstNew;
             }
@@ -294,7 +300,7 @@ namespace DllSystemMan
                     AssignLayout(layoutInfo);
                 else if (obj is GISServerInfo gis && stored == null)
                 {
-                    GISServerInfo old = m_Store.Configs<GISServerInfo>().FirstOrDefault(g => g.m_nGisType == gis.m_nGisType);
+                    GISServerInfo old = m_Store.FindGis(gis.m_nGisType);
                     gis.Uuid = old == null ? Guid.NewGuid() : old.Uuid;
                     m_Store.Put(gis);
                 }
@@ -315,8 +321,8 @@ namespace DllSystemMan
                     if (obj is User user && user.m_strPassword == null)
                         user.m_strPassword = ((User)stored).m_strPassword;
                     m_Store.Put(obj);
-                    if (obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null)
-                        m_Store.AddMsCamera(camera);
+                    if (obj is Camera camera)
+                        m_Store.PutMsCamera(camera);
                 }
                 lstRes.Add(ServerStore.Copy(m_Store.Find(obj) ?? obj));
             }
@@ -325,28 +331,32 @@ namespace DllSystemMan
 
         private void AssignSite(SiteTableInfo info)
         {
-            SiteTable table = m_Store.SiteTable(info.Uuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.Uuid);
             Guid parent = info.ParentNodeGuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.ParentNodeGuid;
-            if (table.GetNode(parent) == null)
-                table.AddNode(parent, Guid.Empty, CHANNEL_TYPE.SITE);
-            foreach (SiteTableInfo.ChannelAssignInfo node in info.ChannelNodeList)
+            m_Store.EditSiteTable(info.Uuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.Uuid, table =>
             {
-                if (info.Operation == SiteTableInfo.OPERATION.DELETE || info.Operation == SiteTableInfo.OPERATION.CANCEL_ASSIGN)
-                    table.RemoveNode(node.ChannelNodeGuid);
-                else
-                    table.AddNode(node.ChannelNodeGuid, parent, node.ChannelType);
-            }
+                if (table.GetNode(parent) == null)
+                    table.AddNode(parent, Guid.Empty, CHANNEL_TYPE.SITE);
+                foreach (SiteTableInfo.ChannelAssignInfo node in info.ChannelNodeList)
+                {
+                    if (info.Operation == SiteTableInfo.OPERATION.DELETE || info.Operation == SiteTableInfo.OPERATION.CANCEL_ASSIGN)
+                        table.RemoveNode(node.ChannelNodeGuid);
+                    else
+                        table.AddNode(node.ChannelNodeGuid, parent, node.ChannelType);
+                }
+            });
         }
 
         private void AssignLayout(LayoutTableInfo info)
         {
-            LayoutTable table = m_Store.LayoutTable(info.Uuid);
-            foreach (LayoutTableInfo.LayoutAssignInfo node in info.LayoutAssignList)
+            m_Store.EditLayoutTable(info.Uuid, table =>
             {
-                table.List.RemoveAll(n => n.m_Uuid == node.NodeGuid && n.m_parentUuid == node.ParentNodeGuid);
-                if (info.Operation == LayoutTableInfo.OPERATION.ASSIGN)
-                    table.List.Add(new LayoutTable.LayoutNode { m_Uuid = node.NodeGuid, m_parentUuid = node.ParentNodeGuid });
-            }
+                foreach (LayoutTableInfo.LayoutAssignInfo node in info.LayoutAssignList)
+                {
+                    table.List.RemoveAll(n => n.m_Uuid == node.NodeGuid && n.m_parentUuid == node.ParentNodeGuid);
+                    if (info.Operation == LayoutTableInfo.OPERATION.ASSIGN)
+                        table.List.Add(new LayoutTable.LayoutNode { m_Uuid = node.NodeGuid, m_parentUuid = node.ParentNodeGuid });
+                }
+            });
         }
 
         private RES_CODE Delete(RequestObj reqObj, List<BaseObj> lstRes)
@@ -383,8 +393,6 @@ namespace DllSystemMan
             {
                 foreach (BaseUnit child in m_Store.Children(obj.Uuid))
                     Cascade(child, lstRes);
-                if (obj is Camera camera && m_Store.MsObj(camera.ParentUuid) is ObjectList msObj)
-                    msObj.MsCamera = msObj.MsCamera.Where(c => c.DbGuid != camera.Uuid.ToString()).ToArray();
             }
             else if (obj is UserGroup)
                 lstChild.AddRange(m_Store.Configs<User>().Where(u => u.ParentUuid == obj.Uuid));
@@ -392,7 +400,7 @@ namespace DllSystemMan
                 lstChild.AddRange(m_Store.Configs<Layout>().Where(l => l.ParentUuid == obj.Uuid));
             else if (obj is ScheduleInfo)
             {
-                foreach (RecordSchedule schedule in m_Store.Configs<RecordSchedule>())
+                foreach (RecordSchedule schedule in m_Store.Configs<RecordSchedule>().Where(s => s.m_nRecordScheduleGuidArray.Contains(obj.Uuid)))
                 {
                     for (int i = 0; i < schedule.m_nRecordScheduleGuidArray.Length; i++)
                         schedule.m_nRecordScheduleGuidArray[i] = schedule.m_nRecordScheduleGuidArray[i] == obj.Uuid ? ServerStore.ALWAYS_SCHEDULE_UID : schedule.m_nRecordScheduleGuidArray[i];
@@ -509,8 +517,6 @@ namespace DllSystemMan
 
             MsReqType command = (MsReqType)request.m_nMsCommand;
             MsSubReqType sub = (MsSubReqType)request.m_nMsSubCommand;
-            ObjectList reqList = command == MsReqType.REQ_GET || string.IsNullOrEmpty(request.m_strXmlData) ? new ObjectList()
-                : XMLSerializeManager.DeserializeObject<ObjectList>(request.m_strXmlData);
             string strGuid = request.Uuid.ToString();
             if (command == MsReqType.REQ_GET)
             {
@@ -545,8 +551,12 @@ namespace DllSystemMan
                 return RES_CODE.SUCCESS;
             }
 
-            if (sub == MsSubReqType.MS_ARCHIVING_SCHEDULE && command != MsReqType.REQ_SET && command != MsReqType.REQ_ADD && command != MsReqType.REQ_DELETE)
+            bool bSupported = sub == MsSubReqType.MS_ARCHIVING_SCHEDULE ? command == MsReqType.REQ_SET || command == MsReqType.REQ_ADD || command == MsReqType.REQ_DELETE
+                : command == MsReqType.REQ_SET || command == MsReqType.REQ_ADD && sub == MsSubReqType.MS_CAM_CONFIG;
+            if (!bSupported)
                 return RES_CODE.NOT_AVAILABLE_DATA;
+
+            ObjectList reqList = string.IsNullOrEmpty(request.m_strXmlData) ? new ObjectList() : XMLSerializeManager.DeserializeObject<ObjectList>(request.m_strXmlData);
             if (sub == MsSubReqType.MS_ARCHIVING_SCHEDULE)
             {
                 MsArchivingSchedule[] lstSchedule = reqList.MsArchivingSchedule ?? new MsArchivingSchedule[0];
@@ -560,9 +570,6 @@ namespace DllSystemMan
                 config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsArchivingSchedule = lstSchedule });
                 return RES_CODE.SUCCESS;
             }
-            if (command != MsReqType.REQ_SET && !(command == MsReqType.REQ_ADD && sub == MsSubReqType.MS_CAM_CONFIG))
-                return RES_CODE.NOT_AVAILABLE_DATA;
-
             if (reqList.MsCamera != null)
             {
                 if (reqList.MsCamera.Any(c => !msObj.MsCamera.Any(x => x.DbGuid == c.DbGuid)) && command == MsReqType.REQ_SET)
