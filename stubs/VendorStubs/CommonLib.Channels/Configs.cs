@@ -35,10 +35,6 @@ namespace CommonLib.Channels
         public bool m_bEncryption;
         public List<ServerInfo> m_lstServerInfo = new List<ServerInfo>();
 
-        public User() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public User(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CONFIGURATION_TYPE.CONFIG_USER)
         {
         }
@@ -49,10 +45,6 @@ namespace CommonLib.Channels
     {
         public USER_CAP m_nPermission;
         public USER_GROUP_TYPE m_userGroupType;
-
-        public UserGroup() : this(Guid.Empty, Guid.Empty)
-        {
-        }
 
         public UserGroup(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CONFIGURATION_TYPE.CONFIG_USER_GROUP)
         {
@@ -263,10 +255,6 @@ namespace CommonLib.Channels
         public FederationStatus m_fedStatus;
         public FederationSyncObj syncObj = new FederationSyncObj();
 
-        public FederationSiteInfo() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public FederationSiteInfo(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CONFIGURATION_TYPE.FEDERATION_SITE_INFO)
         {
         }
@@ -340,20 +328,12 @@ namespace CommonLib.Channels
             public CHANNEL_TYPE m_nChannelType;
             public List<ChannelNode> m_lstChild = new List<ChannelNode>();
 
-            public ChannelNode()
-            {
-            }
-
             public ChannelNode(Guid uuid, Guid parentUuid, CHANNEL_TYPE channelType)
             {
                 m_Uuid = uuid;
                 m_LParentUuid = parentUuid;
                 m_nChannelType = channelType;
             }
-        }
-
-        public SiteTable() : this(Guid.Empty)
-        {
         }
 
         public SiteTable(Guid uuid) : base(uuid, Guid.Empty, CONFIGURATION_TYPE.CONFIG_SITE_TABLE)
@@ -410,10 +390,6 @@ namespace CommonLib.Channels
         {
             public Guid m_Uuid;
             public Guid m_parentUuid;
-        }
-
-        public LayoutTable() : this(Guid.Empty)
-        {
         }
 
         public LayoutTable(Guid uuid) : base(uuid, Guid.Empty, CONFIGURATION_TYPE.CONFIG_LAYOUT_TABLE)

@@ -33,10 +33,6 @@ namespace CommonLib.Channels
     {
         public TimeZoneData m_TimeZone = new TimeZoneData();
 
-        public BaseComponent() : base(CHANNEL_TYPE.NONE)
-        {
-        }
-
         public BaseComponent(Guid uuid, Guid parentUuid, CHANNEL_TYPE channelType) : base(uuid, parentUuid, channelType)
         {
         }
@@ -56,10 +52,6 @@ namespace CommonLib.Channels
         public string m_strCertFileName;
         public uint m_nLogInFailCnt;
 
-        public ManagementServer() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public ManagementServer(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.MGMT)
         {
         }
@@ -72,10 +64,6 @@ namespace CommonLib.Channels
         public int m_nMaxCpuUsage;
         public int m_nMaxMemoryUsage;
 
-        public MediaGateway() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public MediaGateway(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.MEDIA_GATEWAY)
         {
         }
@@ -84,10 +72,6 @@ namespace CommonLib.Channels
     [Serializable]
     public class TransactionServer : BaseComponent
     {
-        public TransactionServer() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public TransactionServer(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.TRANSACTION_SERVER_UNIT)
         {
         }
@@ -125,10 +109,6 @@ namespace CommonLib.Channels
         public MEDIA_PROTOCOL_TYPE m_nPtclType;
         public uint m_nLensType;
 
-        public Camera() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public Camera(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.CAMERA)
         {
         }
@@ -144,10 +124,6 @@ namespace CommonLib.Channels
         public uint m_nFrameRate;
         public PROFILE_TYPE m_nProfileType;
 
-        public PanoramaCamera() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public PanoramaCamera(Guid uuid, Guid parentUuid) : base(uuid, parentUuid)
         {
         }
@@ -157,10 +133,6 @@ namespace CommonLib.Channels
     public class Sensor : BaseChannel
     {
         public List<Guid> m_lstCameraGuid = new List<Guid>();
-
-        public Sensor() : this(Guid.Empty, Guid.Empty)
-        {
-        }
 
         public Sensor(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.SENSOR)
         {
@@ -172,10 +144,6 @@ namespace CommonLib.Channels
     [Serializable]
     public class Relay : BaseChannel
     {
-        public Relay() : this(Guid.Empty, Guid.Empty)
-        {
-        }
-
         public Relay(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.RELAY)
         {
         }
@@ -187,10 +155,6 @@ namespace CommonLib.Channels
     public class Epos : BaseChannel
     {
         public List<Guid> m_lstCameraGuid = new List<Guid>();
-
-        public Epos() : this(Guid.Empty, Guid.Empty)
-        {
-        }
 
         public Epos(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.UCE)
         {

@@ -3,14 +3,12 @@
 // saved login), LicenseHandler (always refuses), SecurityManager (password rules) and StrongPW (password encryption).
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Text;
-using System.Xml.Serialization;
 using CommonLib.Channels;
 using CommonLib.Control;
 using Microsoft.Win32;
@@ -20,11 +18,9 @@ namespace CommonLib
     public static class CommUtil
     {
         private const string REG_ROOT = @"Software\SSM\";
-        private static MODEL_TYPE m_nModelType;
 
         public static void SetModelType(MODEL_TYPE modelType)
         {
-            m_nModelType = modelType;
         }
 
         public static string GetRegValueEx(string strSection, string strKey)
@@ -155,48 +151,28 @@ namespace CommonLib
             public SystemInfo SystemInfo = new SystemInfo();
         }
 
-        private readonly string m_strDBFilePath;
+        private readonly LocalDB m_LocalDB;
 
         public XMLManager(string strDBFilePath)
         {
-            m_strDBFilePath = strDBFilePath;
-        }
-
-        private LocalDB Load()
-        {
             try
             {
-                using (var stream = File.OpenRead(m_strDBFilePath))
-                {
-                    return (LocalDB)new XmlSerializer(typeof(LocalDB)).Deserialize(stream);
-                }
+                m_LocalDB = XmlLib.XMLSerializeManager.DeserializeObject<LocalDB>(File.ReadAllText(strDBFilePath));
             }
             catch (Exception)
             {
-                return new LocalDB();
+                m_LocalDB = new LocalDB();
             }
         }
 
         public LogInInfo GetLogInInfo()
         {
-            return Load().LogInInfo;
+            return m_LocalDB.LogInInfo;
         }
 
         public SystemInfo GetSystemInfo()
         {
-            return Load().SystemInfo;
-        }
-
-        public void SetLogInInfo(LogInInfo info)
-        {
-            LocalDB db = Load();
-            db.LogInInfo = new LogInInfo { m_strID = info.m_IsSaveID == 1 ? info.m_strID : "", m_IsSaveID = info.m_IsSaveID,
-                m_strAddress = info.m_strAddress, m_nPort = info.m_nPort, m_nSMSelectedType = info.m_nSMSelectedType };
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(m_strDBFilePath)));
-            using (var stream = File.Create(m_strDBFilePath))
-            {
-                new XmlSerializer(typeof(LocalDB)).Serialize(stream, db);
-            }
+            return m_LocalDB.SystemInfo;
         }
     }
 

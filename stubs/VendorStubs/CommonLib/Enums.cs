@@ -149,7 +149,7 @@ namespace CommonLib
 
     public enum BITRATE_CONTROL_TYPE { CBR, VBR }
 
-    public enum CODEC_TYPE { H264, H265, MJPEG }
+    public enum CODEC_TYPE { H264 }
 
     public enum PTZ_CAP_TYPE : long { NO_PTZ = 0 }
 

@@ -1,5 +1,6 @@
 // Stand-in for CommonLib's data objects: the BaseObj/BaseUnit/BaseConfig hierarchy, the request/event envelopes and the
-// media-server, backup and site DTOs. Serializable (BinaryFormatter deep copy) with public parameterless constructors (XmlSerializer).
+// media-server, backup and site DTOs. Serializable (BinaryFormatter deep copy); the media-server and backup DTOs also go
+// through XmlSerializer.
 using System;
 using System.Collections.Generic;
 using CommonLib.Channels;
@@ -98,10 +99,6 @@ namespace CommonLib
 
         public CHANNEL_SUB_TYPE ChannelSubType { get; set; }
 
-        public BaseChannel()
-        {
-        }
-
         public BaseChannel(Guid uuid, Guid parentUuid, CHANNEL_TYPE channelType) : base(uuid, parentUuid, channelType)
         {
         }
@@ -133,10 +130,6 @@ namespace CommonLib
 
         public Guid SystemGuid { get; set; }
         public bool IsTopSite { get; set; }
-
-        public Site()
-        {
-        }
 
         public Site(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CHANNEL_TYPE.SITE)
         {
@@ -494,7 +487,6 @@ namespace CommonLib
             eAPP_ON_RESPONSE_CAMERA_CAPTURE = (uint)MsSubReqType.MS_BEFORE_USER_COMMENT,
             eAPP_ON_RESPONSE_CAMERA_RESOLUTION = (uint)MsSubReqType.MS_PRE_POST_RECORD_TIME_CONFIG,
             eAPP_ON_RESPONSE_CAMERA_CHANGE_POWER_AUDIOMUTE = (uint)MsSubReqType.MS_VIDEO_EVENT_LIST,
-            eAPP_ON_RESPONSE_CAMERA_CHANGE_POWER_AUDIOM = eAPP_ON_RESPONSE_CAMERA_CHANGE_POWER_AUDIOMUTE,
             eAPP_ON_RESPONSE_CAMERA_CROP = (uint)MsSubReqType.MS_REC_PROFILE_CONFIG,
             eAPP_ON_RESPONSE_MEDIASERVER_INFO = (uint)MsSubReqType.MS_OBJECT_INFO,
             eAPP_ON_RESPONSE_TIME_SYNC = 700

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace LogLib
 {
-    public enum LOG_LEVEL { DEBUG_LOG, INFO, WARNING, ERROR }
+    public enum LOG_LEVEL { DEBUG_LOG, ERROR }
 
     public enum LOG_TYPE { L_ERROR, ERROR }
 

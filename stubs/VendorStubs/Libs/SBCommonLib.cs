@@ -158,13 +158,7 @@ namespace SBCommonLib
         {
             lock (m_objLock)
             {
-                if (!File.Exists(strFile))
-                    return new T();
-
-                using (StreamReader reader = new StreamReader(strFile))
-                {
-                    return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
-                }
+                return File.Exists(strFile) ? XmlLib.XMLSerializeManager.DeserializeObject<T>(File.ReadAllText(strFile)) : new T();
             }
         }
 
