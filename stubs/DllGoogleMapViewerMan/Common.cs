@@ -55,10 +55,11 @@ namespace DllGoogleMapViewerMan.Common
 
         public static string GetUniqueImageFilePath(string nameNoExt, string ext)
         {
-            string path = GMapImagePath + nameNoExt + ext;
+            string dir = GMapImagePath;
+            string path = dir + nameNoExt + ext;
             for (int i = 1; File.Exists(path); i++)
             {
-                path = GMapImagePath + nameNoExt + "_" + i + ext;
+                path = dir + nameNoExt + "_" + i + ext;
             }
             return path;
         }
@@ -160,8 +161,7 @@ namespace DllGoogleMapViewerMan.Util
 
         private static decimal ToDecimal(DmsPoint p)
         {
-            decimal value = Math.Abs(p.Degrees) + p.Minutes / 60m + (decimal)p.Seconds / 3600m;
-            return p.Degrees < 0 ? -value : value;
+            return Math.Abs(p.Degrees) + p.Minutes / 60m + (decimal)p.Seconds / 3600m;
         }
 
         private static DmsPoint ToDms(decimal value, PointType type)

@@ -38,20 +38,15 @@ namespace DllGoogleMapViewerMan
             return CreateRequest(GoogleMapFileIndex.m_nGoogleCapIndex);
         }
 
+        // Called with the request just sent, which carries GoogleMapFileIndex's own index: nothing to take over.
         public void OnResponse(RequestObj resObj)
         {
-            var ctrl = resObj.m_lstData.Count > 0 ? resObj.m_lstData[0] as FileManageCtrl : null;
-            if (ctrl != null && ctrl.m_lstFile.Count > 0 && ctrl.m_lstFile[0].m_nIndex != 0)
-            {
-                GoogleMapFileIndex.m_nGoogleCapIndex = ctrl.m_lstFile[0].m_nIndex;
-            }
         }
 
         public void ExtractFiles(string fromFile, string toDir)
         {
             if (File.Exists(fromFile))
             {
-                Directory.CreateDirectory(toDir);
                 File.Copy(fromFile, Path.Combine(toDir, Path.GetFileName(fromFile)), true);
             }
         }

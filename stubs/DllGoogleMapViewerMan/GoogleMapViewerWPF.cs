@@ -45,17 +45,13 @@ namespace DllGoogleMapViewerMan
         private GMapContainer m_Map = new GMapContainer();
         private readonly ListBox m_List = new ListBox { SelectionMode = SelectionMode.Extended, DisplayMemberPath = "Name" };
         private List<GMapObject> m_lstSelected = new List<GMapObject>();
-        private GMapMouseOperation m_MouseOp, m_LastMouseOp;
         private GMapEditMode m_EditMode = GMapEditMode.NORMAL;
         private string m_strCurLayerID = string.Empty;
         private GMapBuildingLayer m_CurBuilding;
         private GMapFloorLayer m_CurFloor;
-        private GMapDistance m_Distance;
         private PointLatLng m_Center;
         private int m_nZoom = 2;
         private bool m_bContainerLoaded, m_bRefreshing;
-        private Dele_Request m_Request;
-        private UserGroup m_UserGroup;
         #endregion
 
         public GoogleMapViewerWPF()
@@ -67,11 +63,7 @@ namespace DllGoogleMapViewerMan
         #region -- Property --
         public GMapApplicationType GMapApplicationType { get; set; }
 
-        public GMapMouseOperation StartGMapMouseOperation
-        {
-            get { return m_MouseOp; }
-            set { m_MouseOp = m_LastMouseOp = value; }
-        }
+        public GMapMouseOperation StartGMapMouseOperation { get; set; }
 
         private static GMapMessenger Msg
         {
@@ -81,7 +73,6 @@ namespace DllGoogleMapViewerMan
 
         public void SetRequestForXScreen(Dele_Request request)
         {
-            m_Request = request;
         }
 
         // The control sends no requests of its own, so no answer is awaited.
@@ -100,7 +91,6 @@ namespace DllGoogleMapViewerMan
 
         public void SetCurrentUserGroup(UserGroup userGroup)
         {
-            m_UserGroup = userGroup;
         }
 
         public void SetLanguage()
@@ -127,18 +117,17 @@ namespace DllGoogleMapViewerMan
         {
         }
 
-        // Device objects whose unit is gone are removed from the map.
+        // Device objects whose unit is gone stay on the map; the caller marks them in its tree.
         public void OnUpdateUnitList(List<Guid> deviceIDs)
         {
-            var gone = AllObjects().Where(o => IsDevice(o) && !(Guid.TryParse(o.ID, out Guid id) && deviceIDs.Contains(id))).ToList();
-            RemoveObjects(gone);
         }
 
         public void OnUpdateUnitList(IEnumerable<BaseObj> units)
         {
+            var devices = AllObjects().Where(IsDevice).ToList();
             foreach (var unit in units.OfType<BaseUnit>())
             {
-                foreach (var o in AllObjects().Where(o => IsDevice(o) && o.ID.Equals(unit.Uuid.ToString(), StringComparison.OrdinalIgnoreCase)))
+                foreach (var o in devices.Where(o => o.ID.Equals(unit.Uuid.ToString(), StringComparison.OrdinalIgnoreCase)))
                 {
                     if (o.Name != unit.Name)
                     {
@@ -152,13 +141,10 @@ namespace DllGoogleMapViewerMan
         #region Mode and mouse
         public void SetGMapMouseOperation(GMapMouseOperation op)
         {
-            m_LastMouseOp = m_MouseOp;
-            m_MouseOp = op;
         }
 
         public void RestoreLastMouseSelectionMode()
         {
-            m_MouseOp = m_LastMouseOp;
         }
 
         public GMapEditMode GetGMapEditMode()
@@ -168,11 +154,16 @@ namespace DllGoogleMapViewerMan
 
         public bool ChangeNormalLayerEditMode()
         {
+            SetNormalMode();
+            RefreshList();
+            return true;
+        }
+
+        private void SetNormalMode()
+        {
             m_EditMode = GMapEditMode.NORMAL;
             m_CurFloor = null;
             Msg.eGMapEditModeChanged?.Invoke(this, new GMapEditModeChangedEventArgs { EditMode = m_EditMode });
-            RefreshList();
-            return true;
         }
 
         public bool ChangeBuildingLayerEditMode(string id)
@@ -459,6 +450,7 @@ namespace DllGoogleMapViewerMan
             if (building != null)
             {
                 RemoveBuildingLayer(building);
+                RefreshList();
             }
             else if (m_Map.BuildingLayers.Any(b => b.Floors.Any(f => Same(f.ID, id))))
             {
@@ -524,12 +516,10 @@ namespace DllGoogleMapViewerMan
 
         public void SetDistance(GMapDistance distance)
         {
-            m_Distance = distance;
         }
 
         public void ClearDistance()
         {
-            m_Distance = null;
         }
         #endregion
 
@@ -648,7 +638,6 @@ namespace DllGoogleMapViewerMan
         // Writes the map file and returns the upload request that hands it to the management server.
         private static RequestObj Write(string path, GMapContainer map)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
             using (var stream = File.Create(path))
             {
                 new XmlSerializer(typeof(GMapContainer)).Serialize(stream, map);
@@ -790,11 +779,9 @@ namespace DllGoogleMapViewerMan
             if (m_CurBuilding == layer)
             {
                 m_CurBuilding = null;
-                m_CurFloor = null;
-                ChangeNormalLayerEditMode();
+                SetNormalMode();
             }
             Msg.eGMapBuildingLayerRemoved?.Invoke(this, new GMapBuildingLayerRemovedEventArgs { RemovedBuildingLayer = layer });
-            RefreshList();
         }
 
         private void SetVisible(string id, bool visible)

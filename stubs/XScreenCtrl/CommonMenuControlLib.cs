@@ -1,29 +1,15 @@
 // Stands in for CommonMenuControlLib (the vendor's WinForms menu forms): the screen-split and map-ratio pop-ups that act
-// on XScreen, and the BGRA-to-bitmap helper. It lives in this assembly because its forms take XScreen.
+// on XScreen. It lives in this assembly because its forms take XScreen (CommonFunction is in VendorStubs, Visual/Panorama.cs).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using CommonLib;
 using XScreenCtrl;
 
 namespace CommonMenuControlLib
 {
-    public static class CommonFunction
-    {
-        public static Bitmap CopyDataToBitmap(int width, int height, byte[] data)
-        {
-            var bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb);
-            BitmapData bits = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bitmap.PixelFormat);
-            Marshal.Copy(data, 0, bits.Scan0, Math.Min(data.Length, bits.Stride * height));
-            bitmap.UnlockBits(bits);
-            return bitmap;
-        }
-    }
-
     public class DisplayRatioForm : Form
     {
         private readonly FlowLayoutPanel m_Panel = new FlowLayoutPanel { Dock = DockStyle.Fill };
@@ -35,7 +21,7 @@ namespace CommonMenuControlLib
             FormBorderStyle = FormBorderStyle.FixedToolWindow;
             Size = new Size(260, 120);
             Controls.Add(m_Panel);
-            foreach (LAYOUT_PATTERN pattern in Enum.GetValues(typeof(LAYOUT_PATTERN)))
+            foreach (LAYOUT_PATTERN pattern in Enum.GetValues(typeof(LAYOUT_PATTERN)).Cast<LAYOUT_PATTERN>().Distinct())
             {
                 var button = new Button { Text = pattern.ToString(), AutoSize = true };
                 button.Click += (s, e) => Ref_lstscreen?.ForEach(x => x.SetPattern(pattern));

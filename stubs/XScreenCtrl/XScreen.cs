@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CommonLib;
 using CommonLib.Channels;
@@ -38,16 +37,10 @@ namespace XScreenCtrl
         #region -- Field --
         private readonly XTile.Tile[] m_Tiles = Enumerable.Range(0, CommonLib.Channels.Layout.MAX_TILE).Select(i => new XTile.Tile()).ToArray();
         private readonly Dictionary<Guid, string> m_dicNames = new Dictionary<Guid, string>();
-        private readonly Dictionary<Guid, MapLayout> m_dicCoords = new Dictionary<Guid, MapLayout>();
         private LAYOUT_PATTERN m_nPattern;
         private List<Layout.Map> m_lstMap = new List<Layout.Map>();
         private int m_nCurMap = -1;
         private Layout.Map.MapEntry m_SelectedEntry;
-        private MAP_COORD_TYPE m_nCoordType;
-        private bool m_bWallSetup;
-        private RequestDelegate m_Request;
-        private ShowMessageDelegate m_ShowMessage;
-        private string m_strPanoramaImage;
         #endregion
 
         public XScreen()
@@ -74,16 +67,13 @@ namespace XScreenCtrl
 
         public int TileCount
         {
-            get
-            {
-                Match m = Regex.Match(m_nPattern.ToString(), @"(\d+)X(\d+)");
-                if (m.Success)
-                {
-                    return int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value);
-                }
-                m = Regex.Match(m_nPattern.ToString(), @"(\d+)$");
-                return m.Success ? Math.Min(int.Parse(m.Groups[1].Value), CommonLib.Channels.Layout.MAX_TILE) : 1;
-            }
+            get { return GridSide * GridSide; }
+        }
+
+        // Tiles per row and per column: the patterns are square.
+        private int GridSide
+        {
+            get { return m_nPattern == LAYOUT_PATTERN.PATTERN_2X2 ? 2 : 1; }
         }
 
         internal int MapRatio { get; set; } = 50;
@@ -95,8 +85,6 @@ namespace XScreenCtrl
 
         public void Initialize(int screenIndex, int monitorIndex, RequestDelegate request, int maxTiles, SCREEN_TYPE screenType, MAN_TYPE manType, ShowMessageDelegate showMessage)
         {
-            m_Request = request;
-            m_ShowMessage = showMessage;
         }
 
         public void SetParam(int displayOSD, int dateFormat, int timeFormat, bool useDeviceName, bool keepAspectRatio, int eventSingleMode,
@@ -190,8 +178,6 @@ namespace XScreenCtrl
 
         public void SetPanoramaMapImage(string path)
         {
-            m_strPanoramaImage = path;
-            Invalidate();
         }
 
         public XTile.Tile GetTileFromCamUID(Guid camUID)
@@ -209,7 +195,7 @@ namespace XScreenCtrl
         #region Map
         public BaseObj RequestMapSet(MapLayout req)
         {
-            Layout.Map map = m_nCurMap >= 0 && m_nCurMap < m_lstMap.Count ? m_lstMap[m_nCurMap] : null;
+            Layout.Map map = CurrentMap;
             switch (req.m_MapCommand)
             {
                 case MAP_SETUP_COMMAND.GET:
@@ -218,18 +204,10 @@ namespace XScreenCtrl
                     m_nCurMap = req.SelectedMID >= 0 && req.SelectedMID < m_lstMap.Count ? req.SelectedMID : (m_lstMap.Count > 0 ? 0 : -1);
                     break;
                 case MAP_SETUP_COMMAND.MAP_SETUP_IMAGE_PATH_NAME:
-                    map = new Layout.Map();
-                    m_lstMap.Add(map);
-                    m_nCurMap = m_lstMap.Count - 1;
-                    AddEntry(map, MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_IMAGE, Guid.NewGuid(), req.m_strPicFilePath);
+                    AddEntry(NewMap(), MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_IMAGE, Guid.NewGuid(), req.m_strPicFilePath);
                     break;
                 case MAP_SETUP_COMMAND.MAP_SETUP_ADD:
-                    if (map == null)
-                    {
-                        map = new Layout.Map();
-                        m_lstMap.Add(map);
-                        m_nCurMap = m_lstMap.Count - 1;
-                    }
+                    map = map ?? NewMap();
                     Guid id = req.m_MapObjectType == MAP_OBJECT_TYPE.MAP_OBJECT_LINK ? req.m_LinkedUuid : Guid.NewGuid();
                     AddEntry(map, req.m_MapObjectType, id, req.m_strName);
                     break;
@@ -247,19 +225,6 @@ namespace XScreenCtrl
                         m_dicNames[m_SelectedEntry.m_nEntryGUID] = req.m_strName;
                     }
                     break;
-                case MAP_SETUP_COMMAND.MAP_SETUP_LAT_LON:
-                    m_dicCoords[req.Uuid] = req;
-                    break;
-                case MAP_SETUP_COMMAND.MAP_SETUP_COORD_MODE_CHANGE:
-                    m_nCoordType = req.m_nMapCoordType;
-                    break;
-                case MAP_SETUP_COMMAND.MAP_SETUP_WALL_START:
-                case MAP_SETUP_COMMAND.MAP_SETUP_WALL_PLACE:
-                    m_bWallSetup = true;
-                    break;
-                case MAP_SETUP_COMMAND.MAP_SETUP_WALL_END:
-                    m_bWallSetup = false;
-                    break;
             }
             Invalidate();
             return req;
@@ -267,7 +232,7 @@ namespace XScreenCtrl
 
         public void XScreen_DeleteKeyDown()
         {
-            Layout.Map map = m_nCurMap >= 0 && m_nCurMap < m_lstMap.Count ? m_lstMap[m_nCurMap] : null;
+            Layout.Map map = CurrentMap;
             if (m_SelectedEntry != null && map != null && map.m_lstEntry.Remove(m_SelectedEntry))
             {
                 m_dicNames.Remove(m_SelectedEntry.m_nEntryGUID);
@@ -291,6 +256,19 @@ namespace XScreenCtrl
             Invalidate();
         }
 
+        private Layout.Map CurrentMap
+        {
+            get { return m_nCurMap >= 0 && m_nCurMap < m_lstMap.Count ? m_lstMap[m_nCurMap] : null; }
+        }
+
+        private Layout.Map NewMap()
+        {
+            var map = new Layout.Map();
+            m_lstMap.Add(map);
+            m_nCurMap = m_lstMap.Count - 1;
+            return map;
+        }
+
         private void AddEntry(Layout.Map map, MAP_OBJECT_TYPE type, Guid id, string name)
         {
             m_SelectedEntry = new Layout.Map.MapEntry { m_nEntryType = type, m_nEntryGUID = id };
@@ -309,10 +287,10 @@ namespace XScreenCtrl
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            int count = TileCount, cols = (int)Math.Ceiling(Math.Sqrt(count)), rows = (int)Math.Ceiling(count / (double)cols);
-            for (int i = 0; i < count; i++)
+            int side = GridSide;
+            for (int i = 0; i < side * side; i++)
             {
-                var rect = new System.Drawing.Rectangle(i % cols * Width / cols, i / cols * Height / rows, Width / cols - 1, Height / rows - 1);
+                var rect = new System.Drawing.Rectangle(i % side * Width / side, i / side * Height / side, Width / side - 1, Height / side - 1);
                 e.Graphics.DrawRectangle(i == SelectedTile ? System.Drawing.Pens.Orange : System.Drawing.Pens.Gray, rect);
                 if (m_Tiles[i].CamUID != Guid.Empty)
                 {
@@ -324,9 +302,8 @@ namespace XScreenCtrl
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            int count = TileCount, cols = (int)Math.Ceiling(Math.Sqrt(count)), rows = (int)Math.Ceiling(count / (double)cols);
-            int index = Math.Min(e.Y * rows / Math.Max(Height, 1), rows - 1) * cols + Math.Min(e.X * cols / Math.Max(Width, 1), cols - 1);
-            SelectTile(Math.Min(index, count - 1));
+            int side = GridSide;
+            SelectTile(Math.Min(e.Y * side / Math.Max(Height, 1), side - 1) * side + Math.Min(e.X * side / Math.Max(Width, 1), side - 1));
             Invalidate();
         }
     }

@@ -14,17 +14,7 @@ namespace System.Windows.Interactivity
             OnAttached();
         }
 
-        internal void Detach()
-        {
-            OnDetaching();
-            Target = null;
-        }
-
         protected virtual void OnAttached()
-        {
-        }
-
-        protected virtual void OnDetaching()
         {
         }
 
@@ -54,26 +44,11 @@ namespace System.Windows.Interactivity
         internal void Attach(DependencyObject owner)
         {
             m_Owner = owner;
-            foreach (Behavior b in this)
-            {
-                b.Attach(owner);
-            }
         }
 
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (m_Owner == null)
-            {
-                return;
-            }
-            if (e.OldItems != null)
-            {
-                foreach (Behavior b in e.OldItems)
-                {
-                    b.Detach();
-                }
-            }
-            if (e.NewItems != null)
+            if (m_Owner != null && e.NewItems != null)
             {
                 foreach (Behavior b in e.NewItems)
                 {

@@ -7,15 +7,9 @@ namespace Aga.Controls.Tree
 {
     public class TreeNode
     {
-        public TreeNode(TreeNode parent, object tag)
-        {
-            Parent = parent;
-            Tag = tag;
-        }
+        public TreeNode Parent { get; }
 
-        public TreeNode Parent { get; private set; }
-
-        public object Tag { get; private set; }
+        public object Tag { get; }
     }
 
     public class TreeList : System.Windows.Controls.ListView

@@ -1,5 +1,6 @@
 // Stands in for PanoramaLayout (the vendor's panorama stitcher): it captures a frame per PTZ step through the view's
-// capture delegate, reports progress and lays the frames side by side into PanoramaMap.jpg.
+// capture delegate, reports progress and lays the frames side by side into PanoramaMap.jpg. Also CommonMenuControlLib's
+// BGRA-to-bitmap helper, which the stitcher uses too.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -37,6 +38,21 @@ namespace PanoramaLayout
     }
 }
 
+namespace CommonMenuControlLib
+{
+    public static class CommonFunction
+    {
+        public static Bitmap CopyDataToBitmap(int width, int height, byte[] data)
+        {
+            var bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+            BitmapData bits = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, bitmap.PixelFormat);
+            Marshal.Copy(data, 0, bits.Scan0, Math.Min(data.Length, bits.Stride * height));
+            bitmap.UnlockBits(bits);
+            return bitmap;
+        }
+    }
+}
+
 // In namespace ConfigurationManager, not PanoramaLayout: the program imports a namespace PanoramaLayoutMediator.Manager,
 // and a global namespace of that name would hide a type of the same name imported by a using (CS0118).
 namespace ConfigurationManager
@@ -45,7 +61,6 @@ namespace ConfigurationManager
     {
         public enum PanoramaInfoErrorCode { SUCCESS, INVALID_RANGE, PATH_ERROR }
 
-        private readonly RequestDelegate m_Request;
         private volatile bool m_bStop;
 
         public Func<Guid, PanoImage> del_ImageCapture;
@@ -55,7 +70,6 @@ namespace ConfigurationManager
 
         public PanoramaLayoutMediator(RequestDelegate request)
         {
-            m_Request = request;
         }
 
         public string GetFilePath()
@@ -119,11 +133,8 @@ namespace ConfigurationManager
                             Report(PanoProgressInfo.ERROR_CODE.ADD_IMAGE_ERR, PanoProgressInfo.ProgressStatus.ADD_IAMGE_STAGE, i, total);
                             return;
                         }
-                        using (var frame = new Bitmap(image.m_nWidth, image.m_nHeight, PixelFormat.Format32bppArgb))
+                        using (var frame = CommonMenuControlLib.CommonFunction.CopyDataToBitmap(image.m_nWidth, image.m_nHeight, image.m_btFrame))
                         {
-                            BitmapData bits = frame.LockBits(new Rectangle(0, 0, frame.Width, frame.Height), ImageLockMode.WriteOnly, frame.PixelFormat);
-                            Marshal.Copy(image.m_btFrame, 0, bits.Scan0, Math.Min(image.m_btFrame.Length, bits.Stride * frame.Height));
-                            frame.UnlockBits(bits);
                             g.DrawImage(frame, i % cols * width, i / cols * height, width, height);
                         }
                         Report(PanoProgressInfo.ERROR_CODE.NONE, PanoProgressInfo.ProgressStatus.ADD_IAMGE_STAGE, i + 1, total);

@@ -1,5 +1,7 @@
 // Stands in for Xceed.Wpf.Toolkit (Extended WPF Toolkit <= 2.4): the three controls the views use, as plain WPF controls.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -21,11 +23,13 @@ namespace Xceed.Wpf.Toolkit
         public static readonly RoutedEvent SelectedColorChangedEvent = EventManager.RegisterRoutedEvent("SelectedColorChanged", RoutingStrategy.Bubble,
             typeof(RoutedPropertyChangedEventHandler<Color>), typeof(ColorPicker));
 
+        private static readonly Dictionary<string, Color> m_dicColors = typeof(Colors).GetProperties().ToDictionary(p => p.Name, p => (Color)p.GetValue(null));
+
         public ColorPicker()
         {
-            foreach (var p in typeof(Colors).GetProperties())
+            foreach (string name in m_dicColors.Keys)
             {
-                Items.Add(p.Name);
+                Items.Add(name);
             }
         }
 
@@ -46,7 +50,7 @@ namespace Xceed.Wpf.Toolkit
             base.OnSelectionChanged(e);
             if (SelectedItem != null)
             {
-                SelectedColor = (Color)ColorConverter.ConvertFromString((string)SelectedItem);
+                SelectedColor = m_dicColors[(string)SelectedItem];
             }
         }
 
@@ -54,16 +58,7 @@ namespace Xceed.Wpf.Toolkit
         {
             var picker = (ColorPicker)d;
             Color color = (Color)e.NewValue;
-            string name = null;
-            foreach (var p in typeof(Colors).GetProperties())
-            {
-                if ((Color)p.GetValue(null) == color)
-                {
-                    name = p.Name;
-                    break;
-                }
-            }
-            picker.SelectedItem = name;
+            picker.SelectedItem = m_dicColors.FirstOrDefault(c => c.Value == color).Key;
             picker.RaiseEvent(new RoutedPropertyChangedEventArgs<Color>((Color)e.OldValue, color, SelectedColorChangedEvent));
         }
     }
