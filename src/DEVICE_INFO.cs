@@ -17,6 +17,6 @@ namespace ConfigurationManager
         public ushort nHttpPort;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)] public string strUserID;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)] public string strPassword;
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 24)] public string strDdnsID;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 28)] public string strDdnsID;
     }
 }

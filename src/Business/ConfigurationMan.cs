@@ -858,7 +858,7 @@ namespace ConfigurationManager.Business
                     {
                         object[] arrObj = new object[] { (int)ResObj.m_nResCode, (int)((LogInInfo)ResObj.m_lstData[0]).m_nLockTime, (int)((LogInInfo)ResObj.m_lstData[0]).m_nLogInFailCnt };
                         // LOGIN 응답은 user에 대한 로그인 성공여부 응답이다.
-                        m_Messenger.LogInResponse(arrObj);
+                        m_Messenger.LogInRespone(arrObj);
                         break;
                     }
                 case REQ_TYPE.INSERT_UNIT:
@@ -1081,12 +1081,12 @@ namespace ConfigurationManager.Business
                             if (m_Repository.Units.Count <= DEF_VALUE.INIT_SM_UNIT_CNT)
                             {
                                 object[] arrObj = new object[] { RES_CODE.UNITHELPER_ERR_NOT_FOUND, 0, 0 };
-                                m_Messenger.LogInResponse(arrObj);
+                                m_Messenger.LogInRespone(arrObj);
                             }
                             else
                             {
                                 object[] arrObj = new object[] { RES_CODE.SUCCESS, 0, 0 };
-                                m_Messenger.LogInResponse(arrObj);
+                                m_Messenger.LogInRespone(arrObj);
                             }
 
                             ReqMediaServerInfoList(ResObj.m_lstData);

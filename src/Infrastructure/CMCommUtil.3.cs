@@ -1,6 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using CommonLib;
+using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
 
 namespace ConfigurationManager.Infrastructure
@@ -29,7 +30,7 @@ namespace ConfigurationManager.Infrastructure
 
         public static void MoveGoogleMapControl(bool isVisible)
         {
-            MessengerService.Instance?.MoveGoogleMapControl(isVisible);
+            Unity.UnityContainerExtensions.Resolve<IMessengerService>(App.GetContainer()).MoveGoogleMapControl(isVisible);
         }
     }
 }

@@ -8,10 +8,6 @@ namespace ConfigurationManager.Infrastructure
 {
     public class Message
     {
-        public Message()
-        {
-        }
-
         public Message(string name)
         {
             Name = name;

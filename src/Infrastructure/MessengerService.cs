@@ -13,16 +13,9 @@ using ConfigurationManager.Interface;
 
 namespace ConfigurationManager.Infrastructure
 {
-    // Each method publishes a Message named after it, the argument (or the arguments as object[]) as its Payload.
+    // Each method publishes a Message named after it (unless given the name its listeners use), the argument (or the arguments as object[]) as its Payload.
     public class MessengerService : IMessengerService
     {
-        public MessengerService()
-        {
-            Instance = this;
-        }
-
-        public static MessengerService Instance { get; private set; }
-
         public Messenger Messenger { get; } = new Messenger();
 
         private void Publish(object payload, [CallerMemberName] string name = null)
@@ -35,7 +28,7 @@ namespace ConfigurationManager.Infrastructure
         public void GetEventEmail(IEnumerable<BaseObj> unitList) => Publish(unitList);
         public void GetMediaGatewayList(IEnumerable<BaseObj> unitList) => Publish(unitList);
         public void DeviceAutoScan(BaseCommand deviceIpScan) => Publish(deviceIpScan);
-        public void LogInResponse(object[] items) => Publish(items);
+        public void LogInRespone(object[] items) => Publish(items, "LogInResponse");
         public void AddUnitList(IEnumerable<BaseObj> unitList) => Publish(unitList);
         public void DeleteUnitList(IEnumerable<BaseObj> unitList) => Publish(unitList);
         public void ChangeConfigView(string[] oldAndNewMenu) => Publish(oldAndNewMenu);
@@ -155,7 +148,7 @@ namespace ConfigurationManager.Infrastructure
         public void SetLicenseTree(List<License> licenseList) => Publish(licenseList);
         public void ReqMediaOpen(Guid camUID) => Publish(camUID);
         public void ReqCancelPano(bool isCancelled) => Publish(isCancelled);
-        public void ReqCreatePanoramaImage(bool createOrClose) => Publish(createOrClose);
+        public void CreatePanoramaImage(bool createOrClose) => Publish(createOrClose, "ReqCreatePanoramaImage");
         public void MoveGoogleMapControl(bool isVisible) => Publish(isVisible);
         public void WindowStateChangeGoogleMapControl(WindowState WinState) => Publish(WinState);
         public void RenameCameras(bool isOK, string nameToReplace) => Publish(new object[] { isOK, nameToReplace });

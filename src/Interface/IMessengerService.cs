@@ -24,7 +24,7 @@ namespace ConfigurationManager.Interface
 
         void DeviceAutoScan(BaseCommand deviceIpScan);
 
-        void LogInResponse(object[] items);
+        void LogInRespone(object[] items);
 
         //for DevMan
         void AddUnitList(IEnumerable<BaseObj> unitList);
@@ -217,7 +217,7 @@ namespace ConfigurationManager.Interface
 
         void ReqMediaOpen(Guid camUID);
         void ReqCancelPano(bool isCancelled);
-        void ReqCreatePanoramaImage(bool createOrClose);
+        void CreatePanoramaImage(bool createOrClose);
         void MoveGoogleMapControl(bool isVisible);
         void WindowStateChangeGoogleMapControl(WindowState WinState);
         void RenameCameras(bool isOK, string nameToReplace);

@@ -16,8 +16,5 @@ namespace ConfigurationManager.Model
             Group_ScanNum,
             RecordingTime
         }
-
-        public string Name { get; set; }
-        public EventNodeType NodeType { get; set; }
     }
 }

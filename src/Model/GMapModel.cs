@@ -43,20 +43,6 @@ namespace ConfigurationManager.Model
         public string ID { get; set; }
         public GMapObjectType ModelType { get; set; }
 
-        public GMapNodeType NodeType
-        {
-            get
-            {
-                switch (ModelType)
-                {
-                    case GMapObjectType.GMAPObjectType_NormalLayer: return GMapNodeType.NormalLayer;
-                    case GMapObjectType.GMAPObjectType_BuildingLayer: return GMapNodeType.BuildingLayer;
-                    case GMapObjectType.GMAPObjectType_FloorLayer: return GMapNodeType.FloorLayer;
-                    default: return GMapNodeType.Object;
-                }
-            }
-        }
-
         public string Name
         {
             get { return name; }

@@ -13,13 +13,11 @@ namespace ConfigurationManager.Model
         {
             MenuName = menuName;
             FullMenuName = fullMenuName;
-            IsEasyGuideMenu = isEasyGuideMenu;
             SubMenus = new ObservableCollection<MainMenuModel>();
         }
 
         public MainMenuModel(string menuName, string fullMenuName, bool isEasyGuideMenu, bool isLayoutMenu) : this(menuName, fullMenuName, isEasyGuideMenu)
         {
-            IsLayoutMenu = isLayoutMenu;
         }
 
         public MainMenuModel(string menuName, string fullMenuName, bool isEasyGuideMenu, LICENSE_CAP licenseCap) : this(menuName, fullMenuName, isEasyGuideMenu)
@@ -29,8 +27,6 @@ namespace ConfigurationManager.Model
 
         public string MenuName { get; private set; }
         public string FullMenuName { get; private set; }
-        public bool IsEasyGuideMenu { get; private set; }
-        public bool IsLayoutMenu { get; private set; }
         public LICENSE_CAP? LicenseCap { get; private set; }
         public ObservableCollection<MainMenuModel> SubMenus { get; private set; }
 

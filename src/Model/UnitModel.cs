@@ -20,7 +20,8 @@ namespace ConfigurationManager.Model
         private object fontStyle;
         #endregion
 
-        public UnitModel() : this(null)
+        // A subclass that doesn't pass its unit on (ArchivingScheduleModel) gets an empty one to copy into.
+        public UnitModel() : this(new BaseUnit())
         {
         }
 
@@ -90,19 +91,12 @@ namespace ConfigurationManager.Model
             }
         }
 
-        // The vendor's kind of the unit (a subclass that the vendor's libraries derive from it counts as that kind).
         public override Type UnitType
         {
-            get
-            {
-                Type type = Unit == null ? null : Unit.GetType();
-                while (type != null && type.BaseType != null && !(type.Namespace ?? "").StartsWith("CommonLib"))
-                    type = type.BaseType;
-                return type;
-            }
+            get { return Unit?.GetType(); }
         }
 
-        public virtual string Name
+        public string Name
         {
             get
             {

@@ -90,7 +90,7 @@ namespace ConfigurationManager.ViewModel
         private void Close(Window window, bool createImage)
         {
             window.DialogResult = createImage;
-            App.GetContainer().Resolve<IMessengerService>().ReqCreatePanoramaImage(createImage);
+            App.GetContainer().Resolve<IMessengerService>().CreatePanoramaImage(createImage);
         }
     }
 }

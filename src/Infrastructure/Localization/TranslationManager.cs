@@ -30,18 +30,18 @@ namespace ConfigurationManager.Infrastructure.Localization
 
         public string Translate(string key)
         {
-            return (TranslationProvider.Translate(key) ?? key).ToString();
+            return TranslationProvider.Translate(key).ToString();
         }
     }
 
-    // The texts come from Strings.resx beside this file (English only; a key without a text comes back as itself).
+    // The texts come from Strings.resx beside this file (English only), then from CommonLib's Language, which gives back a key it lacks.
     public class SSMTranslationProvider : ITranslationProvider
     {
         private static readonly ResourceManager resources = new ResourceManager("ConfigurationManager.Infrastructure.Localization.Strings", typeof(SSMTranslationProvider).Assembly);
 
         public object Translate(string key)
         {
-            return resources.GetString(key, CultureInfo.InvariantCulture) ?? key;
+            return resources.GetString(key, CultureInfo.InvariantCulture) ?? Language.GetInstance().GetText(key);
         }
 
         public object TranslateErrCode(string errCode)
