@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using CommonLib;
@@ -67,11 +66,6 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.DeRegister(this);
         }
 
-        public override bool CheckModification()
-        {
-            return false;
-        }
-
         #region -- Functions --
         private void ReqArchivingSchedule(string msUid)
         {
@@ -98,11 +92,9 @@ namespace ConfigurationManager.ViewModel
         {
             messenger.Messenger.DeRegister("GetUnitList", new Action<Message>(OnGetUnitList));
             mediaServerArchivingScheduleViewModel.SetMediaServerModels((IEnumerable<BaseObj>)message.Payload);
-            mediaServerArchivingScheduleViewModel.dicDisksInRecordingServers = new SortedList<Guid, ObservableCollection<string>>();
             diskLists.Clear();
             foreach (UnitModel ms in mediaServerArchivingScheduleViewModel.MediaServers.OfType<UnitModel>())
             {
-                mediaServerArchivingScheduleViewModel.dicDisksInRecordingServers[ms.UID] = new ObservableCollection<string>();
                 ReqArchivingSchedule(ms.UID.ToString());
                 configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, (SUB_REQ_TYPE)MsSubReqType.GET_DISK_INFO, new List<BaseObj>() { ms.Unit });
             }
@@ -113,10 +105,9 @@ namespace ConfigurationManager.ViewModel
             DiskInfoList diskInfoList = (DiskInfoList)message.Payload;
             Guid msUid;
             if (diskInfoList.DiskInfo == null || !Guid.TryParse(diskInfoList.DbParentGuid, out msUid)
-                || !mediaServerArchivingScheduleViewModel.dicDisksInRecordingServers.ContainsKey(msUid))
+                || FindMediaServer(msUid.ToString()) == null)
                 return;
             diskLists[msUid] = new ObjectList() { DbGuid = diskInfoList.DbParentGuid, DiskInfo = diskInfoList.DiskInfo };
-            mediaServerArchivingScheduleViewModel.dicDisksInRecordingServers[msUid] = new ObservableCollection<string>(diskInfoList.DiskInfo.Select(d => d.diskname));
         }
 
         private void OnGetArchivingSchedule(Message message)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
@@ -30,6 +31,8 @@ namespace ConfigurationManager.ViewModel
             configMan = App.GetContainer().Resolve<IConfigurationMan>();
             messenger = App.GetContainer().Resolve<IMessengerService>();
             dialog = App.GetContainer().Resolve<IDialogService>();
+            if (!(this is MediaServerImportExportUpdateViewModel))
+                mediaServerImportExportUpdateViewModel = new MediaServerImportExportUpdateViewModel();
         }
 
         #region -- Property --
@@ -51,15 +54,10 @@ namespace ConfigurationManager.ViewModel
             set { filePath = value; RaisePropertyChanged("FilePath"); }
         }
 
-        // the recording-server tab (created on first use: it is a kind of this view model itself)
+        // the recording-server tab; only the device pop-up has one (it is a kind of this view model itself)
         public MediaServerImportExportUpdateViewModel MediaServerImportExportUpdateViewModel
         {
-            get
-            {
-                if (mediaServerImportExportUpdateViewModel == null)
-                    mediaServerImportExportUpdateViewModel = new MediaServerImportExportUpdateViewModel();
-                return mediaServerImportExportUpdateViewModel;
-            }
+            get { return mediaServerImportExportUpdateViewModel; }
         }
         #endregion
 
@@ -126,6 +124,7 @@ namespace ConfigurationManager.ViewModel
         {
             request.Uuid = SelectedDevice.UID;
             request.ParentUuid = SelectedDevice.ParentUuid;
+            messenger.Messenger.DeRegister(answer, new Action<Message>(OnAnswer));
             messenger.Messenger.Register<Message>(answer, OnAnswer);
             messenger.DoLoading(true);
             configMan.RequestCall(reqType, subReqType, new List<BaseObj>() { request });

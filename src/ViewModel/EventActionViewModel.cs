@@ -26,10 +26,8 @@ namespace ConfigurationManager.ViewModel
         private UnitModel selectedEventAction;
         private EventActionTable action;
         private ObservableCollection<EnhancedTreeViewItem> devices;
-        private UnitModel selectedDevice;
         private ObservableCollection<UnitModel> checkedOutputs = new ObservableCollection<UnitModel>();
         private ObservableCollection<EventsSequenceModel> eventsSequence = new ObservableCollection<EventsSequenceModel>();
-        private bool isInstantViewer, isInstantPlayer, isRecordingStart, isRecordingStop;
         #endregion
 
         #region -- Property --
@@ -91,12 +89,6 @@ namespace ConfigurationManager.ViewModel
             set { devices = value; RaisePropertyChanged("Devices"); }
         }
 
-        public UnitModel SelectedDevice
-        {
-            get { return selectedDevice; }
-            set { selectedDevice = value; RaisePropertyChanged("SelectedDevice"); }
-        }
-
         public ObservableCollection<UnitModel> CheckedOutputs
         {
             get { return checkedOutputs; }
@@ -108,11 +100,6 @@ namespace ConfigurationManager.ViewModel
             get { return eventsSequence; }
             set { eventsSequence = value; RaisePropertyChanged("EventsSequence"); }
         }
-
-        public bool IsInstantViewer { get { return isInstantViewer; } set { isInstantViewer = value; RaisePropertyChanged("IsInstantViewer"); } }
-        public bool IsInstantPlayer { get { return isInstantPlayer; } set { isInstantPlayer = value; RaisePropertyChanged("IsInstantPlayer"); } }
-        public bool IsRecordingStart { get { return isRecordingStart; } set { isRecordingStart = value; RaisePropertyChanged("IsRecordingStart"); } }
-        public bool IsRecordingStop { get { return isRecordingStop; } set { isRecordingStop = value; RaisePropertyChanged("IsRecordingStop"); } }
         #endregion
 
         #region -- Singleton Pattern --
@@ -142,16 +129,6 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("OnResEventTable", (x) => Events = new ObservableCollection<EventInfoModel>(((EventTable)x.Payload).GetList().Select(e => new EventInfoModel(e))));
             messenger.Messenger.Register<Message>("SetEventList", (x) => Events = new ObservableCollection<EventInfoModel>((List<EventInfoModel>)x.Payload));
             messenger.Messenger.Register<Message>("ResGetBrodcastFilePath", OnResGetBrodcastFilePath);
-            messenger.Messenger.Register<Message>("RdoDeviceChecked", (x) => SelectedDevice = (UnitModel)x.Payload);
-            messenger.Messenger.Register<Message>("DeviceCheckedChanged", OnDeviceCheckedChanged);
-            messenger.Messenger.Register<Message>("UpdateCheckedOutputTree", (x) => RefreshCheckedOutputs());
-            messenger.Messenger.Register<Message>("UpdateEventsSequenceList", OnUpdateEventsSequenceList);
-            messenger.Messenger.Register<Message>("DeleteEventSequenceList", (x) => EventsSequence = new ObservableCollection<EventsSequenceModel>());
-            messenger.Messenger.Register<Message>("CloseEditEventAction", OnCloseEditEventAction);
-            messenger.Messenger.Register<Message>("CheckedInstantViewer", (x) => IsInstantViewer = (bool)x.Payload);
-            messenger.Messenger.Register<Message>("CheckedInstantPlayer", (x) => IsInstantPlayer = (bool)x.Payload);
-            messenger.Messenger.Register<Message>("CheckedRecordingStart", (x) => IsRecordingStart = (bool)x.Payload);
-            messenger.Messenger.Register<Message>("CheckedRecordingStop", (x) => IsRecordingStop = (bool)x.Payload);
             configMan.RequestCall(REQ_TYPE.GET_EVENT_TABLE, SUB_REQ_TYPE.NONE, null);
             configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
         }
@@ -159,11 +136,6 @@ namespace ConfigurationManager.ViewModel
         public override void StopService()
         {
             messenger.Messenger.DeRegister(this);
-        }
-
-        public override bool CheckModification()
-        {
-            return false;
         }
 
         #region -- Functions --
@@ -176,16 +148,8 @@ namespace ConfigurationManager.ViewModel
         private void OnGetUnitList(Message message)
         {
             units = ((IEnumerable<BaseObj>)message.Payload).ToList();
-            List<BaseUnit> channels = units.OfType<BaseUnit>().ToList();
-            ObservableCollection<EnhancedTreeViewItem> roots = new ObservableCollection<EnhancedTreeViewItem>();
-            foreach (Recorder recorder in channels.OfType<Recorder>().OrderBy(r => r.CreateTime))
-            {
-                UnitModel root = new UnitModel(recorder);
-                foreach (BaseUnit child in channels.Where(u => u.ParentUuid == recorder.Uuid && (u is Camera || u is Sensor || u is Relay)))
-                    root.AddChild(new UnitModel(child));
-                roots.Add(root);
-            }
-            Devices = roots;
+            Devices = CMCommUtil.SortUnitListAsUnitModels(units, new EnhancedTreeViewItem(), new List<Type>() { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) },
+                x => x.UnitType == typeof(Recorder));
             RaisePropertyChanged("Schedules");
             RefreshEventActions();
         }
@@ -208,38 +172,6 @@ namespace ConfigurationManager.ViewModel
         {
             CheckedOutputs = new ObservableCollection<UnitModel>(action == null ? new UnitModel[0] :
                 action.m_lstAction.Select(a => configMan.GetUnitWithUID(a.m_Uuid)).Where(u => u != null).Select(u => new UnitModel(u)));
-        }
-
-        private void OnDeviceCheckedChanged(Message message)
-        {
-            UnitModel device = (UnitModel)message.Payload;
-            if (action == null || device == null)
-                return;
-            if (action.m_lstAction.RemoveAll(a => a.m_Uuid == device.UID) == 0)
-                action.m_lstAction.Add(new EventActionTable.BaseAction() { m_Uuid = device.UID });
-            RefreshCheckedOutputs();
-        }
-
-        private void OnUpdateEventsSequenceList(Message message)
-        {
-            object[] payload = (object[])message.Payload;
-            LOG_TYPE logType = (LOG_TYPE)payload[0];
-            if (SelectedDevice == null)
-                return;
-            EventsSequenceModel found = EventsSequence.FirstOrDefault(e => e.DeviceUuid == SelectedDevice.UID && e.EventActionType == logType);
-            if ((bool)payload[1] && found == null)
-                EventsSequence.Add(new EventsSequenceModel() { DeviceUuid = SelectedDevice.UID, DeviceName = SelectedDevice.Name, EventActionType = logType,
-                    EventActionName = Events == null ? logType.ToString() : Events.Where(e => e.LogType == logType).Select(e => e.EventName).FirstOrDefault(), EventIndex = EventsSequence.Count });
-            else if (!(bool)payload[1] && found != null)
-                EventsSequence.Remove(found);
-        }
-
-        private void OnCloseEditEventAction(Message message)
-        {
-            if ((bool)message.Payload)
-                ApplyExecute();
-            else
-                SelectedEventAction = SelectedEventAction;
         }
 
         private void OnResGetBrodcastFilePath(Message message)

@@ -91,18 +91,12 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("AddUnitList", OnChangedUnitList);
             messenger.Messenger.Register<Message>("UpdateUnitList", OnChangedUnitList);
             messenger.Messenger.Register<Message>("DeleteUnitList", OnChangedUnitList);
-            messenger.Messenger.Register<Message>("ResGetIPAddrForExModify", ResGetIPAddrForExModify);
             ReqUnitList();
         }
 
         public override void StopService()
         {
             messenger.Messenger.DeRegister(this);
-        }
-
-        public override bool CheckModification()
-        {
-            return false;
         }
 
         #region -- Functions --
@@ -115,16 +109,8 @@ namespace ConfigurationManager.ViewModel
         private void OnGetUnitList(Message message)
         {
             messenger.Messenger.DeRegister("GetUnitList", new Action<Message>(OnGetUnitList));
-            List<BaseUnit> units = ((IEnumerable<BaseObj>)message.Payload).OfType<BaseUnit>().ToList();
-            ObservableCollection<EnhancedTreeViewItem> roots = new ObservableCollection<EnhancedTreeViewItem>();
-            foreach (Recorder recorder in units.OfType<Recorder>().Where(r => r.Extension).OrderBy(r => r.CreateTime))
-            {
-                UnitModel root = new UnitModel(recorder);
-                foreach (BaseUnit child in units.Where(u => u.ParentUuid == recorder.Uuid && (u is Camera || u is Sensor || u is Relay)))
-                    root.AddChild(new UnitModel(child));
-                roots.Add(root);
-            }
-            Devices = roots;
+            Devices = CMCommUtil.SortUnitListAsUnitModels((IEnumerable<BaseObj>)message.Payload, new EnhancedTreeViewItem(), new List<Type>() { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) },
+                x => x.UnitType == typeof(Recorder) && ((Recorder)x.BaseUnit).Extension);
             if (selectedUnit != null)
                 SelectedUnit = CMCommUtil.FindUnitModelByUID(Devices, selectedUnit.UID);
         }
@@ -132,36 +118,8 @@ namespace ConfigurationManager.ViewModel
         private void OnChangedUnitList(Message message)
         {
             if (((IEnumerable<BaseObj>)message.Payload).Any(x => x is BaseUnit && ((BaseUnit)x).ParentUuid == DEF_VALUE.DEFAULT_MGMT_UID
-                || CMCommUtil.FindUnitModelByUID(Devices ?? new ObservableCollection<EnhancedTreeViewItem>(), x.Uuid) != null))
+                || CMCommUtil.FindUnitModelByUID(Devices, x.Uuid) != null))
                 ReqUnitList();
-        }
-
-        private void ResGetIPAddrForExModify(Message message)
-        {
-            Recorder recorder = SelectedUnit == null ? null : SelectedUnit.BaseUnit as Recorder;
-            if (recorder == null)
-                return;
-            string ip = (string)message.Payload;
-            if (recorder.NetInfo.GetPort(ADDRESS_TYPE.MGMT) < 0 || recorder.NetInfo.GetPort(ADDRESS_TYPE.MGMT) > 65535)
-            {
-                ShowMessage(TranslationManager.Instance.Translate("IDS_CMS_MSG_CONFIRM_DEVICE_PORT") as string);
-                return;
-            }
-            if (!CMCommUtil.IsValidIP(ip))
-            {
-                ShowMessage(TranslationManager.Instance.Translate("IDS_CMS_CHECK_IP_ADDR") as string);
-                return;
-            }
-            string mac = ((DeviceModel)SelectedViewModel.SelectedUnit).MACAll;
-            if (!CMCommUtil.IsValidMAC(mac))
-            {
-                ShowMessage(TranslationManager.Instance.Translate("IDS_CMS_CHECK_MAC_ADDR") as string);
-                return;
-            }
-            recorder.NetInfo.m_strMacAddress = mac;
-            recorder.NetInfo.SetAddress(ADDRESS_TYPE.MGMT, ip);
-            recorder.PeerAddress = ip + ":" + recorder.NetInfo.GetPort(ADDRESS_TYPE.MGMT);
-            configMan.RequestCall(REQ_TYPE.UPDATE_UNIT, SUB_REQ_TYPE.RECORDER, new List<BaseObj>() { recorder });
         }
 
         private void ShowMessage(string text)
@@ -193,11 +151,28 @@ namespace ConfigurationManager.ViewModel
         {
             if (SelectedUnit == null)
                 return;
-            if (SelectedUnit.UnitType == typeof(Recorder))
-                messenger.ReqGetIPAddrForExModify("request");
-            else
+            if (SelectedUnit.UnitType != typeof(Recorder))
+            {
                 configMan.RequestCall(REQ_TYPE.UPDATE_UNIT, SelectedUnit.UnitType == typeof(Camera) ? SUB_REQ_TYPE.CAMERA :
                     SelectedUnit.UnitType == typeof(Sensor) ? SUB_REQ_TYPE.SENSOR : SUB_REQ_TYPE.DEVICE, new List<BaseObj>() { SelectedUnit.Unit });
+                return;
+            }
+            Recorder recorder = (Recorder)SelectedUnit.BaseUnit;
+            DeviceModel device = (DeviceModel)SelectedViewModel.SelectedUnit;
+            if (!CMCommUtil.IsValidIP(device.IP))
+            {
+                ShowMessage(TranslationManager.Instance.Translate("IDS_CMS_CHECK_IP_ADDR") as string);
+                return;
+            }
+            if (!CMCommUtil.IsValidMAC(device.MACAll))
+            {
+                ShowMessage((string)TranslationManager.Instance.Translate("IDS_CMS_CHECK_MAC_ADDR") + "\n" + TranslationManager.Instance.Translate("IDS_CMS_MAC_VALID"));
+                return;
+            }
+            recorder.NetInfo.m_strMacAddress = device.MACAll;
+            recorder.NetInfo.SetAddress(ADDRESS_TYPE.MGMT, device.IP);
+            recorder.PeerAddress = device.IP + ":" + recorder.NetInfo.GetPort(ADDRESS_TYPE.MGMT);
+            configMan.RequestCall(REQ_TYPE.UPDATE_UNIT, SUB_REQ_TYPE.RECORDER, new List<BaseObj>() { recorder });
         }
 
         public ICommand DeleteCommand

@@ -63,7 +63,7 @@ namespace ConfigurationManager.ViewModel
                 return;
 
             if (foundItems.Count == 0)
-                Collect(items);
+                foundItems = CMCommUtil.FindAllUnitModelsByKeyword(items, Keyword);
 
             if (foundItems.Count == 0)
             {
@@ -83,18 +83,6 @@ namespace ConfigurationManager.ViewModel
             {
                 foreach (TreeView tree in FindTrees(ownerView).Where(t => t.Items.Contains(root)).ToList())
                     EnhancedTreeView.SelectItem(tree, item);
-            }
-        }
-
-        private void Collect(IEnumerable<EnhancedTreeViewItem> nodes)
-        {
-            foreach (EnhancedTreeViewItem node in nodes)
-            {
-                UnitModel unit = node as UnitModel;
-                if (unit != null && unit.Name != null && unit.Name.IndexOf(Keyword, System.StringComparison.OrdinalIgnoreCase) >= 0)
-                    foundItems.Add(node);
-                if (node.Children != null)
-                    Collect(node.Children);
             }
         }
 

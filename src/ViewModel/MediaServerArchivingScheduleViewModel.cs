@@ -59,7 +59,7 @@ namespace ConfigurationManager.ViewModel
             {
                 if (this.selectedItem == null)
                     return false;
-                if (selectedItem.BaseUnit.ChannelType == ChannelType.CHANNEL_TYPE_RECORDER)
+                if (selectedItem.BaseUnit?.ChannelType == ChannelType.CHANNEL_TYPE_RECORDER)
                 {
                     return true;
                 }
@@ -74,7 +74,7 @@ namespace ConfigurationManager.ViewModel
                 if (this.selectedItem == null)
                     return false;
 
-                if (((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_SCHEDULE)
+                if ((selectedItem as ArchivingScheduleModel)?.modelType == ArchivingScheduleModel.ModelType.ARCHIVING_SCHEDULE)
                 {
                     return true;
                 }
@@ -88,7 +88,7 @@ namespace ConfigurationManager.ViewModel
             {
                 if (this.selectedItem == null)
                     return false;
-                if (((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
+                if ((selectedItem as ArchivingScheduleModel)?.modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
                 {
                     return true;
                 }
@@ -102,7 +102,7 @@ namespace ConfigurationManager.ViewModel
             {
                 if (this.selectedItem == null)
                     return false;
-                if (((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK &&
+                if ((selectedItem as ArchivingScheduleModel)?.modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK &&
                     ((ArchivingScheduleModel)selectedItem).TaskPriority == 1)
                 {
                     return true;
@@ -155,14 +155,14 @@ namespace ConfigurationManager.ViewModel
                 this.RaisePropertyChanged("SelectedItem");
 
 
-                if (selectedItem != null && ((ArchivingScheduleModel)selectedItem).modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
+                if (selectedItem != null && (selectedItem as ArchivingScheduleModel)?.modelType == ArchivingScheduleModel.ModelType.ARCHIVING_TASK)
                 {
                     ((ArchivingScheduleModel)selectedItem).DisplayTaskPeriodDescription = ((ArchivingScheduleModel)selectedItem).GetTaskPeriodDescription();
                     ((ArchivingScheduleModel)selectedItem).SelectedTargetDisk = ((ArchivingScheduleModel)selectedItem).MsArchivingTask.target_disk;
 
                 }
 
-                if (value != null && value.BaseUnit.ChannelType == ChannelType.CHANNEL_TYPE_RECORDER && CurrentMediaServer != null)
+                if (value != null && value.BaseUnit?.ChannelType == ChannelType.CHANNEL_TYPE_RECORDER && CurrentMediaServer != null)
                     if (value.UID == CurrentMediaServer.UID)
                         return;
 
@@ -171,7 +171,7 @@ namespace ConfigurationManager.ViewModel
                 else
                 {
                     UnitModel rm = selectedItem;
-                    while (rm.BaseUnit.ChannelType != ChannelType.CHANNEL_TYPE_RECORDER)
+                    while (rm.BaseUnit?.ChannelType != ChannelType.CHANNEL_TYPE_RECORDER)
                     {
                         rm = (UnitModel)rm.Parent;
                     }

@@ -12,7 +12,6 @@ namespace ConfigurationManager.ViewModel
     {
         #region -- Field --
         private EnhancedTreeViewItem rootItem = new EnhancedTreeViewItem();
-        private SortedList<Guid, List<UnitModel>> linearDevices = new SortedList<Guid, List<UnitModel>>();
         private UnitModel selectedItem;
         private ObservableCollection<UnitModel> selectedItems = new ObservableCollection<UnitModel>();
         private bool isMultiSelectTree;
@@ -65,38 +64,22 @@ namespace ConfigurationManager.ViewModel
         {
             SelectedItem = null;
             SelectedItems = new ObservableCollection<UnitModel>();
-            linearDevices = new SortedList<Guid, List<UnitModel>>();
-
-            rootItem.Children.Clear();
-            if (units == null)
-                return;
-            foreach (Recorder mediaServer in units.FindAll(e => e is Recorder && ((Recorder)e).RecorderType == RECORDER_TYPE.MEDIA_SERVER))
-            {
-                UnitModel mediaServerModel = new UnitModel(mediaServer);
-                mediaServerModel.Parent = rootItem;
-                rootItem.Children.Add(mediaServerModel);
-                foreach (BaseObj camera in units.FindAll(e => e is Camera && e.ParentUuid == mediaServer.Uuid))
-                    mediaServerModel.AddChild(new UnitModel(camera));
-            }
-            RaisePropertyChanged("MediaServers");
-            CMCommUtil.GetLinearUnitModelsFromRootUnitModels(MediaServers, ref linearDevices);
+            MediaServers = CMCommUtil.SortUnitListAsUnitModels(units ?? new List<BaseObj>(), rootItem, new List<Type>() { typeof(Recorder), typeof(Camera) },
+                x => x.UnitType == typeof(Recorder) && ((Recorder)x.BaseUnit).RecorderType == RECORDER_TYPE.MEDIA_SERVER);
         }
 
         public void UpdateUnitList(IEnumerable<BaseObj> updatedUnits)
         {
             foreach (BaseObj unit in updatedUnits)
             {
-                if (!(unit is BaseUnit) || !linearDevices.ContainsKey(unit.Uuid))
+                UnitModel model = CMCommUtil.FindUnitModelByUID(MediaServers, unit.Uuid);
+                if (!(unit is BaseUnit) || model == null)
                     continue;
-
-                foreach (UnitModel model in linearDevices[unit.Uuid])
-                {
-                    if (App.GetUseDeviceName())
-                        model.Name = unit is Recorder ? ((Recorder)unit).Name2 : unit is Camera ? ((Camera)unit).Name2 : ((BaseUnit)unit).Name;
-                    else
-                        model.Name = ((BaseUnit)unit).Name;
-                    model.UpdateTreeViewItemHeaderImageStrings();
-                }
+                if (App.GetUseDeviceName())
+                    model.Name = unit is Recorder ? ((Recorder)unit).Name2 : unit is Camera ? ((Camera)unit).Name2 : ((BaseUnit)unit).Name;
+                else
+                    model.Name = ((BaseUnit)unit).Name;
+                model.UpdateTreeViewItemHeaderImageStrings();
             }
         }
 

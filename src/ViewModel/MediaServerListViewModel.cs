@@ -74,11 +74,6 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.DeRegister(this);
         }
 
-        public override bool CheckModification()
-        {
-            return false;
-        }
-
         #region -- Functions --
         private MediaServerModel FindMediaServer(string uid)
         {

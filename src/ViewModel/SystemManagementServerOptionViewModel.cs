@@ -64,11 +64,6 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.DeRegister(this);
         }
 
-        public override bool CheckModification()
-        {
-            return false;
-        }
-
         #region -- Functions --
         private void OnGetUnitList(Message message)
         {

@@ -4,12 +4,9 @@ using ConfigurationManager.Infrastructure;
 
 namespace ConfigurationManager.ViewModel
 {
-    public class TwoBtnMessageViewModel : ObservableObject
+    public class TwoBtnMessageViewModel : OneBtnMessageViewModel
     {
         #region -- Field --
-        private string title;
-        private string message;
-        private IMAGE_TYPE messageType;
         private Visibility isNoteTextBoxVisible = Visibility.Collapsed;
         private string note;
         private bool isMSCamera;
@@ -17,36 +14,6 @@ namespace ConfigurationManager.ViewModel
         #endregion
 
         #region -- Property --
-        public string Title
-        {
-            get { return title; }
-            set
-            {
-                title = value;
-                RaisePropertyChanged("Title");
-            }
-        }
-
-        public string Message
-        {
-            get { return message; }
-            set
-            {
-                message = value;
-                RaisePropertyChanged("Message");
-            }
-        }
-
-        public IMAGE_TYPE MessageType
-        {
-            get { return messageType; }
-            set
-            {
-                messageType = value;
-                RaisePropertyChanged("MessageType");
-            }
-        }
-
         public Visibility IsNoteTextBoxVisible
         {
             get { return isNoteTextBoxVisible; }
@@ -88,11 +55,6 @@ namespace ConfigurationManager.ViewModel
             }
         }
         #endregion
-
-        public ICommand OKCommand
-        {
-            get { return new RelayCommand<Window>(w => w.DialogResult = true); }
-        }
 
         public ICommand CancelCommand
         {
