@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
 using ConfigurationManager.Interface;
 
 namespace ConfigurationManager.Infrastructure
@@ -99,17 +101,15 @@ namespace ConfigurationManager.Infrastructure
             return null;
         }
 
-        // The outermost element whose DataContext is the view model is its view.
-        private static FrameworkElement FindView(object element, object viewModel)
+        // The outermost view (a UserControl or Window; a ContentPresenter shares its DataContext) showing the view model.
+        private static FrameworkElement FindView(DependencyObject element, object viewModel)
         {
             var fe = element as FrameworkElement;
-            if (fe == null)
-                return null;
-            if (fe.DataContext == viewModel)
+            if ((fe is UserControl || fe is Window) && fe.DataContext == viewModel)
                 return fe;
-            foreach (object child in LogicalTreeHelper.GetChildren(fe))
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
             {
-                FrameworkElement view = FindView(child, viewModel);
+                FrameworkElement view = FindView(VisualTreeHelper.GetChild(element, i), viewModel);
                 if (view != null)
                     return view;
             }

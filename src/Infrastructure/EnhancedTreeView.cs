@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using ConfigurationManager.Model;
+using ConfigurationManager.View;
 
 namespace ConfigurationManager.Infrastructure
 {
@@ -22,6 +23,12 @@ namespace ConfigurationManager.Infrastructure
             panel.AppendChild(image);
             panel.AppendChild(text);
             ItemTemplate = new HierarchicalDataTemplate { ItemsSource = new Binding("Children"), VisualTree = panel };
+        }
+
+        protected override void OnSelectedItemChanged(RoutedPropertyChangedEventArgs<object> e)
+        {
+            base.OnSelectedItemChanged(e);
+            TreeSelection.SetSelectedItem(this, e.NewValue);
         }
 
         public static List<UnitModel> GetAllChild(UnitModel unitModel)

@@ -3,7 +3,6 @@ namespace ConfigurationManager.View
     public static class Boxed
     {
         public static readonly object False = false;
-        public static readonly object True = true;
         public static readonly object Zero = 0;
     }
 }

@@ -14,13 +14,5 @@ namespace ConfigurationManager.View
         {
             DragMove();
         }
-
-        protected override void OnContentRendered(System.EventArgs e)
-        {
-            base.OnContentRendered(e);
-            ConfigurationManager.ViewModel.OptionViewModel vm = DataContext as ConfigurationManager.ViewModel.OptionViewModel;
-            if (vm != null)
-                vm.OptionWindow = this;
-        }
     }
 }

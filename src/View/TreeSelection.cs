@@ -1,14 +1,13 @@
 using System.Windows;
-using System.Windows.Controls;
 
 namespace ConfigurationManager.View
 {
-    // Carries a TreeView's selected item to a view model property (TreeView.SelectedItem can't be bound).
+    // Carries an EnhancedTreeView's selected item to a view model property (TreeView.SelectedItem can't be bound).
     public static class TreeSelection
     {
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.RegisterAttached("SelectedItem", typeof(object), typeof(TreeSelection),
-                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedItemChanged));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public static object GetSelectedItem(DependencyObject d)
         {
@@ -18,20 +17,6 @@ namespace ConfigurationManager.View
         public static void SetSelectedItem(DependencyObject d, object value)
         {
             d.SetValue(SelectedItemProperty, value);
-        }
-
-        private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            TreeView tree = d as TreeView;
-            if (tree == null || tree.Tag != null)
-                return;
-
-            tree.Tag = tree;
-            tree.SelectedItemChanged += (s, a) =>
-            {
-                if (!Equals(GetSelectedItem(tree), a.NewValue))
-                    SetSelectedItem(tree, a.NewValue);
-            };
         }
     }
 }
