@@ -73,6 +73,8 @@ namespace ConfigurationManager
             windowViewModelMappings.AddWindowViewModelMapping(typeof(PanoramaSetupView), typeof(PanoramaSetupViewModel));
 			windowViewModelMappings.AddWindowViewModelMapping(typeof(FindObjectView), typeof(FindObjectViewModel));
 			windowViewModelMappings.AddWindowViewModelMapping(typeof(RenameCamerasPopUpView), typeof(RenameCamerasPopUpViewModel));
+			windowViewModelMappings.AddWindowViewModelMapping(typeof(PopupWindow), typeof(EventOptionViewModel));
+			windowViewModelMappings.AddWindowViewModelMapping(typeof(PopupWindow), typeof(ExternalDeviceRegisterViewModel));
 
 			MainMenuModel sysManagement = new MainMenuModel("System Manager", "System Manager", false);
 			MainMenuModel UserGroupRegistration = new MainMenuModel("UserGroupRegistration", "UserGroupRegistration", true);

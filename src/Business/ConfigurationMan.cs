@@ -229,7 +229,7 @@ namespace ConfigurationManager.Business
             }
             else if (reqType == REQ_TYPE.DEL_UNIT && subReqType == SUB_REQ_TYPE.RECORDER)
             {
-                if (((BaseUnit)lstBaseObj.ToList()[0]).m_lstTempParam.ContainsKey("DELETE_RECORD"))
+                if (lstBaseObj.Any() && ((BaseUnit)lstBaseObj.ToList()[0]).m_lstTempParam.ContainsKey("DELETE_RECORD"))
                 {
                     MediaServerConfig ObjMsConfig = new MediaServerConfig();
                     ObjMsConfig.m_nMsSubCommand = (UInt32)MsSubReqType.MS_CAM_CONFIG;
@@ -366,7 +366,7 @@ namespace ConfigurationManager.Business
                 else if ((reqObj.m_nSubCommand == (SUB_REQ_TYPE)MsSubReqType.ARCHIVING_SCHEDULE))
                 {
                     ms.m_nMsCommand = (UInt32)MsReqType.REQ_SET;
-                    ms.Uuid = Guid.Parse(((ObjectList)reqParameter).DbGuid);
+                    ms.Uuid = Guid.Parse(((ObjectList)reqParameter).DbGuid ?? ((ObjectList)reqParameter).MsArchivingSchedule[0].DbParentGuid);
                     ms.m_nMsSubCommand = (UInt32)MsSubReqType.MS_ARCHIVING_SCHEDULE;
                     ms.m_strXmlData = XmlLib.XMLSerializeManager.SerializeString<ObjectList>((ObjectList)reqParameter);
                 }

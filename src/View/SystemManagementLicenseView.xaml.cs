@@ -1,13 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using CommonLib.Channels;
+using ConfigurationManager.Infrastructure;
+using ConfigurationManager.Interface;
+using Microsoft.Practices.Unity;
 
 namespace ConfigurationManager.View
 {
     public partial class SystemManagementLicenseView : UserControl
     {
+        private readonly IMessengerService messenger;
+
         public SystemManagementLicenseView()
         {
             InitializeComponent();
+
+            messenger = App.GetContainer().Resolve<IMessengerService>();
+            messenger.Messenger.Register<Message>("SetLicenseTree", OnSetLicenseTree);
+            Unloaded += (s, e) => messenger.Messenger.DeRegister("SetLicenseTree", new Action<Message>(OnSetLicenseTree));
+        }
+
+        // The message comes on the server's thread; a licence hangs under the licence whose Uuid is its ParentUuid.
+        private void OnSetLicenseTree(Message message)
+        {
+            List<License> licenses = (List<License>)message.Payload;
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                var shown = new HashSet<License>();
+                xLicenseTree.Items.Clear();
+                foreach (License license in licenses.Where(l => l.ParentUuid == Guid.Empty || !licenses.Any(p => p.Uuid == l.ParentUuid)))
+                {
+                    if (!shown.Contains(license))
+                        xLicenseTree.Items.Add(MakeItem(license, licenses, shown));
+                }
+            }));
+        }
+
+        private TreeViewItem MakeItem(License license, List<License> licenses, HashSet<License> shown)
+        {
+            shown.Add(license);
+            var item = new TreeViewItem { Header = license.Uuid, IsExpanded = true, Foreground = Foreground };
+            foreach (License child in licenses.Where(l => license.Uuid != Guid.Empty && l.ParentUuid == license.Uuid))
+            {
+                if (!shown.Contains(child))
+                    item.Items.Add(MakeItem(child, licenses, shown));
+            }
+            return item;
         }
     }
 }

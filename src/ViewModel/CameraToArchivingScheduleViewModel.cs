@@ -453,6 +453,7 @@ namespace ConfigurationManager.ViewModel
                     {
                         break;
                     }
+                    deassignCamUids.Add(archivingSchedule.BaseUnit.Uuid.ToString());
                 }
                 List<string> tmpMsCamArchivingCameraUid = new List<string>();
                 foreach (MsArchivingCameraUid msArchivingCameraUid in ((ArchivingScheduleModel)mediaServerArchivingScheduleViewModel.SelectedItem.Parent).MsArchivingSchedule.MsArchivingCameraUid)

@@ -61,11 +61,6 @@ namespace ConfigurationManager.ViewModel
                 RaisePropertyChanged("SelectedViewModel");
             }
         }
-
-        public ExternalDeviceRegisterViewModel ExternalDeviceRegisterViewModel
-        {
-            get { return ExternalDeviceRegisterViewModel.Instance; }
-        }
         #endregion
 
         #region -- Singleton Pattern --

@@ -1,7 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CommonLib;
+using CommonLib.Channels;
+using CommonLib.Control;
 using Xunit;
 
 namespace ConfigurationManager.Tests
 {
+    // The requests of the log-in window, the start-mode page, the password change, the option window and the main
+    // window's close (LogInViewModel, SelectPageViewModel, PasswordChangeViewModel, OptionViewModel, MainWindowViewModel).
     public class SessionTests
     {
         [Fact]
@@ -18,6 +26,71 @@ namespace ConfigurationManager.Tests
         {
             using (var cm = new TestConfigurationMan())
                 Assert.Equal(code, (int)cm.LogIn(id, password)[0]);
+        }
+
+        [Fact]
+        public void TheLogInWindowIsPrefilledFromTheSavedLogInInfo()
+        {
+            using (var cm = new TestConfigurationMan())
+                Assert.IsType<LogInInfo>(cm.WaitFor("OnGetLogInInfo", () => cm.RequestCall(REQ_TYPE.CONFIG, SUB_REQ_TYPE.GET_LOGIN_IF, null)));
+        }
+
+        // Log-out (SelectPage quit, Progress OK, LogInViewModel after a lost connection) and the close notice end a
+        // session without an answer; a log-out taken for a log-in would pop up "wrong ID" before the next log-in's answer.
+        [Fact]
+        public void EndingASessionIsNotAnsweredAsALogIn()
+        {
+            using (var cm = TestConfigurationMan.LoggedIn())
+            {
+                cm.RequestCall(REQ_TYPE.REQ_LOGOUT, SUB_REQ_TYPE.NONE, null);
+                cm.RequestCall(REQ_TYPE.MAIN, SUB_REQ_TYPE.LOG_OUT, null);
+                cm.RequestCall(REQ_TYPE.CONFIG_SEND_MONITORING, SUB_REQ_TYPE.CONFIG_SEND_EXIT, null);
+                Assert.Equal(0, (int)cm.LogIn("admin", "Config#2468")[0]);
+            }
+        }
+
+        [Fact]
+        public void PasswordChangeChecksTheOldAndTheNewPassword()
+        {
+            using (var cm = TestConfigurationMan.LoggedIn())
+            {
+                var id = "pw" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                var user = new User(Guid.Empty, DEF_VALUE.DEFAULT_USER_GROUP_UID) { Name = id, m_strPassword = "Oper#2468" };
+                cm.WaitFor("AddUnitList", () => cm.RequestCall(REQ_TYPE.INSERT, SUB_REQ_TYPE.USER, new List<BaseObj> { user }));
+                Func<string, string, object> change = (oldPw, newPw) => cm.WaitFor("OnPasswordChangeResponse", () => cm.RequestCall(REQ_TYPE.PASSWORD_CHANGE_REQUEST, SUB_REQ_TYPE.NONE,
+                    new List<BaseObj> { new PasswordChangeInfo { m_strUserID = id, m_strOldPassword = oldPw, m_strNewPassword = newPw } }));
+
+                Assert.Equal(701, (int)change("Wrong#2468", "Newer#9753"));
+                Assert.NotEqual(0, (int)change("Oper#2468", "1111"));
+                Assert.Equal(0, (int)change("Oper#2468", "Newer#9753"));
+                using (var other = new TestConfigurationMan())
+                    Assert.Equal(0, (int)other.LogIn(id, "Newer#9753")[0]);
+            }
+        }
+
+        [Fact]
+        public void OptionsShowTheSystemInfoAndApplyIt()
+        {
+            using (var cm = TestConfigurationMan.LoggedIn())
+            {
+                var units = (IEnumerable<BaseObj>)cm.WaitFor("GetUnitList", () => cm.RequestCall(REQ_TYPE.MANAGED, SUB_REQ_TYPE.OPTION_INFO, new List<BaseObj>()));
+                Assert.Single(units.OfType<ManagementServer>());
+                var info = units.OfType<SystemInfo>().Single();
+                var original = info.m_bViewCamName2;
+                try
+                {
+                    info.m_bViewCamName2 = !original;
+                    var updated = (IEnumerable<BaseObj>)cm.WaitFor("UpdateUnitList", () => cm.RequestCall(REQ_TYPE.SET, SUB_REQ_TYPE.SYSTEM_INFO, new List<BaseObj> { info }));
+                    Assert.Equal(!original, updated.OfType<SystemInfo>().Single().m_bViewCamName2);
+                    using (var other = TestConfigurationMan.LoggedIn())
+                        Assert.Equal(!original, ((SystemInfo)other.GetConfigWithUID(info.Uuid)).m_bViewCamName2);
+                }
+                finally
+                {
+                    info.m_bViewCamName2 = original;
+                    cm.WaitFor("UpdateUnitList", () => cm.RequestCall(REQ_TYPE.SET, SUB_REQ_TYPE.SYSTEM_INFO, new List<BaseObj> { info }));
+                }
+            }
         }
     }
 }

@@ -98,7 +98,7 @@ namespace CommonLib.Channels
     [Serializable]
     public class Camera : BaseChannel
     {
-        public string m_strShortCut;
+        public string m_strShortCut = "";
         public bool m_bVideoOn;
         public bool m_bAudioOn;
         public bool m_bCovert;

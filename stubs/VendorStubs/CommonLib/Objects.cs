@@ -276,7 +276,9 @@ namespace CommonLib
     [Serializable]
     public class SBBackupList : BaseObj
     {
-        public enum UNIT_ASSIGN_OPERATION { ASSIGN, DEASSIGN, ADD_UNIT, REMOVE_UNIT, ENABLE, UNABLE }
+        // SiteToBackupViewModel assigns with ASSIGN/DEASSIGN, ScheduleBackup merges ADD_UNIT/REMOVE_UNIT; ENABLE is 1 and
+        // UNABLE 2 (ConfigurationMan's comment). A stored table keeps NONE, so an edited job has its fields copied.
+        public enum UNIT_ASSIGN_OPERATION { NONE, ENABLE, UNABLE, ADD_UNIT, REMOVE_UNIT, ASSIGN = ADD_UNIT, DEASSIGN = REMOVE_UNIT }
 
         [Serializable]
         public class SBAssignTable

@@ -264,9 +264,10 @@ namespace CommonLib.Control
     [Serializable]
     public class MediaServerConfig : BaseCommand
     {
-        public enum MSCOMMAND : uint { SYSTEM = 1 }
+        // The device form saves a recording server's system settings (web port, restart) with these: a set of MS_SYSTEM_SETTING_INFOMATION.
+        public enum MSCOMMAND : uint { SYSTEM = MsReqType.REQ_SET }
 
-        public enum MSSYSTEM : uint { SETTING_WEB_PORT = 1 }
+        public enum MSSYSTEM : uint { SETTING_WEB_PORT = MsSubReqType.MS_SYSTEM_SETTING_INFOMATION }
 
         public uint m_nMsCommand;
         public uint m_nMsSubCommand;

@@ -37,6 +37,7 @@ namespace DllSystemMan
         public const string ADMIN_ID = "admin", ADMIN_PASSWORD = "Config#2468";
         public static readonly Guid ALWAYS_SCHEDULE_UID = new Guid("00000000-0000-0000-0000-000000000010");
         public static readonly Guid ADMIN_USER_UID = new Guid("00000000-0000-0000-0000-000000000011");
+        public static readonly Guid HOLIDAY_SCHEDULE_UID = new Guid("00000000-0000-0000-0000-000000000012");
         public static readonly Guid SYSTEM_INFO_UID = new Guid("00000000-0000-0000-0000-001234567890");
 
         #region -- Field --
@@ -47,6 +48,9 @@ namespace DllSystemMan
         private readonly Dictionary<Guid, ObjectList> m_lstMsObj = new Dictionary<Guid, ObjectList>();
         private readonly Dictionary<Guid, SystemSettingInfo> m_lstMsSetting = new Dictionary<Guid, SystemSettingInfo>();
         private readonly Dictionary<Guid, PanoramaAssignInfo> m_lstPanorama = new Dictionary<Guid, PanoramaAssignInfo>();
+        private readonly Dictionary<Guid, List<PtzCtrl.ListItem>> m_lstPreset = new Dictionary<Guid, List<PtzCtrl.ListItem>>();
+        private readonly Dictionary<Guid, PresetGroupCtrl> m_lstPresetGroup = new Dictionary<Guid, PresetGroupCtrl>();
+        private readonly Dictionary<Guid, List<VideoProfileInfo>> m_lstVideoProfile = new Dictionary<Guid, List<VideoProfileInfo>>();
         private readonly Dictionary<string, int> m_lstLoginFail = new Dictionary<string, int>();
         #endregion
 
@@ -67,6 +71,7 @@ namespace DllSystemMan
             });
             Put(new User(ADMIN_USER_UID, DEF_VALUE.DEFAULT_USER_GROUP_UID) { Name = ADMIN_ID, m_strUserName = "Administrator", m_strPassword = ADMIN_PASSWORD });
             Put(new ScheduleInfo { Uuid = ALWAYS_SCHEDULE_UID, Name = "Always", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.ALWAYS });
+            Put(new ScheduleInfo { Uuid = HOLIDAY_SCHEDULE_UID, Name = "Holiday", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.HOLIDAY });
             Put(new SystemInfo { Uuid = SYSTEM_INFO_UID, Name = "System" });
             Put(new ClientConfig { Uuid = Guid.NewGuid(), Name = "Client", m_nLogInLockTime = 5 });
             LOG_TYPE[] events = { LOG_TYPE.EVT_LOG_SMART_STT_MOTION, LOG_TYPE.EVT_LOG_SMART_STT_TAMPERING, LOG_TYPE.EVT_LOG_IVS_STT_INTRUSION,
@@ -188,6 +193,9 @@ namespace DllSystemMan
                 m_lstUnit.Remove(unit.Uuid);
                 m_lstMsObj.Remove(unit.Uuid);
                 m_lstPanorama.Remove(unit.Uuid);
+                m_lstPreset.Remove(unit.Uuid);
+                m_lstPresetGroup.Remove(unit.Uuid);
+                m_lstVideoProfile.Remove(unit.Uuid);
                 if (unit is Camera && MsObj(unit.ParentUuid) is ObjectList msObj)
                     msObj.MsCamera = msObj.MsCamera.Where(c => c.DbGuid != unit.Uuid.ToString()).ToArray();
                 m_DataCenter.RemoveUnit(unit.Uuid);
@@ -225,6 +233,44 @@ namespace DllSystemMan
             LayoutTable table = Copy(m_DataCenter.GetLayoutList(uuid)) ?? new LayoutTable(uuid);
             edit(table);
             m_DataCenter.SetLayoutTable(table);
+        }
+
+        // A camera's presets, as the device keeps them.
+        public List<PtzCtrl.ListItem> Presets(Guid uuid)
+        {
+            if (!m_lstPreset.TryGetValue(uuid, out List<PtzCtrl.ListItem> lstPreset))
+                m_lstPreset[uuid] = lstPreset = new List<PtzCtrl.ListItem>();
+            return lstPreset;
+        }
+
+        public PresetGroupCtrl PresetGroup(Guid uuid)
+        {
+            if (!m_lstPresetGroup.TryGetValue(uuid, out PresetGroupCtrl group))
+                m_lstPresetGroup[uuid] = group = new PresetGroupCtrl { Uuid = uuid, m_CamUuid = uuid, m_nPresetDuration = 5 };
+            return group;
+        }
+
+        // A camera's stream profiles (one per profile id it has), each with the H.264 settings the device offers.
+        public List<VideoProfileInfo> VideoProfiles(Camera camera)
+        {
+            if (m_lstVideoProfile.TryGetValue(camera.Uuid, out List<VideoProfileInfo> lstProfile))
+                return lstProfile;
+
+            string[] lstSize = { "1920x1080", "1280x720", "640x360" };
+            return m_lstVideoProfile[camera.Uuid] = camera.m_lstProfile.Values.Distinct().Select(nProfile => new VideoProfileInfo
+            {
+                m_nProfile = nProfile, m_nVideoCodec = CODEC_TYPE.H264, m_nCamUuid = camera.Uuid, m_VideoGetInfo = new VideoGetInfo { m_lstCodecInfo = { new CodecInfo
+                {
+                    m_CodecType = CODEC_TYPE.H264, m_nResolutionValue = nProfile == 1 ? 1 : 3, m_nQualityCount = 10, m_nQualityValue = 5, m_nBitrateControlCount = 2,
+                    m_BitrateControlValue = BITRATE_CONTROL_TYPE.VBR, m_nBitrateValue = nProfile == 1 ? 6144u : 1024u, m_nGOPSizeMin = 1, m_nGOPSizeMax = 60, m_nGOPSizeValue = 30,
+                    m_lstFrameRateInfo = { 30, 25, 15, 10, 5, 1 },
+                    m_lstResolutionInfo = lstSize.Select((r, i) => new CameraResolution
+                    {
+                        m_nWidth = r.Split('x')[0], m_nHeight = r.Split('x')[1], m_nMaxFramerate = 30, m_nMinCBRBitrate = 512, m_nMaxCBRBitrate = 8192u >> i,
+                        m_nMinVBRBitrate = 512, m_nMaxVBRBitrate = 8192u >> i
+                    }).ToList()
+                } } }
+            }).ToList();
         }
 
         public PanoramaAssignInfo Panorama(Guid uuid)

@@ -35,10 +35,20 @@ namespace DllSystemMan
                     { REQ_TYPE.GET_PANORAMA_ASSIGN_INFO, Panorama }, { REQ_TYPE.INSERT_PANORAMA, Panorama }, { REQ_TYPE.DELETE_PANORAMA, Panorama },
                     { REQ_TYPE.ASSIGN_PANORAMA, Panorama }, { REQ_TYPE.UPDATE_PANORAMA, Panorama },
                     { REQ_TYPE.RES_MS_CONFIG, MediaServer }, { REQ_TYPE.CONFIG_SCAN, Scan }, { REQ_TYPE.DEVICE, Scan },
-                    { REQ_TYPE.REQ_GET_LICENSE_INFO, (r, l) => RES_CODE.SUCCESS }
+                    { REQ_TYPE.RES_GET_DEVICE_IP, Scan }, { REQ_TYPE.RES_DEVICE_CONTROL, Restart }, { REQ_TYPE.CHANGE_MG_INFO, MoveToMediaGateway },
+                    { REQ_TYPE.CONFIG_REC_CAMERA_STATE, SetConnection }, { REQ_TYPE.CONFIG_MED_CAMERA_STATE, SetConnection },
+                    { REQ_TYPE.CONFIG_REC_CAMERA_DISABLE, SetConnection }, { REQ_TYPE.CONFIG_MED_CAMERA_DISABLE, SetConnection },
+                    { REQ_TYPE.RES_TEST_DDNS_CONN, TestDdns }, { REQ_TYPE.RES_DEVICE_CHECK, CheckPasswords },
+                    { REQ_TYPE.EXPORT_S1_CONFIG, DeviceFile }, { REQ_TYPE.IMPORT_S1_CONFIG, DeviceFile }, { REQ_TYPE.INSTALL_S1_DEVICE, DeviceFile },
+                    { REQ_TYPE.REQ_GET_LICENSE_INFO, (r, l) => RES_CODE.SUCCESS },
+                    { REQ_TYPE.FILE_MANAGE, InstallCertificate },
+                    { REQ_TYPE.GETDEVICECAMERAPRESETLIST, Preset }, { REQ_TYPE.GET_VIDEO_INFO, VideoProfile }
                 };
             }
 
+            // A record schedule set without a Uuid is a new one (RecordingScheduleListViewModel adds with REQ_SET): it is inserted.
+            if (reqObj.m_nCommand == REQ_TYPE.UPDATE_UNIT && Data(reqObj).Count > 0 && Data(reqObj).All(o => o is RecordSchedule && o.Uuid == Guid.Empty))
+                reqObj.m_nCommand = REQ_TYPE.INSERT_UNIT;
             if (!m_lstHandler.TryGetValue(reqObj.m_nCommand, out Handler handler))
                 return false;
 
@@ -69,15 +79,25 @@ namespace DllSystemMan
             return reqObj.m_lstData ?? new List<BaseObj>();
         }
 
-        // The network address of what the server connects to: a recorder, or a camera of a recording server.
+        // The network address of what the server connects to: a recorder (not an external one, which is only recorded),
+        // or a camera of a recording server.
         private NetworkInfo DeviceNet(BaseObj obj)
         {
-            return obj is Recorder recorder ? recorder.NetInfo : obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null ? camera.NetInfo : null;
+            return obj is Recorder recorder ? (recorder.Extension ? null : recorder.NetInfo) : obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null ? camera.NetInfo : null;
+        }
+
+        // A device's address: the IP address, or the control address a manual registration gives, or a transaction server's.
+        private static string Address(NetworkInfo net)
+        {
+            return new[] { ADDRESS_TYPE.IP, ADDRESS_TYPE.CONTROL, ADDRESS_TYPE.FOR_DEVICE }.Select(net.GetAddress).FirstOrDefault(a => a != "") ?? "";
         }
 
         #region -- Session --
         private RES_CODE LogIn(RequestObj reqObj, List<BaseObj> lstRes)
         {
+            // MAIN/LOG_OUT (LogInViewModel after a lost connection) shares LOGIN's code: a log-out, answered like LOGOUT.
+            if (reqObj.m_nSubCommand == SUB_REQ_TYPE.LOG_OUT)
+                return NO_REPLY;
             LogInInfo info = Data(reqObj).OfType<LogInInfo>().FirstOrDefault() ?? new LogInInfo();
             User user = m_Store.FindUser(info.m_strID);
             UserGroup group = user == null ? null : m_Store.Config(user.ParentUuid) as UserGroup;
@@ -150,6 +170,8 @@ namespace DllSystemMan
             }
             else if (nSub == (uint)EventActionType.BRODCASTCONTINUESRECORDING_STATUS && Data(reqObj).FirstOrDefault() is EventActionTable table)
                 lstRes.Add(ServerStore.Copy(m_Store.Config(table.Uuid) as EventActionTable) ?? table);
+            else if (reqObj.m_nSubCommand == SUB_REQ_TYPE.PRESET_GROUP && Data(reqObj).FirstOrDefault() is PresetGroupCtrl group)
+                lstRes.Add(ServerStore.Copy(m_Store.PresetGroup(group.m_CamUuid)));
             else
                 return NOT_SERVED;
             return RES_CODE.SUCCESS;
@@ -165,7 +187,8 @@ namespace DllSystemMan
         #region -- Insert / Update / Delete --
         private RES_CODE Insert(RequestObj reqObj, List<BaseObj> lstRes)
         {
-            List<BaseObj> lstData = Data(reqObj).Select(ServerStore.Copy).ToList();
+            // An SmAssignInfo beside a media gateway or transaction server names this server as the one it reports to.
+            List<BaseObj> lstData = Data(reqObj).Where(o => !(o is SmAssignInfo)).Select(ServerStore.Copy).ToList();
             if (lstData.Count == 0 || lstData.Any(o => !(o is BaseUnit || o is BaseConfig)))
                 return NOT_SERVED;
 
@@ -211,16 +234,16 @@ namespace DllSystemMan
             if (net == null)
                 return RES_CODE.SUCCESS;
 
-            string strAddress = net.GetAddress(ADDRESS_TYPE.IP);
+            string strAddress = Address(net);
             bool bRecordingServer = obj is Recorder r && r.RecorderType == RECORDER_TYPE.MEDIA_SEVER;
             NetDevice found = m_Store.Network.FirstOrDefault(d => d.Address == strAddress && d.IsRecordingServer == bRecordingServer);
-            if (found == null || found.Kind == "MANAGEMENT_SERVER")
+            if (found == null || found.Kind == "MANAGEMENT_SERVER" || found.ID == null)
                 return RES_CODE.ERR_CONNECT_NO_DEVICE;
             if (found.ID != net.m_strID)
                 return RES_CODE.ERR_LOGIN_ID_INCORRECT;
             if (!found.PasswordMatches(net.m_strPassword))
                 return RES_CODE.ERR_LOGIN_PW_INCORRECT;
-            if (m_Store.All().Any(o => DeviceNet(o) is NetworkInfo other && other.GetAddress(ADDRESS_TYPE.IP) == strAddress))
+            if (m_Store.All().Any(o => DeviceNet(o) is NetworkInfo other && Address(other) == strAddress))
                 return RES_CODE.ERR_CONFIGURATION_IS_MISSING_TYPE1;
             device = found;
             return RES_CODE.SUCCESS;
@@ -237,6 +260,8 @@ namespace DllSystemMan
             }
             if (device == null)
             {
+                if (obj is MediaGateway || obj is TransactionServer)
+                    ((BaseUnit)obj).Status = m_Store.Network.Any(d => d.Address == Address(((BaseComponent)obj).NetInfo)) ? ENTITY_STATUS.CONNECTED : ENTITY_STATUS.DISCONNECTED;
                 m_Store.Put(obj);
                 return lstNew;
             }
@@ -248,7 +273,7 @@ namespace DllSystemMan
             net.m_strModelName = device.Model;
             net.m_strVendorName = device.Vendor;
             net.m_strMacAddress = device.Mac;
-            net.SetPort(ADDRESS_TYPE.IP, device.Port);
+            net.SetAddress(ADDRESS_TYPE.IP, device.Address, device.Port);
             net.SetPort(ADDRESS_TYPE.HTTP, device.HttpPort);
             if (obj is Camera cam)
             {
@@ -286,6 +311,9 @@ namespace DllSystemMan
 
         private RES_CODE Update(RequestObj reqObj, List<BaseObj> lstRes)
         {
+            if (Data(reqObj).FirstOrDefault() is DeviceIpScan install)
+                return InstallIp(install);
+
             List<BaseObj> lstData = Data(reqObj).Select(ServerStore.Copy).ToList();
             if (lstData.Count == 0)
                 return NOT_SERVED;
@@ -298,6 +326,10 @@ namespace DllSystemMan
                     AssignSite(siteInfo);
                 else if (obj is LayoutTableInfo layoutInfo)
                     AssignLayout(layoutInfo);
+                else if (obj is PresetGroupCtrl group)
+                    m_Store.PresetGroup(group.m_CamUuid).m_lstPresetIdx = group.m_lstPresetIdx;
+                else if (obj is VideoSetInfo setInfo)
+                    resCode = SetVideo(setInfo);
                 else if (obj is GISServerInfo gis && stored == null)
                 {
                     GISServerInfo old = m_Store.FindGis(gis.m_nGisType);
@@ -482,25 +514,120 @@ namespace DllSystemMan
         }
         #endregion
 
+        #region -- Camera control --
+        // The presets of a camera: listing, saving and deleting answer its list (ACTION_PRESET_LIST; an ER-PTZ camera sends
+        // and gets the whole list); moving to a preset answers the request.
+        private RES_CODE Preset(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            PtzCtrl ctrl = Data(reqObj).OfType<PtzCtrl>().Select(ServerStore.Copy).FirstOrDefault();
+            if (ctrl == null)
+                return NOT_SERVED;
+
+            lstRes.Add(ctrl);
+            if (!(m_Store.Unit(ctrl.Uuid) is Camera))
+                return RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+
+            List<PtzCtrl.ListItem> lstPreset = m_Store.Presets(ctrl.Uuid);
+            bool bWhole = reqObj.m_nSubCommand == SUB_REQ_TYPE.ERPTZ_PRESET_POSITIONS;
+            switch (ctrl.m_nAction)
+            {
+                case CoreController.PTZ_ACTION.ACTION_SEND:
+                case CoreController.PTZ_ACTION.ACTION_PRESET_LIST:
+                    break;
+                case CoreController.PTZ_ACTION.ACTION_PRESET_SET:
+                case CoreController.PTZ_ACTION.ACTION_PRESET_DELETE:
+                    if (!bWhole && ctrl.m_lstItem.Any(i => lstPreset.Exists(p => p.m_strName == i.m_strName && p.m_nIndex != i.m_nIndex))
+                        && ctrl.m_nAction == CoreController.PTZ_ACTION.ACTION_PRESET_SET)
+                        return RES_CODE.PTZ_PRESETNAME_EXISTED;
+                    lstPreset.RemoveAll(p => bWhole || ctrl.m_lstItem.Exists(i => i.m_nIndex == p.m_nIndex));
+                    if (bWhole || ctrl.m_nAction == CoreController.PTZ_ACTION.ACTION_PRESET_SET)
+                        lstPreset.AddRange(ctrl.m_lstItem);
+                    break;
+                case CoreController.PTZ_ACTION.ACTION_POINT:
+                    return ctrl.m_lstItem.All(i => lstPreset.Exists(p => p.m_nIndex == i.m_nIndex)) ? RES_CODE.SUCCESS : RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+                default:
+                    return RES_CODE.SUCCESS;
+            }
+            ctrl.m_nAction = CoreController.PTZ_ACTION.ACTION_PRESET_LIST;
+            ctrl.m_lstItem = lstPreset.OrderBy(p => p.m_nIndex).Select(ServerStore.Copy).ToList();
+            return RES_CODE.SUCCESS;
+        }
+
+        // The stream profiles of the cameras under the units asked for (the recorders of a media gateway).
+        private RES_CODE VideoProfile(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            VideoProfile request = Data(reqObj).OfType<VideoProfile>().FirstOrDefault();
+            if (request == null)
+                return NOT_SERVED;
+
+            VideoProfile profile = new VideoProfile { Uuid = request.Uuid, m_lstUuid = request.m_lstUuid };
+            foreach (Camera camera in m_Store.All().OfType<Camera>().Where(c => request.m_lstUuid.Contains(c.ParentUuid) || request.m_lstUuid.Contains(m_Store.Unit(c.ParentUuid)?.ParentUuid ?? Guid.Empty)))
+                profile.m_lstProfile.AddRange(m_Store.VideoProfiles(camera).Select(ServerStore.Copy));
+            lstRes.Add(profile);
+            return RES_CODE.SUCCESS;
+        }
+
+        // Applies a changed profile to the camera, which then reports the profile (VIDEO_PROFILE event).
+        private RES_CODE SetVideo(VideoSetInfo info)
+        {
+            VideoProfileInfo profile = m_Store.Unit(info.Uuid) is Camera camera ? m_Store.VideoProfiles(camera).Find(p => p.m_nProfile == info.m_nProfile) : null;
+            if (profile == null)
+                return RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+
+            CodecInfo codec = profile.m_VideoGetInfo.m_lstCodecInfo[0];
+            int nResolution = codec.m_lstResolutionInfo.FindIndex(r => r.m_nWidth == info.m_Resolution.m_nWidth && r.m_nHeight == info.m_Resolution.m_nHeight);
+            if (nResolution < 0 || (info.m_FrameRate > 0 && !codec.m_lstFrameRateInfo.Contains(info.m_FrameRate)))
+                return RES_CODE.ERR_INVALID_RANGE;
+
+            codec.m_nResolutionValue = nResolution + 1;
+            codec.m_CodecType = info.m_CodecType;
+            codec.m_nQualityValue = info.m_Quality;
+            codec.m_BitrateControlValue = info.m_BitrateControl;
+            codec.m_nBitrateValue = info.m_Bitrate;
+            codec.m_nGOPSizeValue = info.m_GOPSize;
+            EventObj evtObj = new EventObj(EVENT_TYPE.VIDEO_PROFILE, SUB_EVENT_TYPE.NONE);
+            evtObj.m_lstData.Add(new VideoProfile { Uuid = info.Uuid, m_lstUuid = { info.Uuid }, m_lstProfile = { ServerStore.Copy(profile) } });
+            EventEx(evtObj, MAN_TYPE.UI);
+            return RES_CODE.SUCCESS;
+        }
+        #endregion
+
         #region -- Devices and recording servers --
-        // The devices of the stand-in network answer a scan one DEVICE_IP event each.
+        // The devices of the stand-in network of the kind scanned for (media gateways, transaction servers, or recorders,
+        // cameras and recording servers) answer a scan one DEVICE_IP event each.
         private RES_CODE Scan(RequestObj reqObj, List<BaseObj> lstRes)
         {
             DeviceIpScan request = Data(reqObj).OfType<DeviceIpScan>().FirstOrDefault() ?? new DeviceIpScan();
-            foreach (NetDevice device in m_Store.Network.Where(d => d.Kind != "MANAGEMENT_SERVER"))
+            Func<NetDevice, CHANNEL_TYPE> unitType = d => d.Kind == "MEDIA_GATEWAY" ? CHANNEL_TYPE.MEDIA_GATEWAY
+                : d.Kind == "TRANSACTION_SERVER" ? CHANNEL_TYPE.TRANSACTION_SERVER_UNIT : CHANNEL_TYPE.DEVICE_RECORDER;
+            foreach (NetDevice device in m_Store.Network.Where(d => d.Kind != "MANAGEMENT_SERVER" && unitType(d) == request.m_nUnitType))
             {
                 EventObj evtObj = new EventObj(EVENT_TYPE.DEVICE_IP, SUB_EVENT_TYPE.NONE);
                 evtObj.m_lstData.Add(new DeviceIpScan
                 {
-                    Uuid = request.Uuid, m_MediaServerUuid = request.Uuid, m_strVendorName = device.Protocol == "ONVIF" ? "ONVIF" : device.Vendor,
+                    Uuid = request.Uuid, m_MediaServerUuid = request.m_MediaServerUuid, m_strVendorName = device.Protocol == "ONVIF" ? "ONVIF" : device.Vendor,
                     m_strModelName = device.Model, m_strDeviceName = device.Model, m_strModelType = device.Protocol == "ONVIF" ? "ONVIF" : device.Kind,
                     m_strIPAddress = device.Address, m_strMACAddress = device.Mac, m_strSubnetMask = "255.255.255.0", m_nPort = device.Port,
-                    m_nHttpPort = device.HttpPort, m_nUnitType = CHANNEL_TYPE.DEVICE_RECORDER,
+                    m_nHttpPort = device.HttpPort, m_nUnitType = request.m_nUnitType,
                     m_nDeviceProtocolType = device.Protocol == "ONVIF" ? DEVICE_PROTOCOL_TYPE.ONVIF : DEVICE_PROTOCOL_TYPE.SUNAPI
                 });
                 EventEx(evtObj, MAN_TYPE.UI);
             }
             return NO_REPLY;
+        }
+
+        // A certificate file (SystemManagementSSLViewModel) goes to a connected recording server; an empty or missing file can't be sent.
+        private RES_CODE InstallCertificate(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            FileManageCtrl ctrl = Data(reqObj).OfType<FileManageCtrl>().FirstOrDefault();
+            if (ctrl == null || ctrl.m_lstFile.Count == 0 || ctrl.m_lstFile.Any(f => f.m_nFileType != FILE_TYPE.SSL_CERTIFICATE))
+                return NOT_SERVED;
+
+            lstRes.Add(ServerStore.Copy(ctrl));
+            if (m_Store.MsObj(ctrl.Uuid) == null)
+                return RES_CODE.RES_ERR_NOT_CONNECTED_FROM_DEVICE;
+            bool bSent = ctrl.m_lstFile.All(f => System.IO.File.Exists(f.m_strFilePath) && System.IO.File.ReadAllBytes(f.m_strFilePath).Length > 0);
+            return bSent ? RES_CODE.SUCCESS : RES_CODE.FM_ERR_FAIL_TO_FILE_TRANSFER;
         }
 
         private RES_CODE MediaServer(RequestObj reqObj, List<BaseObj> lstRes)
@@ -551,6 +678,14 @@ namespace DllSystemMan
                 return RES_CODE.SUCCESS;
             }
 
+            if (command == MsReqType.REQ_SET && sub == MsSubReqType.MS_SYSTEM_SETTING_INFOMATION)
+            {
+                SystemSettingInfo setting = XMLSerializeManager.DeserializeObject<SystemSettingInfo>(request.m_strXmlData), stored = m_Store.MsSetting(request.Uuid);
+                stored.UseRestarting = setting.UseRestarting;
+                stored.RestartDurationDay = setting.RestartDurationDay;
+                stored.RestartDurationTime = setting.RestartDurationTime;
+                return RES_CODE.SUCCESS;
+            }
             bool bSupported = sub == MsSubReqType.MS_ARCHIVING_SCHEDULE ? command == MsReqType.REQ_SET || command == MsReqType.REQ_ADD || command == MsReqType.REQ_DELETE
                 : command == MsReqType.REQ_SET || command == MsReqType.REQ_ADD && sub == MsSubReqType.MS_CAM_CONFIG;
             if (!bSupported)
@@ -559,7 +694,7 @@ namespace DllSystemMan
             ObjectList reqList = string.IsNullOrEmpty(request.m_strXmlData) ? new ObjectList() : XMLSerializeManager.DeserializeObject<ObjectList>(request.m_strXmlData);
             if (sub == MsSubReqType.MS_ARCHIVING_SCHEDULE)
             {
-                MsArchivingSchedule[] lstSchedule = reqList.MsArchivingSchedule ?? new MsArchivingSchedule[0];
+                MsArchivingSchedule[] lstSchedule = (reqList.MsArchivingSchedule ?? new MsArchivingSchedule[0]).Where(s => s != null).ToArray();
                 foreach (MsArchivingSchedule schedule in lstSchedule)
                 {
                     schedule.uid = schedule.uid == Guid.Empty ? Guid.NewGuid() : schedule.uid;
