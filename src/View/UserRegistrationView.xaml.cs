@@ -1,6 +1,4 @@
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 
 namespace ConfigurationManager.View
 {
@@ -9,15 +7,6 @@ namespace ConfigurationManager.View
         public UserRegistrationView()
         {
             InitializeComponent();
-        }
-
-        private void ClosePopup_Click(object sender, RoutedEventArgs e)
-        {
-            DependencyObject d = (DependencyObject)sender;
-            while (d != null && !(d is Popup))
-                d = LogicalTreeHelper.GetParent(d);
-            if (d != null)
-                ((Popup)d).IsOpen = false;
         }
     }
 }
