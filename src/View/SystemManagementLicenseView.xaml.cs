@@ -23,31 +23,20 @@ namespace ConfigurationManager.View
             Unloaded += (s, e) => messenger.Messenger.DeRegister("SetLicenseTree", new Action<Message>(OnSetLicenseTree));
         }
 
-        // The message comes on the server's thread; a licence hangs under the licence whose Uuid is its ParentUuid.
+        // ConfigurationMan publishes on the UI thread; a licence hangs under the licence whose Uuid is its ParentUuid.
         private void OnSetLicenseTree(Message message)
         {
             List<License> licenses = (List<License>)message.Payload;
-            Dispatcher.BeginInvoke(new Action(() =>
-            {
-                var shown = new HashSet<License>();
-                xLicenseTree.Items.Clear();
-                foreach (License license in licenses.Where(l => l.ParentUuid == Guid.Empty || !licenses.Any(p => p.Uuid == l.ParentUuid)))
-                {
-                    if (!shown.Contains(license))
-                        xLicenseTree.Items.Add(MakeItem(license, licenses, shown));
-                }
-            }));
+            xLicenseTree.Items.Clear();
+            foreach (License license in licenses.Where(l => l.ParentUuid == Guid.Empty || !licenses.Any(p => p.Uuid == l.ParentUuid)))
+                xLicenseTree.Items.Add(MakeItem(license, licenses));
         }
 
-        private TreeViewItem MakeItem(License license, List<License> licenses, HashSet<License> shown)
+        private TreeViewItem MakeItem(License license, List<License> licenses)
         {
-            shown.Add(license);
             var item = new TreeViewItem { Header = license.Uuid, IsExpanded = true, Foreground = Foreground };
             foreach (License child in licenses.Where(l => license.Uuid != Guid.Empty && l.ParentUuid == license.Uuid))
-            {
-                if (!shown.Contains(child))
-                    item.Items.Add(MakeItem(child, licenses, shown));
-            }
+                item.Items.Add(MakeItem(child, licenses));
             return item;
         }
     }
