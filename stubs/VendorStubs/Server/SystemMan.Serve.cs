@@ -46,9 +46,6 @@ namespace DllSystemMan
                 };
             }
 
-            // A record schedule set without a Uuid is a new one (RecordingScheduleListViewModel adds with REQ_SET): it is inserted.
-            if (reqObj.m_nCommand == REQ_TYPE.UPDATE_UNIT && Data(reqObj).Count > 0 && Data(reqObj).All(o => o is RecordSchedule && o.Uuid == Guid.Empty))
-                reqObj.m_nCommand = REQ_TYPE.INSERT_UNIT;
             if (!m_lstHandler.TryGetValue(reqObj.m_nCommand, out Handler handler))
                 return false;
 
@@ -313,6 +310,12 @@ namespace DllSystemMan
         {
             if (Data(reqObj).FirstOrDefault() is DeviceIpScan install)
                 return InstallIp(install);
+            // A record schedule set without a Uuid is a new one (RecordingScheduleListViewModel adds with REQ_SET): it is inserted, and answered as an insert.
+            if (reqObj.m_nCommand == REQ_TYPE.UPDATE_UNIT && Data(reqObj).Count > 0 && Data(reqObj).All(o => o is RecordSchedule && o.Uuid == Guid.Empty))
+            {
+                reqObj.m_nCommand = REQ_TYPE.INSERT_UNIT;
+                return Insert(reqObj, lstRes);
+            }
 
             List<BaseObj> lstData = Data(reqObj).Select(ServerStore.Copy).ToList();
             if (lstData.Count == 0)
