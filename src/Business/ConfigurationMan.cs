@@ -1298,6 +1298,9 @@ namespace ConfigurationManager.Business
                 case REQ_TYPE.RES_IMAGE_SETTINGS:
                 case REQ_TYPE.SET_IMAGE_SETTINGS:
                 case REQ_TYPE.RESET_IMAGE_SETTINGS:
+                case REQ_TYPE.GET_PTZ_IMAGE_OPTIONS:
+                case REQ_TYPE.GET_PTZ_IMAGE_FOCUS_OPTIONS:
+                case REQ_TYPE.SET_PTZ_IMAGE_FOCUS:
                 {
                     m_Messenger.ResImageSettings(ResObj);
                     break;

@@ -76,21 +76,24 @@ namespace DllSystemMan.CoreController
 
     public enum IMAGE_CAMERA_BACKLIGHT_PARAM { IMAGE_CAMERA_BACKLIGHT_PARAM_MODE, IMAGE_CAMERA_BACKLIGHT_PARAM_WDR_LEVEL }
 
-    [Flags]
+    // A setting holds one mode by its short name (PresetViewModel parses and prints it); a camera's range holds the
+    // bits of the modes it offers (IMAGE_CAMERA_COMPENSATION_MODE_OFF = 0x10 << OFF, and so on).
     public enum IMAGE_CAMERA_COMPENSATION_MODE
     {
-        IMAGE_CAMERA_COMPENSATION_MODE_OFF = 0x1, IMAGE_CAMERA_COMPENSATION_MODE_BLC = 0x2, IMAGE_CAMERA_COMPENSATION_MODE_HLC = 0x4,
-        IMAGE_CAMERA_COMPENSATION_MODE_WDR = 0x8
+        OFF, BLC, HLC, WDR,
+        IMAGE_CAMERA_COMPENSATION_MODE_OFF = 0x10, IMAGE_CAMERA_COMPENSATION_MODE_BLC = 0x20, IMAGE_CAMERA_COMPENSATION_MODE_HLC = 0x40,
+        IMAGE_CAMERA_COMPENSATION_MODE_WDR = 0x80
     }
 
     [Flags]
     public enum IMAGE_CAMERA_COMPENSATION_MODE_ACTION { IMAGE_CAMERA_COMPENSATION_MODE_ACTION_SET = 0x1 }
 
-    [Flags]
+    // As IMAGE_CAMERA_COMPENSATION_MODE: the mode by its short name, the range as bits 0x10 << mode.
     public enum IMAGE_CAMERA_DAYNIGHT_MODE
     {
-        IMAGE_CAMERA_DAYNIGHT_MODE_COLOR = 0x1, IMAGE_CAMERA_DAYNIGHT_MODE_BW = 0x2, IMAGE_CAMERA_DAYNIGHT_MODE_AUTO = 0x4,
-        IMAGE_CAMERA_DAYNIGHT_MODE_EXTERNAL = 0x8, IMAGE_CAMERA_DAYNIGHT_MODE_SCHEDULE = 0x10
+        COLOR, BW, AUTO, EXTERNALBW, SCHEDULE,
+        IMAGE_CAMERA_DAYNIGHT_MODE_COLOR = 0x10, IMAGE_CAMERA_DAYNIGHT_MODE_BW = 0x20, IMAGE_CAMERA_DAYNIGHT_MODE_AUTO = 0x40,
+        IMAGE_CAMERA_DAYNIGHT_MODE_EXTERNAL = 0x80, IMAGE_CAMERA_DAYNIGHT_MODE_SCHEDULE = 0x100
     }
 
     [Flags]
@@ -135,9 +138,10 @@ namespace DllSystemMan.CoreController
     [Serializable]
     public class ImageCamera : BaseObj
     {
-        public ImageCameraBacklight m_ImageCameraBacklight = new ImageCameraBacklight();
-        public ImageCameraDayNight m_ImageCameraDayNight = new ImageCameraDayNight();
-        public ImageCameraExposure m_ImageCameraExposure = new ImageCameraExposure();
+        // A set carries only the part it changes; the others stay null.
+        public ImageCameraBacklight m_ImageCameraBacklight;
+        public ImageCameraDayNight m_ImageCameraDayNight;
+        public ImageCameraExposure m_ImageCameraExposure;
     }
 
     [Serializable]

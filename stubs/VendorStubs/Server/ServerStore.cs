@@ -11,6 +11,7 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 using CommonLib.Control;
+using DllSystemMan.CoreController;
 
 namespace DllSystemMan
 {
@@ -32,6 +33,17 @@ namespace DllSystemMan
         }
     }
 
+    // What a camera keeps of its picture: the image settings, the focus and zoom positions, the privacy masks.
+    public class CameraImage
+    {
+        public ImageCamera Settings = new ImageCamera
+        {
+            m_ImageCameraBacklight = new ImageCameraBacklight(), m_ImageCameraDayNight = new ImageCameraDayNight(), m_ImageCameraExposure = new ImageCameraExposure()
+        };
+        public int Focus, Zoom;
+        public CameraMask Mask = new CameraMask();
+    }
+
     public class ServerStore
     {
         public const string ADMIN_ID = "admin", ADMIN_PASSWORD = "Config#2468";
@@ -51,6 +63,7 @@ namespace DllSystemMan
         private readonly Dictionary<Guid, List<PtzCtrl.ListItem>> m_lstPreset = new Dictionary<Guid, List<PtzCtrl.ListItem>>();
         private readonly Dictionary<Guid, PresetGroupCtrl> m_lstPresetGroup = new Dictionary<Guid, PresetGroupCtrl>();
         private readonly Dictionary<Guid, List<VideoProfileInfo>> m_lstVideoProfile = new Dictionary<Guid, List<VideoProfileInfo>>();
+        private readonly Dictionary<Guid, CameraImage> m_lstImage = new Dictionary<Guid, CameraImage>();
         private readonly Dictionary<string, int> m_lstLoginFail = new Dictionary<string, int>();
         #endregion
 
@@ -196,6 +209,7 @@ namespace DllSystemMan
                 m_lstPreset.Remove(unit.Uuid);
                 m_lstPresetGroup.Remove(unit.Uuid);
                 m_lstVideoProfile.Remove(unit.Uuid);
+                m_lstImage.Remove(unit.Uuid);
                 if (unit is Camera && MsObj(unit.ParentUuid) is ObjectList msObj)
                     msObj.MsCamera = msObj.MsCamera.Where(c => c.DbGuid != unit.Uuid.ToString()).ToArray();
                 m_DataCenter.RemoveUnit(unit.Uuid);
@@ -271,6 +285,13 @@ namespace DllSystemMan
                     }).ToList()
                 } } }
             }).ToList();
+        }
+
+        public CameraImage Image(Guid uuid)
+        {
+            if (!m_lstImage.TryGetValue(uuid, out CameraImage image))
+                m_lstImage[uuid] = image = new CameraImage();
+            return image;
         }
 
         public PanoramaAssignInfo Panorama(Guid uuid)

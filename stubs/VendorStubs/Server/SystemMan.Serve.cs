@@ -7,6 +7,7 @@ using System.Linq;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Control;
+using DllSystemMan.CoreController;
 using XmlLib;
 
 namespace DllSystemMan
@@ -42,7 +43,9 @@ namespace DllSystemMan
                     { REQ_TYPE.EXPORT_S1_CONFIG, DeviceFile }, { REQ_TYPE.IMPORT_S1_CONFIG, DeviceFile }, { REQ_TYPE.INSTALL_S1_DEVICE, DeviceFile },
                     { REQ_TYPE.REQ_GET_LICENSE_INFO, (r, l) => RES_CODE.SUCCESS },
                     { REQ_TYPE.FILE_MANAGE, InstallCertificate },
-                    { REQ_TYPE.GETDEVICECAMERAPRESETLIST, Preset }, { REQ_TYPE.GET_VIDEO_INFO, VideoProfile }
+                    { REQ_TYPE.GETDEVICECAMERAPRESETLIST, Preset }, { REQ_TYPE.GET_VIDEO_INFO, VideoProfile },
+                    { REQ_TYPE.GET_PTZ_IMAGE_OPTIONS, Image }, { REQ_TYPE.RES_IMAGE_SETTINGS, Image }, { REQ_TYPE.SET_IMAGE_SETTINGS, Image },
+                    { REQ_TYPE.GET_PTZ_IMAGE_FOCUS_OPTIONS, Image }, { REQ_TYPE.SET_PTZ_IMAGE_FOCUS, Image }, { REQ_TYPE.MANAGE_MASKING, Image }
                 };
             }
 
@@ -553,6 +556,70 @@ namespace DllSystemMan
             }
             ctrl.m_nAction = CoreController.PTZ_ACTION.ACTION_PRESET_LIST;
             ctrl.m_lstItem = lstPreset.OrderBy(p => p.m_nIndex).Select(ServerStore.Copy).ToList();
+            return RES_CODE.SUCCESS;
+        }
+
+        // A connected camera's picture. It offers every back-light and day/night mode, P-Iris, focus and zoom; a setting
+        // changes the part it carries; focus and zoom move by the step given, within 0..1000; masks replace the last.
+        private RES_CODE Image(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            BaseObj request = Data(reqObj).FirstOrDefault();
+            if (request == null)
+                return NOT_SERVED;
+
+            BaseUnit camera = m_Store.Unit(request.Uuid) as Camera;
+            if (camera == null || camera.Status != ENTITY_STATUS.CONNECTED)
+            {
+                lstRes.Add(request);
+                return camera == null ? RES_CODE.DB_ERR_NOT_EXIST_ITEM : RES_CODE.RES_ERR_NOT_CONNECTED_FROM_DEVICE;
+            }
+
+            CameraImage image = m_Store.Image(camera.Uuid);
+            ImageCamera settings = image.Settings;
+            switch (request)
+            {
+                case ImageCameraOptions options:
+                    options.m_nCompensationModeRange = Enum.GetValues(typeof(IMAGE_CAMERA_COMPENSATION_MODE)).Cast<IMAGE_CAMERA_COMPENSATION_MODE>()
+                        .Where(m => m >= IMAGE_CAMERA_COMPENSATION_MODE.IMAGE_CAMERA_COMPENSATION_MODE_OFF).Aggregate((a, b) => a | b);
+                    options.m_nDayNightModeRange = Enum.GetValues(typeof(IMAGE_CAMERA_DAYNIGHT_MODE)).Cast<IMAGE_CAMERA_DAYNIGHT_MODE>()
+                        .Where(m => m >= IMAGE_CAMERA_DAYNIGHT_MODE.IMAGE_CAMERA_DAYNIGHT_MODE_COLOR).Aggregate((a, b) => a | b);
+                    options.m_nCompensationModeAction = IMAGE_CAMERA_COMPENSATION_MODE_ACTION.IMAGE_CAMERA_COMPENSATION_MODE_ACTION_SET;
+                    options.m_nDayNightModeAction = IMAGE_CAMERA_DAYNIGHT_MODE_ACTION.IMAGE_CAMERA_DAYNIGHT_MODE_ACTION_SET;
+                    options.m_nPIRISPositionAction = IMAGE_CAMERA_EXPOSURE_PARAM_ACTION.IMAGE_CAMERA_EXPOSURE_PARAM_ACTION_SET;
+                    break;
+                case ImageFocusOptions focusOptions:
+                    focusOptions.m_nFocusAction = focusOptions.m_nZoomAction = IMAGE_FOCUS_ACTION.IMAGE_FOCUS_ACTION_SET;
+                    break;
+                case ImageFocusControl move:
+                    if (move.m_nParameter == IMAGE_FOCUS_PARAM.IMAGE_FOCUS_FOCUS)
+                        move.m_nFocus = image.Focus = Math.Max(0, Math.Min(1000, image.Focus + move.m_nFocus));
+                    else
+                        move.m_nZoom = image.Zoom = Math.Max(0, Math.Min(1000, image.Zoom + move.m_nZoom));
+                    break;
+                case CameraMask mask:
+                    image.Mask = ServerStore.Copy(mask);
+                    break;
+                case ImageCamera set when reqObj.m_nCommand == REQ_TYPE.SET_IMAGE_SETTINGS:
+                    ImageCameraBacklight backlight = set.m_ImageCameraBacklight;
+                    if (backlight?.m_nCompensationMode >= IMAGE_CAMERA_COMPENSATION_MODE.IMAGE_CAMERA_COMPENSATION_MODE_OFF
+                        || set.m_ImageCameraDayNight?.m_nDayNightMode >= IMAGE_CAMERA_DAYNIGHT_MODE.IMAGE_CAMERA_DAYNIGHT_MODE_COLOR)
+                        return RES_CODE.ERR_INVALID_RANGE;
+                    if (backlight?.m_nParameter == IMAGE_CAMERA_BACKLIGHT_PARAM.IMAGE_CAMERA_BACKLIGHT_PARAM_MODE)
+                        settings.m_ImageCameraBacklight.m_nCompensationMode = backlight.m_nCompensationMode;
+                    else if (backlight != null)
+                        settings.m_ImageCameraBacklight.m_nWDRLevel = backlight.m_nWDRLevel;
+                    if (set.m_ImageCameraDayNight != null)
+                        settings.m_ImageCameraDayNight.m_nDayNightMode = set.m_ImageCameraDayNight.m_nDayNightMode;
+                    if (set.m_ImageCameraExposure != null)
+                        settings.m_ImageCameraExposure.m_nPIRISPosition = set.m_ImageCameraExposure.m_nPIRISPosition;
+                    break;
+                case ImageCamera _:
+                    request = ServerStore.Copy(settings);
+                    break;
+                default:
+                    return NOT_SERVED;
+            }
+            lstRes.Add(request);
             return RES_CODE.SUCCESS;
         }
 
