@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using CommonLib;
 using CommonLib.Channels;
 using ConfigurationManager.Infrastructure;
 using ConfigurationManager.Interface;
@@ -21,6 +22,8 @@ namespace ConfigurationManager.View
             messenger = App.GetContainer().Resolve<IMessengerService>();
             messenger.Messenger.Register<Message>("SetLicenseTree", OnSetLicenseTree);
             Unloaded += (s, e) => messenger.Messenger.DeRegister("SetLicenseTree", new Action<Message>(OnSetLicenseTree));
+            // The view model asks in StartService, before this view exists; the answer to that may come first.
+            Loaded += (s, e) => App.GetContainer().Resolve<IConfigurationMan>().RequestCall(REQ_TYPE.REQ_GET_LICENSE_INFO, SUB_REQ_TYPE.UNIT_UNDEFINE, new List<BaseObj>());
         }
 
         // ConfigurationMan publishes on the UI thread; a licence hangs under the licence whose Uuid is its ParentUuid.
