@@ -1,4 +1,3 @@
-using System;
 using System.Text.RegularExpressions;
 using CommonLib;
 using ConfigurationManager.Interface;
@@ -20,12 +19,13 @@ namespace ConfigurationManager.Infrastructure
             return mac != null && Regex.IsMatch(mac, "^([0-9A-Fa-f]{2}[:-]){5}[0-9A-Fa-f]{2}$");
         }
 
+        // A device or channel shows whether it is connected; other items have no icon.
         public static string GetTreeHeaderImageString(EnhancedTreeViewItem item)
         {
             BaseUnit unit = (item as UnitModel)?.BaseUnit;
-            Type type = item.UnitType ?? item.GetType();
-            bool connected = unit == null || ((long)unit.Status & 1L) == 1L;
-            return "/ConfigurationManager;component/Images/Tree/" + type.Name + (connected ? "" : "_Off") + ".png";
+            if (!(unit is CommonLib.Channels.BaseComponent || unit is BaseChannel))
+                return null;
+            return "/ConfigurationManager;component/Images/Tree/" + (((long)unit.Status & 1L) == 1L ? "Connected" : "Disconnected") + ".png";
         }
 
         public static void MoveGoogleMapControl(bool isVisible)
