@@ -36,8 +36,8 @@ namespace ConfigurationManager.Tests
                 nvr.NetInfo.SetAddress(ADDRESS_TYPE.IP, "192.168.1.103", 4520);
                 nvr.NetInfo.m_strID = "admin";
                 nvr.NetInfo.m_strPassword = BitConverter.ToString(new StrongPW().EncryptPW("Nvr#9753"));
-                var res = (RequestObj)cm.WaitFor("OnResponse", () => cm.RequestCall(REQ_TYPE.ADD_DEVICE, SUB_REQ_TYPE.NET_DEVICE_LOGIN, new List<BaseObj> { nvr }));
-                return res.m_lstData.OfType<BaseChannel>().ToList();
+                cm.WaitFor("OnResponse", () => cm.RequestCall(REQ_TYPE.ADD_DEVICE, SUB_REQ_TYPE.NET_DEVICE_LOGIN, new List<BaseObj> { nvr }));
+                return cm.ReportedChannels().OfType<BaseChannel>().ToList();
             }
             return units.OfType<BaseChannel>().Where(c => c.ParentUuid == nvr.Uuid).ToList();
         }

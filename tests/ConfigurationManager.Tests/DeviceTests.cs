@@ -101,7 +101,8 @@ namespace ConfigurationManager.Tests
                 Assert.Equal(RES_CODE.ERR_LOGIN_PW_INCORRECT, Register(cm, mg.Uuid, "192.168.1.111", "admin", "wrong#2468").m_nResCode);
                 var res = Register(cm, mg.Uuid, "192.168.1.111", "admin", "Cam#2468");
                 Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
-                var camera = res.m_lstData.OfType<Camera>().Single();
+                Assert.DoesNotContain(res.m_lstData, o => o is BaseChannel);
+                var camera = cm.ReportedChannels().OfType<Camera>().Single();
                 Assert.Equal(res.m_lstData[0].Uuid, cm.GetUnitWithUID(camera.Uuid).ParentUuid);
                 Assert.Equal(RES_CODE.ERR_CONFIGURATION_IS_MISSING_TYPE1, Register(cm, mg.Uuid, "192.168.1.111", "admin", "Cam#2468").m_nResCode);
             }
@@ -145,7 +146,7 @@ namespace ConfigurationManager.Tests
                 var res = register("192.168.1.112", "admin");
                 Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
                 Assert.Equal(ENTITY_STATUS.CONNECTED, cm.GetUnitWithUID(res.m_lstData[0].Uuid).Status);
-                Assert.Single(res.m_lstData.OfType<Camera>());
+                Assert.Single(cm.ReportedChannels().OfType<Camera>());
             }
         }
 
@@ -233,10 +234,11 @@ namespace ConfigurationManager.Tests
             {
                 var mg = NewMediaGateway(cm);
                 var res = Register(cm, mg.Uuid, "192.168.1.101", "admin", "Nvr#2468");
-                Assert.Equal(7, res.m_lstData.OfType<BaseChannel>().Count());
+                var channels = cm.ReportedChannels();
+                Assert.Equal(7, channels.Count);
                 cm.WaitFor("DeleteUnitList", () => cm.RequestCall(REQ_TYPE.DEV, SUB_REQ_TYPE.NVR_MOD, new List<BaseObj> { res.m_lstData[0] }));
                 Send<IEnumerable<BaseObj>>(cm, "DeleteUnitList", REQ_TYPE.DEV, SUB_REQ_TYPE.MG_DEL, mg);
-                Assert.All(res.m_lstData.OfType<BaseUnit>().Concat(new[] { mg }), u => Assert.Null(cm.GetUnitWithUID(u.Uuid)));
+                Assert.All(channels.Concat(res.m_lstData).OfType<BaseUnit>().Concat(new[] { mg }), u => Assert.Null(cm.GetUnitWithUID(u.Uuid)));
 
                 var empty = NewMediaGateway(cm);
                 cm.WaitFor("DeleteUnitList", () => cm.RequestCall(REQ_TYPE.DEV, SUB_REQ_TYPE.NVR_MOD, new List<BaseObj>()));

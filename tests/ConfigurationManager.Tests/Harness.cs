@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using CommonLib;
 using CommonLib.Control;
@@ -72,6 +73,12 @@ namespace ConfigurationManager.Tests
             var info = new LogInInfo { m_strID = id, m_strPassword = password, m_strAddress = "127.0.0.1" };
             m_Messenger.SetLoginInfo(info);
             return (object[])WaitFor("LogInResponse", () => RequestCall(REQ_TYPE.MAIN, SUB_REQ_TYPE.LOG_IN, new List<BaseObj> { info }));
+        }
+
+        // The channels a newly connected recorder reports after the reply to its registration.
+        public List<BaseObj> ReportedChannels()
+        {
+            return ((IEnumerable<BaseObj>)WaitFor("AddUnitList", () => { })).ToList();
         }
 
         public static TestConfigurationMan LoggedIn()

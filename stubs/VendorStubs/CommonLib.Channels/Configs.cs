@@ -8,9 +8,10 @@ namespace CommonLib.Channels
 {
     public enum CONFIGURATION_TYPE
     {
-        NONE, CONFIG_USER, CONFIG_USER_GROUP, CONFIG_LAYOUT, CONFIG_SCHEDULE, CONFIG_RECORD_SCHEDULE, CONFIG_SYSTEM, CONFIG_EMAIL,
+        NONE, CONFIG_USER_ACCOUNT, CONFIG_USER_GROUP, CONFIG_LAYOUT, CONFIG_SCHEDULE, CONFIG_RECORD_SCHEDULE, CONFIG_SYSTEM, CONFIG_EMAIL,
         CONFIG_EVENT_ACTION, CONFIG_CLIENT, CONFIG_LDAP, CONFIG_GIS, CONFIG_SSL, CONFIG_SITE_TABLE, CONFIG_LAYOUT_TABLE,
-        FEDERATION_SITE_INFO, TYPE_FEDERATION_SITE = FEDERATION_SITE_INFO
+        // AssignmentUserGroupViewModel reads the systems (this one and the federated ones) under CONFIG_USER.
+        FEDERATION_SITE_INFO, TYPE_FEDERATION_SITE = FEDERATION_SITE_INFO, CONFIG_USER = FEDERATION_SITE_INFO
     }
 
     [Serializable]
@@ -35,7 +36,7 @@ namespace CommonLib.Channels
         public bool m_bEncryption;
         public List<ServerInfo> m_lstServerInfo = new List<ServerInfo>();
 
-        public User(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CONFIGURATION_TYPE.CONFIG_USER)
+        public User(Guid uuid, Guid parentUuid) : base(uuid, parentUuid, CONFIGURATION_TYPE.CONFIG_USER_ACCOUNT)
         {
         }
     }
@@ -263,10 +264,10 @@ namespace CommonLib.Channels
     [Serializable]
     public class LDAPServerInfo : BaseConfig
     {
-        public string m_strLDAPurl;
+        public string m_strLDAPurl = "";
         public uint m_nPort;
-        public string m_strID;
-        public string m_strPassword;
+        public string m_strID = "";
+        public string m_strPassword = "";
         public List<string> ltUserAttribute = new List<string>();
         public bool bAutsync;
         public uint nSyncHour;

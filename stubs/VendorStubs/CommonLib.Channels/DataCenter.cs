@@ -209,7 +209,7 @@ namespace CommonLib.Channels
             {
                 for (int depth = 0; depth < 64 && m_lstUnit.TryGetValue(uuid, out BaseUnit unit); depth++)
                 {
-                    if (unit.ChannelType == channelType || (channelType == CHANNEL_TYPE.CHANNEltYPE_GROUP_DEVIVE && unit is Recorder))
+                    if (unit.ChannelType == channelType)
                     {
                         return unit;
                     }

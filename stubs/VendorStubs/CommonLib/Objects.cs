@@ -144,14 +144,14 @@ namespace CommonLib
     [Serializable]
     public class NetworkInfo : BaseObj
     {
-        public string m_strMacAddress;
-        public string m_strVendorName;
-        public string m_strModelType;
-        public string m_strModelName;
-        public string m_strVersion;
-        public string m_strID;
-        public string m_strPassword;
-        public string m_strDdnsID;
+        public string m_strMacAddress = "";
+        public string m_strVendorName = "";
+        public string m_strModelType = "";
+        public string m_strModelName = "";
+        public string m_strVersion = "";
+        public string m_strID = "";
+        public string m_strPassword = "";
+        public string m_strDdnsID = "";
         public bool m_bUseDdns;
         public bool m_bUseSSL;
         public CONNECT_TYPE m_nConnectType;

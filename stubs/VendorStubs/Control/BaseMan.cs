@@ -2,6 +2,8 @@
 // accept other managers' inputs and pass requests, responses and events through a queue drained by a message thread.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using CommonLib;
 
@@ -125,7 +127,14 @@ namespace CommonLib.IManager
             if (peer == null)
                 return -1;
 
-            peer.PostMsg(MSG_KIND.REQUEST, reqObj);
+            // Sent as the real managers send it: serialised, so later changes by the caller don't reach the peer.
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(stream, reqObj);
+                stream.Position = 0;
+                peer.PostMsg(MSG_KIND.REQUEST, formatter.Deserialize(stream));
+            }
             return 0;
         }
 

@@ -70,7 +70,9 @@ namespace DllSystemMan
         private ServerStore()
         {
             Network = LoadNetwork();
-            Put(new Site(DEF_VALUE.DEFAULT_SITE_UID, Guid.Empty) { Name = "Site", IsTopSite = true });
+            Put(new Site(DEF_VALUE.DEFAULT_SITE_UID, Guid.Empty) { Name = "Site", IsTopSite = true, SystemGuid = DEF_VALUE.LOCAL_SYSTEM_GUID });
+            // This system, the root of the federation tree (federated sites hang under it).
+            Put(new FederationSiteInfo(DEF_VALUE.LOCAL_SYSTEM_GUID, Guid.Empty) { Name = "Local System", m_fedStatus = FederationStatus.Approved });
             ManagementServer mgmt = new ManagementServer(DEF_VALUE.DEFAULT_MGMT_UID, Guid.Empty)
             {
                 Name = "Management Server", Status = ENTITY_STATUS.CONNECTED, m_nLogExpireDay = 30, m_nLogInFailCnt = 5

@@ -17,6 +17,8 @@ namespace DllSystemMan
         private delegate RES_CODE Handler(RequestObj reqObj, List<BaseObj> lstRes);
 
         private Dictionary<REQ_TYPE, Handler> m_lstHandler;
+        // Events a handler has for after its reply (a new recorder's channels, reported once it is connected).
+        private readonly List<EventObj> m_lstAfterReply = new List<EventObj>();
         private readonly ServerStore m_Store = ServerStore.Instance;
 
         private partial bool Serve(RequestObj reqObj)
@@ -66,6 +68,8 @@ namespace DllSystemMan
                 Uuid = reqObj.Uuid, m_nSeqID = reqObj.m_nSeqID, m_nParam = reqObj.m_nParam, m_nResCode = resCode, m_lstData = lstRes
             };
             ResponseEx(resObj, MAN_TYPE.UI);
+            m_lstAfterReply.ForEach(e => EventEx(e, MAN_TYPE.UI));
+            m_lstAfterReply.Clear();
             if (reqObj.m_nCommand == REQ_TYPE.GET_UNIT_LIST && reqObj.m_nSubCommand == SUB_REQ_TYPE.DOWNLOAD)
                 EventEx(new EventObj(EVENT_TYPE.LOADING_COMPLETE, SUB_EVENT_TYPE.NONE), MAN_TYPE.UI);
             return true;
@@ -209,7 +213,17 @@ namespace DllSystemMan
                     obj.Uuid = Guid.NewGuid();
                 if (obj is BaseUnit unit && unit.ParentUuid == Guid.Empty && unit is Site)
                     unit.ParentUuid = DEF_VALUE.DEFAULT_SITE_UID;
-                lstRes.AddRange(Connect(obj, lstDevice[i]).Select(ServerStore.Copy));
+                // Devices registered here, and federated sites, belong to this system.
+                if (obj is BaseComponent component && component.SystemUuid == Guid.Empty)
+                    component.SystemUuid = DEF_VALUE.LOCAL_SYSTEM_GUID;
+                if (obj is FederationSiteInfo && obj.ParentUuid == Guid.Empty)
+                    obj.ParentUuid = DEF_VALUE.LOCAL_SYSTEM_GUID;
+                List<BaseObj> lstNew = Connect(obj, lstDevice[i]).Select(ServerStore.Copy).ToList();
+                EventObj evtObj = new EventObj(EVENT_TYPE.ADD_IP_DEVICE, SUB_EVENT_TYPE.NONE);
+                evtObj.m_lstData.AddRange(lstNew.Where(o => obj is Recorder && o is BaseChannel));
+                lstRes.AddRange(lstNew.Except(evtObj.m_lstData));
+                if (evtObj.m_lstData.Count > 0)
+                    m_lstAfterReply.Add(evtObj);
             }
             return RES_CODE.SUCCESS;
         }
