@@ -28,7 +28,7 @@ namespace ConfigurationManager.Model
     public class UserModel : UnitModel
     {
 		public UserModel(BaseConfig baseConfig) : this(baseConfig, new ObservableCollection<EnhancedTreeViewItem>()) { }
-        public UserModel(BaseConfig baseConfig, ObservableCollection<EnhancedTreeViewItem> children) : base(baseConfig, children) { }
+        public UserModel(BaseConfig baseConfig, ObservableCollection<EnhancedTreeViewItem> children) : base(baseConfig, children) { serverInfos = new ObservableCollection<ServerInfo>(((User)baseConfig).m_lstServerInfo.ConvertAll(e => new ServerInfo(e))); }
         
         public string Password
         {

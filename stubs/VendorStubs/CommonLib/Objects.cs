@@ -529,7 +529,7 @@ namespace CommonLib.Channels
     [Serializable]
     public class BaseConfig : BaseObj
     {
-        public string Name { get; set; }
+        public string Name { get; set; } = "";
         public string Description { get; set; }
         public CONFIGURATION_TYPE ConfigType { get; set; }
 
