@@ -21,6 +21,36 @@ namespace ConfigurationManager.Model
             }
         }
 
+        public string DDNSID
+        {
+            get { return ((MediaGateway)baseUnit).NetInfo.m_strDdnsID; }
+            set
+            {
+                ((MediaGateway)baseUnit).NetInfo.m_strDdnsID = value;
+                RaisePropertyChanged("DDNSID");
+            }
+        }
+
+        public string WANAddr
+        {
+            get { return ((MediaGateway)baseUnit).NetInfo.GetAddress(ADDRESS_TYPE.WAN); }
+            set
+            {
+                ((MediaGateway)baseUnit).NetInfo.SetAddress(ADDRESS_TYPE.WAN, value);
+                RaisePropertyChanged("WANAddr");
+            }
+        }
+
+        public ushort WANPort
+        {
+            get { return ((MediaGateway)baseUnit).NetInfo.GetPort(ADDRESS_TYPE.WAN); }
+            set
+            {
+                ((MediaGateway)baseUnit).NetInfo.SetPort(ADDRESS_TYPE.WAN, value);
+                RaisePropertyChanged("WANPort");
+            }
+        }
+
         public string DDNSStatus
         {
             get { return ddnsStatus; }

@@ -207,6 +207,9 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("ChangeLanguage", OnChangeLanguage);
             messenger.Messenger.Register<Message>("EvtIsInProgressDevOption", EvtIsInProgressDevOption);
             messenger.Messenger.Register<Message>("OnResponse", OnResponse);
+            messenger.Messenger.Register<Message>("OnResponse", OnSaveAnswer);
+            messenger.Messenger.Register<Message>("UpdateDeviceConnect", m => EndLoading());
+            messenger.Messenger.Register<Message>("ResChangeMGInfo", m => messenger.DoLoading(false));
 
             configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
         }
@@ -225,6 +228,27 @@ namespace ConfigurationManager.ViewModel
                 findViewModel.Dispose();
                 findViewModel = null;
             }
+        }
+
+        // OnResponse ends the loading state on CMD_* acks; here a connect/disconnect ends it with CONNECT_STATUS
+        // (UpdateDeviceConnect) and a recorder or camera save with its UPDATE_UNIT answer.
+        private void OnSaveAnswer(Message message)
+        {
+            RequestObj res = message.Payload as RequestObj;
+            if (res != null && res.m_nCommand == REQ_TYPE.UPDATE_UNIT && (res.m_nSubCommand == SUB_REQ_TYPE.RECORDER || res.m_nSubCommand == SUB_REQ_TYPE.CAMERA))
+                EndLoading();
+        }
+
+        private void EndLoading()
+        {
+            if (!IsDoLoading)
+                return;
+            IsDoLoading = false;
+            if (DeviceConnectionInfoViewModel != null)
+                DeviceConnectionInfoViewModel.m_DeviceConnectTimer.Stop();
+            if (CameraConnectionInfoViewModel != null)
+                CameraConnectionInfoViewModel.MSCameraConnectionInfoViewModel.m_DeviceConnectTimer.Stop();
+            messenger.DoLoading(false);
         }
 
         // a name or description typed in the pane and not applied yet

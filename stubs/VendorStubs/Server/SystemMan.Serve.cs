@@ -90,10 +90,10 @@ namespace DllSystemMan
             return obj is Recorder recorder ? (recorder.Extension ? null : recorder.NetInfo) : obj is Camera camera && m_Store.MsObj(camera.ParentUuid) != null ? camera.NetInfo : null;
         }
 
-        // A device's address: the IP address, or the control address a manual registration gives, or a transaction server's.
+        // A device's address: the IP address, or the control address a manual registration gives.
         private static string Address(NetworkInfo net)
         {
-            return new[] { ADDRESS_TYPE.IP, ADDRESS_TYPE.CONTROL, ADDRESS_TYPE.FOR_DEVICE }.Select(net.GetAddress).FirstOrDefault(a => a != "") ?? "";
+            return new[] { ADDRESS_TYPE.IP, ADDRESS_TYPE.CONTROL }.Select(net.GetAddress).FirstOrDefault(a => a != "") ?? "";
         }
 
         #region -- Session --
