@@ -49,7 +49,7 @@ namespace ConfigurationManager.Model
             this.stringDisksList = new List<string>();
             this.selectedTargetDisk = "";
         }
-        public ArchivingScheduleModel(BaseObj unit ,ObservableCollection<EnhancedTreeViewItem> children)
+        public ArchivingScheduleModel(BaseObj unit ,ObservableCollection<EnhancedTreeViewItem> children) : base(unit as BaseUnit ?? new BaseUnit(), children)
         {
         }
         #endregion
@@ -64,6 +64,7 @@ namespace ConfigurationManager.Model
             set
             {
                 this.msArchivingSchedule = value;
+                this.modelType = ModelType.ARCHIVING_SCHEDULE;
 
                 // 사용자가 DB로 설정한 기본 정보.
                 this.ArchivingScheduleName = msArchivingSchedule.name;

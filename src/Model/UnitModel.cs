@@ -20,7 +20,7 @@ namespace ConfigurationManager.Model
         private object fontStyle;
         #endregion
 
-        // A subclass that doesn't pass its unit on (ArchivingScheduleModel) gets an empty one to copy into.
+        // For models that don't pass a unit on (SystemSettingInfoModel, VideoModel): an empty one.
         public UnitModel() : this(new BaseUnit())
         {
         }

@@ -1,5 +1,10 @@
-using System.Windows;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows.Controls;
+using CommonLib;
+using CommonLib.Channels;
+using ConfigurationManager.Infrastructure;
+using ConfigurationManager.ViewModel;
 
 namespace ConfigurationManager.View
 {
@@ -8,6 +13,41 @@ namespace ConfigurationManager.View
         public LayoutManagementView()
         {
             InitializeComponent();
+
+            DataContextChanged += (s, e) =>
+            {
+                if (e.NewValue is LayoutManagementViewModel viewModel)
+                    viewModel.CheckXScreenChanges = CheckXScreenChanges;
+            };
+            Loaded += (s, e) =>
+            {
+                EditLayoutViewModel.Instance.PropertyChanged += OnEditLayoutChanged;
+                ShowSelectedLayout();
+            };
+            Unloaded += (s, e) => EditLayoutViewModel.Instance.PropertyChanged -= OnEditLayoutChanged;
+        }
+
+        private void OnEditLayoutChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "SelectedLayout")
+                ShowSelectedLayout();
+        }
+
+        // The XScreen edits the selected layout; Apply writes the XScreen back into it.
+        private void ShowSelectedLayout()
+        {
+            Layout layout = EditLayoutViewModel.Instance.SelectedLayout?.Unit as Layout;
+            CMCommUtil.SetXScreenByLayout(ref layout, xEditLayout.xScreen);
+        }
+
+        // True when Apply would change the selected layout: what the XScreen would write into it differs from it.
+        private bool CheckXScreenChanges()
+        {
+            Layout layout = (Layout)EditLayoutViewModel.Instance.SelectedLayout.Unit;
+            Layout edited = new Layout { m_nScreenMode = layout.m_nScreenMode, m_lstMap = layout.m_lstMap.ToList() };
+            CMCommUtil.SetLayoutInfoByXScreen(ref edited, xEditLayout.xScreen);
+            return edited.m_nPattern != layout.m_nPattern || !edited.m_lstCamGUID.SequenceEqual(layout.m_lstCamGUID)
+                || !edited.m_lstMap.SelectMany(m => m.m_lstEntry).Select(m => m.m_nEntryGUID).SequenceEqual(layout.m_lstMap.SelectMany(m => m.m_lstEntry).Select(m => m.m_nEntryGUID));
         }
     }
 }

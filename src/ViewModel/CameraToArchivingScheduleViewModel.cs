@@ -142,6 +142,7 @@ namespace ConfigurationManager.ViewModel
         private void OnGetUnitList(Message message)
         {
             List<BaseObj> lists = message.Payload as List<BaseObj>;
+            mediaServerArchivingScheduleViewModel.SetMediaServerModels(lists);
 
             if (this.MediaServerArchivingScheduleViewModel.MediaServers != null)
             {
@@ -182,11 +183,11 @@ namespace ConfigurationManager.ViewModel
             if (this.MediaServerArchivingScheduleViewModel.SelectedItem == null)
                 return;
 
-            ArchivingScheduleModel copy = new ArchivingScheduleModel(this.MediaServerArchivingScheduleViewModel.SelectedItem.BaseConfig.Copy());
+            ArchivingScheduleModel copy = new ArchivingScheduleModel(this.MediaServerArchivingScheduleViewModel.SelectedItem.Unit.Copy());
             
             if (this.MediaServerArchivingScheduleViewModel.SelectedItem.BaseUnit.ChannelType == CHANNEL_TYPE.MEDIA_SERVER_UNIT)
             {
-                ObjectList list = new ObjectList();
+                ObjectList list = new ObjectList() { DbGuid = mediaServerArchivingScheduleViewModel.CurrentMediaServer.UID.ToString() };
                 List<BaseObj> target = new List<BaseObj>()
                 {
                     mediaServerArchivingScheduleViewModel.CurrentMediaServer.Unit

@@ -143,7 +143,7 @@ namespace ConfigurationManager.ViewModel
             notRecordedCameras.Clear();
             foreach (UnitModel ms in mediaServerCameraViewModel.MediaServers)
             {
-                configMan.RequestCall(REQ_TYPE.GET, SUB_REQ_TYPE.GET_MS_INFO_WITH_GUID, new object());
+                configMan.RequestCall(REQ_TYPE.GET, SUB_REQ_TYPE.GET_MS_INFO_WITH_GUID, ms.UID);
             }
 
             messenger.Messenger.DeRegister("GetUnitList", (Action<Message>)OnGetUnitList);

@@ -4,7 +4,9 @@ using System.Collections.ObjectModel;
 using CommonLib;
 using CommonLib.Channels;
 using ConfigurationManager.Infrastructure;
+using ConfigurationManager.Interface;
 using ConfigurationManager.Model;
+using Microsoft.Practices.Unity;
 
 namespace ConfigurationManager.ViewModel
 {
@@ -35,6 +37,7 @@ namespace ConfigurationManager.ViewModel
             {
                 selectedItem = value;
                 RaisePropertyChanged("SelectedItem");
+                App.GetContainer().Resolve<IMessengerService>().SelectedUnitChanged(value);
             }
         }
 

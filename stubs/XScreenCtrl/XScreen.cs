@@ -1,6 +1,7 @@
 // Stands in for XScreenCtrl.XScreen (the vendor's WinForms video/map screen) and XTile (its tiles and mask figures):
-// it keeps the screen split, the cameras in the tiles and the map screens with their objects that the layout editor
-// sets and reads back. It decodes no video: a tile's capture is a blank frame of the tile's size.
+// it keeps the screen split, the cameras in the tiles, the map screens with their objects and the coordinates given to them
+// that the layout editor sets and reads back, and the privacy-mask rectangles drawn in mask mode. It decodes no video:
+// a tile's capture is a blank frame of the tile's size.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +42,11 @@ namespace XScreenCtrl
         private List<Layout.Map> m_lstMap = new List<Layout.Map>();
         private int m_nCurMap = -1;
         private Layout.Map.MapEntry m_SelectedEntry;
+        private readonly Dictionary<Guid, System.Drawing.PointF> m_dicCoords = new Dictionary<Guid, System.Drawing.PointF>();
+        private MAP_COORD_TYPE m_nCoordType = MAP_COORD_TYPE.COORD_EAST_NORTH;
+        private readonly List<XTile.Figure> m_lstFigure = new List<XTile.Figure>();
+        private bool m_bMaskMode;
+        private System.Drawing.Point? m_MaskStart;
         #endregion
 
         public XScreen()
@@ -110,7 +116,7 @@ namespace XScreenCtrl
             }
             m_lstMap = layout.m_lstMap == null ? new List<Layout.Map>() : layout.m_lstMap.Select(CopyMap).ToList();
             m_nCurMap = m_lstMap.Count > 0 ? 0 : -1;
-            m_SelectedEntry = null;
+            SelectEntry(null);
             Invalidate();
         }
 
@@ -163,6 +169,7 @@ namespace XScreenCtrl
 
         public void MediaClose_WithCamUID(Guid camUID)
         {
+            m_lstFigure.Clear();
             foreach (var tile in m_Tiles.Where(t => t.CamUID == camUID))
             {
                 tile.CamUID = Guid.Empty;
@@ -225,6 +232,14 @@ namespace XScreenCtrl
                         m_dicNames[m_SelectedEntry.m_nEntryGUID] = req.m_strName;
                     }
                     break;
+                case MAP_SETUP_COMMAND.MAP_SETUP_LAT_LON:
+                    m_nCoordType = req.m_nMapCoordType;
+                    m_dicCoords[req.Uuid] = new System.Drawing.PointF(req.Logitude, req.Latitude);
+                    break;
+                case MAP_SETUP_COMMAND.MAP_SETUP_COORD_MODE_CHANGE:
+                    m_nCoordType = req.m_nMapCoordType;
+                    SelectEntry(m_SelectedEntry);
+                    break;
             }
             Invalidate();
             return req;
@@ -236,7 +251,7 @@ namespace XScreenCtrl
             if (m_SelectedEntry != null && map != null && map.m_lstEntry.Remove(m_SelectedEntry))
             {
                 m_dicNames.Remove(m_SelectedEntry.m_nEntryGUID);
-                m_SelectedEntry = map.m_lstEntry.LastOrDefault();
+                SelectEntry(map.m_lstEntry.LastOrDefault());
             }
             else if (SelectedTile < TileCount)
             {
@@ -271,9 +286,30 @@ namespace XScreenCtrl
 
         private void AddEntry(Layout.Map map, MAP_OBJECT_TYPE type, Guid id, string name)
         {
-            m_SelectedEntry = new Layout.Map.MapEntry { m_nEntryType = type, m_nEntryGUID = id };
-            map.m_lstEntry.Add(m_SelectedEntry);
+            var entry = new Layout.Map.MapEntry { m_nEntryType = type, m_nEntryGUID = id };
+            map.m_lstEntry.Add(entry);
             m_dicNames[id] = name;
+            SelectEntry(entry);
+        }
+
+        // Tells the editor the selected object's coordinates: X/Y as given, or east/north degrees, minutes and seconds.
+        private void SelectEntry(Layout.Map.MapEntry entry)
+        {
+            m_SelectedEntry = entry;
+            Guid id = entry == null ? Guid.Empty : entry.m_nEntryGUID;
+            m_dicCoords.TryGetValue(id, out System.Drawing.PointF c);
+            float[] lon = Dms(c.X), lat = Dms(c.Y);
+            DeleGetGpsData?.Invoke(id, m_nCoordType, c.X >= 0, lon[0], lon[1], lon[2], c.Y >= 0, lat[0], lat[1], lat[2]);
+        }
+
+        private float[] Dms(float value)
+        {
+            if (m_nCoordType == MAP_COORD_TYPE.COORD_XY)
+            {
+                return new[] { value, 0f, 0f };
+            }
+            float abs = Math.Abs(value), deg = (float)Math.Floor(abs), min = (float)Math.Floor((abs - deg) * 60);
+            return new[] { deg, min, (abs - deg - min / 60) * 3600 };
         }
 
         private static Layout.Map CopyMap(Layout.Map map)
@@ -281,6 +317,19 @@ namespace XScreenCtrl
             var copy = new Layout.Map();
             copy.m_lstEntry.AddRange(map.m_lstEntry.Select(e => new Layout.Map.MapEntry { m_nEntryType = e.m_nEntryType, m_nEntryGUID = e.m_nEntryGUID }));
             return copy;
+        }
+        #endregion
+
+        #region Mask
+        public void SetMaskMode(bool on)
+        {
+            m_bMaskMode = on;
+            m_MaskStart = null;
+        }
+
+        public List<XTile.Figure> GetMaskFigures()
+        {
+            return m_lstFigure.ToList();
         }
         #endregion
 
@@ -297,14 +346,32 @@ namespace XScreenCtrl
                     e.Graphics.DrawString(m_Tiles[i].CamUID.ToString(), Font, System.Drawing.Brushes.Gray, rect);
                 }
             }
+            m_lstFigure.ForEach(f => e.Graphics.DrawPolygon(System.Drawing.Pens.Red, f.m_lstPoints.ToArray()));
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            if (m_bMaskMode)
+            {
+                m_MaskStart = e.Location;
+                return;
+            }
             int side = GridSide;
             SelectTile(Math.Min(e.Y * side / Math.Max(Height, 1), side - 1) * side + Math.Min(e.X * side / Math.Max(Width, 1), side - 1));
             Invalidate();
+        }
+
+        // In mask mode a drag draws a mask rectangle, its corners in this screen's pixels.
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (m_MaskStart is System.Drawing.Point a)
+            {
+                m_lstFigure.Add(new XTile.Figure { m_lstPoints = { a, new System.Drawing.Point(e.X, a.Y), e.Location, new System.Drawing.Point(a.X, e.Y) }, m_SizeOrg = ClientSize });
+                m_MaskStart = null;
+                Invalidate();
+            }
         }
     }
 }

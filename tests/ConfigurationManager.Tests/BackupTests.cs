@@ -26,7 +26,9 @@ namespace ConfigurationManager.Tests
         private static SBBackupList Assign(TestConfigurationMan cm, SBBackupList backup, SBBackupList.UNIT_ASSIGN_OPERATION operation, Guid device, Guid camera)
         {
             backup.m_lstSBAssignTable = new List<SBBackupList.SBAssignTable> { new SBBackupList.SBAssignTable { m_nOperation = operation, m_nDeviceUID = device, m_lstCHUID = { camera } } };
-            cm.WaitFor("UpdateBackupScheduleList", () => cm.RequestCall(REQ_TYPE.COMMAND, SUB_REQ_TYPE.BACKUP_SCHEDULE, new List<BaseObj> { backup }));
+            var published = (IEnumerable<SBBackupList>)cm.WaitFor("UpdateBackupScheduleList", () => cm.RequestCall(REQ_TYPE.COMMAND, SUB_REQ_TYPE.BACKUP_SCHEDULE, new List<BaseObj> { backup }));
+            // SiteToBackupViewModel redraws the assignment from the operation it gets back.
+            Assert.Equal(operation, published.Single().m_lstSBAssignTable.Single().m_nOperation);
             return Read(cm).Single(b => b.m_nBackupListUID == backup.m_nBackupListUID);
         }
 

@@ -112,8 +112,11 @@ namespace ConfigurationManager.Tests
                 Func<PresetGroupCtrl> load = () => (PresetGroupCtrl)Send(cm, "GetPresetGroup", REQ_TYPE.MANAGE_PTZ, SUB_REQ_TYPE.PRESET_GROUP_LIST, new PresetGroupCtrl { m_CamUuid = camera.Uuid });
                 var group = load();
                 group.m_lstPresetIdx = new List<int> { 3, 1 };
+                group.m_nPresetDuration = 12;
                 cm.RequestCall(REQ_TYPE.SET, SUB_REQ_TYPE.PRESET_GROUP, new List<BaseObj> { group });
-                Assert.Equal(new[] { 3, 1 }, load().m_lstPresetIdx);
+                var loaded = load();
+                Assert.Equal(new[] { 3, 1 }, loaded.m_lstPresetIdx);
+                Assert.Equal(12, loaded.m_nPresetDuration);
             }
         }
 

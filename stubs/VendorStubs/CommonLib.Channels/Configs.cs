@@ -110,7 +110,8 @@ namespace CommonLib.Channels
     {
         public enum TIME_CYCLE
         {
-            UNKNOWN, ALWAYS, DAY, NIGHT, DAILY, WEEKLY, WEEKDAYS, MANUAL, TEMPORARY, ALLOFF, CUSTOM, ONCE, HOLIDAY, TS_EVENT, UNCERTAIN
+            // ScheduleModel shows a DAY schedule as the daily one and a NIGHT schedule as the holiday one.
+            UNKNOWN, ALWAYS, DAILY, DAY = DAILY, WEEKLY, WEEKDAYS, MANUAL, TEMPORARY, ALLOFF, CUSTOM, ONCE, HOLIDAY, NIGHT = HOLIDAY, TS_EVENT, UNCERTAIN
         }
 
         [Serializable]

@@ -278,7 +278,9 @@ namespace CommonLib
     {
         // SiteToBackupViewModel assigns with ASSIGN/DEASSIGN, ScheduleBackup merges ADD_UNIT/REMOVE_UNIT; ENABLE is 1 and
         // UNABLE 2 (ConfigurationMan's comment). A stored table keeps NONE, so an edited job has its fields copied.
-        public enum UNIT_ASSIGN_OPERATION { NONE, ENABLE, UNABLE, ADD_UNIT, REMOVE_UNIT, ASSIGN = ADD_UNIT, DEASSIGN = REMOVE_UNIT }
+        // One operation under three names each (ConfigurationMan: "1 : Check / 2 : UnCheck"; ScheduleBackup merges on
+        // ADD_UNIT/REMOVE_UNIT; the assignment view draws on ASSIGN/DEASSIGN).
+        public enum UNIT_ASSIGN_OPERATION { NONE, ENABLE, UNABLE, ADD_UNIT = ENABLE, REMOVE_UNIT = UNABLE, ASSIGN = ENABLE, DEASSIGN = UNABLE }
 
         [Serializable]
         public class SBAssignTable

@@ -20,6 +20,7 @@ namespace DllSystemMan
         public string Kind, Address, Vendor, Model, Mac, ID, Password, Protocol;
         public ushort Port, HttpPort;
         public int Cameras, Sensors, Relays;
+        public bool Ptz;
 
         public bool IsRecordingServer
         {
@@ -86,7 +87,7 @@ namespace DllSystemMan
             });
             Put(new User(ADMIN_USER_UID, DEF_VALUE.DEFAULT_USER_GROUP_UID) { Name = ADMIN_ID, m_strUserName = "Administrator", m_strPassword = ADMIN_PASSWORD });
             Put(new ScheduleInfo { Uuid = ALWAYS_SCHEDULE_UID, Name = "Always", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.ALWAYS });
-            Put(new ScheduleInfo { Uuid = HOLIDAY_SCHEDULE_UID, Name = "Holiday", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.HOLIDAY });
+            Put(new ScheduleInfo { Uuid = HOLIDAY_SCHEDULE_UID, Name = "Holiday", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.HOLIDAY, m_lstSchedule = { new ScheduleInfo.DailySchedule() } });
             Put(new SystemInfo { Uuid = SYSTEM_INFO_UID, Name = "System" });
             Put(new ClientConfig { Uuid = Guid.NewGuid(), Name = "Client", m_nLogInLockTime = 5 });
             LOG_TYPE[] events = { LOG_TYPE.EVT_LOG_SMART_STT_MOTION, LOG_TYPE.EVT_LOG_SMART_STT_TAMPERING, LOG_TYPE.EVT_LOG_IVS_STT_INTRUSION,
@@ -364,6 +365,13 @@ namespace DllSystemMan
             camera.Name2 = camera.Name;
             camera.m_lstProfile[PROFILE_TYPE.PT_PRIMARY] = 1;
             camera.m_lstProfile[PROFILE_TYPE.PT_SECOND] = 2;
+            camera.m_lstProfile[PROFILE_TYPE.PT_MOBILE] = 2;
+            if (device.Ptz)
+            {
+                camera.ChannelSubType = CHANNEL_SUB_TYPE.PTZ;
+                camera.Capability = ENTITY_CAPABILITY.CAP_PTZ | Unit_Cap.CAP_CTRL_PRESET;
+                camera.m_nPtzCap = STI_PTZ_CAP.PTZ_CAP_HOME_POSITION | STI_PTZ_CAP.PTZ_CAP_SIMPLE_FOCUS | STI_PTZ_CAP.PTZ_CAP_MANAGE_PRESET;
+            }
             camera.NetInfo.SetAddress(ADDRESS_TYPE.IP, device.Address, device.Port);
             camera.NetInfo.m_strModelName = device.Model;
             camera.NetInfo.m_strVendorName = device.Vendor;
@@ -394,7 +402,8 @@ namespace DllSystemMan
                 Model = (string)e.Attribute("Model"), Mac = (string)e.Attribute("Mac") ?? "", ID = (string)e.Attribute("ID"),
                 Password = (string)e.Attribute("Password"), Protocol = (string)e.Attribute("Protocol") ?? "SUNAPI",
                 Port = (ushort?)(int?)e.Attribute("Port") ?? 4520, HttpPort = (ushort?)(int?)e.Attribute("HttpPort") ?? 80,
-                Cameras = (int?)e.Attribute("Cameras") ?? 0, Sensors = (int?)e.Attribute("Sensors") ?? 0, Relays = (int?)e.Attribute("Relays") ?? 0
+                Cameras = (int?)e.Attribute("Cameras") ?? 0, Sensors = (int?)e.Attribute("Sensors") ?? 0, Relays = (int?)e.Attribute("Relays") ?? 0,
+                Ptz = (bool?)e.Attribute("Ptz") ?? false
             }).ToList();
         }
     }

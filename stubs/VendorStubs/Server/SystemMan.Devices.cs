@@ -165,5 +165,34 @@ namespace DllSystemMan
                 return RES_CODE.FM_ERR_FAIL_TO_FILE_TRANSFER;
             }
         }
+
+        // A recording server's configuration (record info, SSL option) goes to a file and comes back from one; a
+        // firmware update needs its file.
+        private RES_CODE MsFile(MsReqType command, string strPath, ObjectList msObj)
+        {
+            try
+            {
+                if (command == MsReqType.ACTION_CFG_EXPORT)
+                {
+                    File.WriteAllText(strPath, XmlLib.XMLSerializeManager.SerializeString(new ObjectList { RecordInfo = msObj.RecordInfo, MsSSLCfg = msObj.MsSSLCfg }));
+                    return RES_CODE.SUCCESS;
+                }
+                if (command == MsReqType.ACTION_CFG_SW_UPGRADE)
+                    return File.Exists(strPath) ? RES_CODE.SUCCESS : RES_CODE.FAIL_SW_UPGRADE;
+
+                ObjectList imported = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(File.ReadAllText(strPath));
+                if (imported.RecordInfo == null || imported.MsSSLCfg == null)
+                    return RES_CODE.FM_ERR_FAIL_TO_FILE_TRANSFER;
+                foreach (RecordInfo info in imported.RecordInfo)
+                    info.DbParentGuid = msObj.DbGuid;
+                msObj.RecordInfo = imported.RecordInfo;
+                msObj.MsSSLCfg = imported.MsSSLCfg;
+                return RES_CODE.SUCCESS;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is InvalidOperationException || ex is ArgumentException)
+            {
+                return RES_CODE.FM_ERR_FAIL_TO_FILE_TRANSFER;
+            }
+        }
     }
 }

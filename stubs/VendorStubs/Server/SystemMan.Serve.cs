@@ -347,7 +347,10 @@ namespace DllSystemMan
                 else if (obj is LayoutTableInfo layoutInfo)
                     AssignLayout(layoutInfo);
                 else if (obj is PresetGroupCtrl group)
+                {
                     m_Store.PresetGroup(group.m_CamUuid).m_lstPresetIdx = group.m_lstPresetIdx;
+                    m_Store.PresetGroup(group.m_CamUuid).m_nPresetDuration = group.m_nPresetDuration;
+                }
                 else if (obj is VideoSetInfo setInfo)
                     resCode = SetVideo(setInfo);
                 else if (obj is GISServerInfo gis && stored == null)
@@ -754,7 +757,8 @@ namespace DllSystemMan
                         config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsSSLCfg = msObj.MsSSLCfg });
                         break;
                     case MsSubReqType.MS_ARCHIVING_SCHEDULE:
-                        config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsArchivingSchedule = msObj.MsArchivingSchedule });
+                        // A server without archiving schedules sends none (no empty list).
+                        config.m_strXmlData = XMLSerializeManager.SerializeString(new ObjectList { DbGuid = strGuid, MsArchivingSchedule = msObj.MsArchivingSchedule.Length == 0 ? null : msObj.MsArchivingSchedule });
                         break;
                     default:
                         return RES_CODE.NOT_AVAILABLE_DATA;
@@ -770,6 +774,8 @@ namespace DllSystemMan
                 stored.RestartDurationTime = setting.RestartDurationTime;
                 return RES_CODE.SUCCESS;
             }
+            if (command == MsReqType.ACTION_CFG_EXPORT || command == MsReqType.ACTION_CFG_IMPORT || command == MsReqType.ACTION_CFG_SW_UPGRADE)
+                return MsFile(command, request.m_strXmlData, msObj);
             bool bSupported = sub == MsSubReqType.MS_ARCHIVING_SCHEDULE ? command == MsReqType.REQ_SET || command == MsReqType.REQ_ADD || command == MsReqType.REQ_DELETE
                 : command == MsReqType.REQ_SET || command == MsReqType.REQ_ADD && sub == MsSubReqType.MS_CAM_CONFIG;
             if (!bSupported)
