@@ -85,7 +85,8 @@ namespace ConfigurationManager.Tests
         {
             var cm = new TestConfigurationMan();
             var res = cm.LogIn("admin", "Config#2468");
-            if ((int)res[0] != 0)
+            // 4124: a log-in to a fresh system, which LogInViewModel answers with the start page.
+            if ((int)res[0] != 0 && (int)res[0] != 4124)
                 throw new InvalidOperationException("login refused: " + res[0]);
             return cm;
         }

@@ -144,9 +144,10 @@ namespace CommonLib
             return strMsgDispText != null && m_lstText.TryGetValue(strMsgDispText, out text) ? text : strMsgDispText;
         }
 
+        // Two leading entries that are no language, then the names in LANGUAGE_TYPE order (OptionViewModel lists from the third).
         public List<string> GetLanguageValues()
         {
-            var values = new List<string>();
+            var values = new List<string> { "", "" };
             foreach (LANGUAGE_TYPE type in Enum.GetValues(typeof(LANGUAGE_TYPE)))
                 values.Add(m_lstLanguageName[type]);
             return values;

@@ -12,13 +12,25 @@ namespace CommonLib.Control
         public delegate int DeleOnEvent(EventObj evtObj);
     }
 
-    // Scans the local network for servers of a channel type; no server answers a scan in this stand-in.
+    // Scans the local network for servers of a channel type: the management server running in-process (the server
+    // stand-in) answers a scan for CHANNEL_TYPE_ADMIN with a DEVICE_IP event, as a server on this machine would.
     public class AutoScanClient
     {
         public event IManager.DeleOnEvent OnEvent;
 
         public void Start(CHANNEL_TYPE channelType, int nTimeout)
         {
+            if (channelType != CHANNEL_TYPE.CHANNEL_TYPE_ADMIN)
+                return;
+
+            DllSystemMan.ServerStore store = DllSystemMan.ServerStore.Instance;
+            EventObj evtObj = new EventObj(EVENT_TYPE.DEVICE_IP, SUB_EVENT_TYPE.NONE);
+            lock (store.Lock)
+            {
+                NetworkInfo net = ((BaseComponent)store.Unit(DEF_VALUE.DEFAULT_MGMT_UID)).NetInfo;
+                evtObj.m_lstData.Add(new DeviceIpScan { m_strIPAddress = net.GetAddress(ADDRESS_TYPE.IP), m_nPort = net.GetPort(ADDRESS_TYPE.IP), m_strMACAddress = net.m_strMacAddress });
+            }
+            System.Threading.ThreadPool.QueueUserWorkItem(_ => OnEvent?.Invoke(evtObj));
         }
     }
 

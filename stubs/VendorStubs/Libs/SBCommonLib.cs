@@ -188,6 +188,9 @@ namespace SBCommonLib
 
         public static bool SetWindowAccount(string strServiceName, string strID, string strPW)
         {
+            // Without the installed service the scheduler runs in-process under this user: only "no account" applies.
+            if (GetWindowServiceName(strServiceName) == string.Empty)
+                return string.IsNullOrEmpty(strID);
             try
             {
                 ProcessStartInfo info = new ProcessStartInfo("sc.exe", string.Format("config \"{0}\" obj= \"{1}\" password= \"{2}\"", strServiceName, strID, strPW))

@@ -350,7 +350,7 @@ namespace DllSystemMan
             obj.MsCamera = obj.MsCamera.Concat(new[] { new MsCamera
             {
                 Uuid = camera.Uuid, DbGuid = camera.Uuid.ToString(), DbParentGuid = camera.ParentUuid.ToString(), ScheduleGuid = ALWAYS_SCHEDULE_UID.ToString(),
-                OID = camera.Name, Disk = 1, NormalRecFps = 30, EventRecOn = 1, EventRecFps = 30, AudioRecOn = 0, RecExpHour = 720,
+                OID = camera.Name, Disk = (uint)DataManMS.Enumerations.VNPE_DRIVE_INDEX.D, NormalRecFps = 30, EventRecOn = 1, EventRecFps = 30, AudioRecOn = 0, RecExpHour = 720,
                 MotionPre = 5, MotionPost = 10, AlarmPre = 5, AlarmPost = 10, IvPre = 5, IvPost = 10, AudioPre = 5, AudioPost = 10
             } }).ToArray();
         }

@@ -384,19 +384,29 @@ namespace DllSystemMan
             return resCode;
         }
 
+        // A channel assigned without a site to a user group keeps the sites it has in the default site table.
         private void AssignSite(SiteTableInfo info)
         {
             Guid parent = info.ParentNodeGuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.ParentNodeGuid;
-            m_Store.EditSiteTable(info.Uuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.Uuid, table =>
+            Guid uuid = info.Uuid == Guid.Empty ? DEF_VALUE.DEFAULT_SITE_UID : info.Uuid;
+            SiteTable defaults = uuid == DEF_VALUE.DEFAULT_SITE_UID || info.ParentNodeGuid != Guid.Empty ? null : DataCenter.GetInstance().GetSiteTable(DEF_VALUE.DEFAULT_SITE_UID);
+            m_Store.EditSiteTable(uuid, table =>
             {
                 if (table.GetNode(parent) == null)
                     table.AddNode(parent, Guid.Empty, CHANNEL_TYPE.SITE);
                 foreach (SiteTableInfo.ChannelAssignInfo node in info.ChannelNodeList)
                 {
                     if (info.Operation == SiteTableInfo.OPERATION.DELETE || info.Operation == SiteTableInfo.OPERATION.CANCEL_ASSIGN)
+                    {
                         table.RemoveNode(node.ChannelNodeGuid);
-                    else
-                        table.AddNode(node.ChannelNodeGuid, parent, node.ChannelType);
+                        continue;
+                    }
+                    SiteTable.ChannelNode placed = defaults?.GetNode(node.ChannelNodeGuid);
+                    List<SiteTable.ChannelNode> lstSite = new List<SiteTable.ChannelNode>();
+                    for (SiteTable.ChannelNode site = placed == null ? null : defaults.GetNode(placed.m_LParentUuid); site != null && table.GetNode(site.m_Uuid) == null; site = defaults.GetNode(site.m_LParentUuid))
+                        lstSite.Insert(0, site);
+                    lstSite.ForEach(site => table.AddNode(site.m_Uuid, site.m_LParentUuid, CHANNEL_TYPE.SITE));
+                    table.AddNode(node.ChannelNodeGuid, placed == null ? parent : placed.m_LParentUuid, node.ChannelType);
                 }
             });
         }
