@@ -107,7 +107,7 @@ namespace CommonLib
         public static readonly Guid DEFAULT_USER_GROUP_UID = new Guid("00000000-0000-0000-0000-000000000003");
         public static readonly Guid LOCAL_SYSTEM_GUID = new Guid("00000000-0000-0000-0000-000000000004");
         // The objects of a fresh system (the stand-in server's starting store): a first log-in then offers the start page.
-        public const int INIT_SM_UNIT_CNT = 9;
+        public const int INIT_SM_UNIT_CNT = 8;
         public const SUB_REQ_TYPE FEDERATION_SITE_INFO_TYPE = (SUB_REQ_TYPE)FederationReqType.FEDERATION_SITE;
         public const SUB_REQ_TYPE FEDERATION_CONFIG_TYPE = (SUB_REQ_TYPE)FederationReqType.FEDERATION_SITE;
         public const SUB_REQ_TYPE FEDERATION_MANUAL_SYNC = (SUB_REQ_TYPE)FederationReqType.GET_FEDERATION_ACTION;
