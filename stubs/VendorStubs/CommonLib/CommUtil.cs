@@ -153,9 +153,11 @@ namespace CommonLib
         }
 
         private readonly LocalDB m_LocalDB;
+        private readonly string m_strDBFilePath;
 
         public XMLManager(string strDBFilePath)
         {
+            m_strDBFilePath = strDBFilePath;
             try
             {
                 m_LocalDB = XmlLib.XMLSerializeManager.DeserializeObject<LocalDB>(File.ReadAllText(strDBFilePath));
@@ -174,6 +176,14 @@ namespace CommonLib
         public SystemInfo GetSystemInfo()
         {
             return m_LocalDB.SystemInfo;
+        }
+
+        // Keeps the last log-in (address, ID, "save ID"; no password) in the local DB file.
+        public void SaveLogInInfo(LogInInfo info)
+        {
+            m_LocalDB.LogInInfo = new LogInInfo { m_strAddress = info.m_strAddress, m_nPort = info.m_nPort, m_strID = info.m_strID, m_nSMSelectedType = info.m_nSMSelectedType, m_IsSaveID = info.m_IsSaveID };
+            Directory.CreateDirectory(Path.GetDirectoryName(m_strDBFilePath));
+            File.WriteAllText(m_strDBFilePath, XmlLib.XMLSerializeManager.SerializeString(m_LocalDB));
         }
     }
 

@@ -115,6 +115,8 @@ namespace DllSystemMan
                 return resCode;
             }
 
+            // The client library remembers the log-in for the next start (LogInViewModel prefills the ID from it).
+            new XMLManager(CommUtil.GetDBFilePathRegValue()).SaveLogInInfo(info);
             EventObj evtObj = new EventObj(EVENT_TYPE.LOGIN, SUB_EVENT_TYPE.NONE);
             evtObj.m_lstData.Add(ServerStore.Copy(user));
             evtObj.m_lstData.Add(ServerStore.Copy(group));
