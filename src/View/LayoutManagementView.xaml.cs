@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls;
 using CommonLib;
 using CommonLib.Channels;
+using CommonLib.Control;
 using ConfigurationManager.Infrastructure;
+using ConfigurationManager.Model;
 using ConfigurationManager.ViewModel;
 
 namespace ConfigurationManager.View
@@ -31,6 +34,16 @@ namespace ConfigurationManager.View
         {
             if (e.PropertyName == "SelectedLayout")
                 ShowSelectedLayout();
+        }
+
+        // The camera (or a recorder's cameras) selected in the site tree goes into the next empty tiles of the screen.
+        private void AddToScreen_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            UnitModel unit = EditLayoutViewModel.Instance.AssignmentSiteViewModel.SelectedUnit;
+            IEnumerable<UnitModel> cameras = unit == null ? new UnitModel[0] : unit.UnitType == typeof(Camera) ? new[] { unit } : unit.Children.OfType<UnitModel>().Where(c => c.UnitType == typeof(Camera));
+            List<MediaReq> reqs = cameras.Select(c => new MediaReq { Uuid = c.UID, m_nStreamType = STREAM_TYPE.STREAM_TYPE_MULTICAST }).ToList();
+            if (reqs.Count > 0)
+                xEditLayout.xScreen.MediaOpen_FromEmptyTile(ref reqs, false, false);
         }
 
         // The XScreen edits the selected layout; Apply writes the XScreen back into it.

@@ -42,7 +42,6 @@ namespace XScreenCtrl
         private List<Layout.Map> m_lstMap = new List<Layout.Map>();
         private int m_nCurMap = -1;
         private Layout.Map.MapEntry m_SelectedEntry;
-        private readonly Dictionary<Guid, System.Drawing.PointF> m_dicCoords = new Dictionary<Guid, System.Drawing.PointF>();
         private MAP_COORD_TYPE m_nCoordType = MAP_COORD_TYPE.COORD_EAST_NORTH;
         private readonly List<XTile.Figure> m_lstFigure = new List<XTile.Figure>();
         private bool m_bMaskMode;
@@ -234,7 +233,11 @@ namespace XScreenCtrl
                     break;
                 case MAP_SETUP_COMMAND.MAP_SETUP_LAT_LON:
                     m_nCoordType = req.m_nMapCoordType;
-                    m_dicCoords[req.Uuid] = new System.Drawing.PointF(req.Logitude, req.Latitude);
+                    foreach (Layout.Map.MapEntry placed in m_lstMap.SelectMany(m => m.m_lstEntry).Where(x => x.m_nEntryGUID == req.Uuid))
+                    {
+                        placed.m_fLongitude = req.Logitude;
+                        placed.m_fLatitude = req.Latitude;
+                    }
                     break;
                 case MAP_SETUP_COMMAND.MAP_SETUP_COORD_MODE_CHANGE:
                     m_nCoordType = req.m_nMapCoordType;
@@ -276,8 +279,11 @@ namespace XScreenCtrl
             get { return m_nCurMap >= 0 && m_nCurMap < m_lstMap.Count ? m_lstMap[m_nCurMap] : null; }
         }
 
+        // A screen that gets a map becomes a map screen.
         private Layout.Map NewMap()
         {
+            if (nScreenMode != SCREEN_MODE.MAP && nScreenMode != SCREEN_MODE.MAP_WITH_PIP && nScreenMode != SCREEN_MODE.SEQUENCE)
+                nScreenMode = SCREEN_MODE.MAP;
             var map = new Layout.Map();
             m_lstMap.Add(map);
             m_nCurMap = m_lstMap.Count - 1;
@@ -297,7 +303,7 @@ namespace XScreenCtrl
         {
             m_SelectedEntry = entry;
             Guid id = entry == null ? Guid.Empty : entry.m_nEntryGUID;
-            m_dicCoords.TryGetValue(id, out System.Drawing.PointF c);
+            System.Drawing.PointF c = entry == null ? System.Drawing.PointF.Empty : new System.Drawing.PointF(entry.m_fLongitude, entry.m_fLatitude);
             float[] lon = Dms(c.X), lat = Dms(c.Y);
             DeleGetGpsData?.Invoke(id, m_nCoordType, c.X >= 0, lon[0], lon[1], lon[2], c.Y >= 0, lat[0], lat[1], lat[2]);
         }
@@ -315,7 +321,7 @@ namespace XScreenCtrl
         private static Layout.Map CopyMap(Layout.Map map)
         {
             var copy = new Layout.Map();
-            copy.m_lstEntry.AddRange(map.m_lstEntry.Select(e => new Layout.Map.MapEntry { m_nEntryType = e.m_nEntryType, m_nEntryGUID = e.m_nEntryGUID }));
+            copy.m_lstEntry.AddRange(map.m_lstEntry.Select(e => new Layout.Map.MapEntry { m_nEntryType = e.m_nEntryType, m_nEntryGUID = e.m_nEntryGUID, m_fLongitude = e.m_fLongitude, m_fLatitude = e.m_fLatitude }));
             return copy;
         }
         #endregion

@@ -101,11 +101,12 @@ namespace ConfigurationManager.Tests
             {
                 var table = ((EventTable)cm.WaitFor("OnResEventTable", () => cm.RequestCall(REQ_TYPE.RQ_EXEC, SUB_REQ_TYPE.EVENT_TABLE, null))).Copy();
                 string name = "Sound " + Guid.NewGuid().ToString("N").Substring(0, 6);
-                table.Update(LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION, EVENT_USE_TYPE.EUT_RECORDING, 2, System.Drawing.Color.Red, name, "", true, "");
+                table.Update(LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION, EVENT_USE_TYPE.EUT_RECORDING, 2, System.Drawing.Color.Red, name, "", true, name);
                 cm.WaitFor("UpdateUnitList", () => cm.RequestCall(REQ_TYPE.RQ_UPDATE, SUB_REQ_TYPE.EVENT_TABLE, new List<BaseObj> { table }));
 
+                // the table sent is the whole table: an event whose key changed is there once
                 var reread = (EventTable)cm.WaitFor("OnResEventTable", () => cm.RequestCall(REQ_TYPE.RQ_EXEC, SUB_REQ_TYPE.EVENT_TABLE, null));
-                Assert.Equal(name, reread.Get(LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION).m_strName);
+                Assert.Equal(name, reread.GetList().Single(e => e.m_nLogType == LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION).m_strName);
             }
         }
 

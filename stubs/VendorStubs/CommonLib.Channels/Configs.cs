@@ -80,6 +80,7 @@ namespace CommonLib.Channels
             {
                 public MAP_OBJECT_TYPE m_nEntryType;
                 public Guid m_nEntryGUID;
+                public float m_fLongitude, m_fLatitude;
             }
 
             public List<MapEntry> m_lstEntry = new List<MapEntry>();

@@ -18,6 +18,8 @@ namespace CommonLib
     public static class CommUtil
     {
         private const string REG_ROOT = @"Software\SSM\";
+        // One access at a time: a read while another thread rewrites the key (Mono keeps it in a file) finds nothing.
+        private static readonly object s_RegLock = new object();
 
         public static void SetModelType(MODEL_TYPE modelType)
         {
@@ -27,6 +29,7 @@ namespace CommonLib
         {
             try
             {
+                lock (s_RegLock)
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(REG_ROOT + strSection))
                 {
                     object value = key?.GetValue(strKey);
@@ -47,6 +50,7 @@ namespace CommonLib
 
         public static void SetRegValueEx(string strSection, string strKey, string strValue)
         {
+            lock (s_RegLock)
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(REG_ROOT + strSection))
             {
                 key.SetValue(strKey, strValue ?? "");

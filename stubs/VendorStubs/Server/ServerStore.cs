@@ -91,7 +91,8 @@ namespace DllSystemMan
             Put(new SystemInfo { Uuid = SYSTEM_INFO_UID, Name = "System" });
             Put(new ClientConfig { Uuid = Guid.NewGuid(), Name = "Client", m_nLogInLockTime = 5 });
             LOG_TYPE[] events = { LOG_TYPE.EVT_LOG_SMART_STT_MOTION, LOG_TYPE.EVT_LOG_SMART_STT_TAMPERING, LOG_TYPE.EVT_LOG_IVS_STT_INTRUSION,
-                LOG_TYPE.EVT_LOG_IVS_STT_LINE_CROSSING, LOG_TYPE.EVT_LOG_IVS_STT_FACE, LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION };
+                LOG_TYPE.EVT_LOG_IVS_STT_LINE_CROSSING, LOG_TYPE.EVT_LOG_IVS_STT_FACE, LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION,
+                LOG_TYPE.EVT_LOG_VAS_START_LIST, LOG_TYPE.EVT_LOG_SERVER_START_LIST, LOG_TYPE.EVT_LOG_LPR_START_LIST };
             foreach (LOG_TYPE logType in events)
             {
                 m_DataCenter.EvtTable.Add(new EventInfo

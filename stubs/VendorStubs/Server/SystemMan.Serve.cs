@@ -493,9 +493,11 @@ namespace DllSystemMan
             DataCenter dataCenter = DataCenter.GetInstance();
             EventTable table = new EventTable();
             List<EventInfo> lstEvent = request.GetList();
+            // An update carries the whole table (EventRegistrationViewModel); an insert adds to it, a delete takes from it.
             foreach (EventInfo info in dataCenter.EvtTable.GetList())
             {
-                if (reqObj.m_nCommand != REQ_TYPE.DELETE_EVENT_TABLE || !lstEvent.Exists(e => e.m_nLogType == info.m_nLogType && e.m_strExtKey == info.m_strExtKey))
+                if (reqObj.m_nCommand == REQ_TYPE.INSERT_EVENT_TABLE
+                    || reqObj.m_nCommand == REQ_TYPE.DELETE_EVENT_TABLE && !lstEvent.Exists(e => e.m_nLogType == info.m_nLogType && e.m_strExtKey == info.m_strExtKey))
                     table.Add(info);
             }
             if (reqObj.m_nCommand != REQ_TYPE.DELETE_EVENT_TABLE)
