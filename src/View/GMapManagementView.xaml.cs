@@ -30,6 +30,12 @@ namespace ConfigurationManager.View
         IMessengerService messenger;
         private bool requestStarting = false;
 
+        // The Site button shows or hides the site tree (and its Find) over the map.
+        private void btnArea_Click(object sender, RoutedEventArgs e)
+        {
+            AssignmentSiteView.Visibility = AssignmentSiteView.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+        }
+
         public GMapManagementView()
         {
             InitializeComponent();

@@ -209,7 +209,7 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("OnResponse", OnResponse);
             messenger.Messenger.Register<Message>("OnResponse", OnSaveAnswer);
             messenger.Messenger.Register<Message>("UpdateDeviceConnect", m => EndLoading());
-            messenger.Messenger.Register<Message>("ResChangeMGInfo", m => messenger.DoLoading(false));
+            messenger.Messenger.Register<Message>("ResChangeMGInfo", OnMovedToMediaGateway);
 
             configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
         }
@@ -237,6 +237,16 @@ namespace ConfigurationManager.ViewModel
             RequestObj res = message.Payload as RequestObj;
             if (res != null && res.m_nCommand == REQ_TYPE.UPDATE_UNIT && (res.m_nSubCommand == SUB_REQ_TYPE.RECORDER || res.m_nSubCommand == SUB_REQ_TYPE.CAMERA))
                 EndLoading();
+        }
+
+        // A moved device is drawn again under its new media gateway: the tree is read anew.
+        private void OnMovedToMediaGateway(Message message)
+        {
+            messenger.DoLoading(false);
+            if (((RequestObj)message.Payload).m_nResCode != RES_CODE.SUCCESS)
+                return;
+            messenger.Messenger.Register<Message>("GetUnitList", OnGetUnitList);
+            configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
         }
 
         private void EndLoading()

@@ -8,9 +8,10 @@ using DllGoogleMapViewerMan.Common;
 
 namespace DllGoogleMapViewerMan
 {
+    // The index of the saved map file: 0 until there is one (GMapManagementView then saves an empty map).
     public static class GoogleMapFileIndex
     {
-        public static int m_nGoogleCapIndex;
+        public static int m_nGoogleCapIndex = File.Exists(GMapConstSet.GMapControlFullPath) ? 1 : 0;
     }
 
     public class GoogleMapFileManagemenet

@@ -67,12 +67,9 @@ namespace ConfigurationManager.Tests
         {
             using (var cm = TestConfigurationMan.LoggedIn())
             {
-                // another site asks to federate with this one
-                var request = new FederationSiteRequestInfo { Uuid = Guid.NewGuid(), Name = "Asking", m_fedStatus = FederationStatus.Pending, m_ip = "192.168.2.20" };
-                lock (ServerStore.Instance.Lock)
-                    ServerStore.Instance.Put(request);
+                // the network's other site (network.xml) has asked to federate with this one
                 Func<FederationSiteRequestInfo> fetch = () => ((IEnumerable<BaseObj>)cm.WaitFor("GetFederationRequestList",
-                    () => cm.RequestCall(REQ_TYPE.CMD_FETCH, SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE, new List<BaseObj>()))).OfType<FederationSiteRequestInfo>().Single(r => r.Uuid == request.Uuid);
+                    () => cm.RequestCall(REQ_TYPE.CMD_FETCH, SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE, new List<BaseObj>()))).OfType<FederationSiteRequestInfo>().Single(r => r.m_ip == "192.168.2.10");
 
                 var pending = fetch();
                 Assert.Equal(FederationStatus.Pending, pending.m_fedStatus);

@@ -29,7 +29,7 @@ namespace CommonLib.Channels
         public string m_strUserName;
         public string m_strPassword;
         public string m_strPhone;
-        public string m_strEmail;
+        public string m_strEmail = "";
         public string m_strAddress;
         public USER_TYPE m_userType;
         public USER_CAP m_nPermission;

@@ -86,7 +86,13 @@ namespace DllSystemMan
                 m_nPermission = (USER_CAP)Enum.GetValues(typeof(USER_CAP)).Cast<long>().Sum()
             });
             Put(new User(ADMIN_USER_UID, DEF_VALUE.DEFAULT_USER_GROUP_UID) { Name = ADMIN_ID, m_strUserName = "Administrator", m_strPassword = ADMIN_PASSWORD });
-            Put(new ScheduleInfo { Uuid = ALWAYS_SCHEDULE_UID, Name = "Always", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.ALWAYS });
+            Put(new ScheduleInfo
+            {
+                Uuid = ALWAYS_SCHEDULE_UID, Name = "Always", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.ALWAYS, m_lstSchedule = { new ScheduleInfo.DailySchedule
+                {
+                    m_lstSchedule = { new ScheduleInfo.DailySchedule.DailyScheduleItem { StartTime = new DateTime(1, 1, 1, 0, 0, 0), EndTime = new DateTime(1, 1, 1, 23, 59, 0) } }
+                } }
+            });
             Put(new ScheduleInfo { Uuid = HOLIDAY_SCHEDULE_UID, Name = "Holiday", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.HOLIDAY, m_lstSchedule = { new ScheduleInfo.DailySchedule() } });
             Put(new SystemInfo { Uuid = SYSTEM_INFO_UID, Name = "System" });
             Put(new ClientConfig { Uuid = Guid.NewGuid(), Name = "Client", m_nLogInLockTime = 5 });
@@ -116,6 +122,9 @@ namespace DllSystemMan
         }
 
         public List<NetDevice> Network { get; private set; }
+
+        // Whether the network's other management servers have asked to federate with this one yet.
+        public bool RemoteSitesAsked { get; set; }
         #endregion
 
         public static T Copy<T>(T obj)
@@ -374,6 +383,7 @@ namespace DllSystemMan
                 camera.m_nPtzCap = STI_PTZ_CAP.PTZ_CAP_HOME_POSITION | STI_PTZ_CAP.PTZ_CAP_SIMPLE_FOCUS | STI_PTZ_CAP.PTZ_CAP_MANAGE_PRESET;
             }
             camera.NetInfo.SetAddress(ADDRESS_TYPE.IP, device.Address, device.Port);
+            camera.NetInfo.SetPort(ADDRESS_TYPE.HTTP, device.HttpPort);
             camera.NetInfo.m_strModelName = device.Model;
             camera.NetInfo.m_strVendorName = device.Vendor;
             camera.NetInfo.m_strMacAddress = device.Mac;

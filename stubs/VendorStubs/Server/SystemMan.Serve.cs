@@ -163,6 +163,19 @@ namespace DllSystemMan
                 }
             }
 
+            // The other management servers of the network ask to federate with this one once, by the time their requests are read.
+            if (nSub == (uint)FederationReqType.FEDERATION_REQUEST && !m_Store.RemoteSitesAsked)
+            {
+                m_Store.RemoteSitesAsked = true;
+                foreach (NetDevice remote in m_Store.Network.Where(d => d.Kind == "MANAGEMENT_SERVER"))
+                {
+                    m_Store.Put(new FederationSiteRequestInfo
+                    {
+                        Uuid = Guid.NewGuid(), Name = remote.Model, m_fedStatus = FederationStatus.Pending, m_ip = remote.Address, m_requestorid = remote.ID,
+                        m_createdtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")
+                    });
+                }
+            }
             if (reqObj.m_nSubCommand == SUB_REQ_TYPE.DOWNLOAD || nSub == (uint)EventActionType.UPDATE_UNIT_LIST)
                 lstRes.AddRange(m_Store.All().Select(ServerStore.Copy));
             else if (m_lstListType.TryGetValue(nSub, out Type type))
@@ -226,6 +239,13 @@ namespace DllSystemMan
                 lstRes.AddRange(lstNew.Except(evtObj.m_lstData));
                 if (evtObj.m_lstData.Count > 0)
                     m_lstAfterReply.Add(evtObj);
+                // A recording server that got registered, or got a camera, reports its state; the console then reads its objects.
+                if ((obj is Camera ? m_Store.Unit(obj.ParentUuid) : obj) is Recorder server && m_Store.MsObj(server.Uuid) != null)
+                {
+                    EventObj status = new EventObj(EVENT_TYPE.CONNECT_STATUS, SUB_EVENT_TYPE.CONNECT_STATUS);
+                    status.m_lstData.Add(ServerStore.Copy(server));
+                    m_lstAfterReply.Add(status);
+                }
             }
             return RES_CODE.SUCCESS;
         }
@@ -255,7 +275,8 @@ namespace DllSystemMan
             NetDevice found = m_Store.Network.FirstOrDefault(d => d.Address == strAddress && d.IsRecordingServer == bRecordingServer);
             if (found == null || found.Kind == "MANAGEMENT_SERVER" || found.ID == null)
                 return RES_CODE.ERR_CONNECT_NO_DEVICE;
-            if (found.ID != net.m_strID)
+            // The registration forms send a recording server without an ID.
+            if (found.ID != net.m_strID && !(found.IsRecordingServer && net.m_strID == ""))
                 return RES_CODE.ERR_LOGIN_ID_INCORRECT;
             if (!found.PasswordMatches(net.m_strPassword))
                 return RES_CODE.ERR_LOGIN_PW_INCORRECT;
@@ -707,7 +728,7 @@ namespace DllSystemMan
                 evtObj.m_lstData.Add(new DeviceIpScan
                 {
                     Uuid = request.Uuid, m_MediaServerUuid = request.m_MediaServerUuid, m_strVendorName = device.Protocol == "ONVIF" ? "ONVIF" : device.Vendor,
-                    m_strModelName = device.Model, m_strDeviceName = device.Model, m_strModelType = device.Protocol == "ONVIF" ? "ONVIF" : device.Kind,
+                    m_strModelName = device.Model, m_strDeviceName = device.Model, m_strModelType = device.Protocol == "ONVIF" ? "ONVIF" : device.Model,
                     m_strIPAddress = device.Address, m_strMACAddress = device.Mac, m_strSubnetMask = "255.255.255.0", m_nPort = device.Port,
                     m_nHttpPort = device.HttpPort, m_nUnitType = request.m_nUnitType,
                     m_nDeviceProtocolType = device.Protocol == "ONVIF" ? DEVICE_PROTOCOL_TYPE.ONVIF : DEVICE_PROTOCOL_TYPE.SUNAPI
