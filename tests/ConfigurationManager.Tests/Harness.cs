@@ -75,6 +75,14 @@ namespace ConfigurationManager.Tests
             return (object[])WaitFor("LogInResponse", () => RequestCall(REQ_TYPE.MAIN, SUB_REQ_TYPE.LOG_IN, new List<BaseObj> { info }));
         }
 
+        // Runs the queued answers until none comes for half a second (answers to requests ConfigurationMan sends itself).
+        public void Settle()
+        {
+            Action next;
+            while (pending.TryTake(out next, 500))
+                next();
+        }
+
         // The channels a newly connected recorder reports after the reply to its registration.
         public List<BaseObj> ReportedChannels()
         {

@@ -16,19 +16,19 @@ namespace ConfigurationManager.Tests
     public class RecordingTests
     {
         // Logs in with the stand-in network's recording server and one camera of it registered (once, as Device Registration
-        // does: the store is process-wide). The download brings the recording server's objects into the repository.
+        // does: the store is process-wide). The recording server's objects reach the repository in the same session.
         private static TestConfigurationMan LoggedInWithMediaServer(out Recorder ms, out MsCamera camera)
         {
             Recorder server;
-            using (var cm = TestConfigurationMan.LoggedIn())
+            var cm = TestConfigurationMan.LoggedIn();
             {
                 var units = ((IEnumerable<BaseObj>)cm.WaitFor("GetUnitList", () => cm.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>()))).ToList();
                 server = units.OfType<Recorder>().FirstOrDefault(r => r.RecorderType == RECORDER_TYPE.MEDIA_SEVER);
                 if (server == null)
                 {
                     server = new Recorder(Guid.Empty, Guid.Empty, RECORDER_TYPE.MEDIA_SEVER);
+                    // as the registration forms send it: a recording server goes without an ID
                     server.NetInfo.SetAddress(ADDRESS_TYPE.IP, "192.168.1.121", 0);
-                    server.NetInfo.m_strID = "admin";
                     server.NetInfo.m_strPassword = "Rec#2468";
                     server = (Recorder)Registered(cm, server);
                 }
@@ -43,10 +43,9 @@ namespace ConfigurationManager.Tests
                 }
                 camera = new MsCamera { DbGuid = cam.Uuid.ToString(), DbParentGuid = server.Uuid.ToString() };
             }
-            var session = TestConfigurationMan.LoggedIn();
-            session.WaitFor("GetMediaServerCameraList", () => session.RequestCall(REQ_TYPE.CONFIG, SUB_REQ_TYPE.CONFIG_GET_MS_INFO, new List<BaseObj> { server }));
+            cm.Settle();
             ms = server;
-            return session;
+            return cm;
         }
 
         private static BaseObj Registered(TestConfigurationMan cm, BaseUnit unit)
