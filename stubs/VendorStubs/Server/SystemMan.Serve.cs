@@ -17,6 +17,8 @@ namespace DllSystemMan
         private delegate RES_CODE Handler(RequestObj reqObj, List<BaseObj> lstRes);
 
         private Dictionary<REQ_TYPE, Handler> m_lstHandler;
+        // The user group of the user logged in through this manager: it owns the layouts created in the session.
+        private Guid m_LogInGroup;
         // Events a handler has for after its reply (a new recorder's channels, reported once it is connected).
         private readonly List<EventObj> m_lstAfterReply = new List<EventObj>();
         private readonly ServerStore m_Store = ServerStore.Instance;
@@ -117,6 +119,7 @@ namespace DllSystemMan
 
             // The client library remembers the log-in for the next start (LogInViewModel prefills the ID from it).
             new XMLManager(CommUtil.GetDBFilePathRegValue()).SaveLogInInfo(info);
+            m_LogInGroup = group.Uuid;
             EventObj evtObj = new EventObj(EVENT_TYPE.LOGIN, SUB_EVENT_TYPE.NONE);
             evtObj.m_lstData.Add(ServerStore.Copy(user));
             evtObj.m_lstData.Add(ServerStore.Copy(group));
@@ -233,6 +236,8 @@ namespace DllSystemMan
                     component.SystemUuid = DEF_VALUE.LOCAL_SYSTEM_GUID;
                 if (obj is FederationSiteInfo && obj.ParentUuid == Guid.Empty)
                     obj.ParentUuid = DEF_VALUE.LOCAL_SYSTEM_GUID;
+                if (obj is Layout layout && layout.m_nOwnerShip == Guid.Empty)
+                    layout.m_nOwnerShip = m_LogInGroup;
                 List<BaseObj> lstNew = Connect(obj, lstDevice[i]).Select(ServerStore.Copy).ToList();
                 EventObj evtObj = new EventObj(EVENT_TYPE.ADD_IP_DEVICE, SUB_EVENT_TYPE.NONE);
                 evtObj.m_lstData.AddRange(lstNew.Where(o => obj is Recorder && o is BaseChannel));
