@@ -208,8 +208,10 @@ namespace CommonLib
     {
         public enum PasswordStrength
         {
-            NONE, SUCCESS, LENGTH_SHORT, SIMPLE_CHAR, OVERLAP_CHAR, KEYBOARD_SEQUENCE, SERIES_CHAR, DATE_IN_PASSWORD, BMS_ID_IN_PASSWORD,
-            LOW, MID, HIGH, WORDCOMBINATION, NUMBERCOMBINATION, NUMBERANDENGLISH, ENGLISHANDSPECIAL, LESST5TEXT, LESST5TEXTANDNUMBER
+            NONE, SUCCESS, LENGTH_SHORT, SIMPLE_CHAR, OVERLAP_CHAR, KEYBOARD_SEQUENCE, SERIES_CHAR, DATE_IN_PASSWORD, BMS_ID_IN_PASSWORD, HIGH,
+            // UserRegistrationViewModel names the same results as grades: each weak reason is a weak grade, a strong password MID.
+            MID = SUCCESS, LOW = BMS_ID_IN_PASSWORD, LESST5TEXT = LENGTH_SHORT, WORDCOMBINATION = SIMPLE_CHAR, ENGLISHANDSPECIAL = OVERLAP_CHAR,
+            NUMBERANDENGLISH = KEYBOARD_SEQUENCE, NUMBERCOMBINATION = SERIES_CHAR, LESST5TEXTANDNUMBER = DATE_IN_PASSWORD
         }
 
         private static readonly string[] m_lstKeyboardRows = { "`1234567890-=", "qwertyuiop[]\\", "asdfghjkl;'", "zxcvbnm,./" };

@@ -62,7 +62,8 @@ namespace CommonLib
         PERM_GOOGLE_MAP_EVENT = 0x4000000, PERM_2_MEN_RULE = 0x8000000, CAP_ACCESS_MONITORING = 0x10000000
     }
 
-    public enum USER_GROUP_TYPE { USERGROUP_ADMIN, GROUP_MGMT, LDAP, FEDERATION, APPROVAL }
+    // A group the program creates (no type set) is an ordinary one; only the Administrators group is USERGROUP_ADMIN.
+    public enum USER_GROUP_TYPE { USERGROUP_NORMAL, USERGROUP_ADMIN, GROUP_MGMT, LDAP, FEDERATION, APPROVAL }
 
     public enum USER_TYPE { USER_TYPE_NORMAL, USER_TYPE_LDAP }
 
