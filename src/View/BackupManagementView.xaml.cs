@@ -9,5 +9,11 @@ namespace ConfigurationManager.View
         {
             InitializeComponent();
         }
+
+        // Each opening starts the option pane's service (BackupManagementViewModel); closing it stops it again.
+        private void OnBackupOptionClosed(object sender, System.EventArgs e)
+        {
+            (DataContext as ViewModel.BackupManagementViewModel)?.BackupOptionViewModel?.StopService();
+        }
     }
 }

@@ -164,9 +164,28 @@ namespace ConfigurationManager.ViewModel
 
         public RenameCamerasPopUpViewModel RenameSetupPopup { get; set; }
 
-        public AddMediaGatewayViewModel AddMediaGatewayViewModel { get; set; }
-        public AddTransactionServerViewModel AddTransactionServerViewModel { get; set; }
-        public DeviceAutoRegisterViewModel DeviceAutoRegisterViewModel { get; set; }
+        // The pop-up panes are made when first opened, after the view has bound to them.
+        private AddMediaGatewayViewModel addMediaGatewayViewModel;
+        private AddTransactionServerViewModel addTransactionServerViewModel;
+        private DeviceAutoRegisterViewModel deviceAutoRegisterViewModel;
+
+        public AddMediaGatewayViewModel AddMediaGatewayViewModel
+        {
+            get { return addMediaGatewayViewModel; }
+            set { addMediaGatewayViewModel = value; RaisePropertyChanged("AddMediaGatewayViewModel"); }
+        }
+
+        public AddTransactionServerViewModel AddTransactionServerViewModel
+        {
+            get { return addTransactionServerViewModel; }
+            set { addTransactionServerViewModel = value; RaisePropertyChanged("AddTransactionServerViewModel"); }
+        }
+
+        public DeviceAutoRegisterViewModel DeviceAutoRegisterViewModel
+        {
+            get { return deviceAutoRegisterViewModel; }
+            set { deviceAutoRegisterViewModel = value; RaisePropertyChanged("DeviceAutoRegisterViewModel"); }
+        }
         public DeviceConnectionInfoViewModel DeviceConnectionInfoViewModel { get; set; }
         public CameraConnectionInfoViewModel CameraConnectionInfoViewModel { get; set; }
         public SensorConnectionInfoViewModel SensorConnectionInfoViewModel { get; set; }
@@ -217,6 +236,10 @@ namespace ConfigurationManager.ViewModel
         public override void StopService()
         {
             messenger.Messenger.DeRegister(this);
+            // Panes left open stop with the screen: their handlers would take other screens' answers.
+            AddMediaGatewayViewModel?.StopService();
+            AddTransactionServerViewModel?.StopService();
+            DeviceAutoRegisterViewModel?.StopService();
 
             if (findDialog != null)
             {

@@ -311,6 +311,7 @@ namespace ConfigurationManager.ViewModel
                     {
                         if (this.Devices.FirstOrDefault(u => ((UnitModel)u).UID == rootModel.UID) == null)
                         {
+                            rootModel.Parent = null;
                             this.Devices.Add(rootModel);
                         }
                     }

@@ -81,7 +81,8 @@ namespace ConfigurationManager.ViewModel
 
             if (ownerView != null)
             {
-                foreach (TreeView tree in FindTrees(ownerView).Where(t => t.Items.Contains(root)).ToList())
+                // the tree may be beside the owner's view in its window (the layout screen's site tree)
+                foreach (TreeView tree in FindTrees(Window.GetWindow(ownerView) ?? (DependencyObject)ownerView).Where(t => t.Items.Contains(root)).ToList())
                     EnhancedTreeView.SelectItem(tree, item);
             }
         }

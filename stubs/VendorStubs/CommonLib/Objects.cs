@@ -341,10 +341,10 @@ namespace CommonLib
         public string DeviceName { get; set; }
         public int DeviceSpId { get; set; }
         public string VendorName { get; set; }
-        public string Ip { get; set; }
-        public string Url { get; set; }
-        public string QuavilorDdns { get; set; }
-        public string IpolisDdns { get; set; }
+        public string Ip { get; set; } = "";
+        public string Url { get; set; } = "";
+        public string QuavilorDdns { get; set; } = "";
+        public string IpolisDdns { get; set; } = "";
         public bool SupportSUNAPI { get; set; }
     }
 

@@ -340,7 +340,12 @@ namespace DllSystemMan
                     DiskType = 1, TotalSpace = 2000000, UsedSpace = 250000u * (uint)(i + 1), FreeSpace = 2000000 - 250000u * (uint)(i + 1)
                 }).ToArray(),
                 RecordInfo = new[] { new RecordInfo { DbParentGuid = strGuid, Type = 0x29, MaxPreRec = 10, UseOverwrite = 1 } },
-                MsSSLCfg = new[] { new MsSSLCfg { Uuid = uuid, UseSSL = 0 } }
+                MsSSLCfg = new[] { new MsSSLCfg { Uuid = uuid, UseSSL = 0 } },
+                // the camera models of the network it can record, as the manual registration form offers them
+                MsVendor = Network.Where(d => d.Kind == "CAMERA").GroupBy(d => d.Protocol == "ONVIF" ? "ONVIF" : d.Model).Select(g => new MsVendor
+                {
+                    DeviceName = g.Key, VendorName = g.First().Vendor, Ip = string.Format("(DEVICE PORT:{0})(HTTP PORT:{1})", g.First().Port, g.First().HttpPort)
+                }).ToArray()
             };
         }
 

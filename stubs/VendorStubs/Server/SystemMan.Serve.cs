@@ -735,6 +735,7 @@ namespace DllSystemMan
                     Uuid = request.Uuid, m_MediaServerUuid = request.m_MediaServerUuid, m_strVendorName = device.Protocol == "ONVIF" ? "ONVIF" : device.Vendor,
                     m_strModelName = device.Model, m_strDeviceName = device.Model, m_strModelType = device.Protocol == "ONVIF" ? "ONVIF" : device.Model,
                     m_strIPAddress = device.Address, m_strMACAddress = device.Mac, m_strSubnetMask = "255.255.255.0", m_nPort = device.Port,
+                    m_strGateway = device.Address.Substring(0, device.Address.LastIndexOf('.')) + ".1",
                     m_nHttpPort = device.HttpPort, m_nUnitType = request.m_nUnitType,
                     m_nDeviceProtocolType = device.Protocol == "ONVIF" ? DEVICE_PROTOCOL_TYPE.ONVIF : DEVICE_PROTOCOL_TYPE.SUNAPI
                 });
