@@ -23,7 +23,10 @@ namespace ConfigurationManager.Tests
         {
             var layout = new Layout { ParentUuid = parent, m_nScreenMode = mode, m_nPattern = LAYOUT_PATTERN.PATTERN_2X2 };
             layout.Name = cm.GetNewName(layout);
-            return ((IEnumerable<BaseObj>)Send(cm, "AddUnitList", REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, layout)).OfType<Layout>().Single();
+            var added = ((IEnumerable<BaseObj>)Send(cm, "AddUnitList", REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, layout)).OfType<Layout>().Single();
+            // a new layout belongs to the creator's user group (map links and assignment offer only the group's own)
+            Assert.Equal(cm.GetLoginUserGroup().Uuid, added.m_nOwnerShip);
+            return added;
         }
 
         [Fact]
