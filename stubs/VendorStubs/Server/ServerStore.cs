@@ -103,7 +103,9 @@ namespace DllSystemMan
             {
                 m_DataCenter.EvtTable.Add(new EventInfo
                 {
-                    m_nLogType = logType, m_strName = m_DataCenter.EvtTable.GetDefaultEventName(logType), m_nUnitType = UNIT_TYPE.UT_CAMERA,
+                    // a start list heads the events of its own unit type (EventRegistrationViewModel applies its row to them)
+                    m_nLogType = logType, m_strName = m_DataCenter.EvtTable.GetDefaultEventName(logType),
+                    m_nUnitType = logType == LOG_TYPE.EVT_LOG_SERVER_START_LIST ? UNIT_TYPE.UT_STREAMER : logType == LOG_TYPE.EVT_LOG_LPR_START_LIST ? UNIT_TYPE.UT_ANALYSIS : UNIT_TYPE.UT_CAMERA,
                     m_strDescription = m_DataCenter.EvtTable.GetDefaultEventDescription(logType), m_nUseType = EVENT_USE_TYPE.EUT_RECORDING,
                     m_Color = System.Drawing.Color.Orange, m_bEventAction = true
                 });
