@@ -302,7 +302,7 @@ namespace ConfigurationManager.Model
                     // 0 <- DAILY, DAILY_SAME
                     // 4 <- TEMPORARY
                     // 5 <- WEEKDAYS
-                    if (info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.DAILY || info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.WEEKDAYS || info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.TEMPORARY || info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.ALWAYS)
+                    if (info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.DAILY || info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.WEEKDAYS || info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.TEMPORARY || info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.ALWAYS || info.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.HOLIDAY)
                     {
                         dailyScheds[j] = info.m_lstSchedule[0];
                     }

@@ -30,10 +30,12 @@ namespace ConfigurationManager.View
         IMessengerService messenger;
         private bool requestStarting = false;
 
-        // The Site button shows or hides the site tree (and its Find) over the map.
+        // The Site button shows or hides the site tree (and its Find) over the map; the tree is read when shown.
         private void btnArea_Click(object sender, RoutedEventArgs e)
         {
             AssignmentSiteView.Visibility = AssignmentSiteView.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+            if (AssignmentSiteView.Visibility == Visibility.Visible)
+                configMan.RequestCall(CommonLib.REQ_TYPE.GET_UNIT_LIST, CommonLib.SUB_REQ_TYPE.ALL_UNIT, new List<CommonLib.BaseObj>());
         }
 
         public GMapManagementView()
