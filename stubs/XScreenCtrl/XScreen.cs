@@ -374,7 +374,8 @@ namespace XScreenCtrl
             base.OnMouseUp(e);
             if (m_MaskStart is System.Drawing.Point a)
             {
-                m_lstFigure.Add(new XTile.Figure { m_lstPoints = { a, new System.Drawing.Point(e.X, a.Y), e.Location, new System.Drawing.Point(a.X, e.Y) }, m_SizeOrg = ClientSize });
+                if (e.X != a.X && e.Y != a.Y)
+                    m_lstFigure.Add(new XTile.Figure { m_lstPoints = { a, new System.Drawing.Point(e.X, a.Y), e.Location, new System.Drawing.Point(a.X, e.Y) }, m_SizeOrg = ClientSize });
                 m_MaskStart = null;
                 Invalidate();
             }

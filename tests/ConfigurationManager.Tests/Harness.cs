@@ -93,8 +93,8 @@ namespace ConfigurationManager.Tests
         {
             var cm = new TestConfigurationMan();
             var res = cm.LogIn("admin", "Config#2468");
-            // 4124: a log-in to a fresh system, which LogInViewModel answers with the start page.
-            if ((int)res[0] != 0 && (int)res[0] != 4124)
+            // a log-in to a fresh system is answered UNITHELPER_ERR_NOT_FOUND (LogInViewModel shows the start page)
+            if ((int)res[0] != 0 && (int)res[0] != (int)RES_CODE.UNITHELPER_ERR_NOT_FOUND)
                 throw new InvalidOperationException("login refused: " + res[0]);
             return cm;
         }

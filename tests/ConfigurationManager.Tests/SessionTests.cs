@@ -45,7 +45,7 @@ namespace ConfigurationManager.Tests
                 cm.RequestCall(REQ_TYPE.REQ_LOGOUT, SUB_REQ_TYPE.NONE, null);
                 cm.RequestCall(REQ_TYPE.MAIN, SUB_REQ_TYPE.LOG_OUT, null);
                 cm.RequestCall(REQ_TYPE.CONFIG_SEND_MONITORING, SUB_REQ_TYPE.CONFIG_SEND_EXIT, null);
-                Assert.Contains((int)cm.LogIn("admin", "Config#2468")[0], new[] { 0, 4124 });
+                Assert.Contains((int)cm.LogIn("admin", "Config#2468")[0], new[] { 0, (int)RES_CODE.UNITHELPER_ERR_NOT_FOUND });
             }
         }
 

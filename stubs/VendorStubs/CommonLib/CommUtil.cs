@@ -186,8 +186,15 @@ namespace CommonLib
         public void SaveLogInInfo(LogInInfo info)
         {
             m_LocalDB.LogInInfo = new LogInInfo { m_strAddress = info.m_strAddress, m_nPort = info.m_nPort, m_strID = info.m_strID, m_nSMSelectedType = info.m_nSMSelectedType, m_IsSaveID = info.m_IsSaveID };
-            Directory.CreateDirectory(Path.GetDirectoryName(m_strDBFilePath));
-            File.WriteAllText(m_strDBFilePath, XmlLib.XMLSerializeManager.SerializeString(m_LocalDB));
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(m_strDBFilePath));
+                File.WriteAllText(m_strDBFilePath, XmlLib.XMLSerializeManager.SerializeString(m_LocalDB));
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                // not remembered: the next start asks for the ID again
+            }
         }
     }
 

@@ -2,8 +2,6 @@
 // accept other managers' inputs and pass requests, responses and events through a queue drained by a message thread.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using CommonLib;
 
@@ -128,13 +126,7 @@ namespace CommonLib.IManager
                 return -1;
 
             // Sent as the real managers send it: serialised, so later changes by the caller don't reach the peer.
-            using (MemoryStream stream = new MemoryStream())
-            {
-                BinaryFormatter formatter = new BinaryFormatter();
-                formatter.Serialize(stream, reqObj);
-                stream.Position = 0;
-                peer.PostMsg(MSG_KIND.REQUEST, formatter.Deserialize(stream));
-            }
+            peer.PostMsg(MSG_KIND.REQUEST, DllSystemMan.ServerStore.Copy(reqObj));
             return 0;
         }
 

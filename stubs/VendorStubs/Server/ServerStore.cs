@@ -34,7 +34,7 @@ namespace DllSystemMan
         }
     }
 
-    // What a camera keeps of its picture: the image settings, the focus and zoom positions, the privacy masks.
+    // What a camera keeps of its picture: the image settings, the focus and zoom positions.
     public class CameraImage
     {
         public ImageCamera Settings = new ImageCamera
@@ -42,7 +42,6 @@ namespace DllSystemMan
             m_ImageCameraBacklight = new ImageCameraBacklight(), m_ImageCameraDayNight = new ImageCameraDayNight(), m_ImageCameraExposure = new ImageCameraExposure()
         };
         public int Focus, Zoom;
-        public CameraMask Mask = new CameraMask();
     }
 
     public class ServerStore

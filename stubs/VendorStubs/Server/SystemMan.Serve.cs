@@ -113,7 +113,7 @@ namespace DllSystemMan
             info.m_nLogInFailCnt = m_Store.LoginFailed(info.m_strID, resCode == RES_CODE.NO_NOTMATCH_PW);
             if (resCode != RES_CODE.SUCCESS)
             {
-                lstRes.Add(ServerStore.Copy(info));
+                lstRes.Add(info);
                 return resCode;
             }
 
@@ -210,7 +210,7 @@ namespace DllSystemMan
         private RES_CODE Insert(RequestObj reqObj, List<BaseObj> lstRes)
         {
             // An SmAssignInfo beside a media gateway or transaction server names this server as the one it reports to.
-            List<BaseObj> lstData = Data(reqObj).Where(o => !(o is SmAssignInfo)).Select(ServerStore.Copy).ToList();
+            List<BaseObj> lstData = Data(reqObj).Where(o => !(o is SmAssignInfo)).ToList();
             if (lstData.Count == 0 || lstData.Any(o => !(o is BaseUnit || o is BaseConfig)))
                 return NOT_SERVED;
 
@@ -582,7 +582,7 @@ namespace DllSystemMan
         // and gets the whole list); moving to a preset answers the request.
         private RES_CODE Preset(RequestObj reqObj, List<BaseObj> lstRes)
         {
-            PtzCtrl ctrl = Data(reqObj).OfType<PtzCtrl>().Select(ServerStore.Copy).FirstOrDefault();
+            PtzCtrl ctrl = Data(reqObj).OfType<PtzCtrl>().FirstOrDefault();
             if (ctrl == null)
                 return NOT_SERVED;
 
@@ -617,7 +617,7 @@ namespace DllSystemMan
         }
 
         // A connected camera's picture. It offers every back-light and day/night mode, P-Iris, focus and zoom; a setting
-        // changes the part it carries; focus and zoom move by the step given, within 0..1000; masks replace the last.
+        // changes the part it carries; focus and zoom move by the step given, within 0..1000; masks are taken.
         private RES_CODE Image(RequestObj reqObj, List<BaseObj> lstRes)
         {
             BaseObj request = Data(reqObj).FirstOrDefault();
@@ -653,8 +653,7 @@ namespace DllSystemMan
                     else
                         move.m_nZoom = image.Zoom = Math.Max(0, Math.Min(1000, image.Zoom + move.m_nZoom));
                     break;
-                case CameraMask mask:
-                    image.Mask = ServerStore.Copy(mask);
+                case CameraMask _:
                     break;
                 case ImageCamera set when reqObj.m_nCommand == REQ_TYPE.SET_IMAGE_SETTINGS:
                     ImageCameraBacklight backlight = set.m_ImageCameraBacklight;
