@@ -29,6 +29,7 @@ namespace ConfigurationManager.Infrastructure
         {
             base.OnSelectedItemChanged(e);
             TreeSelection.SetSelectedItem(this, e.NewValue);
+            TreeSelection.SetSelectedItems(this, e.NewValue);
         }
 
         public static List<UnitModel> GetAllChild(UnitModel unitModel)

@@ -1,8 +1,5 @@
-using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using ConfigurationManager.Model;
-using ConfigurationManager.ViewModel;
 
 namespace ConfigurationManager.View
 {
@@ -11,15 +8,6 @@ namespace ConfigurationManager.View
         public AssignmentUserGroupView()
         {
             InitializeComponent();
-        }
-
-        // SelectedUnits is what SiteToUserGroup and LayoutToUserGroup read for Deassign.
-        private void OnSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
-        {
-            AssignmentUserGroupViewModel viewModel = DataContext as AssignmentUserGroupViewModel;
-            UnitModel item = e.NewValue as UnitModel;
-            if (viewModel != null)
-                viewModel.SelectedUnits = item == null ? new ObservableCollection<UnitModel>() : new ObservableCollection<UnitModel> { item };
         }
     }
 }

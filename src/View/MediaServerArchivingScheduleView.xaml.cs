@@ -1,8 +1,5 @@
-using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using ConfigurationManager.Model;
-using ConfigurationManager.ViewModel;
 
 namespace ConfigurationManager.View
 {
@@ -11,15 +8,6 @@ namespace ConfigurationManager.View
         public MediaServerArchivingScheduleView()
         {
             InitializeComponent();
-        }
-
-        // The assign/deassign commands read SelectedItems.
-        private void OnSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
-        {
-            MediaServerArchivingScheduleViewModel viewModel = DataContext as MediaServerArchivingScheduleViewModel;
-            UnitModel item = e.NewValue as UnitModel;
-            if (viewModel != null)
-                viewModel.SelectedItems = item == null ? new ObservableCollection<UnitModel>() : new ObservableCollection<UnitModel> { item };
         }
     }
 }

@@ -18,5 +18,21 @@ namespace ConfigurationManager.View
         {
             d.SetValue(SelectedItemProperty, value);
         }
+
+        // The same item for the view models that read the selection as a list (SelectedUnits, SelectedCameras, ...),
+        // bound through Boxed.OneItemList.
+        public static readonly DependencyProperty SelectedItemsProperty =
+            DependencyProperty.RegisterAttached("SelectedItems", typeof(object), typeof(TreeSelection),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public static object GetSelectedItems(DependencyObject d)
+        {
+            return d.GetValue(SelectedItemsProperty);
+        }
+
+        public static void SetSelectedItems(DependencyObject d, object value)
+        {
+            d.SetValue(SelectedItemsProperty, value);
+        }
     }
 }
