@@ -13,6 +13,7 @@ namespace ConfigurationManager.View
         public static readonly object Two = 2;
         public static readonly IValueConverter Not = new NotConverter();
         public static readonly IValueConverter OneItemList = new OneItemListConverter();
+        public static readonly IValueConverter NotNull = new NotNullConverter();
 
         // A tree's selected item as the one-item list a view model's selection collection holds (empty for another type).
         private class OneItemListConverter : IValueConverter
@@ -28,6 +29,19 @@ namespace ConfigurationManager.View
                 if (targetType.GetGenericArguments()[0].IsInstanceOfType(value))
                     list.Add(value);
                 return list;
+            }
+        }
+
+        private class NotNullConverter : IValueConverter
+        {
+            public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+            {
+                return value != null;
+            }
+
+            public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+            {
+                return Binding.DoNothing;
             }
         }
 

@@ -30,12 +30,10 @@ namespace ConfigurationManager.View
         IMessengerService messenger;
         private bool requestStarting = false;
 
-        // The Site button shows or hides the site tree (and its Find) over the map; the tree is read when shown.
+        // The Site button shows or hides the site tree (and its Find) over the map.
         private void btnArea_Click(object sender, RoutedEventArgs e)
         {
             AssignmentSiteView.Visibility = AssignmentSiteView.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
-            if (AssignmentSiteView.Visibility == Visibility.Visible)
-                configMan.RequestCall(CommonLib.REQ_TYPE.GET_UNIT_LIST, CommonLib.SUB_REQ_TYPE.ALL_UNIT, new List<CommonLib.BaseObj>());
         }
 
         public GMapManagementView()
@@ -43,6 +41,12 @@ namespace ConfigurationManager.View
             InitializeComponent();
 
             configMan = App.GetContainer().Resolve<IConfigurationMan>() as IConfigurationMan;
+            // The screen's view model waits for the unit list from its start (the map's devices and the site tree).
+            IsVisibleChanged += (s, e) =>
+            {
+                if ((bool)e.NewValue)
+                    configMan.RequestCall(CommonLib.REQ_TYPE.GET_UNIT_LIST, CommonLib.SUB_REQ_TYPE.ALL_UNIT, new List<CommonLib.BaseObj>());
+            };
             messenger = App.GetContainer().Resolve<IMessengerService>() as IMessengerService;
             messenger.Messenger.Register<Message>("ChangeConfigView", (x) =>
             {

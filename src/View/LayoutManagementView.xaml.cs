@@ -40,6 +40,9 @@ namespace ConfigurationManager.View
         private void AddToScreen_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             UnitModel unit = EditLayoutViewModel.Instance.AssignmentSiteViewModel.SelectedUnit;
+            // as the editor's own double-click: an AR screen takes no recorder's cameras
+            if (unit?.UnitType == typeof(Recorder) && (xEditLayout.xScreen.nScreenMode & SCREEN_MODE.SCREEN_MODE_AR) == SCREEN_MODE.SCREEN_MODE_AR)
+                return;
             IEnumerable<UnitModel> cameras = unit == null ? new UnitModel[0] : unit.UnitType == typeof(Camera) ? new[] { unit } : unit.Children.OfType<UnitModel>().Where(c => c.UnitType == typeof(Camera));
             List<MediaReq> reqs = cameras.Select(c => new MediaReq { Uuid = c.UID, m_nStreamType = STREAM_TYPE.STREAM_TYPE_MULTICAST }).ToList();
             if (reqs.Count > 0)

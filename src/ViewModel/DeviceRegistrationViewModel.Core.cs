@@ -220,7 +220,7 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("EvtDDNSTest", EvtDDNSTest);
             messenger.Messenger.Register<Message>("ReqCheckPopChangeMediaGateway", ReqCheckPopChangeMediaGateway);
             messenger.Messenger.Register<Message>("RequestChangeMediaGateway", RequestChangeMediaGateway);
-            messenger.Messenger.Register<Message>("ResChangeMGInfo", ResChangeMGInfo);
+            messenger.Messenger.Register<Message>("ResChangeMGInfo", OnMovedToMediaGateway);
             messenger.Messenger.Register<Message>("RenameCameras", RequestRenameCameras);
             messenger.Messenger.Register<Message>("UseDevicesName", OnChangeUseDeviceNameOption);
             messenger.Messenger.Register<Message>("ChangeLanguage", OnChangeLanguage);
@@ -228,7 +228,6 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("OnResponse", OnResponse);
             messenger.Messenger.Register<Message>("OnResponse", OnSaveAnswer);
             messenger.Messenger.Register<Message>("UpdateDeviceConnect", m => EndLoading());
-            messenger.Messenger.Register<Message>("ResChangeMGInfo", OnMovedToMediaGateway);
 
             configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
         }

@@ -86,7 +86,6 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("AddUnitList", OnChangedUnitList);
             messenger.Messenger.Register<Message>("UpdateUnitList", OnChangedUnitList);
             messenger.Messenger.Register<Message>("DeleteUnitList", OnChangedUnitList);
-            messenger.Messenger.Register<Message>("OnResponse", OnResponse);
             ReqUnitList();
         }
 
@@ -115,14 +114,6 @@ namespace ConfigurationManager.ViewModel
         {
             if (((IEnumerable<BaseObj>)message.Payload).Any(x => x is BaseUnit && ((BaseUnit)x).ParentUuid == DEF_VALUE.DEFAULT_MGMT_UID
                 || CMCommUtil.FindUnitModelByUID(Devices, x.Uuid) != null))
-                ReqUnitList();
-        }
-
-        // for a registered recorder AddUnitList carries only its channels; the answer carries the recorder
-        private void OnResponse(Message message)
-        {
-            RequestObj res = message.Payload as RequestObj;
-            if (res != null && res.m_nCommand == REQ_TYPE.INSERT_UNIT && res.m_lstData.Any(x => x is Recorder && ((Recorder)x).Extension))
                 ReqUnitList();
         }
 

@@ -319,6 +319,8 @@ namespace ConfigurationManager.Tests
                 Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
                 var added = (Recorder)((Recorder)res.m_lstData[0]).Copy();
                 Assert.NotNull(cm.GetUnitWithUID(added.Uuid));
+                // the external component screen's tree takes it from the unit list that announces it
+                Assert.Contains((IEnumerable<BaseObj>)cm.WaitFor("AddUnitList", () => { }), u => u.Uuid == added.Uuid);
 
                 added.NetInfo.SetAddress(ADDRESS_TYPE.MGMT, "10.0.0.6");
                 Send<RequestObj>(cm, "OnResponse", REQ_TYPE.UPDATE_UNIT, SUB_REQ_TYPE.RECORDER, added);

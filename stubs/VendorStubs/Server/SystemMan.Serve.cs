@@ -239,8 +239,10 @@ namespace DllSystemMan
                 if (obj is Layout layout && layout.m_nOwnerShip == Guid.Empty)
                     layout.m_nOwnerShip = m_LogInGroup;
                 List<BaseObj> lstNew = Connect(obj, lstDevice[i]).Select(ServerStore.Copy).ToList();
-                EventObj evtObj = new EventObj(EVENT_TYPE.ADD_IP_DEVICE, SUB_EVENT_TYPE.NONE);
-                evtObj.m_lstData.AddRange(lstNew.Where(o => obj is Recorder && o is BaseChannel));
+                // A recorder's channels follow its reply; an external recorder is announced as a recorder.
+                bool bExternal = obj is Recorder external && external.Extension;
+                EventObj evtObj = new EventObj(EVENT_TYPE.ADD_IP_DEVICE, bExternal ? SUB_EVENT_TYPE.RECORDER : SUB_EVENT_TYPE.NONE);
+                evtObj.m_lstData.AddRange(bExternal ? lstNew.Take(1).Select(ServerStore.Copy) : lstNew.Where(o => obj is Recorder && o is BaseChannel));
                 lstRes.AddRange(lstNew.Except(evtObj.m_lstData));
                 if (evtObj.m_lstData.Count > 0)
                     m_lstAfterReply.Add(evtObj);
