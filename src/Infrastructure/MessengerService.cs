@@ -32,7 +32,6 @@ namespace ConfigurationManager.Infrastructure
         public void AddUnitList(IEnumerable<BaseObj> unitList) => Publish(unitList);
         public void DeleteUnitList(IEnumerable<BaseObj> unitList) => Publish(unitList);
         public void ChangeConfigView(string[] oldAndNewMenu) => Publish(oldAndNewMenu);
-        public void OnLogoutEvent(string[] oldAndNewMenu) => Publish(oldAndNewMenu);
         public void UpdateUnitList(IEnumerable<BaseObj> unitList) => Publish(unitList);
         public void TestEventEmail(RequestObj ResObj) => Publish(ResObj);
         public void BeforeSelectedUnitFromAssignSiteTree(UnitModel selectedUnit) => Publish(selectedUnit);

@@ -31,7 +31,6 @@ namespace ConfigurationManager.Interface
         void DeleteUnitList(IEnumerable<BaseObj> unitList);
         //for DevMan
         void ChangeConfigView(string[] oldAndNewMenu);
-        void OnLogoutEvent(string[] oldAndNewMenu);
 
         void UpdateUnitList(IEnumerable<BaseObj> unitList);
 

@@ -29,11 +29,6 @@ namespace ConfigurationManager.ViewModel
                 RaisePropertyChanged("License");
             }
         }
-
-        public bool IsRegistered
-        {
-            get { return serverInfo != null && !string.IsNullOrEmpty(serverInfo.m_strLicense); }
-        }
         #endregion
 
         #region -- Singleton Pattern --
@@ -81,7 +76,6 @@ namespace ConfigurationManager.ViewModel
         {
             serverInfo = (GISServerInfo)message.Payload;
             License = serverInfo.m_strLicense;
-            RaisePropertyChanged("IsRegistered");
         }
 
         private void OnUpdateUnitList(Message message)

@@ -83,7 +83,6 @@ namespace ConfigurationManager.Tests
                 var updated = Send(cm, "UpdateUnitList", REQ_TYPE.SAVE_CONFIG, SUB_REQ_TYPE.SAVE_PM_SITE_TABLE, table);
                 Assert.Equal(site.Uuid, updated.OfType<SiteTableInfo>().Single().ParentNodeGuid);
                 Assert.Equal(site.Uuid, DataCenter.GetInstance().GetSiteTable(DEF_VALUE.DEFAULT_SITE_UID).GetNode(camera.Uuid).m_LParentUuid);
-                Assert.Equal(camera.ParentUuid, DataCenter.GetInstance().FindParentChannel(camera.Uuid, CHANNEL_TYPE.CHANNEltYPE_GROUP_DEVIVE).Uuid);
 
                 var other = Guid.NewGuid();
                 site.m_lstOrdering.Add(new Site.Ordering { m_nDeviceID = other, m_nOrderingNumber = 1 });

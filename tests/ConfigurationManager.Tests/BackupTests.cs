@@ -90,11 +90,11 @@ namespace ConfigurationManager.Tests
             using (var cm = TestConfigurationMan.LoggedIn())
             {
                 var backup = Add(cm);
-                Guid camera = Guid.NewGuid();
-                Assign(cm, backup, SBBackupList.UNIT_ASSIGN_OPERATION.ASSIGN, Guid.NewGuid(), camera);
+                var camera = AssignmentTests.NvrChannels(cm).OfType<CommonLib.Channels.Camera>().First();
+                Assign(cm, backup, SBBackupList.UNIT_ASSIGN_OPERATION.ASSIGN, camera.ParentUuid, camera.Uuid);
                 var status = (IEnumerable<BaseObj>)cm.WaitFor("GetBackupStatus", () => cm.RequestCall(REQ_TYPE.READ_INFO, SUB_REQ_TYPE.REALTIME_SB_STATUS, new List<BaseObj> { cm.GetSystemInfo() }));
                 var line = status.Cast<SBStatusList>().Single(s => s.m_strListName == backup.m_strBackupListName);
-                Assert.Equal(camera.ToString(), line.m_strCameraName);
+                Assert.Equal(camera.Name, line.m_strCameraName);
             }
         }
 

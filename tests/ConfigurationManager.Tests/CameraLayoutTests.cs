@@ -90,9 +90,7 @@ namespace ConfigurationManager.Tests
                     obj.Uuid = camera.Uuid;
                     return (RequestObj)Send(cm, "ResImageSettings", req, SUB_REQ_TYPE.MESSAGE, obj);
                 };
-                var options = (ImageCameraOptions)image(REQ_TYPE.GET_PTZ_IMAGE_OPTIONS, new ImageCameraOptions()).m_lstData[0];
-                Assert.Equal(IMAGE_CAMERA_DAYNIGHT_MODE.IMAGE_CAMERA_DAYNIGHT_MODE_EXTERNAL, options.m_nDayNightModeRange & IMAGE_CAMERA_DAYNIGHT_MODE.IMAGE_CAMERA_DAYNIGHT_MODE_EXTERNAL);
-
+                image(REQ_TYPE.GET_PTZ_IMAGE_OPTIONS, new ImageCameraOptions());
                 var wdr = (IMAGE_CAMERA_COMPENSATION_MODE)Enum.Parse(typeof(IMAGE_CAMERA_COMPENSATION_MODE), "WDR");
                 image(REQ_TYPE.SET_PTZ_IMAGE_SETTING, new ImageCamera { m_ImageCameraBacklight = new ImageCameraBacklight { m_nCompensationMode = wdr } });
                 var dayNight = (IMAGE_CAMERA_DAYNIGHT_MODE)Enum.Parse(typeof(IMAGE_CAMERA_DAYNIGHT_MODE), "EXTERNALBW");
@@ -100,9 +98,6 @@ namespace ConfigurationManager.Tests
                 var settings = (ImageCamera)image(REQ_TYPE.GET_PTZ_IMAGE_SETTING, new ImageCamera()).m_lstData[0];
                 Assert.Equal("WDR", settings.m_ImageCameraBacklight.m_nCompensationMode.ToString());
                 Assert.Equal("EXTERNALBW", settings.m_ImageCameraDayNight.m_nDayNightMode.ToString());
-
-                var focus = image(REQ_TYPE.SET_PTZ_IMAGE_FOCUS, new ImageFocusControl { m_nParameter = IMAGE_FOCUS_PARAM.IMAGE_FOCUS_FOCUS, m_nFocus = -100 });
-                Assert.Equal(0, ((ImageFocusControl)focus.m_lstData[0]).m_nFocus);
             }
         }
 

@@ -331,28 +331,14 @@ namespace ConfigurationManager.Tests
         }
 
         [Fact]
-        public void APanoramaCameraIsAddedAndDeleted()
-        {
-            using (var cm = TestConfigurationMan.LoggedIn())
-            {
-                var camera = new PanoramaCamera(Guid.Empty, cm.GetPanoramaDevice().Uuid) { ChannelSubType = CHANNEL_SUB_TYPE.PANORAMA_CAM };
-                camera.Name = cm.GetNewName(camera);
-                var added = Send<IEnumerable<BaseObj>>(cm, "AddUnitList", REQ_TYPE.CREATE, SUB_REQ_TYPE.LIVE_PANORAMA, camera).OfType<PanoramaCamera>().Single();
-                Assert.Same(added, cm.GetUnitWithUID(added.Uuid));
-
-                Send<IEnumerable<BaseObj>>(cm, "DeleteUnitList", REQ_TYPE.DELETE, SUB_REQ_TYPE.LIVE_PANORAMA, added);
-                Assert.Null(cm.GetUnitWithUID(added.Uuid));
-            }
-        }
-
-        [Fact]
-        public void ComposingAPanoramaAssignsAndUnassignsItsSourceCameras()
+        public void APanoramaCameraIsAddedComposedFromItsSourceCamerasAndDeleted()
         {
             using (var cm = TestConfigurationMan.LoggedIn())
             {
                 var panorama = new PanoramaCamera(Guid.Empty, cm.GetPanoramaDevice().Uuid) { ChannelSubType = CHANNEL_SUB_TYPE.PANORAMA_CAM };
                 panorama.Name = cm.GetNewName(panorama);
                 panorama = Send<IEnumerable<BaseObj>>(cm, "AddUnitList", REQ_TYPE.CREATE, SUB_REQ_TYPE.LIVE_PANORAMA, panorama).OfType<PanoramaCamera>().Single();
+                Assert.Same(panorama, cm.GetUnitWithUID(panorama.Uuid));
                 Guid first = Guid.NewGuid(), second = Guid.NewGuid();
                 Func<REQ_TYPE, Guid[], RequestObj> assign = (req, cams) =>
                 {
@@ -369,6 +355,9 @@ namespace ConfigurationManager.Tests
                 Assert.Equal(RES_CODE.SUCCESS, assign(REQ_TYPE.PANORAMA_VIEW_DEL, new[] { first }).m_nResCode);
                 var read = (PanoramaAssignInfo)assign(REQ_TYPE.PANORAMA_VIEW_READ, new Guid[0]).m_lstData[0];
                 Assert.Equal(new[] { second }, read.m_lstPanoramaAssignCamInfo.Select(c => c.m_BoxCamUuid));
+
+                Send<IEnumerable<BaseObj>>(cm, "DeleteUnitList", REQ_TYPE.DELETE, SUB_REQ_TYPE.LIVE_PANORAMA, panorama);
+                Assert.Null(cm.GetUnitWithUID(panorama.Uuid));
             }
         }
     }

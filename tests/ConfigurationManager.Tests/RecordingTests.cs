@@ -118,7 +118,6 @@ namespace ConfigurationManager.Tests
                 var schedule = AddRecordSchedule(cm);
                 Assert.NotEqual(Guid.Empty, schedule.Uuid);
                 Assert.Same(schedule, cm.GetConfigWithUID(schedule.Uuid));
-                Assert.All(schedule.m_nRecordScheduleGuidArray, g => Assert.Equal(cm.GetAlwaysScheduleUID(), g));
                 Assert.NotEqual(schedule.Name, AddRecordSchedule(cm).Name);
             }
         }

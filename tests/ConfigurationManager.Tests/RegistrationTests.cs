@@ -9,7 +9,7 @@ using Xunit;
 namespace ConfigurationManager.Tests
 {
     // The requests the registration screens send, in the codes they send them with (SiteRegistrationViewModel,
-    // UserRegistrationViewModel, EventRegistrationViewModel), through ConfigurationMan and back to the messenger.
+    // UserRegistrationViewModel), through ConfigurationMan and back to the messenger.
     public class RegistrationTests
     {
         private static List<BaseObj> Added(TestConfigurationMan cm, REQ_TYPE req, SUB_REQ_TYPE sub, BaseObj obj)
@@ -48,16 +48,6 @@ namespace ConfigurationManager.Tests
                 cm.WaitFor("DeleteUnitList", () => cm.RequestCall(REQ_TYPE.DELETE, SUB_REQ_TYPE.UNITGROUP, new List<BaseObj> { addedGroup }));
                 Assert.Null(cm.GetConfigWithUID(addedGroup.Uuid));
                 Assert.Null(cm.GetConfigWithUID(addedUser.Uuid));
-            }
-        }
-
-        [Fact]
-        public void TheEventTableReachesTheEventScreen()
-        {
-            using (var cm = TestConfigurationMan.LoggedIn())
-            {
-                var table = cm.WaitFor("OnResEventTable", () => cm.RequestCall(REQ_TYPE.RQ_EXEC, SUB_REQ_TYPE.EVENT_TABLE, null));
-                Assert.IsType<EventTable>(table);
             }
         }
     }

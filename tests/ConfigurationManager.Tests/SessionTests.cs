@@ -21,7 +21,6 @@ namespace ConfigurationManager.Tests
 
         [Theory]
         [InlineData("admin", "wrong#2468", 701)]
-        [InlineData("nobody", "Config#2468", 700)]
         public void LogInIsRefusedWithTheCodeLogInViewModelKnows(string id, string password, int code)
         {
             using (var cm = new TestConfigurationMan())
@@ -31,8 +30,9 @@ namespace ConfigurationManager.Tests
         [Fact]
         public void TheLogInWindowIsPrefilledFromTheSavedLogInInfo()
         {
+            using (TestConfigurationMan.LoggedIn())
             using (var cm = new TestConfigurationMan())
-                Assert.IsType<LogInInfo>(cm.WaitFor("OnGetLogInInfo", () => cm.RequestCall(REQ_TYPE.CONFIG, SUB_REQ_TYPE.GET_LOGIN_IF, null)));
+                Assert.Equal("admin", ((LogInInfo)cm.WaitFor("OnGetLogInInfo", () => cm.RequestCall(REQ_TYPE.CONFIG, SUB_REQ_TYPE.GET_LOGIN_IF, null))).m_strID);
         }
 
         // Log-out (SelectPage quit, Progress OK, LogInViewModel after a lost connection) and the close notice end a

@@ -127,9 +127,10 @@ namespace CommonLib
 
     public static class IPolisDDNS
     {
+        // The stand-in's own DDNS server name, which resolves on this machine (LogInViewModel strips it from an address).
         public static string GetDDNSServerName()
         {
-            return "ddns.hanwha-security.com";
+            return "localhost";
         }
 
         public static IPolisInfo GetAddress(int nPort, string strName)
