@@ -473,6 +473,10 @@ namespace ConfigurationManager.Business
                 {
                     UpdateClientConfig(originUnit.m_Config, Obj);
                 }
+                else if (type == typeof(CommonLib.Channels.LDAPServerInfo))
+                {
+                    UpdateLDAPServerInfo(originUnit.m_Config, Obj);
+                }
             }
         }
 
@@ -682,6 +686,7 @@ namespace ConfigurationManager.Business
                     {
                         CommonLib.Channels.BaseConfig federationObj = (CommonLib.Channels.BaseConfig)deletingObjectList[i];
                         DeleteFederationObject(federationObj);
+                        DeleteConfiguration(federationObj.Uuid);
                     }
                     else if (deletingObjectList[i].GetType() == typeof(CommonLib.Channels.Layout))
                     {
@@ -838,7 +843,7 @@ namespace ConfigurationManager.Business
 
             lock (m_lstChannel)
             {
-                lstFedUnit = m_lstChannel.Select(kv => kv.Value.m_Unit).ToList();
+                lstFedUnit = m_lstChannel.Select(kv => kv.Value.m_Unit).Where(u => u is CommonLib.Site && ((CommonLib.Site)u).SystemGuid == systemguid).SelectMany(u => GetUnitWithSubUnits(u.Uuid)).ToList();
             }
 
             return lstFedUnit;
@@ -1375,6 +1380,7 @@ namespace ConfigurationManager.Business
             ((CommonLib.Channels.User)OriginUnitInfo).m_strEmail                    = ((CommonLib.Channels.User)ObjInfo).m_strEmail;
             ((CommonLib.Channels.User)OriginUnitInfo).m_strAddress                  = ((CommonLib.Channels.User)ObjInfo).m_strAddress;
             ((CommonLib.Channels.User)OriginUnitInfo).m_userType                    = ((CommonLib.Channels.User)ObjInfo).m_userType;
+            ((CommonLib.Channels.User)OriginUnitInfo).m_lstServerInfo               = ((CommonLib.Channels.User)ObjInfo).m_lstServerInfo;
         }
 
         private void UpdateRecorder(BaseUnit OriginUnitInfo, BaseUnit ObjInfo)
@@ -1586,6 +1592,19 @@ namespace ConfigurationManager.Business
             ((CommonLib.Channels.ClientConfig)OriginUnitInfo).m_bKeepDeviceEvent = ((CommonLib.Channels.ClientConfig)ObjInfo).m_bKeepDeviceEvent;
             ((CommonLib.Channels.ClientConfig)OriginUnitInfo).m_bLoginLock = ((CommonLib.Channels.ClientConfig)ObjInfo).m_bLoginLock;
             ((CommonLib.Channels.ClientConfig)OriginUnitInfo).m_nLogInLockTime = ((CommonLib.Channels.ClientConfig)ObjInfo).m_nLogInLockTime;
+        }
+
+        private void UpdateLDAPServerInfo(BaseConfig OriginUnitInfo, BaseConfig ObjInfo)
+        {
+            UpdateConfig(OriginUnitInfo, ObjInfo);
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).m_strLDAPurl = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).m_strLDAPurl;
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).m_nPort = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).m_nPort;
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).m_strID = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).m_strID;
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).m_strPassword = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).m_strPassword;
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).ltUserAttribute = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).ltUserAttribute;
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).bAutsync = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).bAutsync;
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).nSyncHour = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).nSyncHour;
+            ((CommonLib.Channels.LDAPServerInfo)OriginUnitInfo).nSyncMin = ((CommonLib.Channels.LDAPServerInfo)ObjInfo).nSyncMin;
         }
 
         #region Update Entity
@@ -2238,6 +2257,10 @@ namespace ConfigurationManager.Business
 
         public void DeleteDevicesFromOrdering(List<BaseObj> deletingObjectList)
         {
+            foreach (CommonLib.Site site in m_lstChannel.Values.Select(node => node.m_Unit).OfType<CommonLib.Site>())
+            {
+                site.m_lstOrdering.RemoveAll(o => deletingObjectList.Exists(obj => obj.Uuid == o.m_nDeviceID));
+            }
         }
     }
 }

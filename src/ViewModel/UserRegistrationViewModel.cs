@@ -457,7 +457,7 @@ namespace ConfigurationManager.ViewModel
                 unit.m_strPassword = AddUser.Password;
 
                 configMan.RequestCall(REQ_TYPE.INSERT, SUB_REQ_TYPE.USER, new List<BaseObj>() { unit });
-                AddUser.SelectedUnit = new UnitModel(new User(Guid.Empty, Guid.Empty)); // 다시 사용자 등록을 할 수도 있기 때문에 초기화
+                AddUser.SelectedUnit = new UserModel(new User(Guid.Empty, Guid.Empty)); // 다시 사용자 등록을 할 수도 있기 때문에 초기화
 
                 AddUser.Password = string.Empty;
                 AddUser.ConfirmPassword = string.Empty;

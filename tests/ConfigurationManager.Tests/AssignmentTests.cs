@@ -18,7 +18,7 @@ namespace ConfigurationManager.Tests
             return ((IEnumerable<BaseObj>)cm.WaitFor(name, () => cm.RequestCall(req, sub, data.ToList()))).ToList();
         }
 
-        private static Site NewSite(TestConfigurationMan cm, Guid parent)
+        internal static Site NewSite(TestConfigurationMan cm, Guid parent)
         {
             var site = new Site(Guid.Empty, parent) { SystemGuid = DEF_VALUE.LOCAL_SYSTEM_GUID };
             site.Name = cm.GetNewName(site);

@@ -236,7 +236,11 @@ namespace ConfigurationManager.Tests
                 var res = Register(cm, mg.Uuid, "192.168.1.101", "admin", "Nvr#2468");
                 var channels = cm.ReportedChannels();
                 Assert.Equal(7, channels.Count);
+                var site = AssignmentTests.NewSite(cm, DEF_VALUE.DEFAULT_SITE_UID);
+                site.m_lstOrdering.Add(new Site.Ordering { m_nDeviceID = res.m_lstData[0].Uuid, m_nOrderingNumber = 1 });
+                Send<IEnumerable<BaseObj>>(cm, "UpdateUnitList", REQ_TYPE.SAVE_CONFIG, SUB_REQ_TYPE.SAVE_PM_SITE, site);
                 cm.WaitFor("DeleteUnitList", () => cm.RequestCall(REQ_TYPE.DEV, SUB_REQ_TYPE.NVR_MOD, new List<BaseObj> { res.m_lstData[0] }));
+                Assert.Empty(((Site)cm.GetUnitWithUID(site.Uuid)).m_lstOrdering);
                 Send<IEnumerable<BaseObj>>(cm, "DeleteUnitList", REQ_TYPE.DEV, SUB_REQ_TYPE.MG_DEL, mg);
                 Assert.All(channels.Concat(res.m_lstData).OfType<BaseUnit>().Concat(new[] { mg }), u => Assert.Null(cm.GetUnitWithUID(u.Uuid)));
 

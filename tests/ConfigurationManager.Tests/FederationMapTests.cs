@@ -57,6 +57,8 @@ namespace ConfigurationManager.Tests
 
                 cm.WaitFor("DeleteUnitList", () => cm.RequestCall(REQ_TYPE.MSG_DELETE_REQUEST, (SUB_REQ_TYPE)DEF_VALUE.FEDERATION_CONFIG_TYPE, new List<BaseObj> { site }));
                 Assert.DoesNotContain(Sites(), s => s.Uuid == site.Uuid);
+                Assert.NotNull(cm.GetUnitWithUID(DEF_VALUE.DEFAULT_SITE_UID));
+                Assert.Null(cm.GetConfigWithUID(site.Uuid));
                 var refreshed = (IEnumerable<BaseObj>)cm.WaitFor("GetFederationUnitList", () => cm.RequestCall(REQ_TYPE.MSG_CONTROL_REQUEST, (SUB_REQ_TYPE)DEF_VALUE.FEDERATION_CONFIG_TYPE, new List<BaseObj>()));
                 Assert.DoesNotContain(refreshed, s => s.Uuid == site.Uuid);
             }

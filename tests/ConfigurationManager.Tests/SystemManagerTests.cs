@@ -49,13 +49,14 @@ namespace ConfigurationManager.Tests
                 Assert.Equal(group.m_nPermission, updatedGroup.m_nPermission);
 
                 var added = new User(Guid.Empty, DEF_VALUE.DEFAULT_USER_GROUP_UID) { Name = "user" + Guid.NewGuid().ToString("N").Substring(0, 8), m_strPassword = "Oper#2468" };
-                var user = (User)cm.GetConfigWithUID(Send(cm, "AddUnitList", REQ_TYPE.INSERT, SUB_REQ_TYPE.USER, added).Single().Uuid);
+                var user = (User)cm.GetConfigWithUID(Send(cm, "AddUnitList", REQ_TYPE.INSERT, SUB_REQ_TYPE.USER, added).Single().Uuid).Copy();
                 user.m_strPassword = "Edit#9753";
                 Send(cm, "UpdateUnitList", REQ_TYPE.UPDATE, SUB_REQ_TYPE.USER, user);
                 user.m_lstServerInfo = new List<User.ServerInfo> { new User.ServerInfo { m_strServerIp = "192.168.2.10", m_nServerPort = 9000, m_strId = "admin" } };
                 user.m_bEncryption = true;
                 var updatedUser = (User)Send(cm, "UpdateUnitList", REQ_TYPE.REQ_GET_SINGLE_INFO, SUB_REQ_TYPE.SUB_REQ_USER, user).Single();
                 Assert.Equal("192.168.2.10", updatedUser.m_lstServerInfo.Single().m_strServerIp);
+                Assert.Equal("192.168.2.10", ((User)cm.GetConfigWithUID(user.Uuid)).m_lstServerInfo.Single().m_strServerIp);
                 using (var other = new TestConfigurationMan())
                     Assert.Equal(0, (int)other.LogIn(user.Name, "Edit#9753")[0]);
             }
@@ -73,12 +74,14 @@ namespace ConfigurationManager.Tests
                 var added = (LDAPServerInfo)Send(cm, "AddUnitList", REQ_TYPE.MULTI_ADD, sub, ldap).Single();
                 Assert.StartsWith("LDAPServer", added.Name);
 
-                ldap = (LDAPServerInfo)cm.GetConfigWithUID(added.Uuid);
+                ldap = (LDAPServerInfo)cm.GetConfigWithUID(added.Uuid).Copy();
                 ldap.m_nPort = 636;
                 ldap.ltUserAttribute.Add("mail");
                 var updated = (LDAPServerInfo)Send(cm, "UpdateUnitList", REQ_TYPE.MULTI_UPDATE, sub, ldap).Single();
                 Assert.Equal(636u, updated.m_nPort);
                 Assert.Equal(new[] { "uid", "mail" }, updated.ltUserAttribute);
+                Assert.Equal(636u, ((LDAPServerInfo)cm.GetConfigWithUID(ldap.Uuid)).m_nPort);
+                Assert.Equal(new[] { "uid", "mail" }, ((LDAPServerInfo)cm.GetConfigWithUID(ldap.Uuid)).ltUserAttribute);
 
                 Send(cm, "DeleteUnitList", REQ_TYPE.MULTI_DELETE, sub, ldap);
                 Assert.Null(cm.GetConfigWithUID(ldap.Uuid));
