@@ -26,6 +26,7 @@ namespace ConfigurationManager.ViewModel
         private UnitModel selectedEventAction;
         private EventActionTable action;
         private ObservableCollection<EnhancedTreeViewItem> devices;
+        private UnitModel selectedDevice;
         private ObservableCollection<UnitModel> checkedOutputs = new ObservableCollection<UnitModel>();
         private ObservableCollection<EventsSequenceModel> eventsSequence = new ObservableCollection<EventsSequenceModel>();
         #endregion
@@ -61,10 +62,12 @@ namespace ConfigurationManager.ViewModel
             {
                 selectedEventAction = value;
                 action = value == null ? null : ((EventActionTable)value.BaseConfig).Copy();
-                EventsSequence = new ObservableCollection<EventsSequenceModel>(action == null ? new EventsSequenceModel[0] :
-                    action.m_lstEvent.Select((e, i) => new EventsSequenceModel() { DeviceUuid = e.m_Uuid, DeviceName = UnitName(e.m_Uuid), EventIndex = i }));
+                RefreshEventsSequence();
+                Devices = CMCommUtil.SortUnitListAsUnitModels(units, new EnhancedTreeViewItem(), new List<Type>() { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) },
+                    x => x.UnitType == typeof(Recorder), x => action != null && (x.BaseUnit is Relay || x.BaseUnit is Camera),
+                    x => x.Tag = new EventTypeTreeItemModel(x.UID, action.m_lstAction.Any(a => a.m_Uuid == x.UID)));
                 RefreshCheckedOutputs();
-                foreach (string name in new[] { "SelectedEventAction", "Name", "Enable", "Level", "ScheduleGuid", "Email", "Sound", "PopupMsg", "BroadcastFileName" })
+                foreach (string name in new[] { "SelectedEventAction", "Name", "Enable", "Level", "Schedule", "Email", "Sound", "PopupMsg", "BroadcastFileName" })
                     RaisePropertyChanged(name);
             }
         }
@@ -72,7 +75,7 @@ namespace ConfigurationManager.ViewModel
         public string Name { get { return action == null ? null : action.Name; } set { action.Name = value; RaisePropertyChanged("Name"); } }
         public bool Enable { get { return action != null && action.m_bEnable; } set { action.m_bEnable = value; RaisePropertyChanged("Enable"); } }
         public int Level { get { return action == null ? 0 : action.m_nLevel; } set { action.m_nLevel = value; RaisePropertyChanged("Level"); } }
-        public Guid ScheduleGuid { get { return action == null ? Guid.Empty : action.m_nScheduleGuid; } set { action.m_nScheduleGuid = value; RaisePropertyChanged("ScheduleGuid"); } }
+        public ScheduleInfo Schedule { get { return action == null ? null : Schedules.FirstOrDefault(s => s.Uuid == action.m_nScheduleGuid); } set { if (action != null && value != null) action.m_nScheduleGuid = value.Uuid; RaisePropertyChanged("Schedule"); } }
         public bool Email { get { return action != null && action.m_bEmail; } set { action.m_bEmail = value; RaisePropertyChanged("Email"); } }
         public bool Sound { get { return action != null && action.m_bSound; } set { action.m_bSound = value; RaisePropertyChanged("Sound"); } }
         public bool PopupMsg { get { return action != null && action.m_bPopupMsg; } set { action.m_bPopupMsg = value; RaisePropertyChanged("PopupMsg"); } }
@@ -87,6 +90,12 @@ namespace ConfigurationManager.ViewModel
         {
             get { return devices; }
             set { devices = value; RaisePropertyChanged("Devices"); }
+        }
+
+        public UnitModel SelectedDevice
+        {
+            get { return selectedDevice; }
+            set { selectedDevice = value; RaisePropertyChanged("SelectedDevice"); }
         }
 
         public ObservableCollection<UnitModel> CheckedOutputs
@@ -129,6 +138,7 @@ namespace ConfigurationManager.ViewModel
             messenger.Messenger.Register<Message>("OnResEventTable", (x) => Events = new ObservableCollection<EventInfoModel>(((EventTable)x.Payload).GetList().Select(e => new EventInfoModel(e))));
             messenger.Messenger.Register<Message>("SetEventList", (x) => Events = new ObservableCollection<EventInfoModel>((List<EventInfoModel>)x.Payload));
             messenger.Messenger.Register<Message>("ResGetBrodcastFilePath", OnResGetBrodcastFilePath);
+            messenger.Messenger.Register<Message>("UpdateCheckedOutputTree", OnUpdateCheckedOutputTree);
             configMan.RequestCall(REQ_TYPE.GET_EVENT_TABLE, SUB_REQ_TYPE.NONE, null);
             configMan.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>());
         }
@@ -148,8 +158,6 @@ namespace ConfigurationManager.ViewModel
         private void OnGetUnitList(Message message)
         {
             units = ((IEnumerable<BaseObj>)message.Payload).ToList();
-            Devices = CMCommUtil.SortUnitListAsUnitModels(units, new EnhancedTreeViewItem(), new List<Type>() { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) },
-                x => x.UnitType == typeof(Recorder));
             RaisePropertyChanged("Schedules");
             RefreshEventActions();
         }
@@ -168,10 +176,25 @@ namespace ConfigurationManager.ViewModel
             SelectedEventAction = EventActions.FirstOrDefault(m => m.UID == selected);
         }
 
+        private void RefreshEventsSequence()
+        {
+            EventsSequence = new ObservableCollection<EventsSequenceModel>(action == null ? new EventsSequenceModel[0] :
+                action.m_lstEvent.Select((e, i) => new EventsSequenceModel() { DeviceUuid = e.m_Uuid, DeviceName = UnitName(e.m_Uuid), EventIndex = i }));
+        }
+
         private void RefreshCheckedOutputs()
         {
             CheckedOutputs = new ObservableCollection<UnitModel>(action == null ? new UnitModel[0] :
                 action.m_lstAction.Select(a => configMan.GetUnitWithUID(a.m_Uuid)).Where(u => u != null).Select(u => new UnitModel(u)));
+        }
+
+        // An output's check in the Devices tree went the other way: it goes into or out of the action's outputs.
+        private void OnUpdateCheckedOutputTree(Message message)
+        {
+            Guid uid = Guid.Parse((string)message.Payload);
+            if (action.m_lstAction.RemoveAll(a => a.m_Uuid == uid) == 0)
+                action.m_lstAction.Add(new EventActionTable.BaseAction() { m_Uuid = uid });
+            RefreshCheckedOutputs();
         }
 
         private void OnResGetBrodcastFilePath(Message message)
@@ -212,8 +235,31 @@ namespace ConfigurationManager.ViewModel
         {
             if (action == null)
                 return;
-            action.m_lstEvent = EventsSequence.Select(e => new EventActionTable.BaseEvent() { m_Uuid = e.DeviceUuid }).ToList();
             configMan.RequestCall(REQ_TYPE.UPDATE_UNIT, SUB_REQ_TYPE.NONE, new List<BaseObj>() { action.Copy() });
+        }
+
+        public ICommand AddEventsSequenceCommand
+        {
+            get { return new RelayCommand(AddEventsSequenceExecute); }
+        }
+        private void AddEventsSequenceExecute()
+        {
+            if (action == null || SelectedDevice == null)
+                return;
+            action.m_lstEvent.Add(new EventActionTable.BaseEvent() { m_Uuid = SelectedDevice.UID });
+            RefreshEventsSequence();
+        }
+
+        public ICommand DeleteEventsSequenceCommand
+        {
+            get { return new RelayCommand(DeleteEventsSequenceExecute); }
+        }
+        private void DeleteEventsSequenceExecute()
+        {
+            if (action == null || SelectedDevice == null)
+                return;
+            action.m_lstEvent.RemoveAll(e => e.m_Uuid == SelectedDevice.UID);
+            RefreshEventsSequence();
         }
 
         public ICommand DeleteCommand
