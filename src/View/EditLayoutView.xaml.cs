@@ -80,6 +80,7 @@ namespace ConfigurationManager.View
             messenger.Messenger.Register<Message>("ReqMediaOpen", ReqMediaOpen);
             messenger.Messenger.Register<Message>("ReqCancelPano", ReqCancelPano);
             messenger.Messenger.Register<Message>("ReqCreatePanoramaImage", new Action<Message>(CreatePanoramaImage));
+            messenger.Messenger.Register<Message>("OnPTZControlEvent", OnPTZControlEvent);
             dialog = App.GetContainer().Resolve<IDialogService>();
 
             mainThreadDispatcher = Dispatcher.CurrentDispatcher;

@@ -60,7 +60,7 @@ namespace ConfigurationManager.Tests
         {
             using (var cm = TestConfigurationMan.LoggedIn())
             {
-                var camera = AssignmentTests.NvrChannels(cm).OfType<Camera>().First();
+                var camera = DeviceTests.PtzCamera(cm);
                 var name = "Gate" + Guid.NewGuid().ToString("N").Substring(0, 6);
                 Func<uint, PTZ_ACTION, RequestObj> ptz = (index, action) =>
                 {
@@ -80,11 +80,36 @@ namespace ConfigurationManager.Tests
         }
 
         [Fact]
+        public void APresetOnAnEPtzCameraIsSavedWhereTheCameraReportsItPoints()
+        {
+            // J52 on an e-PTZ camera: PresetViewModel moves it (MovePreset), asks where it points (SavePresetExecute) and
+            // saves its list with the new preset there (GetAbsPosition); the next list (GetCameraPresetList) holds it.
+            using (var cm = TestConfigurationMan.LoggedIn())
+            {
+                var camera = DeviceTests.PtzCamera(cm, "192.168.1.114", "Cam#8642");
+                var name = "Hall" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                Send(cm, "ResCameraPresetList", REQ_TYPE.BIND_ERPTZ_CONTROL, SUB_REQ_TYPE.ERPTZ_PRESET_POSITIONS, new PtzCtrl { Uuid = camera.Uuid,
+                    m_nCommand = PTZ_COMMAND.COMMAND_ERPTZ, m_nAction = PTZ_ACTION.ACTION_ERPTZ_GOTO, m_fPan = 0.25F, m_fTilt = 0.4F, m_fZoom = 2, m_nSpeed = 50 });
+                var position = (PtzCtrl)Send(cm, "GetAbsPosition", REQ_TYPE.BIND_ERPTZ_CONTROL, SUB_REQ_TYPE.ERPTZ_PRESET_POSITIONS, new PtzCtrl
+                    { ParentUuid = camera.ParentUuid, Uuid = camera.Uuid, m_nAction = PTZ_ACTION.ACTION_ERPTZ_ADD_POSITION, m_nCommand = PTZ_COMMAND.COMMAND_ERPTZ });
+
+                var save = new PtzCtrl { ParentUuid = camera.ParentUuid, Uuid = camera.Uuid, m_nAction = PTZ_ACTION.ACTION_PRESET_SET, m_nCommand = PTZ_COMMAND.COMMAND_PRESET };
+                save.m_lstItem.Add(new PtzCtrl.ListItem { m_nIndex = 0, m_strName = "HomePosition", m_fTilt = 0.6F, m_fZoom = 1.5F });
+                save.m_lstItem.Add(new PtzCtrl.ListItem { m_nIndex = 1, m_strName = name, m_fPan = position.m_fPan, m_fTilt = position.m_fTilt, m_fZoom = position.m_fZoom });
+                Send(cm, "ResCameraPresetList", REQ_TYPE.BIND_PTZ_CONTROL, SUB_REQ_TYPE.ERPTZ_PRESET_POSITIONS, save);
+                var list = (RequestObj)Send(cm, "ResCameraPresetList", REQ_TYPE.BIND_PTZ_CONTROL, SUB_REQ_TYPE.ERPTZ_PRESET_POSITIONS,
+                    new PtzCtrl { Uuid = camera.Uuid, m_nAction = PTZ_ACTION.ACTION_SEND, m_nCommand = PTZ_COMMAND.COMMAND_PRESET });
+                var saved = ((PtzCtrl)list.m_lstData[0]).m_lstItem.Single(i => i.m_strName == name);
+                Assert.Equal(new[] { 0.25F, 0.4F, 2F }, new[] { saved.m_fPan, saved.m_fTilt, saved.m_fZoom });
+            }
+        }
+
+        [Fact]
         public void ImageSettingsAreSetPartByPartAndReadBackByTheNamesTheCameraOffers()
         {
             using (var cm = TestConfigurationMan.LoggedIn())
             {
-                var camera = AssignmentTests.NvrChannels(cm).OfType<Camera>().Last();
+                var camera = DeviceTests.PtzCamera(cm);
                 Func<REQ_TYPE, BaseObj, RequestObj> image = (req, obj) =>
                 {
                     obj.Uuid = camera.Uuid;

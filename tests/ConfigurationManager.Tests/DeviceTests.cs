@@ -48,11 +48,18 @@ namespace ConfigurationManager.Tests
             return (IEnumerable<BaseObj>)cm.WaitFor("GetUnitList", () => cm.RequestCall(REQ_TYPE.GET_UNIT_LIST, SUB_REQ_TYPE.ALL_UNIT, new List<BaseObj>()));
         }
 
-        // The NVR at 192.168.1.102, registered under a new media gateway unless it already is.
-        private static Recorder Nvr(TestConfigurationMan cm)
+        // The NVR at 192.168.1.102 (or another device of the network), registered under a new media gateway unless it already is.
+        private static Recorder Nvr(TestConfigurationMan cm, string address = "192.168.1.102", string password = "Nvr#1357")
         {
-            return Units(cm).OfType<Recorder>().FirstOrDefault(r => r.NetInfo.GetAddress(ADDRESS_TYPE.IP) == "192.168.1.102")
-                ?? (Recorder)Register(cm, NewMediaGateway(cm).Uuid, "192.168.1.102", "admin", "Nvr#1357").m_lstData[0];
+            return Units(cm).OfType<Recorder>().FirstOrDefault(r => r.NetInfo.GetAddress(ADDRESS_TYPE.IP) == address)
+                ?? (Recorder)Register(cm, NewMediaGateway(cm).Uuid, address, "admin", password).m_lstData[0];
+        }
+
+        // The first camera of that NVR (a PTZ one), or of the e-PTZ camera at 192.168.1.114.
+        internal static Camera PtzCamera(TestConfigurationMan cm, string address = "192.168.1.102", string password = "Nvr#1357")
+        {
+            Guid device = Nvr(cm, address, password).Uuid;
+            return Units(cm).OfType<Camera>().FirstOrDefault(c => c.ParentUuid == device) ?? cm.ReportedChannels().OfType<Camera>().First();
         }
 
         [Fact]

@@ -20,7 +20,8 @@ namespace DllSystemMan
         public string Kind, Address, Vendor, Model, Mac, ID, Password, Protocol;
         public ushort Port, HttpPort;
         public int Cameras, Sensors, Relays;
-        public bool Ptz;
+        // The PTZ kind of its cameras (PTZ, EPTZ, MULTISENSOR_PTZ); UNDEFINED for fixed ones.
+        public CHANNEL_SUB_TYPE Ptz;
 
         public bool IsRecordingServer
         {
@@ -34,14 +35,15 @@ namespace DllSystemMan
         }
     }
 
-    // What a camera keeps of its picture: the image settings, the focus and zoom positions.
+    // What a camera keeps of its picture: the image settings, the focus, where it points (pan, tilt and zoom) and its home position.
     public class CameraImage
     {
         public ImageCamera Settings = new ImageCamera
         {
             m_ImageCameraBacklight = new ImageCameraBacklight(), m_ImageCameraDayNight = new ImageCameraDayNight(), m_ImageCameraExposure = new ImageCameraExposure()
         };
-        public int Focus, Zoom;
+        public int Focus;
+        public PtzCtrl.ListItem Position = new PtzCtrl.ListItem(), Home = new PtzCtrl.ListItem();
     }
 
     public class ServerStore
@@ -382,9 +384,9 @@ namespace DllSystemMan
             camera.m_lstProfile[PROFILE_TYPE.PT_PRIMARY] = 1;
             camera.m_lstProfile[PROFILE_TYPE.PT_SECOND] = 2;
             camera.m_lstProfile[PROFILE_TYPE.PT_MOBILE] = 2;
-            if (device.Ptz)
+            if (device.Ptz != CHANNEL_SUB_TYPE.UNDEFINED)
             {
-                camera.ChannelSubType = CHANNEL_SUB_TYPE.PTZ;
+                camera.ChannelSubType = device.Ptz;
                 camera.Capability = ENTITY_CAPABILITY.CAP_PTZ | Unit_Cap.CAP_CTRL_PRESET;
                 camera.m_nPtzCap = STI_PTZ_CAP.PTZ_CAP_HOME_POSITION | STI_PTZ_CAP.PTZ_CAP_SIMPLE_FOCUS | STI_PTZ_CAP.PTZ_CAP_MANAGE_PRESET;
             }
@@ -420,7 +422,7 @@ namespace DllSystemMan
                 Password = (string)e.Attribute("Password"), Protocol = (string)e.Attribute("Protocol") ?? "SUNAPI",
                 Port = (ushort?)(int?)e.Attribute("Port") ?? 4520, HttpPort = (ushort?)(int?)e.Attribute("HttpPort") ?? 80,
                 Cameras = (int?)e.Attribute("Cameras") ?? 0, Sensors = (int?)e.Attribute("Sensors") ?? 0, Relays = (int?)e.Attribute("Relays") ?? 0,
-                Ptz = (bool?)e.Attribute("Ptz") ?? false
+                Ptz = (CHANNEL_SUB_TYPE)Enum.Parse(typeof(CHANNEL_SUB_TYPE), (string)e.Attribute("Ptz") ?? "UNDEFINED")
             }).ToList();
         }
     }

@@ -580,8 +580,10 @@ namespace DllSystemMan
         #endregion
 
         #region -- Camera control --
-        // The presets of a camera: listing, saving and deleting answer its list (ACTION_PRESET_LIST; an ER-PTZ camera sends
-        // and gets the whole list); moving to a preset answers the request.
+        // The presets of a camera with PTZ (a fixed one refuses): listing, saving and deleting answer its list (ACTION_PRESET_LIST;
+        // an ER-PTZ camera sends and gets the whole list, also when moved to a position). A preset saved alone keeps where the
+        // camera points; moving to a preset or the home position points it there; setting the home position keeps where it
+        // points; adding an ER-PTZ position answers where it points.
         private RES_CODE Preset(RequestObj reqObj, List<BaseObj> lstRes)
         {
             PtzCtrl ctrl = Data(reqObj).OfType<PtzCtrl>().FirstOrDefault();
@@ -589,10 +591,13 @@ namespace DllSystemMan
                 return NOT_SERVED;
 
             lstRes.Add(ctrl);
-            if (!(m_Store.Unit(ctrl.Uuid) is Camera))
+            if (!(m_Store.Unit(ctrl.Uuid) is Camera camera))
                 return RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+            if ((camera.Capability & ENTITY_CAPABILITY.CAP_PTZ) == 0)
+                return RES_CODE.ERR_NOT_PERMITTED;
 
             List<PtzCtrl.ListItem> lstPreset = m_Store.Presets(ctrl.Uuid);
+            CameraImage image = m_Store.Image(ctrl.Uuid);
             bool bWhole = reqObj.m_nSubCommand == SUB_REQ_TYPE.ERPTZ_PRESET_POSITIONS;
             switch (ctrl.m_nAction)
             {
@@ -606,10 +611,29 @@ namespace DllSystemMan
                         return RES_CODE.PTZ_PRESETNAME_EXISTED;
                     lstPreset.RemoveAll(p => bWhole || ctrl.m_lstItem.Exists(i => i.m_nIndex == p.m_nIndex));
                     if (bWhole || ctrl.m_nAction == CoreController.PTZ_ACTION.ACTION_PRESET_SET)
-                        lstPreset.AddRange(ctrl.m_lstItem);
+                        lstPreset.AddRange(bWhole ? ctrl.m_lstItem : ctrl.m_lstItem.Select(i => new PtzCtrl.ListItem { m_nIndex = i.m_nIndex, m_strName = i.m_strName,
+                            m_fPan = image.Position.m_fPan, m_fTilt = image.Position.m_fTilt, m_fZoom = image.Position.m_fZoom }));
                     break;
                 case CoreController.PTZ_ACTION.ACTION_POINT:
-                    return ctrl.m_lstItem.All(i => lstPreset.Exists(p => p.m_nIndex == i.m_nIndex)) ? RES_CODE.SUCCESS : RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+                    PtzCtrl.ListItem preset = lstPreset.Find(p => ctrl.m_lstItem.Exists(i => i.m_nIndex == p.m_nIndex));
+                    if (preset == null)
+                        return RES_CODE.DB_ERR_NOT_EXIST_ITEM;
+                    image.Position = ServerStore.Copy(preset);
+                    return RES_CODE.SUCCESS;
+                case CoreController.PTZ_ACTION.ACTION_HOME_POSITION:
+                    image.Position = ServerStore.Copy(image.Home);
+                    return RES_CODE.SUCCESS;
+                case CoreController.PTZ_ACTION.ACTION_HOME_POSITION_SET:
+                    image.Home = ServerStore.Copy(image.Position);
+                    return RES_CODE.SUCCESS;
+                case CoreController.PTZ_ACTION.ACTION_ERPTZ_GOTO:
+                    image.Position = new PtzCtrl.ListItem { m_fPan = ctrl.m_fPan, m_fTilt = ctrl.m_fTilt, m_fZoom = ctrl.m_fZoom };
+                    break;
+                case CoreController.PTZ_ACTION.ACTION_ERPTZ_ADD_POSITION:
+                    ctrl.m_fPan = image.Position.m_fPan;
+                    ctrl.m_fTilt = image.Position.m_fTilt;
+                    ctrl.m_fZoom = image.Position.m_fZoom;
+                    return RES_CODE.SUCCESS;
                 default:
                     return RES_CODE.SUCCESS;
             }
@@ -618,8 +642,9 @@ namespace DllSystemMan
             return RES_CODE.SUCCESS;
         }
 
-        // A connected camera's picture. It offers every back-light and day/night mode, P-Iris, focus and zoom; a setting
-        // changes the part it carries; focus and zoom move by the step given, within 0..1000; masks are taken.
+        // A connected camera's picture. It offers every back-light and day/night mode and P-Iris, and focus and zoom if it has
+        // PTZ (a fixed one refuses to move them); a setting changes the part it carries; focus and zoom (where the camera points)
+        // move by the step given, within 0..1000; masks are taken.
         private RES_CODE Image(RequestObj reqObj, List<BaseObj> lstRes)
         {
             BaseObj request = Data(reqObj).FirstOrDefault();
@@ -635,6 +660,7 @@ namespace DllSystemMan
 
             CameraImage image = m_Store.Image(camera.Uuid);
             ImageCamera settings = image.Settings;
+            bool bPtz = (camera.Capability & ENTITY_CAPABILITY.CAP_PTZ) != 0;
             switch (request)
             {
                 case ImageCameraOptions options:
@@ -647,13 +673,16 @@ namespace DllSystemMan
                     options.m_nPIRISPositionAction = IMAGE_CAMERA_EXPOSURE_PARAM_ACTION.IMAGE_CAMERA_EXPOSURE_PARAM_ACTION_SET;
                     break;
                 case ImageFocusOptions focusOptions:
-                    focusOptions.m_nFocusAction = focusOptions.m_nZoomAction = IMAGE_FOCUS_ACTION.IMAGE_FOCUS_ACTION_SET;
+                    focusOptions.m_nFocusAction = focusOptions.m_nZoomAction = bPtz ? IMAGE_FOCUS_ACTION.IMAGE_FOCUS_ACTION_SET : 0;
                     break;
+                case ImageFocusControl _ when !bPtz:
+                    lstRes.Add(request);
+                    return RES_CODE.ERR_NOT_PERMITTED;
                 case ImageFocusControl move:
                     if (move.m_nParameter == IMAGE_FOCUS_PARAM.IMAGE_FOCUS_FOCUS)
                         move.m_nFocus = image.Focus = Math.Max(0, Math.Min(1000, image.Focus + move.m_nFocus));
                     else
-                        move.m_nZoom = image.Zoom = Math.Max(0, Math.Min(1000, image.Zoom + move.m_nZoom));
+                        move.m_nZoom = (int)(image.Position.m_fZoom = Math.Max(0, Math.Min(1000, image.Position.m_fZoom + move.m_nZoom)));
                     break;
                 case CameraMask _:
                     break;
