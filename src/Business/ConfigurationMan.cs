@@ -1164,7 +1164,7 @@ namespace ConfigurationManager.Business
                     {
                         if ((((ResObj.m_lstData[0]).GetType() == typeof(PtzCtrl))))
                         {
-                            if (ResObj.m_nResCode == RES_CODE.SUCCESS && ((PtzCtrl)ResObj.m_lstData[0]).m_nAction == DllSystemMan.CoreController.PTZ_ACTION.ACTION_ERPTZ_ADD_POSITION)
+                            if (((PtzCtrl)ResObj.m_lstData[0]).m_nAction == DllSystemMan.CoreController.PTZ_ACTION.ACTION_ERPTZ_ADD_POSITION)
                                 m_Messenger.GetAbsPosition((PtzCtrl)ResObj.m_lstData[0]);
                             else
                                 m_Messenger.ResCameraPresetList(ResObj);
