@@ -642,8 +642,7 @@ namespace DllGoogleMapViewerMan
             {
                 new XmlSerializer(typeof(GMapContainer)).Serialize(stream, map);
             }
-            GoogleMapFileIndex.m_nGoogleCapIndex = 1;
-            return GoogleMapFileManagemenet.CreateRequest(GoogleMapFileIndex.m_nGoogleCapIndex);
+            return GoogleMapFileManagemenet.CreateRequest(SUB_REQ_TYPE.NONE, path);
         }
 
         private void Clear()

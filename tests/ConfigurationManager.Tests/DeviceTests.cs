@@ -108,6 +108,19 @@ namespace ConfigurationManager.Tests
             }
         }
 
+        // The form's SUNAPI filter sends the device ID of the catalogue's "Quavilor SUNAPI" (xns-vendor.reg): no ONVIF device answers.
+        [Fact]
+        public void ScanWithTheSunapiFilterFindsOnlySunapiDevices()
+        {
+            using (var cm = TestConfigurationMan.LoggedIn())
+            {
+                var found = cm.Collect("DeviceAutoScan", () => cm.RequestCall(REQ_TYPE.CONFIG_SCAN, SUB_REQ_TYPE.DEV_SEARCH_AND_RECV_ASYNC,
+                    new List<BaseObj> { new DeviceIpScan { m_nScanWaitTime = 20, m_nUnitType = CHANNEL_TYPE.DEVICE_RECORDER, m_nDeviceID = 1 } })).Cast<DeviceIpScan>().ToList();
+                Assert.NotEmpty(found);
+                Assert.All(found, d => Assert.Equal(DEVICE_PROTOCOL_TYPE.SUNAPI, d.m_nDeviceProtocolType));
+            }
+        }
+
         [Fact]
         public void IPInstallMovesTheFoundDeviceToItsNewAddress()
         {

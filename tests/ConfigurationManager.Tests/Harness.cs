@@ -83,6 +83,18 @@ namespace ConfigurationManager.Tests
                 next();
         }
 
+        // Runs the answers to `send` until they stop coming and returns every payload published as `name` (a scan's devices).
+        public List<object> Collect(string name, Action send)
+        {
+            var payloads = new List<object>();
+            Action<Message> handler = m => payloads.Add(m.Payload);
+            m_Messenger.Messenger.Register<Message>(name, handler);
+            send();
+            Settle();
+            m_Messenger.Messenger.DeRegister(name, handler);
+            return payloads;
+        }
+
         // The channels a newly connected recorder reports after the reply to its registration.
         public List<BaseObj> ReportedChannels()
         {

@@ -68,6 +68,28 @@ namespace ConfigurationManager.Tests
             }
         }
 
+        // J01: after the management server's allowed failures (5) the ID is locked for the client settings' time, the right
+        // password included. Its own user, so that admin stays open for the other tests.
+        [Fact]
+        public void AfterTheAllowedFailuresEvenTheRightPasswordIsLockedOut()
+        {
+            using (var cm = TestConfigurationMan.LoggedIn())
+            {
+                var id = "lock" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                var user = new User(Guid.Empty, DEF_VALUE.DEFAULT_USER_GROUP_UID) { Name = id, m_strPassword = "Oper#2468" };
+                cm.WaitFor("AddUnitList", () => cm.RequestCall(REQ_TYPE.INSERT, SUB_REQ_TYPE.USER, new List<BaseObj> { user }));
+                using (var other = new TestConfigurationMan())
+                {
+                    for (int i = 0; i < 5; i++)
+                        other.LogIn(id, "Wrong#2468");
+                    var res = other.LogIn(id, "Oper#2468");
+                    Assert.Equal(704, (int)res[0]);
+                    Assert.NotEqual(0, (int)res[1]);
+                    Assert.Equal(5, (int)res[2]);
+                }
+            }
+        }
+
         [Fact]
         public void OptionsShowTheSystemInfoAndApplyIt()
         {

@@ -92,7 +92,8 @@ namespace ConfigurationManager.Tests
             {
                 var res = (RequestObj)cm.WaitFor("OnResponse", () => cm.RequestCall(REQ_TYPE.REQ_GET_LICENSE_INFO, SUB_REQ_TYPE.UNIT_UNDEFINE, new List<BaseObj>()));
                 Assert.Equal(REQ_TYPE.REQ_GET_LICENSE_INFO, res.m_nCommand);
-                Assert.NotNull(res.m_lstData);
+                Assert.Equal(RES_CODE.ACCESS_DENIED, res.m_nResCode);
+                Assert.Empty(res.m_lstData);
             }
         }
 

@@ -220,7 +220,7 @@ namespace CommonLib
     }
 
     [Serializable]
-    public class FederationEventInfo : BaseObj
+    public class FederationEventInfo : BaseConfig
     {
         public LOG_TYPE fedevent_code;
         public LOG_TYPE fedevent_type;

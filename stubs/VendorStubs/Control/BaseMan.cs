@@ -1,5 +1,6 @@
 // Stand-in for the vendor's CommonLib.IManager (BaseMan, IManInput, IConfigInput): managers that own inputs,
-// accept other managers' inputs and pass requests, responses and events through a queue drained by a message thread.
+// accept other managers' inputs and pass requests, responses and events through a queue drained by a message thread
+// (a file transfer is done in the call).
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -125,6 +126,9 @@ namespace CommonLib.IManager
             if (peer == null)
                 return -1;
 
+            // A file transfer is done by the time the call returns, on the caller's own request (the map screen reads the answer there).
+            if (reqObj.m_nCommand == REQ_TYPE.FILE_MANAGE)
+                return peer.Request(ref reqObj);
             // Sent as the real managers send it: serialised, so later changes by the caller don't reach the peer.
             peer.PostMsg(MSG_KIND.REQUEST, DllSystemMan.ServerStore.Copy(reqObj));
             return 0;

@@ -20,13 +20,17 @@ namespace DllSystemMan
         // The server stand-in's part of the class; false for a request it doesn't serve.
         private partial bool Serve(RequestObj reqObj);
 
+        // One at a time: a file transfer comes on the caller's thread (BaseMan.RequestEx), the others on the message thread.
         public override int Request(ref RequestObj reqObj)
         {
-            if (Serve(reqObj))
-                return 0;
+            lock (this)
+            {
+                if (Serve(reqObj))
+                    return 0;
 
-            reqObj.m_nResCode = RES_CODE.NOT_READY;
-            return ResponseEx(reqObj, MAN_TYPE.UI);
+                reqObj.m_nResCode = RES_CODE.NOT_READY;
+                return ResponseEx(reqObj, MAN_TYPE.UI);
+            }
         }
     }
 }

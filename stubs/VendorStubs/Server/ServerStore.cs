@@ -65,6 +65,7 @@ namespace DllSystemMan
         private readonly Dictionary<Guid, List<VideoProfileInfo>> m_lstVideoProfile = new Dictionary<Guid, List<VideoProfileInfo>>();
         private readonly Dictionary<Guid, CameraImage> m_lstImage = new Dictionary<Guid, CameraImage>();
         private readonly Dictionary<string, int> m_lstLoginFail = new Dictionary<string, int>();
+        private readonly Dictionary<string, DateTime> m_lstLoginLock = new Dictionary<string, DateTime>();
         #endregion
 
         private ServerStore()
@@ -94,12 +95,13 @@ namespace DllSystemMan
             });
             Put(new ScheduleInfo { Uuid = HOLIDAY_SCHEDULE_UID, Name = "Holiday", m_nTimeCycle = ScheduleInfo.TIME_CYCLE.HOLIDAY, m_lstSchedule = { new ScheduleInfo.DailySchedule() } });
             Put(new SystemInfo { Uuid = SYSTEM_INFO_UID, Name = "System" });
-            Put(new ClientConfig { Uuid = Guid.NewGuid(), Name = "Client", m_nLogInLockTime = 5 });
+            Put(new ClientConfig { Uuid = Guid.NewGuid(), Name = "Client", m_bLoginLock = true, m_nLogInLockTime = 300 });
             LOG_TYPE[] events = { LOG_TYPE.EVT_LOG_SMART_STT_MOTION, LOG_TYPE.EVT_LOG_SMART_STT_TAMPERING, LOG_TYPE.EVT_LOG_IVS_STT_INTRUSION,
                 LOG_TYPE.EVT_LOG_IVS_STT_LINE_CROSSING, LOG_TYPE.EVT_LOG_IVS_STT_FACE, LOG_TYPE.EVT_LOG_VAS_STT_AUDIO_DETECTION,
                 LOG_TYPE.EVT_LOG_VAS_START_LIST, LOG_TYPE.EVT_LOG_SERVER_START_LIST, LOG_TYPE.EVT_LOG_LPR_START_LIST };
             foreach (LOG_TYPE logType in events)
             {
+                FederationEvents.Add(new FederationEventInfo { Uuid = Guid.NewGuid(), fedevent_code = logType, fedevent_type = logType, fedevent_status = true });
                 m_DataCenter.EvtTable.Add(new EventInfo
                 {
                     // a start list heads the events of its own unit type (EventRegistrationViewModel applies its row to them)
@@ -126,6 +128,14 @@ namespace DllSystemMan
 
         // Whether the network's other management servers have asked to federate with this one yet.
         public bool RemoteSitesAsked { get; set; }
+
+        // The events this system passes on to a federation: those of its event table, all enabled.
+        public List<FederationEventInfo> FederationEvents { get; } = new List<FederationEventInfo>();
+
+        // The map file the map screen saved last (GoogleMapViewerWPF.Save), with its index (0: none yet).
+        public byte[] MapFile { get; set; }
+
+        public int MapIndex { get; set; }
         #endregion
 
         public static T Copy<T>(T obj)
@@ -184,10 +194,24 @@ namespace DllSystemMan
             return m_lstConfig.Values.OfType<GISServerInfo>().FirstOrDefault(g => g.m_nGisType == gisType);
         }
 
-        public int LoginFailed(string strID, bool bFailed)
+        // Counts an ID's failed log-ins in a row; at the management server's allowed number the log-in lock (if in use) locks
+        // the ID for the client settings' lock time, in seconds as LogInViewModel shows it. nLockTime: the seconds left of a
+        // lock; while it lasts nothing is counted, after it the count starts again.
+        public int LoginFailed(string strID, bool bFailed, out int nLockTime)
         {
-            m_lstLoginFail.TryGetValue(strID ?? "", out int nCnt);
-            m_lstLoginFail[strID ?? ""] = nCnt = bFailed ? nCnt + 1 : 0;
+            strID = strID ?? "";
+            m_lstLoginFail.TryGetValue(strID, out int nCnt);
+            m_lstLoginLock.TryGetValue(strID, out DateTime until);
+            nLockTime = (int)Math.Ceiling(Math.Max(0, (until - DateTime.Now).TotalSeconds));
+            if (nLockTime > 0)
+                return nCnt;
+            if (m_lstLoginLock.Remove(strID))
+                nCnt = 0;
+
+            m_lstLoginFail[strID] = nCnt = bFailed ? nCnt + 1 : 0;
+            ClientConfig client = Configs<ClientConfig>().First();
+            if (bFailed && client.m_bLoginLock && nCnt >= ((ManagementServer)Unit(DEF_VALUE.DEFAULT_MGMT_UID)).m_nLogInFailCnt)
+                m_lstLoginLock[strID] = DateTime.Now.AddSeconds(nLockTime = client.m_nLogInLockTime);
             return nCnt;
         }
 

@@ -45,8 +45,8 @@ namespace DllSystemMan
                     { REQ_TYPE.CONFIG_REC_CAMERA_DISABLE, SetConnection }, { REQ_TYPE.CONFIG_MED_CAMERA_DISABLE, SetConnection },
                     { REQ_TYPE.RES_TEST_DDNS_CONN, TestDdns }, { REQ_TYPE.RES_DEVICE_CHECK, CheckPasswords },
                     { REQ_TYPE.EXPORT_S1_CONFIG, DeviceFile }, { REQ_TYPE.IMPORT_S1_CONFIG, DeviceFile }, { REQ_TYPE.INSTALL_S1_DEVICE, DeviceFile },
-                    { REQ_TYPE.REQ_GET_LICENSE_INFO, (r, l) => RES_CODE.SUCCESS },
-                    { REQ_TYPE.FILE_MANAGE, InstallCertificate },
+                    { REQ_TYPE.REQ_GET_LICENSE_INFO, (r, l) => RES_CODE.ACCESS_DENIED }, // the licence server refuses: no licence
+                    { REQ_TYPE.FILE_MANAGE, MapFile },
                     { REQ_TYPE.GETDEVICECAMERAPRESETLIST, Preset }, { REQ_TYPE.GET_VIDEO_INFO, VideoProfile },
                     { REQ_TYPE.GET_PTZ_IMAGE_OPTIONS, Image }, { REQ_TYPE.RES_IMAGE_SETTINGS, Image }, { REQ_TYPE.SET_IMAGE_SETTINGS, Image },
                     { REQ_TYPE.GET_PTZ_IMAGE_FOCUS_OPTIONS, Image }, { REQ_TYPE.SET_PTZ_IMAGE_FOCUS, Image }, { REQ_TYPE.MANAGE_MASKING, Image }
@@ -110,7 +110,9 @@ namespace DllSystemMan
             RES_CODE resCode = user == null ? RES_CODE.NO_WRONGID : user.m_strPassword != info.m_strPassword ? RES_CODE.NO_NOTMATCH_PW
                 : group == null || (group.m_nPermission & (USER_CAP.PERM_SETUP | USER_CAP.PERM_CONFIG_ACCESS_SYSTEM | USER_CAP.PERM_CONFIG_ACCESS_LAYOUT)) == 0
                 ? (RES_CODE)613 : RES_CODE.SUCCESS;
-            info.m_nLogInFailCnt = m_Store.LoginFailed(info.m_strID, resCode == RES_CODE.NO_NOTMATCH_PW);
+            info.m_nLogInFailCnt = m_Store.LoginFailed(info.m_strID, resCode == RES_CODE.NO_NOTMATCH_PW, out info.m_nLockTime);
+            // a locked ID is answered 704 (LogInViewModel shows the fail count and the time left), the right password included
+            resCode = info.m_nLockTime > 0 ? (RES_CODE)704 : resCode;
             if (resCode != RES_CODE.SUCCESS)
             {
                 lstRes.Add(info);
@@ -159,7 +161,7 @@ namespace DllSystemMan
             uint nSub = (uint)reqObj.m_nSubCommand;
             if (nSub == (uint)FederationReqType.GET_FEDERATION_ACTION)
             {
-                foreach (FederationSiteInfo site in m_Store.Configs<FederationSiteInfo>())
+                foreach (FederationSiteInfo site in Data(reqObj).Select(m_Store.Find).OfType<FederationSiteInfo>())
                 {
                     site.syncObj.lastSync = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     m_Store.Put(site);
@@ -184,7 +186,7 @@ namespace DllSystemMan
             else if (m_lstListType.TryGetValue(nSub, out Type type))
                 lstRes.AddRange(m_Store.All().Where(type.IsInstanceOfType).Select(ServerStore.Copy));
             else if (nSub == (uint)FederationReqType.GET_FEDERATION_EVENT)
-                return RES_CODE.SUCCESS;
+                lstRes.AddRange(m_Store.FederationEvents.Select(ServerStore.Copy));
             else if (nSub == (uint)EventActionType.UPDATE_GIS_SERVER_INFO)
             {
                 GISServerInfo gis = Data(reqObj).OfType<GISServerInfo>().FirstOrDefault() ?? new GISServerInfo();
@@ -269,6 +271,8 @@ namespace DllSystemMan
                 return RES_CODE.DB_ERR_NOT_EXIST_ITEM;
             if (obj is FederationSiteInfo site)
             {
+                if (m_Store.Configs<FederationSiteInfo>().Any(s => s.m_strServerIP == site.m_strServerIP))
+                    return RES_CODE.FEDERATION_DUPLICATE_SITE;
                 NetDevice remote = m_Store.Network.FirstOrDefault(d => d.Kind == "MANAGEMENT_SERVER" && d.Address == site.m_strServerIP);
                 return remote == null ? RES_CODE.FEDERATION_SITE_NOT_AVAILABLE
                     : remote.ID != site.m_strUsername || !remote.PasswordMatches(site.m_strPassword) ? RES_CODE.FEDERATION_FAILED_TO_ADD_SITE : RES_CODE.SUCCESS;
@@ -389,6 +393,10 @@ namespace DllSystemMan
                     gis.Uuid = old == null ? Guid.NewGuid() : old.Uuid;
                     m_Store.Put(gis);
                 }
+                // a request already approved can't be approved again
+                else if (obj is FederationSiteRequestInfo request && request.m_fedStatus == FederationStatus.Approved
+                    && (stored as FederationSiteRequestInfo)?.m_fedStatus == FederationStatus.Approved)
+                    resCode = RES_CODE.FEDERATION_DUPLICATE_SITE;
                 else if (stored == null || stored.GetType() != obj.GetType())
                 {
                     if (!(obj is BaseUnit || obj is BaseConfig))
@@ -721,6 +729,9 @@ namespace DllSystemMan
         #endregion
 
         #region -- Devices and recording servers --
+        // The device ID of the catalogue's (xns-vendor.reg) "Quavilor SUNAPI", which the scan form sends to find SUNAPI devices only.
+        private const uint SUNAPI_DEVICE_ID = 1;
+
         // The devices of the stand-in network of the kind scanned for (media gateways, transaction servers, or recorders,
         // cameras and recording servers) answer a scan one DEVICE_IP event each.
         private RES_CODE Scan(RequestObj reqObj, List<BaseObj> lstRes)
@@ -728,7 +739,8 @@ namespace DllSystemMan
             DeviceIpScan request = Data(reqObj).OfType<DeviceIpScan>().FirstOrDefault() ?? new DeviceIpScan();
             Func<NetDevice, CHANNEL_TYPE> unitType = d => d.Kind == "MEDIA_GATEWAY" ? CHANNEL_TYPE.MEDIA_GATEWAY
                 : d.Kind == "TRANSACTION_SERVER" ? CHANNEL_TYPE.TRANSACTION_SERVER_UNIT : CHANNEL_TYPE.DEVICE_RECORDER;
-            foreach (NetDevice device in m_Store.Network.Where(d => d.Kind != "MANAGEMENT_SERVER" && unitType(d) == request.m_nUnitType))
+            foreach (NetDevice device in m_Store.Network.Where(d => d.Kind != "MANAGEMENT_SERVER" && unitType(d) == request.m_nUnitType
+                && (request.m_nDeviceID != SUNAPI_DEVICE_ID || d.Protocol == "SUNAPI")))
             {
                 EventObj evtObj = new EventObj(EVENT_TYPE.DEVICE_IP, SUB_EVENT_TYPE.NONE);
                 evtObj.m_lstData.Add(new DeviceIpScan
@@ -757,6 +769,28 @@ namespace DllSystemMan
                 return RES_CODE.RES_ERR_NOT_CONNECTED_FROM_DEVICE;
             bool bSent = ctrl.m_lstFile.All(f => System.IO.File.Exists(f.m_strFilePath) && System.IO.File.ReadAllBytes(f.m_strFilePath).Length > 0);
             return bSent ? RES_CODE.SUCCESS : RES_CODE.FM_ERR_FAIL_TO_FILE_TRANSFER;
+        }
+
+        // The map file (GoogleMapFileManagemenet): an upload is kept under the next index; a download (SUB_REQ_TYPE.DOWNLOAD)
+        // writes the kept file to the path asked. Both answer the index on the request itself, where the map screen reads it.
+        private RES_CODE MapFile(RequestObj reqObj, List<BaseObj> lstRes)
+        {
+            FileManageCtrl ctrl = Data(reqObj).OfType<FileManageCtrl>().FirstOrDefault();
+            FileManageCtrl.FileItem item = ctrl?.m_lstFile.FirstOrDefault(f => f.m_nFileType == FILE_TYPE.GOOGLE_MAP);
+            if (item == null)
+                return InstallCertificate(reqObj, lstRes);
+
+            if (reqObj.m_nSubCommand != SUB_REQ_TYPE.DOWNLOAD)
+            {
+                if (!System.IO.File.Exists(item.m_strFilePath))
+                    return RES_CODE.FM_ERR_FAIL_TO_FILE_TRANSFER;
+                m_Store.MapFile = System.IO.File.ReadAllBytes(item.m_strFilePath);
+                m_Store.MapIndex++;
+            }
+            else if (m_Store.MapFile != null)
+                System.IO.File.WriteAllBytes(item.m_strFilePath, m_Store.MapFile);
+            item.m_nIndex = m_Store.MapIndex;
+            return RES_CODE.SUCCESS;
         }
 
         private RES_CODE MediaServer(RequestObj reqObj, List<BaseObj> lstRes)
