@@ -843,7 +843,7 @@ namespace ConfigurationManager.Business
 
             lock (m_lstChannel)
             {
-                lstFedUnit = m_lstChannel.Select(kv => kv.Value.m_Unit).Where(u => u is CommonLib.Site && ((CommonLib.Site)u).SystemGuid == systemguid).SelectMany(u => GetUnitWithSubUnits(u.Uuid)).ToList();
+                lstFedUnit = m_lstChannel.Select(kv => kv.Value.m_Unit).Where(u => u is CommonLib.Site && ((CommonLib.Site)u).SystemGuid == systemguid).SelectMany(u => GetUnitWithSubUnits(u.Uuid)).Distinct().ToList();
             }
 
             return lstFedUnit;
