@@ -317,14 +317,14 @@ namespace ConfigurationManager.Business
                     ms.Uuid = Guid.Parse(((DiskInfo)reqParameter).DbParentGuid);
                     ms.m_nMsCommand = (UInt32)MsReqType.REQ_SET;
                     ms.m_nMsSubCommand = (UInt32)MsSubReqType.MS_DISK_DEVICE_INFO;
-                    ms.m_strXmlData = XmlLib.XMLSerializeManager.SerializeString<ObjectList>((ObjectList)reqParameter);
+                    ms.m_strXmlData = XmlLib.XMLSerializeManager.SerializeString<ObjectList>(new ObjectList { DiskInfo = new DiskInfo[] { (DiskInfo)reqParameter } });
                 }
                 else if (reqObj.m_nSubCommand == (SUB_REQ_TYPE)MsSubReqType.GET_RECORD_INFO)
                 {
                     ms.Uuid = Guid.Parse(((RecordInfo)reqParameter).DbParentGuid);
                     ms.m_nMsCommand = (UInt32)MsReqType.REQ_SET;
                     ms.m_nMsSubCommand = (UInt32)MsSubReqType.MS_RECORD_INFO;
-                    ms.m_strXmlData = XmlLib.XMLSerializeManager.SerializeString<ObjectList>((ObjectList)reqParameter);
+                    ms.m_strXmlData = XmlLib.XMLSerializeManager.SerializeString<ObjectList>(new ObjectList { RecordInfo = new RecordInfo[] { (RecordInfo)reqParameter } });
                 }
                 else if (reqObj.m_nSubCommand == (SUB_REQ_TYPE)MsSubReqType.GET_TIMELINE_RECORD_TIME)
                 {
@@ -2079,7 +2079,7 @@ namespace ConfigurationManager.Business
 
                         DiskInfoList diskList = new DiskInfoList();
                         diskList.DbParentGuid = msConfig.Uuid.ToString();
-                        diskList.DiskInfo = new DiskInfo[msInfo.DiskInfo.Count()];
+                        diskList.DiskInfo = new DiskInfo[msInfo.DiskInfo == null ? 0 : msInfo.DiskInfo.Count()];
                         
                         for(int i=0; i < diskList.DiskInfo.Count(); i++)
                         {
