@@ -178,7 +178,7 @@ namespace ConfigurationManager.Business
                 lock (m_lstChannel)
                 {
                     UnitNode node = new UnitNode(unit);
-                    UnitNode pNode = GetChannelNode(unit.Uuid);
+                    UnitNode pNode = GetChannelNode(unit.ParentUuid);
                     if (pNode != null) pNode.m_lstChild.Add(node);
                     m_lstChannel[unit.Uuid] = node;
                 }
@@ -200,7 +200,7 @@ namespace ConfigurationManager.Business
                 else
                 {
                     if (config.Uuid == Guid.Empty && config.GetType() != typeof(SystemInfo))
-                        return;
+                        continue;
                 }
 
                 lock (m_lstConfig)
@@ -213,7 +213,7 @@ namespace ConfigurationManager.Business
                             config.Uuid = new Guid(strSystemID);
                         }
                         ConfigNode node = new ConfigNode(config);
-                        ConfigNode pNode = GetConfigNode(config.Uuid);
+                        ConfigNode pNode = GetConfigNode(config.ParentUuid);
                         if (pNode != null) pNode.m_lstChild.Add(node);
                         m_lstConfig.Add(config.Uuid, node);
                     }
@@ -272,7 +272,8 @@ namespace ConfigurationManager.Business
         {
             if (config.GetType() == typeof(CommonLib.Channels.FederationSiteInfo))
             {
-                AddFederationObject(config);
+                if (GetFederationUnit(config.Uuid) == null) AddFederationObject(config);
+                else UpdateFederationObject(config);
             }
 
             if (config.Uuid == Guid.Empty && config.GetType() != typeof(SystemInfo))

@@ -58,16 +58,26 @@ namespace ConfigurationManager.Tests
         [Fact]
         public void DeletingASiteDeletesItsSubSitesAndTheirNodes()
         {
+            Site site, sub;
             using (var cm = TestConfigurationMan.LoggedIn())
             {
-                var site = NewSite(cm, DEF_VALUE.DEFAULT_SITE_UID);
-                var sub = NewSite(cm, site.Uuid);
+                site = NewSite(cm, DEF_VALUE.DEFAULT_SITE_UID);
+                sub = NewSite(cm, site.Uuid);
                 Assert.NotNull(DataCenter.GetInstance().GetSiteTable(DEF_VALUE.DEFAULT_SITE_UID).GetNode(sub.Uuid));
 
                 Send(cm, "DeleteUnitList", REQ_TYPE.DELETE, (SUB_REQ_TYPE)ConfigSubCode.DELETE_UNIT, site);
                 Assert.Null(cm.GetUnitWithUID(site.Uuid));
                 Assert.Null(cm.GetUnitWithUID(sub.Uuid));
                 Assert.Null(DataCenter.GetInstance().GetSiteTable(DEF_VALUE.DEFAULT_SITE_UID).GetNode(sub.Uuid));
+
+                // sites that come with the next log-in's units
+                site = NewSite(cm, DEF_VALUE.DEFAULT_SITE_UID);
+                sub = NewSite(cm, site.Uuid);
+            }
+            using (var cm = TestConfigurationMan.LoggedIn())
+            {
+                Send(cm, "DeleteUnitList", REQ_TYPE.DELETE, (SUB_REQ_TYPE)ConfigSubCode.DELETE_UNIT, site);
+                Assert.Null(cm.GetUnitWithUID(sub.Uuid));
             }
         }
 
