@@ -182,7 +182,7 @@ namespace ConfigurationManager.Infrastructure
             if (reuseFiltering)
             {
                 results = from e in units
-                          where typeFilter.Exists(o => o == e.GetType())
+                          where typeFilter.Count == 0 || typeFilter.Exists(o => o == e.GetType())
                           orderby ((BaseConfig)e).Name
                           select new UnitModel(e);
             }
