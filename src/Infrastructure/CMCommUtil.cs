@@ -390,9 +390,9 @@ namespace ConfigurationManager.Infrastructure
                 languageType = LANGUAGE_TYPE.hu_HU;
             else if (curtureCode.Equals("it-IT"))
                 languageType = LANGUAGE_TYPE.it_IT;
-            else if (curtureCode.Equals("jp-JP"))
+            else if (curtureCode.Equals("jp-JP") || curtureCode.Equals("ja"))
                 languageType = LANGUAGE_TYPE.jp_JP;
-            else if (curtureCode.Equals("nn-NO"))
+            else if (curtureCode.Equals("nn-NO") || curtureCode.Equals("no-nyn"))
                 languageType = LANGUAGE_TYPE.nn_NO;
             else if (curtureCode.Equals("pl-PL"))
                 languageType = LANGUAGE_TYPE.pl_PL;
