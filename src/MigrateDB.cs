@@ -95,6 +95,11 @@ namespace ConfigurationManager
             return false;
         }
 
+        private static string GetStringOrEmpty(OleDbDataReader rd, int nIndex)
+        {
+            return rd.IsDBNull(nIndex) ? "" : rd.GetString(nIndex);
+        }
+
         /// <summary>
         /// 디바이스리스트를 불러온다.
         /// </summary>
@@ -140,17 +145,17 @@ namespace ConfigurationManager
                     // vendor, modename, displayname(사용안함), name, ziptype, mac, address, port, httpport, userid, password, ddnsid
                     CommonLib.Channels.Recorder recorder = new CommonLib.Channels.Recorder(Guid.Empty, Guid.Empty, CommonLib.Channels.RECORDER_TYPE.NVR);
                     int i=0;
-                    recorder.NetInfo.m_strVendorName = rd.GetString(i++);
-                    recorder.NetInfo.m_strModelType = rd.GetString(i++);
-                    recorder.NetInfo.m_strModelName = rd.GetString(i++);
-                    recorder.Name = rd.GetString(i++);
+                    recorder.NetInfo.m_strVendorName = GetStringOrEmpty(rd, i++);
+                    recorder.NetInfo.m_strModelType = GetStringOrEmpty(rd, i++);
+                    recorder.NetInfo.m_strModelName = GetStringOrEmpty(rd, i++);
+                    recorder.Name = GetStringOrEmpty(rd, i++);
                     int ip_type = rd.GetInt32(i++);
                     recorder.NetInfo.m_nConnectType = (ip_type == 1) ? CommonLib.CONNECT_TYPE.INTERNAL :
                                                       (ip_type == 2) ? CommonLib.CONNECT_TYPE.PPP :
                                                       (ip_type == 3) ? CommonLib.CONNECT_TYPE.DHCP :
                                                       (ip_type == 4) ? CommonLib.CONNECT_TYPE.STATIC :
                                                       (ip_type == 5) ? CommonLib.CONNECT_TYPE.DDNS : default(CommonLib.CONNECT_TYPE);
-                    string strMac = rd.GetString(i++);
+                    string strMac = GetStringOrEmpty(rd, i++);
                     int nPos = strMac.Length;
                     while (nPos - 2 > 0)
                     {
@@ -158,12 +163,12 @@ namespace ConfigurationManager
                         strMac = strMac.Insert(nPos, ":");
                     }
                     recorder.NetInfo.m_strMacAddress = strMac;
-                    recorder.NetInfo.m_lstAddress[CommonLib.ADDRESS_TYPE.INTERNAL] = rd.GetString(i++);
+                    recorder.NetInfo.m_lstAddress[CommonLib.ADDRESS_TYPE.INTERNAL] = GetStringOrEmpty(rd, i++);
                     recorder.NetInfo.m_lstPort[CommonLib.ADDRESS_TYPE.INTERNAL] = (ushort)rd.GetDecimal(i++);
                     recorder.NetInfo.m_lstPort[CommonLib.ADDRESS_TYPE.HTTP] = (ushort)rd.GetDecimal(i++);
-                    recorder.NetInfo.m_strID = rd.GetString(i++);
-                    recorder.NetInfo.m_strPassword = rd.GetString(i++);
-                    recorder.NetInfo.m_strDdnsID = rd.GetString(i++);
+                    recorder.NetInfo.m_strID = GetStringOrEmpty(rd, i++);
+                    recorder.NetInfo.m_strPassword = GetStringOrEmpty(rd, i++);
+                    recorder.NetInfo.m_strDdnsID = GetStringOrEmpty(rd, i++);
                     lstDevice.Add(recorder);
                 }
                 if (rd != null)
