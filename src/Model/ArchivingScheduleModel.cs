@@ -126,7 +126,7 @@ namespace ConfigurationManager.Model
             }
             set
             {
-               if (null != this.msArchivingSchedule)
+               if (null != this.msArchivingSchedule || null != this.msArchivingTask)
                 {
                     if (modelType == ArchivingScheduleModel.ModelType.ARCHIVING_SCHEDULE)
                     {
