@@ -119,10 +119,10 @@ namespace ConfigurationManager.Model
         /// </summary>
         public bool IsCheckedLoginLock
         {
-            get { return clientConfig.m_bLoginLock; }
+            get { return clientConfig != null && clientConfig.m_bLoginLock; }
             set
             {
-                if (value)
+                if (value && clientConfig != null)
                 {
                     clientConfig.m_bLoginLock = value;
                     RaisePropertyChanged("IsCheckedLoginLock");
@@ -135,10 +135,10 @@ namespace ConfigurationManager.Model
         /// </summary>
         public bool IsUnCheckedLoginLock
         {
-            get { return !clientConfig.m_bLoginLock; }
+            get { return clientConfig == null || !clientConfig.m_bLoginLock; }
             set
             {
-                if (value)
+                if (value && clientConfig != null)
                 {
                     clientConfig.m_bLoginLock = !value;
                     RaisePropertyChanged("IsCheckedLoginLock");
@@ -168,6 +168,7 @@ namespace ConfigurationManager.Model
             get
             {
                 int idx = 0;
+                if (clientConfig == null) return idx;
                 switch (clientConfig.m_nLogInLockTime)
                 {
                     case 30: idx = 0; break;
@@ -182,6 +183,7 @@ namespace ConfigurationManager.Model
             }
             set
             {
+                if (clientConfig != null)
                 switch (value)
                 {
                     case 0: clientConfig.m_nLogInLockTime = 30; break;
