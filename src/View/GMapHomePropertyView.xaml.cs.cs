@@ -166,6 +166,7 @@ namespace ConfigurationManager.View
                 }
             }
 
+            if (GMapHome == null) GMapHome = new GMapHome();
             GMapHome.CenterLatLng = new PointLatLng( latitude, longitude );
             GMapHome.ZoomLevel = intZoomLevel;
             
