@@ -16,6 +16,7 @@ namespace ConfigurationManager.View
    {
       public GMapPolygon GMapPolygon { get; private set; }
       List<string> existPolygonNameList = new List<string>();
+      bool isNewPolygon = false;
 
       public GMapPolygonPropertyView(GMapPolygon gmapPolygon, List<string> existPolygonNameList)
       {
@@ -29,6 +30,7 @@ namespace ConfigurationManager.View
 			   {
 				   GMapPolygon = new GMapPolygon(System.Guid.NewGuid().ToString(), "Line", System.Windows.Media.Brushes.Black.ToString(), 10, new List<DllGoogleMapViewerMan.Common.PointLatLng>(), null, true);
 				   xTextBoxName.Text = "Line";
+				   isNewPolygon = true;
          }
          else
 			   {
@@ -71,7 +73,7 @@ namespace ConfigurationManager.View
 			   bool bExistName = false;
 			   for (int i = 0; i < existPolygonNameList.Count; i++)
 			   {
-				   if (GMapPolygon.Name.ToUpper() != name.ToUpper())
+				   if (isNewPolygon || GMapPolygon.Name.ToUpper() != name.ToUpper())
 				   {
 					   if (name.ToUpper() == existPolygonNameList[i].ToUpper())
 					   {
