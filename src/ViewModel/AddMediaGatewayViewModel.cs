@@ -481,6 +481,7 @@ namespace ConfigurationManager.ViewModel
                     {
                         String strMessage = "";
                         Boolean isRequest = true;
+                        int portValue;
                         
                         if (InputIP == "")
                         {
@@ -497,7 +498,7 @@ namespace ConfigurationManager.ViewModel
                             isRequest = false;
                             strMessage = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_EMPTY_PORT_NUMBER");
                         }
-                        else if (IsNumeric(InputPort) == false || Convert.ToInt32(InputPort) > 65535)
+                        else if (IsNumeric(InputPort) == false || !int.TryParse(InputPort, out portValue) || portValue > 65535)
                         {
                             isRequest = false;
                             strMessage = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_CONFIRM_PORT");
