@@ -387,6 +387,7 @@ namespace ConfigurationManager.ViewModel
                         {
                             string message = "";
                             bool isOk = true;
+                            ushort portValue;
                             
                             if (InputIP == "")
                             {
@@ -403,7 +404,7 @@ namespace ConfigurationManager.ViewModel
                                 isOk = false;
                                 message = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_EMPTY_PORT_NUMBER");
                             }
-                            else if (!IsNumeric(InputPort) || Convert.ToInt32(InputPort) > 65535)
+                            else if (!IsNumeric(InputPort) || !ushort.TryParse(InputPort, out portValue))
                             {
                                 isOk = false;
                                 message = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_CONFIRM_PORT");
