@@ -132,6 +132,21 @@ namespace ConfigurationManager.ViewModel
             foreach (SBBackupList backup in backupList)
             {
                 BackupModel backupModel = new BackupModel(backup);
+
+                foreach (SBBackupList.SBAssignTable assignTable in backup.m_lstSBAssignTable)
+                {
+                    if (!this.deviceBackupDictionary.ContainsKey(assignTable.m_nDeviceUID))
+                        this.deviceBackupDictionary[assignTable.m_nDeviceUID] = new List<BackupModel>();
+                    this.deviceBackupDictionary[assignTable.m_nDeviceUID].Add(backupModel);
+
+                    foreach (Guid cameraUid in assignTable.m_lstCHUID)
+                    {
+                        if (!this.cameraBackupDictionary.ContainsKey(cameraUid))
+                            this.cameraBackupDictionary[cameraUid] = new List<BackupModel>();
+                        this.cameraBackupDictionary[cameraUid].Add(backupModel);
+                    }
+                }
+
                 this.RootUnits.Add(backupModel);
             }
 
