@@ -231,7 +231,7 @@ namespace ConfigurationManager.ViewModel
                             var childCamera = (MediaServerModel)childDisk.Children.FirstOrDefault(c => ((MediaServerModel)c).UID == Guid.Parse(camera.DbGuid.ToString()));
                             if (childCamera == null)
                             {
-                                var cams = dicCamerasInMediaServers[fMediaServer.UID];
+                                var cams = dicCamerasInMediaServers.ContainsKey(fMediaServer.UID) ? dicCamerasInMediaServers[fMediaServer.UID] : new List<Camera>();
                                 var orgCamera = cams.Find(c => c.Uuid == Guid.Parse(camera.DbGuid.ToString()));
                                 if (orgCamera != null)
                                 {
