@@ -552,7 +552,7 @@ namespace ConfigurationManager.ViewModel {
             ObservableCollection<EnhancedTreeViewItem> tempNodes = new ObservableCollection<EnhancedTreeViewItem>(
                 (
                 rootItem.Children.Where(x => ((CommonLib.BaseUnit)((UnitModel)x).Unit).ChannelType == CommonLib.CHANNEL_TYPE.CHANNEL_TYPE_SITE ||
-                                             ((CommonLib.Channels.BaseConfig)((UnitModel)x).Unit).ConfigType == CommonLib.Channels.CONFIGURATION_TYPE.TYPE_FEDERATION_SITE))
+                                             (((UnitModel)x).Unit is CommonLib.Channels.BaseConfig && ((CommonLib.Channels.BaseConfig)((UnitModel)x).Unit).ConfigType == CommonLib.Channels.CONFIGURATION_TYPE.TYPE_FEDERATION_SITE)))
                 .Concat
                 (
                 rootItem.Children.Where(x => ((CommonLib.BaseUnit)((UnitModel)x).Unit).ChannelType == CommonLib.CHANNEL_TYPE.CHANNEL_TYPE_DEVICE)
