@@ -488,7 +488,7 @@ namespace ConfigurationManager.ViewModel
                                 {
                                     Guid loginUserGroupGuid = App.GetContainer().Resolve<ConfigurationManager.Interface.IConfigurationMan>().GetLoginUserGroup().Uuid;
                                     CommonLib.Channels.Layout tempLayout = (CommonLib.Channels.Layout)App.GetContainer().Resolve<ConfigurationManager.Interface.IConfigurationMan>().GetConfigWithUID(layout.UID);
-                                    if (loginUserGroupGuid != tempLayout.m_nOwnerShip)//if owner is different
+                                    if (tempLayout != null && loginUserGroupGuid != tempLayout.m_nOwnerShip)//if owner is different
                                         layout.IsEnabled = false;
                                 }
                             }
