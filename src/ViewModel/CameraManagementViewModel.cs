@@ -1547,7 +1547,7 @@ namespace ConfigurationManager.ViewModel
                     if (cam == null)
                     {
                         LogManager.OutputDebugString(LOG_TYPE.L_ERROR, this, "RefreshResolution FindParentCam Null!!", SUB_LOG_TYPE.L_USER_EVENT);
-                        return;
+                        continue;
                     }
 
                     CameraResolutionModel model = new CameraResolutionModel(cam, entityDictionary);
