@@ -156,7 +156,7 @@ namespace ConfigurationManager.ViewModel
             {
                 foreach (var objectList in objectLists)
                 {
-                    if (objectList.MsCamera.Length > 0)
+                    if (objectList.MsCamera != null && objectList.MsCamera.Length > 0)
                         OnGetMediaServerCameraList(objectList);
                 }
             }
@@ -284,6 +284,7 @@ namespace ConfigurationManager.ViewModel
                                                 // 녹화서버에 카메라 유니트를 생성시킴.
                                                 UnitModel deassigneddMsCameraUnit = (UnitModel)assignedMediaServer.
                                                     Children.FirstOrDefault(u => ((UnitModel)u).UID == Guid.Parse(assignedMsCamera.DbGuid.ToString()));
+                                                if (deassigneddMsCameraUnit == null) continue;
                                                 UnitModel child = new UnitModel(deassigneddMsCameraUnit.BaseUnit);
                                                 recordingMs.AddChild(child);
                                                 child.Parent = recordingMs;
@@ -318,7 +319,7 @@ namespace ConfigurationManager.ViewModel
 
                                                 //할당된 카메라를 메모리에서 제거
                                                 var recordingSchedule = (UnitModel)assignmentRecordingScheduleViewModel.RecordingSchedules.FirstOrDefault(
-                                                    r => ((RecordSchedule)((UnitModel)r).Unit).Uuid == Guid.Parse(deassigningMsCamera.ScheduleGuid.ToString())
+                                                    r => deassigningMsCamera.ScheduleGuid != null && ((RecordSchedule)((UnitModel)r).Unit).Uuid == Guid.Parse(deassigningMsCamera.ScheduleGuid.ToString())
                                                     );
 
                                                 if (recordingSchedule != null)
