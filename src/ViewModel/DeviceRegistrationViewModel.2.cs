@@ -399,7 +399,6 @@ namespace ConfigurationManager.ViewModel
             targetUnitData.NetInfo.m_strID = MSTargetUnitData.NetInfo.m_strID;
             targetUnitData.NetInfo.m_strVersion = MSTargetUnitData.NetInfo.m_strVersion;
             targetUnitData.NetInfo.m_nMedProtocolType = MSTargetUnitData.NetInfo.m_nMedProtocolType;
-            if (targetUnitData.Disable || targetUnitData.Status == ENTITY_STATUS.DISCONNECTED) targetUnitData.Disable = false;
 
             if (MSTargetUnitData.NetInfo.m_strPassword != "")
             {
