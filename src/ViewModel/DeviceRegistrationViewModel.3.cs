@@ -277,6 +277,8 @@ namespace ConfigurationManager.ViewModel
         /// </summary>
         private void RemoteRestartExecute()
         {
+            if (SelectedUnit == null)
+                return;
             PowerCtrl pwrCtrl = new PowerCtrl();
             pwrCtrl.ParentUuid = SelectedUnit.ParentUuid;
             pwrCtrl.Uuid = SelectedUnit.UID;
