@@ -276,7 +276,7 @@ namespace ConfigurationManager.ViewModel
                 return;
             }
             else if (addingUnits[0].GetType() == typeof(Recorder)
-                && ((Recorder)addingUnits[0]).RecorderType != RECORDER_TYPE.CMS)
+                && ((Recorder)addingUnits[0]).RecorderType != RECORDER_TYPE.CMS && selectedUnit != null)
             {
                 var target = this.Devices.FirstOrDefault(u => ((UnitModel)u).UID == selectedUnit.UID) as UnitModel;
 
