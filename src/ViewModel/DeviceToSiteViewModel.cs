@@ -187,6 +187,8 @@ namespace ConfigurationManager.ViewModel
             this.dialog = dialog;
             mainThreadDispatcher = Dispatcher.CurrentDispatcher;
             assignmentSiteViewModel = new AssignmentSiteViewModel(true);
+            root = new EnhancedTreeViewItem();
+            dataCenter = m_DataCenter;
             selectedUnits = new ObservableCollection<UnitModel>();
 
             this.messenger.Messenger.Register<Message>("GetUnitList", OnGetUnitList);
@@ -374,8 +376,8 @@ namespace ConfigurationManager.ViewModel
                                             }
                                         }
 
-                                        this.AssignmentSiteViewModel.deviceDictionary[this.dataCenter.FindParentChannel(deviceUUID).Uuid].OrderingNumber = newOrdering + 1;
-                                        parentOrdering = this.AssignmentSiteViewModel.deviceDictionary[this.dataCenter.FindParentChannel(deviceUUID).Uuid].OrderingNumber;
+                                        this.AssignmentSiteViewModel.deviceDictionary[deviceUUID].OrderingNumber = newOrdering + 1;
+                                        parentOrdering = this.AssignmentSiteViewModel.deviceDictionary[deviceUUID].OrderingNumber;
                                     }
 
                                     findParentUnit = new UnitModel(this.AssignmentSiteViewModel.deviceDictionary[
