@@ -308,14 +308,14 @@ namespace ConfigurationManager.ViewModel
         private void ApplyExecute()
         {
             OneBtnMessageViewModel model;
-            if (this.SelectedEvent.EventKey == "")
+            if (this.SelectedEvent != null && this.SelectedEvent.EventKey == "")
             {
                 model = new OneBtnMessageViewModel();
                 model.Message = TranslationManager.Instance.Translate("IDS_CMS_EMPTY_EVENT_KEY").ToString();
                 model.MessageType = IMAGE_TYPE.WARNING_ICON;
                 dialog.ShowDialog(this, model);
             }
-            else if (evtTable.GetList().Exists(u => u.m_strExtKey.Equals(this.SelectedEvent.EventKey) && selectedEvent.LogType != LOG_TYPE.EVT_LOG_START_LIST && u.m_nLogType != this.SelectedEvent.LogType))
+            else if (this.SelectedEvent != null && evtTable.GetList().Exists(u => u.m_strExtKey.Equals(this.SelectedEvent.EventKey) && selectedEvent.LogType != LOG_TYPE.EVT_LOG_START_LIST && u.m_nLogType != this.SelectedEvent.LogType))
             {
                 model = new OneBtnMessageViewModel();
                 model.Message = TranslationManager.Instance.Translate("IDS_CMS_DUPLICATE_EVENT_KEY").ToString();
