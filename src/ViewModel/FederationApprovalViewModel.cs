@@ -404,6 +404,8 @@ namespace ConfigurationManager.ViewModel
 
         private void OnChangeLanguage(ConfigurationManager.Infrastructure.Message message)
         {
+            if (listOfFederatingSiteInfo == null)
+                return;
             foreach (FederationApprovalModel item in listOfFederatingSiteInfo)
             {
                 item.Status = GetStatusDescription(item.FederationStatus);
