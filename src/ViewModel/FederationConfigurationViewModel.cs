@@ -838,6 +838,7 @@ namespace ConfigurationManager.ViewModel
         {
             string message = "";
             bool success = true;
+            uint port;
 
             if (string.IsNullOrEmpty(federationModel.Name))
             {
@@ -864,7 +865,7 @@ namespace ConfigurationManager.ViewModel
                 success = false;
                 message = TranslationManager.Instance.Translate("IDS_CMS_MSG_EMPTY_PORT_NUMBER") as string;
             }
-            else if (Convert.ToUInt32(federationModel.PortNo) < 0 || Convert.ToUInt32(federationModel.PortNo) > 65535)
+            else if (!uint.TryParse(federationModel.PortNo, out port) || port > 65535)
             {
                 success = false;
                 message = TranslationManager.Instance.Translate("IDS_CMS_MSG_CONFIRM_PORT") as string;
