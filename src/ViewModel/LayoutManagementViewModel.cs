@@ -72,6 +72,7 @@ namespace ConfigurationManager.ViewModel
             mainThreadDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 
             this.EditLayoutViewModel = EditLayoutViewModel.Instance;
+            this.rootItem = new EnhancedTreeViewItem();
 
             this.messenger.Messenger.Register<Message>("GetUnitList", OnGetUnitList);
             this.messenger.Messenger.Register<Message>("AddUnitList", OnAddUnitList);
@@ -589,7 +590,8 @@ namespace ConfigurationManager.ViewModel
                             for (int index = 0; index < (updatedUnit as Layout).m_lstCamGUID.Length; index++)
                             {
                                 var camUID = (updatedUnit as Layout).m_lstCamGUID[index];
-                                if (camUID != Guid.Empty && !tempList[0].Children.ToList().Exists(c => (c as UnitModel).UID == camUID))
+                                if (camUID != Guid.Empty && !tempList[0].Children.ToList().Exists(c => (c as UnitModel).UID == camUID)
+                                    && EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary.ContainsKey(camUID))
                                 {
                                     var deviceDatum = CMCommUtil.FindUnitModelByUID(EditLayoutViewModel.AssignmentSiteViewModel.cameraSiteDictionary[camUID].Children, camUID);
                                     if (deviceDatum != null)
