@@ -185,6 +185,8 @@ namespace ConfigurationManager.ViewModel
                 if(updatedUnit.Operation == LayoutTableInfo.OPERATION.ASSIGN || updatedUnit.Operation == LayoutTableInfo.OPERATION.DEASSIGN)
                 {
                     var findUnit = (UnitModel)assignmentUserGroupViewModel.RootUnits.ToList().FirstOrDefault(x => ((UnitModel)x).UID == updatedUnit.Uuid);
+                    if (findUnit == null)
+                        continue;
                     mainThreadDispatcher.BeginInvoke((Action)(() =>
                     {
                         if (updatedUnit.Operation == LayoutTableInfo.OPERATION.ASSIGN)
