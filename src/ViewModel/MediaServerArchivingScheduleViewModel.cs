@@ -164,7 +164,12 @@ namespace ConfigurationManager.ViewModel
 
                 if (value != null && value.BaseUnit?.ChannelType == ChannelType.CHANNEL_TYPE_RECORDER && CurrentMediaServer != null)
                     if (value.UID == CurrentMediaServer.UID)
+                    {
+                        messenger.SelectedUnitChanged(this.selectedItem);
+                        if (this.DoSomethingWhenSelectionChange != null)
+                            this.DoSomethingWhenSelectionChange(oldValue, CurrentMediaServer);
                         return;
+                    }
 
                 if (this.selectedItem == null)
                     CurrentMediaServer = null;
@@ -388,7 +393,7 @@ namespace ConfigurationManager.ViewModel
                                     String tspr = item3.DbCamGuid;
                                     BaseUnit HotChannel = m_DataCenter.GetChannel(Guid.Parse(item3.DbCamGuid.ToString()));
                                     if (HotChannel == null)
-                                        return;
+                                        continue;
                                     
                                     Camera cam = (Camera)HotChannel;
 
@@ -482,7 +487,7 @@ namespace ConfigurationManager.ViewModel
                                         String tspr = item3.DbCamGuid;
                                         BaseUnit HotChannel = m_DataCenter.GetChannel(Guid.Parse(item3.DbCamGuid.ToString()));
                                         if (HotChannel == null)
-                                            return;
+                                            continue;
                                         Camera cam = (Camera)HotChannel;
 
                                         ArchivingScheduleModel asm3 = new ArchivingScheduleModel(cam);
