@@ -212,7 +212,7 @@ namespace ConfigurationManager.ViewModel
                 uint maxPreRec = 0;
                 if (selectedUnit != null)
                 {
-                    if (selectedUnit.UnitType == typeof(Recorder))
+                    if (selectedUnit.UnitType == typeof(Recorder) && selectedUnit.Tag != null)
                     {
                         var recInfo = (RecordInfo) selectedUnit.Tag;
                         maxPreRec = recInfo.MaxPreRec;
