@@ -272,6 +272,8 @@ namespace ConfigurationManager.ViewModel
             PresetGroup.m_lstPresetIdx.Clear();
             foreach (PresetModel model in LstPreset)
             {
+                if (model.LstPresetIdxItem.Count == 0)
+                    continue;
                 PresetGroup.m_lstPresetIdx.Add((int)model.LstPresetIdxItem[model.SelectedIdx]);
             }
 
