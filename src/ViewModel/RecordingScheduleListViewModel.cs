@@ -54,7 +54,7 @@ namespace ConfigurationManager.ViewModel
         {
             if (this.selectedRecordingSchedule != null)
             {
-                this.configMan.RequestCall(REQ_TYPE.REQ_CANCEL, SUB_REQ_TYPE.REQ_SET_RCD_SCHEDULE, new List<BaseObj> { this.selectedRecordingSchedule.Unit });
+                this.configMan.RequestCall(REQ_TYPE.REQ_SET, SUB_REQ_TYPE.REQ_SET_RCD_SCHEDULE, new List<BaseObj> { this.selectedRecordingSchedule.Unit });
             }
         }
 
