@@ -209,6 +209,9 @@ namespace ConfigurationManager.ViewModel
                     return;
                 }
 
+                if (selectedUnit == null)
+                    return;
+
                 if (selectedTimeSchedule == ScheduleInfo.TIME_CYCLE.DAILY)
                 {
                     ((ScheduleInfo)selectedUnit.BaseConfig).m_nTimeCycle = ScheduleInfo.TIME_CYCLE.DAILY;
@@ -310,7 +313,10 @@ namespace ConfigurationManager.ViewModel
                         findUnit.Name = unit.Name;
 
                     if (findUnit.UnitType == typeof(ScheduleInfo) && unit.GetType() == typeof(ScheduleInfo))
+                    {
                         ((ScheduleInfo)findUnit.BaseConfig).m_nTimeCycle = ((ScheduleInfo)unit).m_nTimeCycle;
+                        ((ScheduleInfo)findUnit.BaseConfig).m_lstSchedule = ((ScheduleInfo)unit).m_lstSchedule;
+                    }
                 }
             }
             
