@@ -20,6 +20,7 @@ namespace ConfigurationManager.ViewModel
         private readonly IDialogService dialog;
         private System.Windows.Threading.Dispatcher m_mainThreadDispatcher = null;
         private AutoScanClient m_AutoScanClient = null;
+        private readonly object m_serverListLock = new object();
 
         protected string serverIP;
         protected string copyOfServerIP;
@@ -248,7 +249,7 @@ namespace ConfigurationManager.ViewModel
 
             DDNSUrl = serverDDNSStoredInReg;
 
-            lock (ServerList)
+            lock (m_serverListLock)
             {
                 ServerList.Clear();
             }
@@ -277,7 +278,7 @@ namespace ConfigurationManager.ViewModel
 
             List<AutoScanInfoModel> tempAutoScanInfoModel;
 
-            lock (ServerList)
+            lock (m_serverListLock)
             {
                 var systemManagerInfo = new AutoScanInfoModel(((DeviceIpScan)EvtObj.m_lstData[0]).m_strIPAddress,
                     string.Format("{0}", ((DeviceIpScan)EvtObj.m_lstData[0]).m_nPort), ((DeviceIpScan)EvtObj.m_lstData[0]).m_strMACAddress);
@@ -337,6 +338,7 @@ namespace ConfigurationManager.ViewModel
         {
             if (!IsUsingDDNS)
             {
+                int port;
                 if (ServerIP == "" || !CMCommUtil.IsValidIP(ServerIP))
                 {
                     OneBtnMessageViewModel viewModel = new OneBtnMessageViewModel();
@@ -346,7 +348,7 @@ namespace ConfigurationManager.ViewModel
                     ServerIP = "";
                     return;
                 }
-                else if (ServerPort == "" || Convert.ToInt32(ServerPort) > 65535)
+                else if (ServerPort == "" || !int.TryParse(ServerPort, out port) || port < 0 || port > 65535)
                 {
                     OneBtnMessageViewModel viewModel = new OneBtnMessageViewModel();
                     viewModel.Message = (string)TranslationManager.Instance.TranslationProvider.Translate("IDS_CMS_MSG_EMPTY_PORT_NUMBER");
