@@ -41,7 +41,8 @@ namespace ConfigurationManager.ViewModel
             get { return selectedUnit; }
             set
             {
-                selectedUnit = new UnitModel((BaseUnit)(value.Unit as Site).Copy());
+                Site site = value == null ? null : value.Unit as Site;
+                selectedUnit = site == null ? null : new UnitModel((BaseUnit)site.Copy());
                 RaisePropertyChanged("SelectedUnit");
             }
         }
