@@ -130,6 +130,8 @@ namespace ConfigurationManager.ViewModel
             this.messenger = messenger;
             this.dialog = dialog;
             mainThreadDispatcher = Dispatcher.CurrentDispatcher;
+            selectedUnits = new ObservableCollection<UnitModel>();
+            root = new EnhancedTreeViewItem();
 
             assignmentBackupViewModel = new AssignmentBackupViewModel(true);
             this.messenger.Messenger.Register<Message>("GetUnitList", OnGetUnitList);
