@@ -590,7 +590,7 @@ namespace ConfigurationManager.ViewModel
                         {
                             cameraNodes = CMCommUtil.GetAllChildrenFromASite(channelNode).Where(x => x.m_nChannelType != CHANNEL_TYPE.SITE).ToList();
                         }
-                        cameraNodes = CMCommUtil.GetAllChildrenFromASite(channelNode).Where(x => x.m_nChannelType != CHANNEL_TYPE.SITE).ToList();
+                        cameraNodes = cameraNodes.Where(x => x.m_nChannelType != CHANNEL_TYPE.SITE).ToList();
 
                         foreach (SiteTable.ChannelNode channelN in cameraNodes)
                         {
@@ -612,7 +612,7 @@ namespace ConfigurationManager.ViewModel
                             updateSiteTable.ChannelNodeList.Add(childChannelNode);
                         }
                     }
-                    else if (channel.UnitType == typeof(Camera) || channel.UnitType == typeof(Sensor) || channel.UnitType == typeof(Relay))
+                    else if (channel.UnitType == typeof(Camera) || channel.UnitType == typeof(Sensor) || channel.UnitType == typeof(Relay) || channel.UnitType == typeof(Epos))
                     {
                         SiteTableInfo.ChannelAssignInfo childChannelNode = new SiteTableInfo.ChannelAssignInfo();
                         childChannelNode.ChannelNodeGuid = channel.UID;
