@@ -28,6 +28,7 @@ namespace ConfigurationManager.View
         public GMapFloorLayer GMapFloorLayer { get; private set; }
 
         List<string> existFloorNameList = new List<string>();
+        bool isNewFloor = false;
 
         /// <summary>
         /// Constructure
@@ -46,6 +47,7 @@ namespace ConfigurationManager.View
                     String.Empty, 0, GMapObjectType.FloorLayer, String.Empty, true);
                 double im = 0;
                 xTextBoxImageRotateAngle.Text = im.ToString();
+                isNewFloor = true;
             }
             else
             {
@@ -115,7 +117,7 @@ namespace ConfigurationManager.View
             bool isDuplicate = false;
             for (int i = 0; i < existFloorNameList.Count; i++)
             {
-                if (GMapFloorLayer.Name.ToUpper() != floorName.ToUpper())
+                if (isNewFloor || GMapFloorLayer.Name.ToUpper() != floorName.ToUpper())
                 {
                     if (floorName.ToUpper() == existFloorNameList[i].ToUpper())
                     {
