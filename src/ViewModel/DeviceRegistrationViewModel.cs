@@ -59,7 +59,7 @@ namespace ConfigurationManager.ViewModel
                     adminUserGroup = (UserGroup)u;
             }
 
-            // 22765 - 선택됐던 Item 삭제되는 회귀버그 수정.
+            // 선택됐던 Item 삭제되는 회귀버그 수정.
             if (SelectedUnit != null && CMCommUtil.FindUnitModelByUID(Devices, SelectedUnit.UID) == null)
                 SelectedUnit = null;
             // 이벤트 핸들러 해제

@@ -253,7 +253,7 @@ namespace ConfigurationManager.ViewModel
         private void SetLayoutEnableByUserGroup(UnitModel unit)
         {
             //UserGroup 선택 시에, 해당 UserGroup에 할당된 Layout 정보를 통해서 Layout 내 UserGroup이 속해있는 장치들을 확인
-            // - BUG_001423: 일단  해당 UserGroup에 할당된 조회 시에, 에 대한 Layout 정보 표시를 위해서, UserGroup을 찾기로...
+            // - 일단  해당 UserGroup에 할당된 조회 시에, 에 대한 Layout 정보 표시를 위해서, UserGroup을 찾기로...
             UnitModel selectedUserGroup = unit;
             while(selectedUserGroup != null && selectedUserGroup.UnitType != typeof(UserGroup))
                 selectedUserGroup = (UnitModel)selectedUserGroup.Parent;

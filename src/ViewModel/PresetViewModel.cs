@@ -678,7 +678,7 @@ namespace ConfigurationManager.ViewModel
 				else if (requestObj.m_nSubCommand == SUB_REQ_TYPE.ERPTZ_PRESET_POSITIONS)
 				{
 					IsEnabledPreset = true;
-					//[#4928] disable preset group
+					// disable preset group
 					isEnabledPresetGroup = false;
 
 

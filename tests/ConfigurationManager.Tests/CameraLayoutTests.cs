@@ -82,7 +82,7 @@ namespace ConfigurationManager.Tests
         [Fact]
         public void APresetOnAnEPtzCameraIsSavedWhereTheCameraReportsItPoints()
         {
-            // J52 on an e-PTZ camera: PresetViewModel moves it (MovePreset), asks where it points (SavePresetExecute) and
+            // A preset on an e-PTZ camera: PresetViewModel moves it (MovePreset), asks where it points (SavePresetExecute) and
             // saves its list with the new preset there (GetAbsPosition); the next list (GetCameraPresetList) holds it.
             using (var cm = TestConfigurationMan.LoggedIn())
             {

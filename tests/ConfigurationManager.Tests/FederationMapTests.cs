@@ -139,7 +139,7 @@ namespace ConfigurationManager.Tests
             }
         }
 
-        // J99/J100: map layers saved to the server come back with "Reload from server" after the local map folders were emptied.
+        // Map layers saved to the server come back with "Reload from server" after the local map folders were emptied.
         // The map control (a WPF UserControl) doesn't load under Mono: its Save is followed by writing the map file as it does and
         // sending its request as MyRequest does; the reload is DownloadGMapDataFromServer's own steps, then reading the file Load reads.
         [Fact]

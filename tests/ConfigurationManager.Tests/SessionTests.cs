@@ -68,7 +68,7 @@ namespace ConfigurationManager.Tests
             }
         }
 
-        // J01: after the management server's allowed failures (5) the ID is locked for the client settings' time, the right
+        // After the management server's allowed failures (5) the ID is locked for the client settings' time, the right
         // password included. Its own user, so that admin stays open for the other tests.
         [Fact]
         public void AfterTheAllowedFailuresEvenTheRightPasswordIsLockedOut()
