@@ -166,8 +166,8 @@ namespace ConfigurationManager
 			container.RegisterInstance(windowViewModelMappings, new ContainerControlledLifetimeManager());
 			container.RegisterInstance(dialogService, new ContainerControlledLifetimeManager());
  			container.RegisterInstance<IEnumerable<MainMenuModel>>(mainMenu, new ContainerControlledLifetimeManager());          
-			IMainWindowViewModel IMainWindowViewModel = new MainWindowViewModel(messengerService, dialogService);
-			container.RegisterInstance(IMainWindowViewModel, new ContainerControlledLifetimeManager());
+			IMainWindowViewModel mainWindowViewModel = new MainWindowViewModel(messengerService, dialogService);
+			container.RegisterInstance(mainWindowViewModel, new ContainerControlledLifetimeManager());
 
 
             if (!CheckSupportOS(ref bFlag))
@@ -190,7 +190,7 @@ namespace ConfigurationManager
 			
 			logInView.Closed += (send, evenarg) =>
 			{
-				IMainWindowViewModel.Exit(true);
+				mainWindowViewModel.Exit(true);
 			};
 
 			logInView.DataContext = logInViewmMdel;
@@ -200,12 +200,12 @@ namespace ConfigurationManager
 
             logInViewmMdel.eSetLicenseCompleted += (send, eventarg) =>
             {
-                MainMenuModel manager = new MainMenuModel("Archiving Schedule List", "Archiving Schedule List", false);
+                MainMenuModel archivingSchedList = new MainMenuModel("Archiving Schedule List", "Archiving Schedule List", false);
                 MainMenuModel archivingSchedAssignment = new MainMenuModel("Archiving Schedule Assignment", "Archiving Schedule Assignment", false);
 
                 if (LicenseHandler.CheckActivation((CommonLib.LICENSE_CAP)CommonLib.SSMType.BACK_UP_MANAGEMENT) == true)
                 {
-                    recManagement.SubMenus.Add(manager);
+                    recManagement.SubMenus.Add(archivingSchedList);
                     recManagement.SubMenus.Add(archivingSchedAssignment);
                 }
 
@@ -218,8 +218,7 @@ namespace ConfigurationManager
 
                     foreach (MainMenuModel submenu in sysManagement.SubMenus)
                     {
-                        MainMenuModel mm = submenu as MainMenuModel;
-                        if (mm.FullMenuName == "LDAPRegistration") isDuplicated = true;
+                        if (submenu.FullMenuName == "LDAPRegistration") isDuplicated = true;
                     }
                     if(isDuplicated == false)
                         sysManagement.SubMenus.Add(LDAPRegistration);                
@@ -230,8 +229,7 @@ namespace ConfigurationManager
 
                     foreach (MainMenuModel submenu in sysManagement.SubMenus)
                     {
-                        MainMenuModel mm = submenu as MainMenuModel;
-                        if (mm.FullMenuName == "LDAPRegistration") target = mm;
+                        if (submenu.FullMenuName == "LDAPRegistration") target = submenu;
                     }
                     if (target != null) sysManagement.SubMenus.Remove(target);
                 }
@@ -245,7 +243,7 @@ namespace ConfigurationManager
                 gisMapManagement.SubMenus.Add(gisMapLayerSetup);
 
                 //add gismap                
-                ((MainWindowViewModel)IMainWindowViewModel).MainMenuViewModel.TopMenu.Add(gisMapManagement);
+                ((MainWindowViewModel)mainWindowViewModel).MainMenuViewModel.TopMenu.Add(gisMapManagement);
 
                 // External Component
                 MainMenuModel ExternalComponentRegister = new MainMenuModel("ExternalComponentRegistration", "ExternalComponentRegistration", true, CommonLib.LICENSE_CAP.EXTERNAL_COMPONENT);
@@ -256,8 +254,7 @@ namespace ConfigurationManager
 
                     foreach (MainMenuModel submenu in registration.SubMenus)
                     {
-                        MainMenuModel mm = submenu as MainMenuModel;
-                        if (mm.FullMenuName == "ExternalComponentRegistration") isDuplicated = true;
+                        if (submenu.FullMenuName == "ExternalComponentRegistration") isDuplicated = true;
                     }
                     if (isDuplicated == false)
                         registration.SubMenus.Add(ExternalComponentRegister);
@@ -268,8 +265,7 @@ namespace ConfigurationManager
 
                     foreach (MainMenuModel submenu in registration.SubMenus)
                     {
-                        MainMenuModel mm = submenu as MainMenuModel;
-                        if (mm.FullMenuName == "ExternalComponentRegistration") target = mm;
+                        if (submenu.FullMenuName == "ExternalComponentRegistration") target = submenu;
                     }
                     if (target != null) registration.SubMenus.Remove(target);
                 }
@@ -279,8 +275,7 @@ namespace ConfigurationManager
 
                 foreach (MainMenuModel submenu in registration.SubMenus)
                 {
-                    MainMenuModel mm = submenu as MainMenuModel;
-                    if (mm.FullMenuName == "LivePanoramaCameraManagement") find = true;
+                    if (submenu.FullMenuName == "LivePanoramaCameraManagement") find = true;
                 }
                 if (find == false)
                 {
@@ -292,7 +287,7 @@ namespace ConfigurationManager
                         registration.SubMenus.Add(panoCameraRegistration);
                     }
                     // Federation for Multi site
-                    ((MainWindowViewModel)IMainWindowViewModel).MainMenuViewModel.TopMenu.Add(federation);
+                    ((MainWindowViewModel)mainWindowViewModel).MainMenuViewModel.TopMenu.Add(federation);
                 }
                 else
                 {
@@ -301,8 +296,7 @@ namespace ConfigurationManager
                         MainMenuModel target = null;
                         foreach (MainMenuModel submenu in registration.SubMenus)
                         {
-                            MainMenuModel mm = submenu as MainMenuModel;
-                            if (mm.FullMenuName == "LivePanoramaCameraManagement") target = mm;
+                            if (submenu.FullMenuName == "LivePanoramaCameraManagement") target = submenu;
                         }
                         if (target != null)
                         {

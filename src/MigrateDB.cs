@@ -286,44 +286,44 @@ namespace ConfigurationManager
                         int nType = rd.GetInt32(i++);
                         string strName = rd.GetString(i++);
 
-                        foreach (CommonLib.BaseUnit recorder in lstUnit)
+                        foreach (CommonLib.BaseUnit unit in lstUnit)
                         {
                             if ((nType == 1 || nType == 2 || nType == 3 || nType == 14) && 
-                                recorder.GetType() == typeof(CommonLib.Channels.Recorder))
+                                unit.GetType() == typeof(CommonLib.Channels.Recorder))
                             {
                                 if (nOwnerCnt == nIndex)
                                 {
-                                    recorder.Name = strName;
+                                    unit.Name = strName;
                                     nOwnerCnt++;
                                     break;
                                 }
                                 nIndex++;
                             }
-                            else if (nType == 4 && recorder is CommonLib.Channels.Camera)
+                            else if (nType == 4 && unit is CommonLib.Channels.Camera)
                             {
                                 if (nCamCnt == nIndex)
                                 {
-                                    recorder.Name = strName;
+                                    unit.Name = strName;
                                     nCamCnt++;
                                     break;
                                 }
                                 nIndex++;
                             }
-                            else if (nType == 5 && recorder.GetType() == typeof(CommonLib.Channels.Sensor))
+                            else if (nType == 5 && unit.GetType() == typeof(CommonLib.Channels.Sensor))
                             {
                                 if (nSensCnt == nIndex)
                                 {
-                                    recorder.Name = strName;
+                                    unit.Name = strName;
                                     nSensCnt++;
                                     break;
                                 }
                                 nIndex++;
                             }
-                            else if (nType == 23 && recorder.GetType() == typeof(CommonLib.Channels.Relay))
+                            else if (nType == 23 && unit.GetType() == typeof(CommonLib.Channels.Relay))
                             {
                                 if (nRelayCnt == nIndex)
                                 {
-                                    recorder.Name = strName;
+                                    unit.Name = strName;
                                     nRelayCnt++;
                                     break;
                                 }

@@ -113,7 +113,7 @@ namespace ConfigurationManager.Business
 
             nLang = CommUtil.GetRegIntValueEx("COMMON", "Language");
 
-            if(nLang == 0) nLang = 1;
+            if(nLang == 0) nLang = (int)LANGUAGE_TYPE.en_US;
             Infrastructure.Localization.TranslationManager.Instance.CurrentLanguage = (LANGUAGE_TYPE)nLang;
             m_Messenger.ChangeLanguage((LANGUAGE_TYPE)nLang);
         }
@@ -401,8 +401,7 @@ namespace ConfigurationManager.Business
             else if (reqType == REQ_TYPE.RES_MS_SSL_CFG_INSTALL)
             {
                 reqObj = new RequestObj(reqType, subReqType);
-                SSLInformation ms = new SSLInformation();
-                ms = (SSLInformation)reqParameter;
+                SSLInformation ms = (SSLInformation)reqParameter;
                
                 reqObj.m_lstData.Clear();
                 reqObj.m_lstData.Add(ms);
@@ -530,8 +529,7 @@ namespace ConfigurationManager.Business
                         {
                             DisplayConfigReqLog(ReqObj);
 
-                            SBOption sbOption = new SBOption();
-                            sbOption = m_ScheduleBackup.GetBackupOption();
+                            SBOption sbOption = m_ScheduleBackup.GetBackupOption();
 
                             m_Messenger.GetBackupOption(sbOption);
                             DisplayConfigResLog(ReqObj);
@@ -835,7 +833,7 @@ namespace ConfigurationManager.Business
         /// <returns>ERR_CODE</returns>
         private int Response(RequestObj ResObj)
         {
-            if ((ResObj.m_nCommand == REQ_TYPE.INSERT_UNIT || ResObj.m_nCommand == REQ_TYPE.UPDATE_UNIT || ResObj.m_nCommand == REQ_TYPE.DEL_UNIT) && (int)ResObj.m_nResCode == (int)RES_CODE.RIM_ERRCODE_HTTP_NOT_FOUND)
+            if ((ResObj.m_nCommand == REQ_TYPE.INSERT_UNIT || ResObj.m_nCommand == REQ_TYPE.UPDATE_UNIT || ResObj.m_nCommand == REQ_TYPE.DEL_UNIT) && ResObj.m_nResCode == RES_CODE.RIM_ERRCODE_HTTP_NOT_FOUND)
             {
                 if (ResObj.m_nSubCommand != SUB_REQ_TYPE.LAYOUT)
                 {
@@ -846,7 +844,7 @@ namespace ConfigurationManager.Business
                     }
                 }
             }
-            else if ((int)ResObj.m_nResCode == (int)RES_CODE.XNP_ERR_RESPONSE_TIMEOUT && ResObj.m_nCommand == REQ_TYPE.UPDATE_UNIT)
+            else if (ResObj.m_nResCode == RES_CODE.XNP_ERR_RESPONSE_TIMEOUT && ResObj.m_nCommand == REQ_TYPE.UPDATE_UNIT)
             {
                 m_Messenger.OnResponse(ResObj);
                 return 0;
@@ -1426,7 +1424,7 @@ namespace ConfigurationManager.Business
                     {
                         m_mainThreadDispatcher.BeginInvoke(new Action(() =>
                         {
-                            if ((RES_CODE)EvtObj.m_nResCode == RES_CODE.RIM_ERRCODE_CONNECT_REFUSED)
+                            if (EvtObj.m_nResCode == RES_CODE.RIM_ERRCODE_CONNECT_REFUSED)
                             {
                                 m_Messenger.EvtIsInProgressDevOption(false);
                                 m_Messenger.OnForceLogoutResponse(EvtObj);
@@ -1603,8 +1601,7 @@ namespace ConfigurationManager.Business
                         List<BaseUnit> addUnitList2 = new List<BaseUnit>();
                         for (int i = 0; i < addUnitList.Count; i++)
                         {
-                            BaseUnit unit = (BaseUnit)addUnitList[i];
-                            addUnitList2.Add(m_Repository.GetUnit(unit.Uuid));
+                            addUnitList2.Add(m_Repository.GetUnit(((BaseUnit)addUnitList[i]).Uuid));
                         }
 
                         if (addUnitList2.Count > 0)
@@ -1698,8 +1695,7 @@ namespace ConfigurationManager.Business
 
                         if (addUnitList2.Count > 0)
                         {
-                            List<BaseUnit> addCamerUnitList = new List<BaseUnit>();
-                            addCamerUnitList = addUnitList2.FindAll(delegate(BaseUnit u)
+                            List<BaseUnit> addCamerUnitList = addUnitList2.FindAll(delegate(BaseUnit u)
                             {
                                 if (u == null)
                                 {
@@ -2007,7 +2003,7 @@ namespace ConfigurationManager.Business
             {
                 if (((Recorder)unit).RecorderType == RECORDER_TYPE.MEDIA_SEVER)
                 {
-                    if (((BaseUnit)(Recorder)unit).Status == ENTITY_STATUS.CONNECTED)
+                    if (unit.Status == ENTITY_STATUS.CONNECTED)
                     {
                         return true;
                     }
@@ -2065,16 +2061,14 @@ namespace ConfigurationManager.Business
                 {
                     if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_CAM_CONFIG)
                     {
-                        ObjectList msInfo = new ObjectList();
-                        msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msInfo.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_CAM_CONFIG, msInfo);
                         m_Messenger.EventOfMsCamInfo(msInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_DISK_INFO)
                     {
-                        ObjectList msInfo = new ObjectList();
-                        msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msInfo.DbGuid = msConfig.Uuid.ToString();
 
                         DiskInfoList diskList = new DiskInfoList();
@@ -2092,8 +2086,7 @@ namespace ConfigurationManager.Business
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_RECORD_INFO)
                     {
-                        RecordInfo recInfo = new RecordInfo();
-                        recInfo = XmlLib.XMLSerializeManager.DeserializeObject<RecordInfo>(msConfig.m_strXmlData);
+                        RecordInfo recInfo = XmlLib.XMLSerializeManager.DeserializeObject<RecordInfo>(msConfig.m_strXmlData);
 
                         m_Repository.UpdateRecordInfo(msConfig.Uuid, recInfo);
 
@@ -2107,7 +2100,7 @@ namespace ConfigurationManager.Business
 
         private int Response_MediaServer(RequestObj ResObj)
         {
-            if (ResObj.m_nResCode != RES_CODE.SUCCESS && (int)ResObj.m_nResCode != (int)RES_CODE.GUID_NOT_FOUND_MS_CAM)
+            if (ResObj.m_nResCode != RES_CODE.SUCCESS && ResObj.m_nResCode != RES_CODE.GUID_NOT_FOUND_MS_CAM)
             {
                 if ((Int32)ResObj.m_nSubCommand != (Int32)MsSubReqType.SET_ON_OFF_RECORD
                 && (Int32)ResObj.m_nSubCommand != (Int32)MsSubReqType.SET_REC_PROFILE_CONFIG
@@ -2130,59 +2123,51 @@ namespace ConfigurationManager.Business
                 {
                     if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_OBJECT_INFO)
                     {
-                        ObjectList msInfo = new ObjectList();
-                        msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msInfo.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.AddMsObject(msConfig.Uuid, msInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_DISK_DEVICE_INFO)
                     {
-                        DiskInfoList diskInfo = new DiskInfoList();
-                        diskInfo = XmlLib.XMLSerializeManager.DeserializeObject<DiskInfoList>(msConfig.m_strXmlData);
+                        DiskInfoList diskInfo = XmlLib.XMLSerializeManager.DeserializeObject<DiskInfoList>(msConfig.m_strXmlData);
                         m_Repository.UpdateMsDiskListInfo(msConfig.Uuid, diskInfo);
                         m_Messenger.GetMediaServerDiskInfo(diskInfo);
                         
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_RECORD_INFO)
                     {
-                        RecordInfo recInfo = new RecordInfo();
-                        recInfo = XmlLib.XMLSerializeManager.DeserializeObject<RecordInfo>(msConfig.m_strXmlData);
+                        RecordInfo recInfo = XmlLib.XMLSerializeManager.DeserializeObject<RecordInfo>(msConfig.m_strXmlData);
                         m_Messenger.GetMediaServerRecordInfo(recInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_CAM_CONFIG)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_CAM_CONFIG, msObjList);
                         m_Messenger.GetMediaServerCameraList(msObjList);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_CAM_CONFIG_FOR_ALL)
                     {
-                        ObjectList msInfo = new ObjectList();
-                        msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msInfo.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_CAM_CONFIG_FOR_ALL, msInfo);
                         m_Messenger.GetMediaServerCameraList(msInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_SYSTEM_SETTING_INFOMATION)
                     {
-                        SystemSettingInfo sysSettingInfo = new SystemSettingInfo();
-                        sysSettingInfo = XmlLib.XMLSerializeManager.DeserializeObject<SystemSettingInfo>(msConfig.m_strXmlData);
+                        SystemSettingInfo sysSettingInfo = XmlLib.XMLSerializeManager.DeserializeObject<SystemSettingInfo>(msConfig.m_strXmlData);
                         m_Messenger.GetMSSystemSetting(sysSettingInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_REC_PROFILE_CONFIG)
                     {
-                        ObjectList recProfileInfo = new ObjectList();
-                        recProfileInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList recProfileInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         recProfileInfo.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_REC_PROFILE_CONFIG, recProfileInfo);
                         m_Messenger.GetMSRecProfile(recProfileInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_SSL_OPTION_CONFIG)
                     {
-                        ObjectList mssslcfgInfo = new ObjectList();
-                        mssslcfgInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList mssslcfgInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         mssslcfgInfo.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateRecordingServerSSLOption(msConfig.Uuid, mssslcfgInfo);
                         m_Messenger.UpdateRecordingServerSSLoption(mssslcfgInfo);
@@ -2190,8 +2175,7 @@ namespace ConfigurationManager.Business
                     // MSS Data(CAMERA_ARCHIVING_SCHEDULE_INFO)
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_ARCHIVING_SCHEDULE)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Messenger.GetArchivingSchedule(msObjList);
                     }
@@ -2200,16 +2184,14 @@ namespace ConfigurationManager.Business
                 {
                     if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_CAM_CONFIG)
                     {
-                        ObjectList msInfo = new ObjectList();
-                        msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msInfo = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msInfo.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.AddMsCamera(msConfig.Uuid, msInfo);
                     }
                     // MSS Data(CAMERA_ARCHIVING_SCHEDULE_INFO)
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_ARCHIVING_SCHEDULE)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Messenger.AddArchivingSchedule(msObjList);
                     }
@@ -2219,8 +2201,7 @@ namespace ConfigurationManager.Business
                 {
                     if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.AFFECTED_BOTH)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         if (msObjList.DiskInfo != null)
                         {
@@ -2240,64 +2221,56 @@ namespace ConfigurationManager.Business
                     }                    
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_DISK_DEVICE_INFO)
                     {
-                        DiskInfo diskInfo = new DiskInfo();
-                        diskInfo = XmlLib.XMLSerializeManager.DeserializeObject<DiskInfo>(msConfig.m_strXmlData);
+                        DiskInfo diskInfo = XmlLib.XMLSerializeManager.DeserializeObject<DiskInfo>(msConfig.m_strXmlData);
                         m_Repository.UpdateMsDiskInfo(msConfig.Uuid, diskInfo);
                         m_Messenger.OnUpdateRSDiskInfo(diskInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_RECORD_INFO)
                     {
-                        RecordInfo recInfo = new RecordInfo();
-                        recInfo = XmlLib.XMLSerializeManager.DeserializeObject<RecordInfo>(msConfig.m_strXmlData);
+                        RecordInfo recInfo = XmlLib.XMLSerializeManager.DeserializeObject<RecordInfo>(msConfig.m_strXmlData);
                         m_Messenger.GetMediaServerRecordInfo(recInfo);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_CAM_CONFIG)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_CAM_CONFIG, msObjList);
                         m_Messenger.GetMediaServerCameraList(msObjList);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_CAM_CONFIG_FOR_ALL)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_CAM_CONFIG_FOR_ALL, msObjList);
                         m_Messenger.GetMediaServerCameraList(msObjList);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_TIMELINE_RECORD_TIME)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
-                        if (ResObj.m_nResCode == RES_CODE.SUCCESS || (int)ResObj.m_nResCode == (int)RES_CODE.GUID_NOT_FOUND_MS_CAM)
+                        if (ResObj.m_nResCode == RES_CODE.SUCCESS || ResObj.m_nResCode == RES_CODE.GUID_NOT_FOUND_MS_CAM)
                             m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_TIMELINE_RECORD_TIME, msObjList);
                         m_Messenger.OnUpdateMSCameraInfo(msObjList, ResObj.m_nResCode);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_BEFORE_USER_COMMENT)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_BEFORE_USER_COMMENT, msObjList);
                         m_Messenger.OnUpdateMSCameraInfo(msObjList, ResObj.m_nResCode);
-                        if ((int)ResObj.m_nResCode == (int)RES_CODE.GUID_NOT_FOUND_MS_CAM || ResObj.m_nResCode == RES_CODE.SUCCESS)
+                        if (ResObj.m_nResCode == RES_CODE.GUID_NOT_FOUND_MS_CAM || ResObj.m_nResCode == RES_CODE.SUCCESS)
                             m_Messenger.OnResponse(ResObj.m_nResCode);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_PRE_POST_RECORD_TIME_CONFIG)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateMsObj(msConfig.Uuid, (UInt32)MsSubReqType.MS_PRE_POST_RECORD_TIME_CONFIG, msObjList);
                         m_Messenger.OnUpdateMSCameraInfo(msObjList, ResObj.m_nResCode);
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_VIDEO_EVENT_LIST)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         if (ResObj.m_nResCode == RES_CODE.SUCCESS)
                         {
@@ -2307,8 +2280,7 @@ namespace ConfigurationManager.Business
                     }
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_SSL_OPTION_CONFIG)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Repository.UpdateRecordingServerSSLOption(msConfig.Uuid, msObjList);
                         m_Messenger.UpdateRecordingServerSSLoption(msObjList);
@@ -2316,8 +2288,7 @@ namespace ConfigurationManager.Business
                     // MSS Data(CAMERA_ARCHIVING_SCHEDULE_INFO)
                     else if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_ARCHIVING_SCHEDULE)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Messenger.UpdateArchivingSchedule(msObjList);
                     }
@@ -2327,8 +2298,7 @@ namespace ConfigurationManager.Business
                     // MSS Data(CAMERA_ARCHIVING_SCHEDULE_INFO)
                     if (msConfig.m_nMsSubCommand == (UInt32)MsSubReqType.MS_ARCHIVING_SCHEDULE)
                     {
-                        ObjectList msObjList = new ObjectList();
-                        msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
+                        ObjectList msObjList = XmlLib.XMLSerializeManager.DeserializeObject<ObjectList>(msConfig.m_strXmlData);
                         msObjList.DbGuid = msConfig.Uuid.ToString();
                         m_Messenger.DeleteArchivingSchedule(msObjList);
                     }

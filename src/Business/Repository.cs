@@ -53,7 +53,7 @@ namespace ConfigurationManager.Business
                 List<BaseConfig> returnList = new List<BaseConfig>();
 
                 returnList.AddRange(
-                    m_lstConfig.Select(kv => kv.Value.m_Config).Cast<BaseConfig>()
+                    m_lstConfig.Select(kv => kv.Value.m_Config)
                     );
 
                 return returnList;
@@ -131,11 +131,7 @@ namespace ConfigurationManager.Business
 
         public List<ObjectList> GetMediaSeverInfo(Guid nKey)
         {
-            var ltResult = new List<ObjectList>();
-
-            ltResult = m_lstMsObj.Where(kv => kv.Key == nKey).Select(kv => kv.Value.m_obj).ToList();
-
-            return ltResult;
+            return m_lstMsObj.Where(kv => kv.Key == nKey).Select(kv => kv.Value.m_obj).ToList();
         }
         
         public void AddMsObject(Guid nKey, ObjectList obj)
@@ -367,7 +363,7 @@ namespace ConfigurationManager.Business
                     return;
                 }
 
-                Type type = ((BaseUnit)originUnit.m_Unit).GetType();
+                Type type = originUnit.m_Unit.GetType();
 
                 if (type == typeof(CommonLib.Channels.Recorder))
                 {
@@ -377,38 +373,38 @@ namespace ConfigurationManager.Business
                 {
                     if ((((CommonLib.Channels.Camera)Obj).Capability & ENTITY_CAPABILITY.DELETED) == ENTITY_CAPABILITY.DELETED)
                     {
-                        DeleteAssignInfobyUID(((BaseUnit)originUnit.m_Unit).Uuid);
+                        DeleteAssignInfobyUID(originUnit.m_Unit.Uuid);
                     }
                     UpdateCamera(originUnit.m_Unit, Obj);
                 }
-                else if (((BaseUnit)originUnit.m_Unit).GetType() == typeof(CommonLib.Channels.Sensor))
+                else if (originUnit.m_Unit.GetType() == typeof(CommonLib.Channels.Sensor))
                 {
-                    if ((((CommonLib.Channels.Sensor)Obj).Capability & ENTITY_CAPABILITY.DELETED) == ENTITY_CAPABILITY.DELETED) DeleteAssignInfobyUID(((BaseUnit)originUnit.m_Unit).Uuid);
+                    if ((((CommonLib.Channels.Sensor)Obj).Capability & ENTITY_CAPABILITY.DELETED) == ENTITY_CAPABILITY.DELETED) DeleteAssignInfobyUID(originUnit.m_Unit.Uuid);
                     UpdateSensor(originUnit.m_Unit, Obj);
                 }
-                else if (((BaseUnit)originUnit.m_Unit).GetType() == typeof(CommonLib.Channels.Relay))
+                else if (originUnit.m_Unit.GetType() == typeof(CommonLib.Channels.Relay))
                 {
-                    if ((((CommonLib.Channels.Relay)Obj).Capability & ENTITY_CAPABILITY.DELETED) == ENTITY_CAPABILITY.DELETED) DeleteAssignInfobyUID(((BaseUnit)originUnit.m_Unit).Uuid);
+                    if ((((CommonLib.Channels.Relay)Obj).Capability & ENTITY_CAPABILITY.DELETED) == ENTITY_CAPABILITY.DELETED) DeleteAssignInfobyUID(originUnit.m_Unit.Uuid);
                     UpdateRelay(originUnit.m_Unit, Obj);
                 }
-                else if (((BaseUnit)originUnit.m_Unit).GetType() == typeof(CommonLib.Channels.Epos))
+                else if (originUnit.m_Unit.GetType() == typeof(CommonLib.Channels.Epos))
                 {
-                    if ((((CommonLib.Channels.Epos)Obj).Capability & ENTITY_CAPABILITY.DELETED) == ENTITY_CAPABILITY.DELETED) DeleteAssignInfobyUID(((BaseUnit)originUnit.m_Unit).Uuid);
+                    if ((((CommonLib.Channels.Epos)Obj).Capability & ENTITY_CAPABILITY.DELETED) == ENTITY_CAPABILITY.DELETED) DeleteAssignInfobyUID(originUnit.m_Unit.Uuid);
                     UpdateEpos(originUnit.m_Unit, Obj);
                 }
-                else if (((BaseUnit)originUnit.m_Unit).GetType() == typeof(CommonLib.Site))
+                else if (originUnit.m_Unit.GetType() == typeof(CommonLib.Site))
                 {
                     UpdateSite(originUnit.m_Unit, Obj);
                 }
-                else if (((BaseUnit)originUnit.m_Unit).GetType() == typeof(CommonLib.Channels.MediaGateway))
+                else if (originUnit.m_Unit.GetType() == typeof(CommonLib.Channels.MediaGateway))
                 {
                     UpdateMediaGateway(originUnit.m_Unit, Obj);
                 }
-                else if (((BaseUnit)originUnit.m_Unit).GetType() == typeof(CommonLib.Channels.TransactionServer))
+                else if (originUnit.m_Unit.GetType() == typeof(CommonLib.Channels.TransactionServer))
                 {
                     UpdateTransactionServer(originUnit.m_Unit, Obj);
                 }
-                else if (((BaseUnit)originUnit.m_Unit).GetType() == typeof(CommonLib.Channels.ManagementServer))
+                else if (originUnit.m_Unit.GetType() == typeof(CommonLib.Channels.ManagementServer))
                 {
                     UpdateMGMT(originUnit.m_Unit, Obj);
                 }
@@ -436,7 +432,7 @@ namespace ConfigurationManager.Business
                     return;
                 }
 
-                Type type = ((BaseConfig)originUnit.m_Config).GetType();
+                Type type = originUnit.m_Config.GetType();
 
                 if (type == typeof(CommonLib.Channels.UserGroup))
                 {
@@ -599,11 +595,7 @@ namespace ConfigurationManager.Business
 
         public List<BaseUnit> GetSiteChildSite(Guid nSiteGUID)
         {
-            List<BaseUnit> ltSite = null;
-
-            ltSite = GetUnitWithSubUnits(nSiteGUID);
-
-            return ltSite;
+            return GetUnitWithSubUnits(nSiteGUID);
         }
 
         public void DeleteObjectList(List<BaseObj> deletingObjectList)
@@ -695,19 +687,16 @@ namespace ConfigurationManager.Business
                         if (((CommonLib.Channels.Layout)deletingObjectList[i]).m_nScreenMode == SCREEN_MODE.PANORAMA)
                         {
                             //panorama layout은 pip, chroma key 하위 노드들을 모두 지워줘야함
-                            var childUnitData = new
-                            {
-                                nLayoutUID = ((CommonLib.Channels.Layout)deletingObjectList[i]).Uuid,
-                            };
+                            Guid layoutUid = ((CommonLib.Channels.Layout)deletingObjectList[i]).Uuid;
 
-                            var ltLayout = m_lstConfig.Where(kv => kv.Value.m_Config.GetType() == typeof(CommonLib.Channels.Layout) && kv.Value.m_Config.ParentUuid == childUnitData.nLayoutUID).Select(kv => kv.Value.m_Config).ToList();
+                            var ltLayout = m_lstConfig.Where(kv => kv.Value.m_Config.GetType() == typeof(CommonLib.Channels.Layout) && kv.Value.m_Config.ParentUuid == layoutUid).Select(kv => kv.Value.m_Config).ToList();
 
                             foreach (var layout in ltLayout)
                             {
                                 DeleteConfiguration(layout.Uuid);
                             }
 
-                            DeleteConfiguration(childUnitData.nLayoutUID);
+                            DeleteConfiguration(layoutUid);
                         }
                         #endregion
                         else
@@ -1406,8 +1395,8 @@ namespace ConfigurationManager.Business
             ((CommonLib.Channels.FederationSiteInfo)OriginUnitInfo).syncObj.status = ((CommonLib.Channels.FederationSiteInfo)ObjInfo).syncObj.status;
             ((CommonLib.Channels.FederationSiteInfo)OriginUnitInfo).syncObj.timeInterval = ((CommonLib.Channels.FederationSiteInfo)ObjInfo).syncObj.timeInterval;
             ((CommonLib.Channels.FederationSiteInfo)OriginUnitInfo).syncObj.isEnabled = ((CommonLib.Channels.FederationSiteInfo)ObjInfo).syncObj.isEnabled;
-            ((CommonLib.Channels.BaseConfig)OriginUnitInfo).Name = ((CommonLib.Channels.BaseConfig)ObjInfo).Name;
-            ((CommonLib.Channels.BaseConfig)OriginUnitInfo).Description = ((CommonLib.Channels.BaseConfig)ObjInfo).Description;
+            OriginUnitInfo.Name = ObjInfo.Name;
+            OriginUnitInfo.Description = ObjInfo.Description;
 
 
         }
@@ -1758,9 +1747,7 @@ namespace ConfigurationManager.Business
                 returnList = m_lstConfig.Where(kv => kv.Value.m_Config.GetType() == typeof(CommonLib.Channels.SystemInfo)).Select(kv => kv.Value.m_Config).ToList();
             }
 
-            CommonLib.Channels.BaseConfig retConfig = returnList.Count != 0 ? returnList[0] : new SystemInfo();
-
-            return retConfig;
+            return returnList.Count != 0 ? returnList[0] : new SystemInfo();
         }
 
         public CommonLib.BaseUnit GetPanoramaDevice()
@@ -1769,9 +1756,7 @@ namespace ConfigurationManager.Business
             {
                 List<BaseUnit> ltRecorder = m_lstChannel.Where(kv => kv.Value.m_Unit.GetType() == typeof(Recorder) &&
                     ((CommonLib.Channels.Recorder)kv.Value.m_Unit).RecorderType == RECORDER_TYPE.eRTNorsaRex2010R2).Select(kv => kv.Value.m_Unit).ToList();
-                CommonLib.BaseUnit retUnit = ltRecorder.Count != 0 ? ltRecorder[0] : new BaseUnit(CHANNEL_TYPE.DEVICE_NVR);
-
-                return retUnit;
+                return ltRecorder.Count != 0 ? ltRecorder[0] : new BaseUnit(CHANNEL_TYPE.DEVICE_NVR);
             }
         }
 
@@ -1829,7 +1814,7 @@ namespace ConfigurationManager.Business
 
                     for (int i = 0; i < ltFindObj.Count; i++)
                     {
-                        BaseUnit UnitObj = (BaseUnit)ltFindObj[i];
+                        BaseUnit UnitObj = ltFindObj[i];
 
                         ulong value = 0;
 
@@ -1897,7 +1882,7 @@ namespace ConfigurationManager.Business
 
                     for (int i = 0; i < ltFindConfigObj.Count; i++)
                     {
-                        BaseConfig UnitConfigObj = (BaseConfig)ltFindConfigObj[i];
+                        BaseConfig UnitConfigObj = ltFindConfigObj[i];
 
                         ulong value = 0;
 
@@ -1956,14 +1941,13 @@ namespace ConfigurationManager.Business
 
                 for (int i = 0; i < ltFindObj.Count; i++)
                 {
-                    BaseUnit UnitObj = (BaseUnit)ltFindObj[i];
+                    BaseUnit UnitObj = ltFindObj[i];
 
                     ulong value = 0;
 
                     if (UnitObj.Name.Length > Index)
                         if (IsNumeric(UnitObj.Name.Substring(Index)))
                         {
-                            string strValue = UnitObj.Name.Substring(Index);
                             try
                             {
                                 value = UInt64.Parse(UnitObj.Name.Substring(Index));

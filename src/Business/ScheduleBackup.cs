@@ -77,7 +77,7 @@ namespace ConfigurationManager.Business
             StopSendThread();
 
             m_bCanRun = true;
-            m_th = new Thread(SendRequestGirl);
+            m_th = new Thread(SendRequestLoop);
             m_th.Start();
 
         }
@@ -140,7 +140,7 @@ namespace ConfigurationManager.Business
             // ============================ Send To Child ===========================
             SBRequest Sbreq = new SBRequest();
             Sbreq.m_nCmdType = SB_CMD_TYPE.CMD_INIT_DB;
-            PushRequestGirl(Sbreq);
+            PushRequest(Sbreq);
         }
 
         public void ChangeLanguage(LANGUAGE_TYPE type)
@@ -149,7 +149,7 @@ namespace ConfigurationManager.Business
             SBRequest Sbreq = new SBRequest();
             Sbreq.m_nCmdType = SB_CMD_TYPE.CMD_CHANGE_LANGUAGE;
             Sbreq.m_nResType = (int)type;
-            PushRequestGirl(Sbreq);
+            PushRequest(Sbreq);
         }
 
 
@@ -159,7 +159,7 @@ namespace ConfigurationManager.Business
             SBRequest Sbreq = new SBRequest();
             Sbreq.m_nCmdType = SB_CMD_TYPE.CMD_USE_DEVICES_NAME;
             Sbreq.m_nResType = isViewCamName ? 1 : 0; 
-            PushRequestGirl(Sbreq);
+            PushRequest(Sbreq);
         }
 
         public bool UpdateBackupList(CommonLib.SBBackupList List)
@@ -174,15 +174,13 @@ namespace ConfigurationManager.Business
                         if (List.m_lstSBAssignTable[0].m_nOperation == SBBackupList.UNIT_ASSIGN_OPERATION.ADD_UNIT)
                         {
                             List.m_bForceConnect = true;
-                            SBBackupList source = List;
                             SBBackupList target = m_lstBackuplist[i];
-                            AddCamera(source, ref target);
+                            AddCamera(List, ref target);
                         }
                         else if (List.m_lstSBAssignTable[0].m_nOperation == SBBackupList.UNIT_ASSIGN_OPERATION.REMOVE_UNIT)
                         {
-                            SBBackupList source = List;
                             SBBackupList target = m_lstBackuplist[i];
-                            RemoveCamera(source, ref target);
+                            RemoveCamera(List, ref target);
                         }
                         else
                         {
@@ -306,8 +304,8 @@ namespace ConfigurationManager.Business
 
             while(true)
             {
-                int count1 = target.m_lstSBAssignTable.Count;
-                if (count1 == 0)
+                int countBefore = target.m_lstSBAssignTable.Count;
+                if (countBefore == 0)
                 {
                     break;
                 }
@@ -319,7 +317,7 @@ namespace ConfigurationManager.Business
                         break;
                     }
                 }
-                if (count1 == target.m_lstSBAssignTable.Count)
+                if (countBefore == target.m_lstSBAssignTable.Count)
                     break;
             }
         }
@@ -378,21 +376,21 @@ namespace ConfigurationManager.Business
             SBRequest sbReq = new SBRequest();
             sbReq.m_nCmdType = SB_CMD_TYPE.CMD_GET_STATUS;
             sbReq.m_nResType = isUseDeviceName ? 1 : 0; 
-            PushRequestGirl(sbReq);
+            PushRequest(sbReq);
         }
 
         public void ApplyScheduleBackup()
         {
             SBRequest sbReq = new SBRequest();
             sbReq.m_nCmdType = SB_CMD_TYPE.CMD_APPLY;
-            PushRequestGirl(sbReq);
+            PushRequest(sbReq);
         }
         
         public void StopBackupStatus()
         {
             SBRequest sbReq = new SBRequest();
             sbReq.m_nCmdType = SB_CMD_TYPE.CMD_STOP_STATUS;
-            PushRequestGirl(sbReq);
+            PushRequest(sbReq);
         }
 
         public void CallBackFunc(SBRequest sbReq)
@@ -401,7 +399,6 @@ namespace ConfigurationManager.Business
             {
                 CommonLib.RequestObj req = new CommonLib.RequestObj(CommonLib.REQ_TYPE.RES_SS_MAIN);
                 req.m_nSubCommand = SUB_REQ_TYPE.RES_SBSTATUS;
-                List<CommonLib.BaseObj> lstBaseObj = new List<CommonLib.BaseObj>();
                 for (int i = 0; i < sbReq.m_SBStatusList.Count; i++)
                 {
                     req.m_lstData.Add(sbReq.m_SBStatusList[i]); 
@@ -413,7 +410,7 @@ namespace ConfigurationManager.Business
 
         #region Thread 제어
 
-        private void PushRequestGirl(SBRequest SbReq)
+        private void PushRequest(SBRequest SbReq)
         {
             lock(m_objLock)
             {
@@ -421,7 +418,7 @@ namespace ConfigurationManager.Business
             }
         }
 
-        private void SendRequestGirl()
+        private void SendRequestLoop()
         {
            
             SBRequest sbReq = null;

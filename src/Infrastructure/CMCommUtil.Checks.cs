@@ -25,7 +25,7 @@ namespace ConfigurationManager.Infrastructure
             BaseUnit unit = (item as UnitModel)?.BaseUnit;
             if (!(unit is CommonLib.Channels.BaseComponent || unit is BaseChannel))
                 return null;
-            return "/ConfigurationManager;component/Images/Tree/" + (((long)unit.Status & 1L) == 1L ? "Connected" : "Disconnected") + ".png";
+            return "/ConfigurationManager;component/Images/Tree/" + ((unit.Status & ENTITY_STATUS.CONNECTED) == ENTITY_STATUS.CONNECTED ? "Connected" : "Disconnected") + ".png";
         }
 
         public static void MoveGoogleMapControl(bool isVisible)

@@ -29,18 +29,15 @@ namespace ConfigurationManager.Infrastructure
         {
             rootItem.Children.Clear();
 
-            var results0 = (from e in units
-                            where e.GetType() == typeof(Layout)
-                            orderby ((BaseConfig)e).Name
-                            select new UnitModel((BaseConfig)e));
+            var unitModels = (from e in units
+                              where e.GetType() == typeof(Layout)
+                              orderby ((BaseConfig)e).Name
+                              select new UnitModel((BaseConfig)e)).ToList();
 
-            var unitModels = results0.ToList();
-
-            var results2 = from e in units 
-                           where e is Camera || e.GetType() == typeof(Sensor) || e.GetType() == typeof(Relay)
-                           orderby ((BaseUnit)e).CreateTime
-                           select new UnitModel(e);
-            unitModels.AddRange(results2.ToList());
+            unitModels.AddRange((from e in units 
+                                 where e is Camera || e.GetType() == typeof(Sensor) || e.GetType() == typeof(Relay)
+                                 orderby ((BaseUnit)e).CreateTime
+                                 select new UnitModel(e)).ToList());
 
             var chils = new Dictionary<Guid, ObservableCollection<EnhancedTreeViewItem>>();
 
@@ -75,24 +72,24 @@ namespace ConfigurationManager.Infrastructure
                             }
                         }
                     }
-                    foreach (Layout.Map t2 in layout.m_lstMap)
+                    foreach (Layout.Map map in layout.m_lstMap)
                     {
-                        foreach (Layout.Map.MapEntry t3 in t2.m_lstEntry)
+                        foreach (Layout.Map.MapEntry mapEntry in map.m_lstEntry)
                         {
-                            if (t3.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_GMAP
-                                || t3.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_IMAGE
-                                || t3.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_FLASH
-                                || t3.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_AUDIO)
+                            if (mapEntry.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_GMAP
+                                || mapEntry.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_IMAGE
+                                || mapEntry.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_FLASH
+                                || mapEntry.m_nEntryType == MAP_OBJECT_TYPE.MAP_OBJECT_TYPE_AUDIO)
                             {
-                                if (allUuidInTree.ContainsKey(t3.m_nEntryGUID))
+                                if (allUuidInTree.ContainsKey(mapEntry.m_nEntryGUID))
                                 {
-                                    if (!camSensorRelayChildren.ContainsKey(t3.m_nEntryGUID))
+                                    if (!camSensorRelayChildren.ContainsKey(mapEntry.m_nEntryGUID))
                                     {
-                                        camSensorRelayChildren[t3.m_nEntryGUID] = new List<UnitModel>();
+                                        camSensorRelayChildren[mapEntry.m_nEntryGUID] = new List<UnitModel>();
                                     }
-                                    if (!camSensorRelayChildren[t3.m_nEntryGUID].Exists(k => k == unitModel))
+                                    if (!camSensorRelayChildren[mapEntry.m_nEntryGUID].Exists(k => k == unitModel))
                                     {
-                                        camSensorRelayChildren[t3.m_nEntryGUID].Add(unitModel);
+                                        camSensorRelayChildren[mapEntry.m_nEntryGUID].Add(unitModel);
                                     }
                                 }
                             }
@@ -200,7 +197,6 @@ namespace ConfigurationManager.Infrastructure
             for (int i = 0; i < unitModels.Count; i++)
             {
                 var unitModel = unitModels[i];
-                Guid parentUuid = Guid.Empty;
 
                 if (rootUnitChecker(unitModel))
                 {
@@ -264,7 +260,7 @@ namespace ConfigurationManager.Infrastructure
                 {
                     rootItem.Children.Add(unitModel);
                     unitModel.Parent = rootItem;
-                    AddChild(unitModel, ((BaseConfig)unitModel.BaseConfig).Uuid, unitModels);
+                    AddChild(unitModel, unitModel.BaseConfig.Uuid, unitModels);
                     break;
                 }
             }
@@ -276,10 +272,10 @@ namespace ConfigurationManager.Infrastructure
         {
             foreach (var v in unitModels)
             {
-                if (((BaseConfig)v.BaseConfig).ParentUuid == guid && ((BaseConfig)v.BaseConfig).Uuid != Guid.Empty)
+                if (v.BaseConfig.ParentUuid == guid && v.BaseConfig.Uuid != Guid.Empty)
                 {
                     parent.Children.Add(v);
-                    AddChild(v, ((BaseConfig)v.BaseConfig).Uuid, unitModels);
+                    AddChild(v, v.BaseConfig.Uuid, unitModels);
                 }
             }
         }

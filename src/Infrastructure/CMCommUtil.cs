@@ -87,8 +87,7 @@ namespace ConfigurationManager.Infrastructure
                             {
                                 foreach (MediaServerModel item in selectedRecs)
                                 {
-                                    MediaServerModel rec = item;
-                                    rec.AudioRecording = vm.SelectedValue;
+                                    item.AudioRecording = vm.SelectedValue;
                                 }
                             }
 
@@ -105,11 +104,10 @@ namespace ConfigurationManager.Infrastructure
                             {
                                 foreach (MediaServerModel item in selectedRecs)
                                 {
-                                    MediaServerModel rec = item;
                                     if (dep.DisplayIndex == (int)Constants.MS_CAM_REC_COULUMN_NUM.NORMAL_MPEG)
-                                        rec.NormalMPEG = vm.SelectedValue;
+                                        item.NormalMPEG = vm.SelectedValue;
                                     else
-                                        rec.EventMPEG = vm.SelectedValue;
+                                        item.EventMPEG = vm.SelectedValue;
 
                                 }
                             }
@@ -124,11 +122,10 @@ namespace ConfigurationManager.Infrastructure
                             {
                                 foreach (MediaServerModel item in selectedRecs)
                                 {
-                                    MediaServerModel rec = item;
                                     if (dep.DisplayIndex == (int)Constants.MS_CAM_REC_COULUMN_NUM.NORMAL_MJPEG)
-                                        rec.NormalMJPEG = vm.SelectedValue;
+                                        item.NormalMJPEG = vm.SelectedValue;
                                     else
-                                        rec.EventMJPEG = vm.SelectedValue;
+                                        item.EventMJPEG = vm.SelectedValue;
                                 }
                             }
                         }
@@ -143,8 +140,7 @@ namespace ConfigurationManager.Infrastructure
                             {
                                 foreach (MediaServerModel item in selectedRecs)
                                 {
-                                    MediaServerModel rec = item;
-                                    rec.Retension = vm.SelectedValue;
+                                    item.Retension = vm.SelectedValue;
                                 }
                             }
                         }
@@ -176,17 +172,16 @@ namespace ConfigurationManager.Infrastructure
                             {
                                 foreach (MediaServerModel item in selectedRecs)
                                 {
-                                    MediaServerModel rec = item;
                                     if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.MOTION_PRE)
-                                        rec.MotionPre = vm.SelectedValue;
+                                        item.MotionPre = vm.SelectedValue;
                                     else if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.ALARM_INPUT_PRE)
-                                        rec.SensorPre = vm.SelectedValue;
+                                        item.SensorPre = vm.SelectedValue;
                                     else if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.VIDEO_CHANGED_PRE)
-                                        rec.VideoLossPre = vm.SelectedValue;
+                                        item.VideoLossPre = vm.SelectedValue;
                                     else if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.VA_PRE)
-                                        rec.VAPre = vm.SelectedValue;
+                                        item.VAPre = vm.SelectedValue;
                                     else if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.AUDIO_PRE)
-                                        rec.AudioPre = vm.SelectedValue;
+                                        item.AudioPre = vm.SelectedValue;
                                 }
                             }
                         }
@@ -204,15 +199,14 @@ namespace ConfigurationManager.Infrastructure
                             {
                                 foreach (MediaServerModel item in selectedRecs)
                                 {
-                                    MediaServerModel rec = item;
                                     if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.MOTION_POST)
-                                        rec.MotionPost = vm.SelectedValue;
+                                        item.MotionPost = vm.SelectedValue;
                                     else if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.ALARM_INPUT_POST)
-                                        rec.SensorPost = vm.SelectedValue;
+                                        item.SensorPost = vm.SelectedValue;
                                     else if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.VA_POST)
-                                        rec.VAPost = vm.SelectedValue;
+                                        item.VAPost = vm.SelectedValue;
                                     else if (dep.DisplayIndex == (int)Constants.MS_EVENT_REC_COULUMN_NUM.AUDIO_POST)
-                                        rec.AudioPost = vm.SelectedValue;
+                                        item.AudioPost = vm.SelectedValue;
                                 }
                             }
                         }
@@ -418,11 +412,11 @@ namespace ConfigurationManager.Infrastructure
         #region View Main Menu 관련
         public static void SetLayoutInfoByXScreen(ref Layout settingLayout, XScreen xscreen) //Map정보는 Config에서 가져와서 넣어줌
         {
-            Layout dummyLayout = xscreen.GetLayout();
-            settingLayout.m_nScreenMode = dummyLayout.m_nScreenMode;
-            settingLayout.m_nPattern = dummyLayout.m_nPattern;
-            settingLayout.m_lstCamGUID = dummyLayout.m_lstCamGUID;
-            settingLayout.m_lstProfileID = dummyLayout.m_lstProfileID;
+            Layout screenLayout = xscreen.GetLayout();
+            settingLayout.m_nScreenMode = screenLayout.m_nScreenMode;
+            settingLayout.m_nPattern = screenLayout.m_nPattern;
+            settingLayout.m_lstCamGUID = screenLayout.m_lstCamGUID;
+            settingLayout.m_lstProfileID = screenLayout.m_lstProfileID;
 
             if (settingLayout.m_nScreenMode == SCREEN_MODE.MAP || settingLayout.m_nScreenMode == SCREEN_MODE.MAP_WITH_PIP || settingLayout.m_nScreenMode == SCREEN_MODE.SEQUENCE)
             {

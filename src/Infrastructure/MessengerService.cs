@@ -39,7 +39,7 @@ namespace ConfigurationManager.Infrastructure
         public void AfterSelectedUnitsFromAssignSiteTree(UnitModel selectedUnit) => Publish(selectedUnit);
         public void AfterSelectedUnitFromAssignUserGroupTree(UnitModel selectedUnit) => Publish(selectedUnit);
         public void OnGetLogInInfo(LogInInfo logInInfo) => Publish(logInInfo);
-        public void ResCameraPresetList(RequestObj unitList) => Publish(unitList);
+        public void ResCameraPresetList(RequestObj ResObj) => Publish(ResObj);
         public void ResConfigImport(RequestObj ResObj) => Publish(ResObj);
         public void ResConfigExport(RequestObj ResObj) => Publish(ResObj);
         public void ResDevUpdate(RequestObj ResObj) => Publish(ResObj);

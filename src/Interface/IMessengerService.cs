@@ -43,7 +43,7 @@ namespace ConfigurationManager.Interface
 
         void OnGetLogInInfo(LogInInfo logInInfo);
 
-        void ResCameraPresetList(RequestObj unitList);
+        void ResCameraPresetList(RequestObj ResObj);
 
         void ResConfigImport(RequestObj ResObj);
         void ResConfigExport(RequestObj ResObj);

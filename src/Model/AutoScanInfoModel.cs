@@ -6,11 +6,11 @@ namespace ConfigurationManager.Model
         {
             Address = address;
             Port = port;
-            OID = mac;
+            MacAddress = mac;
         }
 
         public string Address { get; private set; }
         public string Port { get; private set; }
-        public string OID { get; private set; }
+        public string MacAddress { get; private set; }
     }
 }

@@ -184,18 +184,14 @@ namespace ConfigurationManager.Model
         {
             get
             {
-                DateTime _currentDateTime = new DateTime(2014, 1, 1
+                return new DateTime(2014, 1, 1
                                                                                                     , (int)((LDAPServerInfo)baseConfig).nSyncHour
                                                                                                     , (int)((LDAPServerInfo)baseConfig).nSyncMin, 0);
-
-                return _currentDateTime;
             }
             set
             {
-                DateTime _syncTime = (DateTime)value;
-
-                   ((LDAPServerInfo)baseConfig).nSyncHour = (uint)_syncTime.Hour;
-                  ((LDAPServerInfo)baseConfig).nSyncMin = (uint)_syncTime.Minute;
+                   ((LDAPServerInfo)baseConfig).nSyncHour = (uint)value.Hour;
+                  ((LDAPServerInfo)baseConfig).nSyncMin = (uint)value.Minute;
                 this.RaisePropertyChanged("AutoSyncTime");
             }
         }

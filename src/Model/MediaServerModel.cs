@@ -44,8 +44,8 @@ namespace ConfigurationManager.Model
 
         private IDialogService dialog;
 
-        public MediaServerModel(BaseUnit recorder, bool needDisplayDiskAssignInfo = false)
-            : base(recorder)
+        public MediaServerModel(BaseUnit unit, bool needDisplayDiskAssignInfo = false)
+            : base(unit)
         {
             mainThreadDispatcher = Dispatcher.CurrentDispatcher;
             if (baseUnit.GetType() == typeof(Recorder)) modelType = ModelType.MEDIA_SERVER;
@@ -349,7 +349,6 @@ namespace ConfigurationManager.Model
         {
             get
             {
-                string returnString = string.Empty;
                 if (recInfo == null) return string.Empty;
                 else if (modelType == ModelType.MEDIA_SERVER) return recInfo.RecEncryptKey;
                 else return string.Empty;
@@ -493,8 +492,8 @@ namespace ConfigurationManager.Model
 
         public MediaServerModel Copy()
         {
-            if (modelType == ModelType.MEDIA_SERVER || modelType == ModelType.CAMERA) return new MediaServerModel((BaseUnit)baseUnit.Copy(), false);
-            else if (modelType == ModelType.DISK) return new MediaServerModel((DiskInfo)diskInfo.Copy());
+            if (modelType == ModelType.MEDIA_SERVER || modelType == ModelType.CAMERA) return new MediaServerModel(baseUnit.Copy(), false);
+            else if (modelType == ModelType.DISK) return new MediaServerModel(diskInfo.Copy());
             else return null;
         }
 

@@ -155,7 +155,7 @@ namespace ConfigurationManager.Model
             get { return ((CommonLib.Channels.ManagementServer)baseUnit).m_nLogInFailCnt - 3; }
             set
             {
-                ((CommonLib.Channels.ManagementServer)baseUnit).m_nLogInFailCnt = (uint)value + 3;
+                ((CommonLib.Channels.ManagementServer)baseUnit).m_nLogInFailCnt = value + 3;
                 RaisePropertyChanged("CboLoginFailCntSelIdx");
             }
         }

@@ -121,17 +121,15 @@ namespace ConfigurationManager.Model
                         {
                             foreach (var subitem in lstResolution)
                             {
-                                string lstStr = subitem;
-                                if (lstStr != strNotSupported)
-                                    AddCboItemForResolution(tempLstResolution, lstStr);
+                                if (subitem != strNotSupported)
+                                    AddCboItemForResolution(tempLstResolution, subitem);
                             }
                         }
                         else
                         {
                             foreach (var subitem in lstResolution)
                             {
-                                string lstStr = subitem;
-                                tempLstResolution.Add(lstStr);
+                                tempLstResolution.Add(subitem);
                             }
                         }
                     }
@@ -788,20 +786,20 @@ namespace ConfigurationManager.Model
         {
             if (cboList.FirstOrDefault(s => s == item) == null)
             {
-                int frontNum = int.Parse(item.Remove(item.IndexOf("*")));
-                int backNum = int.Parse(item.Replace(frontNum.ToString()+" * ", String.Empty));
+                int width = int.Parse(item.Remove(item.IndexOf("*")));
+                int height = int.Parse(item.Replace(width.ToString()+" * ", String.Empty));
 
                 int idx = cboList.IndexOf(cboList.FirstOrDefault(s =>
                 {
-                    int currentFrontNum = int.Parse(s.Remove(s.IndexOf("*")));
-                    int currentBackNum = int.Parse(s.Replace(currentFrontNum.ToString()+" * ", String.Empty));
-                    if (currentFrontNum == frontNum)
+                    int currentWidth = int.Parse(s.Remove(s.IndexOf("*")));
+                    int currentHeight = int.Parse(s.Replace(currentWidth.ToString()+" * ", String.Empty));
+                    if (currentWidth == width)
                     {
-                        return currentBackNum < backNum;
+                        return currentHeight < height;
                     }
                     else
                     {
-                        return currentFrontNum < frontNum;
+                        return currentWidth < width;
                     }                   
                 }));
                 if (idx >= 0)

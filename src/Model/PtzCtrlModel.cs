@@ -142,7 +142,7 @@ namespace ConfigurationManager.Model
                 set 
                 {
                     if (PresetType != SUB_REQ_TYPE.PELCO_SENDER)
-                        this.PanF = (float)Convert.ToSingle(value); 
+                        this.PanF = Convert.ToSingle(value); 
 
                     RaisePropertyChanged("Pan"); 
                 } 
@@ -160,7 +160,7 @@ namespace ConfigurationManager.Model
                 set
                 {
                     if (PresetType != SUB_REQ_TYPE.PELCO_SENDER)
-                        this.TiltF = (float)Convert.ToSingle(value); 
+                        this.TiltF = Convert.ToSingle(value); 
 
                     RaisePropertyChanged("Tilt"); 
                 } 
@@ -178,7 +178,7 @@ namespace ConfigurationManager.Model
                 set
                 {
                     if (PresetType != SUB_REQ_TYPE.PELCO_SENDER)
-                        this.ZoomF = (float)Convert.ToSingle(value); 
+                        this.ZoomF = Convert.ToSingle(value); 
 
                     RaisePropertyChanged("Zoom"); 
                 } 

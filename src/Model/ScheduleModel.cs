@@ -115,29 +115,29 @@ namespace ConfigurationManager.Model
 
 
         protected bool[] dailyScheduleInfo;
-        public bool Hour0 { get { bool r = dailyScheduleInfo[0]; return r; } set { dailyScheduleInfo[0] = value; RaisePropertyChanged("Hour0"); } }
-        public bool Hour1 { get { bool r = dailyScheduleInfo[1]; return r; } set { dailyScheduleInfo[1] = value; RaisePropertyChanged("Hour1"); } }
-        public bool Hour2 { get { bool r = dailyScheduleInfo[2]; return r; } set { dailyScheduleInfo[2] = value; RaisePropertyChanged("Hour2"); } }
-        public bool Hour3 { get { bool r = dailyScheduleInfo[3]; return r; } set { dailyScheduleInfo[3] = value; RaisePropertyChanged("Hour3"); } }
-        public bool Hour4 { get { bool r = dailyScheduleInfo[4]; return r; } set { dailyScheduleInfo[4] = value; RaisePropertyChanged("Hour4"); } }
-        public bool Hour5 { get { bool r = dailyScheduleInfo[5]; return r; } set { dailyScheduleInfo[5] = value; RaisePropertyChanged("Hour5"); } }
-        public bool Hour6 { get { bool r = dailyScheduleInfo[6]; return r; } set { dailyScheduleInfo[6] = value; RaisePropertyChanged("Hour6"); } }
-        public bool Hour7 { get { bool r = dailyScheduleInfo[7]; return r; } set { dailyScheduleInfo[7] = value; RaisePropertyChanged("Hour7"); } }
-        public bool Hour8 { get { bool r = dailyScheduleInfo[8]; return r; } set { dailyScheduleInfo[8] = value; RaisePropertyChanged("Hour8"); } }
-        public bool Hour9 { get { bool r = dailyScheduleInfo[9]; return r; } set { dailyScheduleInfo[9] = value; RaisePropertyChanged("Hour9"); } }
-        public bool Hour10 { get { bool r = dailyScheduleInfo[10]; return r; } set { dailyScheduleInfo[10] = value; RaisePropertyChanged("Hour10"); } }
-        public bool Hour11 { get { bool r = dailyScheduleInfo[11]; return r; } set { dailyScheduleInfo[11] = value; RaisePropertyChanged("Hour11"); } }
-        public bool Hour12 { get { bool r = dailyScheduleInfo[12]; return r; } set { dailyScheduleInfo[12] = value; RaisePropertyChanged("Hour12"); } }
-        public bool Hour13 { get { bool r = dailyScheduleInfo[13]; return r; } set { dailyScheduleInfo[13] = value; RaisePropertyChanged("Hour13"); } }
-        public bool Hour14 { get { bool r = dailyScheduleInfo[14]; return r; } set { dailyScheduleInfo[14] = value; RaisePropertyChanged("Hour14"); } }
-        public bool Hour15 { get { bool r = dailyScheduleInfo[15]; return r; } set { dailyScheduleInfo[15] = value; RaisePropertyChanged("Hour15"); } }
-        public bool Hour16 { get { bool r = dailyScheduleInfo[16]; return r; } set { dailyScheduleInfo[16] = value; RaisePropertyChanged("Hour16"); } }
-        public bool Hour17 { get { bool r = dailyScheduleInfo[17]; return r; } set { dailyScheduleInfo[17] = value; RaisePropertyChanged("Hour17"); } }
-        public bool Hour18 { get { bool r = dailyScheduleInfo[18]; return r; } set { dailyScheduleInfo[18] = value; RaisePropertyChanged("Hour18"); } }
-        public bool Hour19 { get { bool r = dailyScheduleInfo[19]; return r; } set { dailyScheduleInfo[19] = value; RaisePropertyChanged("Hour19"); } }
-        public bool Hour20 { get { bool r = dailyScheduleInfo[20]; return r; } set { dailyScheduleInfo[20] = value; RaisePropertyChanged("Hour20"); } }
-        public bool Hour21 { get { bool r = dailyScheduleInfo[21]; return r; } set { dailyScheduleInfo[21] = value; RaisePropertyChanged("Hour21"); } }
-        public bool Hour22 { get { bool r = dailyScheduleInfo[22]; return r; } set { dailyScheduleInfo[22] = value; RaisePropertyChanged("Hour22"); } }
-        public bool Hour23 { get { bool r = dailyScheduleInfo[23]; return r; } set { dailyScheduleInfo[23] = value; RaisePropertyChanged("Hour23"); } }
+        public bool Hour0 { get { return dailyScheduleInfo[0]; } set { dailyScheduleInfo[0] = value; RaisePropertyChanged("Hour0"); } }
+        public bool Hour1 { get { return dailyScheduleInfo[1]; } set { dailyScheduleInfo[1] = value; RaisePropertyChanged("Hour1"); } }
+        public bool Hour2 { get { return dailyScheduleInfo[2]; } set { dailyScheduleInfo[2] = value; RaisePropertyChanged("Hour2"); } }
+        public bool Hour3 { get { return dailyScheduleInfo[3]; } set { dailyScheduleInfo[3] = value; RaisePropertyChanged("Hour3"); } }
+        public bool Hour4 { get { return dailyScheduleInfo[4]; } set { dailyScheduleInfo[4] = value; RaisePropertyChanged("Hour4"); } }
+        public bool Hour5 { get { return dailyScheduleInfo[5]; } set { dailyScheduleInfo[5] = value; RaisePropertyChanged("Hour5"); } }
+        public bool Hour6 { get { return dailyScheduleInfo[6]; } set { dailyScheduleInfo[6] = value; RaisePropertyChanged("Hour6"); } }
+        public bool Hour7 { get { return dailyScheduleInfo[7]; } set { dailyScheduleInfo[7] = value; RaisePropertyChanged("Hour7"); } }
+        public bool Hour8 { get { return dailyScheduleInfo[8]; } set { dailyScheduleInfo[8] = value; RaisePropertyChanged("Hour8"); } }
+        public bool Hour9 { get { return dailyScheduleInfo[9]; } set { dailyScheduleInfo[9] = value; RaisePropertyChanged("Hour9"); } }
+        public bool Hour10 { get { return dailyScheduleInfo[10]; } set { dailyScheduleInfo[10] = value; RaisePropertyChanged("Hour10"); } }
+        public bool Hour11 { get { return dailyScheduleInfo[11]; } set { dailyScheduleInfo[11] = value; RaisePropertyChanged("Hour11"); } }
+        public bool Hour12 { get { return dailyScheduleInfo[12]; } set { dailyScheduleInfo[12] = value; RaisePropertyChanged("Hour12"); } }
+        public bool Hour13 { get { return dailyScheduleInfo[13]; } set { dailyScheduleInfo[13] = value; RaisePropertyChanged("Hour13"); } }
+        public bool Hour14 { get { return dailyScheduleInfo[14]; } set { dailyScheduleInfo[14] = value; RaisePropertyChanged("Hour14"); } }
+        public bool Hour15 { get { return dailyScheduleInfo[15]; } set { dailyScheduleInfo[15] = value; RaisePropertyChanged("Hour15"); } }
+        public bool Hour16 { get { return dailyScheduleInfo[16]; } set { dailyScheduleInfo[16] = value; RaisePropertyChanged("Hour16"); } }
+        public bool Hour17 { get { return dailyScheduleInfo[17]; } set { dailyScheduleInfo[17] = value; RaisePropertyChanged("Hour17"); } }
+        public bool Hour18 { get { return dailyScheduleInfo[18]; } set { dailyScheduleInfo[18] = value; RaisePropertyChanged("Hour18"); } }
+        public bool Hour19 { get { return dailyScheduleInfo[19]; } set { dailyScheduleInfo[19] = value; RaisePropertyChanged("Hour19"); } }
+        public bool Hour20 { get { return dailyScheduleInfo[20]; } set { dailyScheduleInfo[20] = value; RaisePropertyChanged("Hour20"); } }
+        public bool Hour21 { get { return dailyScheduleInfo[21]; } set { dailyScheduleInfo[21] = value; RaisePropertyChanged("Hour21"); } }
+        public bool Hour22 { get { return dailyScheduleInfo[22]; } set { dailyScheduleInfo[22] = value; RaisePropertyChanged("Hour22"); } }
+        public bool Hour23 { get { return dailyScheduleInfo[23]; } set { dailyScheduleInfo[23] = value; RaisePropertyChanged("Hour23"); } }
     }
 }

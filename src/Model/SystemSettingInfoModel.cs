@@ -55,7 +55,7 @@ namespace ConfigurationManager.Model
         public uint RestartDurationDay 
         {
             get { return systemSettingInfo.RestartDurationDay; }
-            set { systemSettingInfo.RestartDurationDay = Convert.ToUInt32(value); RaisePropertyChanged("RestartDurationDay"); }
+            set { systemSettingInfo.RestartDurationDay = value; RaisePropertyChanged("RestartDurationDay"); }
          }
         private int bias;
         public int Bias

@@ -102,8 +102,7 @@ namespace ConfigurationManager.Model
                         UInt16 count = CodecInfo.m_nCompressCount;
                         if (count==1)
                         {
-                            String qq = videoProfileInfo.m_VideoGetInfo.m_lstCodecInfo[0].m_nCompressValue.ToString();
-                            res.Add(qq);
+                            res.Add(videoProfileInfo.m_VideoGetInfo.m_lstCodecInfo[0].m_nCompressValue.ToString());
                         }
                         else
                         {

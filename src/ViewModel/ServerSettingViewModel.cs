@@ -147,7 +147,7 @@ namespace ConfigurationManager.ViewModel
                         {
                             foreach (var macAddress in macAddresses)
                             {
-                                idx = ServerList.FindIndex(m => m.OID.Equals(macAddress));
+                                idx = ServerList.FindIndex(m => m.MacAddress.Equals(macAddress));
                                 if (idx > 0) break;
                             }
                         }
@@ -305,7 +305,7 @@ namespace ConfigurationManager.ViewModel
                     }
                     else
                     {
-                        if (macAddresses.Exists(m => m.Equals(systemManagerInfo.OID)))
+                        if (macAddresses.Exists(m => m.Equals(systemManagerInfo.MacAddress)))
                         {
                             if (ServerIP != appServerIP || ServerPort != appServerPort.ToString())
                                 SelectedServer = systemManagerInfo;

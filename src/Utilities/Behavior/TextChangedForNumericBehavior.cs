@@ -27,9 +27,9 @@ namespace ConfigurationManager.Utilities.Behavior
             if (!result || textBox.Text.EndsWith(" "))
             {
                 var change = e.Changes.ElementAt(0);
-                var added = change.AddedLength;
-                var removed = change.Offset;
-                textBox.Text = textBox.Text.Remove(removed, added);
+                var addedLength = change.AddedLength;
+                var offset = change.Offset;
+                textBox.Text = textBox.Text.Remove(offset, addedLength);
                 if (textBox.Text.Length > 0) textBox.SelectionStart = textBox.Text.Length;
             }
         }
