@@ -589,9 +589,9 @@ namespace ConfigurationManager.ViewModel
         #endregion RegisterDevice
 
         #region EnabledAddMGBtn
-        private void EnabledAddMGBtn(Boolean isFalseEnabled)
+        private void EnabledAddMGBtn(Boolean isEnabled)
         {
-            if (isFalseEnabled == false)
+            if (isEnabled == false)
             {
                 IsEnabledRegisterBtn = false;
                 IsEnabledManualRegisterBtn = false;

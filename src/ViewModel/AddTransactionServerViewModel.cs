@@ -199,7 +199,7 @@ namespace ConfigurationManager.ViewModel
 
             mainThreadDispatcher.BeginInvoke((Action)(() =>
                 {
-                    bool notOverlapped = false;
+                    bool isListed = false;
                     for (int i = 0; i < transactionServers.Count; i++)
                     {
                         if (transactionServers[i].MACAddress == tsInfo.MACAddress)
@@ -209,11 +209,11 @@ namespace ConfigurationManager.ViewModel
                                 tsInfo.IndexOfList = transactionServers[i].IndexOfList;
                                 transactionServers[i] = tsInfo;
                             }
-                            notOverlapped = true;
+                            isListed = true;
                             break;
                         }
                     }
-                    if (!notOverlapped)
+                    if (!isListed)
                     {
                         transactionServers.Add(tsInfo);
                         tsInfo.IndexOfList = transactionServers.Count;

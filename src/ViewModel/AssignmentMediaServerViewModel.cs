@@ -194,7 +194,7 @@ namespace ConfigurationManager.ViewModel
                                             MediaServerModel modelCamInfo = new MediaServerModel(orgCamera);
                                             modelCamInfo.camInfo = camera;
 
-                                            var disk = (MediaServerModel)fMediaServer.Children.FirstOrDefault(d => ((MediaServerModel)d).diskInfo.DiskName.Contains(((DataManMS.Enumerations.VNPE_DRIVE_INDEX)(long)(camera.Disk & 1 << x)).ToString()));
+                                            var disk = (MediaServerModel)fMediaServer.Children.FirstOrDefault(d => ((MediaServerModel)d).diskInfo.DiskName.Contains(((DataManMS.Enumerations.VNPE_DRIVE_INDEX)(camera.Disk & 1 << x)).ToString()));
                                             if(disk != null)
                                             {
                                                 modelCamInfo.Parent = disk;                                            
@@ -222,10 +222,10 @@ namespace ConfigurationManager.ViewModel
                 for (int i = 0; i < cameras.Length; i++)
                 {
                     var camera = cameras[i];
-                    List<EnhancedTreeViewItem> childrenEnhancedurrent = new List<EnhancedTreeViewItem>();
+                    List<EnhancedTreeViewItem> disksHoldingCamera = new List<EnhancedTreeViewItem>();
                     for (byte x = 0; x < 26; x++)
                     {
-                        var childDisk = (MediaServerModel)fMediaServer.Children.FirstOrDefault(d => ((MediaServerModel)d).diskInfo.DiskName.Contains(((DataManMS.Enumerations.VNPE_DRIVE_INDEX)(long)(camera.Disk & 1 << x)).ToString()));
+                        var childDisk = (MediaServerModel)fMediaServer.Children.FirstOrDefault(d => ((MediaServerModel)d).diskInfo.DiskName.Contains(((DataManMS.Enumerations.VNPE_DRIVE_INDEX)(camera.Disk & 1 << x)).ToString()));
                         if (childDisk != null)
                         {
                             var childCamera = (MediaServerModel)childDisk.Children.FirstOrDefault(c => ((MediaServerModel)c).UID == Guid.Parse(camera.DbGuid.ToString()));
@@ -249,13 +249,13 @@ namespace ConfigurationManager.ViewModel
                             {
                                 childCamera.camInfo = camera;
                             }
-                            childrenEnhancedurrent.Add(childDisk);
+                            disksHoldingCamera.Add(childDisk);
                         }
 
                     }
 
-                    var remainChildrenEnhancedurrent = fMediaServer.Children.Except(childrenEnhancedurrent);
-                    foreach (var e in remainChildrenEnhancedurrent)
+                    var otherDisks = fMediaServer.Children.Except(disksHoldingCamera);
+                    foreach (var e in otherDisks)
                     {
                         var childDisk = (MediaServerModel)e;
                         var childCamera = (UnitModel)childDisk.Children.FirstOrDefault(c => ((UnitModel)c).UID == Guid.Parse(camera.DbGuid.ToString()));
@@ -283,14 +283,14 @@ namespace ConfigurationManager.ViewModel
                     return;
                 }
 
-                List<EnhancedTreeViewItem> modifiedDisks = new List<EnhancedTreeViewItem>();
+                List<EnhancedTreeViewItem> removedDisks = new List<EnhancedTreeViewItem>();
                 foreach (var e in parentMediaServer.Children)
                 {
                     var childDisk = (MediaServerModel)e;
                     var disk = disks.FirstOrDefault(d => d.DiskName == childDisk.diskInfo.DiskName);
                     if (disk == null)
                     {
-                        modifiedDisks.Add(childDisk);
+                        removedDisks.Add(childDisk);
                     }
                     else
                     {
@@ -298,14 +298,14 @@ namespace ConfigurationManager.ViewModel
                     }
                 }
 
-                foreach (var e in modifiedDisks)
+                foreach (var e in removedDisks)
                     parentMediaServer.Children.Remove(e);
 
-                var remainDisks = disks
+                var newDisks = disks
                     .Where(e => parentMediaServer.Children.FirstOrDefault(d => ((MediaServerModel)d).diskInfo.DiskName == e.DiskName) == null)
                     .Select(e => new MediaServerModel(e));
 
-                foreach (var e in remainDisks)
+                foreach (var e in newDisks)
                 {
                     e.Parent = parentMediaServer;
                     parentMediaServer.Children.Insert(disks.ToList().IndexOf(e.diskInfo),e);
@@ -335,8 +335,7 @@ namespace ConfigurationManager.ViewModel
         {
             for (int i = 0; i < mediaServers.Count; i++)
             {
-                var ums = mediaServers[i];
-                CMCommUtil.RefreshDeviceAndCameraName(ums);
+                CMCommUtil.RefreshDeviceAndCameraName(mediaServers[i]);
             }
         }
     }

@@ -344,10 +344,10 @@ namespace ConfigurationManager.ViewModel {
                                 device.Parent = parentSite;
                             }
 
-                            CommonLib.Site.Ordering t_tmpOrdering = new CommonLib.Site.Ordering();
-                            t_tmpOrdering = ((CommonLib.Site)parentSite.Unit).m_lstOrdering.FirstOrDefault(a => a.m_nDeviceID == device.UID);
-                            if ( t_tmpOrdering != null )
-                                device.OrderingNumber = (int)t_tmpOrdering.m_nOrderingNumber;
+                            CommonLib.Site.Ordering deviceOrdering = new CommonLib.Site.Ordering();
+                            deviceOrdering = ((CommonLib.Site)parentSite.Unit).m_lstOrdering.FirstOrDefault(a => a.m_nDeviceID == device.UID);
+                            if ( deviceOrdering != null )
+                                device.OrderingNumber = (int)deviceOrdering.m_nOrderingNumber;
 
                             // sort the cameras belong to a site by created
                             int newIndex = device.Children.IndexOf(device.Children.FirstOrDefault(b => ((UnitModel)b).CreateTime > unitModel.CreateTime));
@@ -450,11 +450,11 @@ namespace ConfigurationManager.ViewModel {
                 if (unitModel.UnitType == typeof(CommonLib.Site) &&
                     ((CommonLib.Site)unitModel.BaseUnit).SystemGuid == DEF_VALUE.LOCAL_SYSTEM_GUID) {//#fed : 최하단 로컬사이트만!!
 
-                    var t_ChannelList = siteTableChannelsDictionary[unitModel.UID];
-                    if (t_ChannelList == null)
+                    var siteChannels = siteTableChannelsDictionary[unitModel.UID];
+                    if (siteChannels == null)
                         continue;
 
-                    foreach (var child in t_ChannelList)
+                    foreach (var child in siteChannels)
                         cameraSiteDictionary[child.m_Uuid] = unitModel;
 
                     if (unitModel.UID == CommonLib.DEF_VALUE.DEFAULT_SITE_UID) {
@@ -496,17 +496,16 @@ namespace ConfigurationManager.ViewModel {
                       
                             // Create. 
                             if (device == null) {
-                                UnitModel tmpBaseDevice = deviceDictionary[unitModel.ParentUuid];
-                                device = new UnitModel(tmpBaseDevice.BaseUnit, new ObservableCollection<EnhancedTreeViewItem>());
+                                device = new UnitModel(deviceDictionary[unitModel.ParentUuid].BaseUnit, new ObservableCollection<EnhancedTreeViewItem>());
 
                                 forest[parentSite.UID].Add(device);
                                 device.Parent = parentSite;
                             }
 
-                            CommonLib.Site.Ordering t_tmpOrdering = new CommonLib.Site.Ordering();
-                            t_tmpOrdering = ((CommonLib.Site)parentSite.Unit).m_lstOrdering.FirstOrDefault(a => a.m_nDeviceID == device.UID);
-                            if ( t_tmpOrdering != null )
-                                device.OrderingNumber = (int)t_tmpOrdering.m_nOrderingNumber;
+                            CommonLib.Site.Ordering deviceOrdering = new CommonLib.Site.Ordering();
+                            deviceOrdering = ((CommonLib.Site)parentSite.Unit).m_lstOrdering.FirstOrDefault(a => a.m_nDeviceID == device.UID);
+                            if ( deviceOrdering != null )
+                                device.OrderingNumber = (int)deviceOrdering.m_nOrderingNumber;
 
                             // sort the cameras belong to a site by created
                             int newIndex = device.Children.IndexOf(device.Children.FirstOrDefault(b => ((UnitModel)b).CreateTime > unitModel.CreateTime));
@@ -582,8 +581,7 @@ namespace ConfigurationManager.ViewModel {
                                 continue;
                             }
                             var device = deviceDictionary[ordering.m_nDeviceID];
-                            var orderingNumber = tempSite.m_lstOrdering.FirstOrDefault(a => a.m_nDeviceID == device.UID).m_nOrderingNumber;
-                            device.OrderingNumber = (int)orderingNumber;
+                            device.OrderingNumber = (int)tempSite.m_lstOrdering.FirstOrDefault(a => a.m_nDeviceID == device.UID).m_nOrderingNumber;
                         }
                     }
                 }
@@ -618,8 +616,7 @@ namespace ConfigurationManager.ViewModel {
         public void UpdateDeviceAndCameraNameByUseDeviceNameOption()
         {
             for (int i = 0; i < RootUnits.Count; i++) { // only one root Item
-                UnitModel curTopItem = (UnitModel)RootUnits[i];
-                CMCommUtil.RefreshDeviceAndCameraName(curTopItem);
+                CMCommUtil.RefreshDeviceAndCameraName(RootUnits[i]);
             }
         }
 

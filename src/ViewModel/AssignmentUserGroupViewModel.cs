@@ -230,7 +230,7 @@ namespace ConfigurationManager.ViewModel
         {
             ObservableCollection<EnhancedTreeViewItem> result = new ObservableCollection<EnhancedTreeViewItem>();
 
-            IEnumerable<ConfigurationManager.Model.UnitModel> cbc = from e in units
+            IEnumerable<ConfigurationManager.Model.UnitModel> sortedUnitModels = from e in units
                                     orderby
                                     e.GetType() == typeof(CommonLib.Channels.Recorder) ? 0
                                     : e.GetType() == typeof(CommonLib.Channels.UserGroup) ? 1
@@ -252,7 +252,7 @@ namespace ConfigurationManager.ViewModel
                                     // Type에 따라 asc 정렬해 totalList로 copy
                                     select new ConfigurationManager.Model.UnitModel(e);
             // ListUnit을 Class별 정렬한 List로 복사 (unit 순서 유지)
-            List<ConfigurationManager.Model.UnitModel> totalList = cbc.ToList();
+            List<ConfigurationManager.Model.UnitModel> totalList = sortedUnitModels.ToList();
 
             Dictionary<Guid, Guid> cameraToRcDict = new Dictionary<Guid, Guid>();
 
@@ -264,9 +264,9 @@ namespace ConfigurationManager.ViewModel
 
             //UserGroup Data Add in total List
             var sortExpr = from e in m_DataCenter.GetConfigList(CommonLib.Channels.CONFIGURATION_TYPE.CONFIG_USER) orderby e.Uuid select e;
-            var cbc2 = from e in sortExpr select new Model.UnitModel(e);
+            var userConfigModels = from e in sortExpr select new Model.UnitModel(e);
 
-            List<ConfigurationManager.Model.UnitModel> userList = cbc2.ToList();
+            List<ConfigurationManager.Model.UnitModel> userList = userConfigModels.ToList();
             totalList.AddRange(userList);
 
 
@@ -472,7 +472,7 @@ namespace ConfigurationManager.ViewModel
 
                         if (IsVisibleLayout)
                         {
-                            ObservableCollection<EnhancedTreeViewItem> cbc3 = ConfigurationManager.Infrastructure.CMCommUtil.SortUnitListAsUnitModels
+                            ObservableCollection<EnhancedTreeViewItem> layoutModels = ConfigurationManager.Infrastructure.CMCommUtil.SortUnitListAsUnitModels
                                 (lstTempLayout, new EnhancedTreeViewItem(),
                                 new List<System.Type>(){typeof(CommonLib.Channels.Layout)},
                                 x => !lstTempLayout.Exists(y => (y as CommonLib.Channels.BaseConfig).Uuid
@@ -480,7 +480,7 @@ namespace ConfigurationManager.ViewModel
                                 null,
                                 null,
                                 true);
-                            foreach (Model.UnitModel layout in cbc3)
+                            foreach (Model.UnitModel layout in layoutModels)
                             {
                                 unitModel.Children.Add(layout);
                                 layout.Parent = unitModel;
@@ -504,9 +504,8 @@ namespace ConfigurationManager.ViewModel
                         {
                             foreach (Model.UnitModel userGroup in siteUserGroupDictionary[unitModel.UID])
                             {
-                                Model.UnitModel ugTemp = userGroup;
                                 Model.UnitModel searchItem = ConfigurationManager.Infrastructure.CMCommUtil.FindUnitModelByUID(
-                                    ugTemp.Children, unitModel.UID);
+                                    userGroup.Children, unitModel.UID);
                                 if (searchItem == null)
                                     continue;
                                 searchItem.Unit = unitModel.Unit;
@@ -518,8 +517,7 @@ namespace ConfigurationManager.ViewModel
                                     {
                                         if (((CommonLib.Site)searchItem.Unit).m_lstOrdering.Exists(x => x.m_nDeviceID == tempDevice.UID))
                                         {
-                                            uint orderingNumber = ((CommonLib.Site)searchItem.Unit).m_lstOrdering.FirstOrDefault(x => x.m_nDeviceID == tempDevice.UID).m_nOrderingNumber;
-                                            tempDevice.OrderingNumber = (int)orderingNumber;
+                                            tempDevice.OrderingNumber = (int)((CommonLib.Site)searchItem.Unit).m_lstOrdering.FirstOrDefault(x => x.m_nDeviceID == tempDevice.UID).m_nOrderingNumber;
                                         }
                                         foreach (Model.UnitModel camera in tempDevice.Children)
                                         {
@@ -564,15 +562,14 @@ namespace ConfigurationManager.ViewModel
                         {
                             foreach (Model.UnitModel usergroup in layoutUserGroupDictionary[unitModel.UID])
                             {
-                                Model.UnitModel usroup = usergroup;
-                                Model.UnitModel lytmodel = usroup.Children.ToList().Find(c => ((Model.UnitModel)c).UID == unitModel.UID) as Model.UnitModel;
-                                if (lytmodel != null)
+                                Model.UnitModel layoutModel = usergroup.Children.ToList().Find(c => ((Model.UnitModel)c).UID == unitModel.UID) as Model.UnitModel;
+                                if (layoutModel != null)
                                 {
-                                    lytmodel.Unit = unitModel.Unit;
-                                    lytmodel.UpdateTreeViewItemHeaderImageStrings();
+                                    layoutModel.Unit = unitModel.Unit;
+                                    layoutModel.UpdateTreeViewItemHeaderImageStrings();
                                     if (((CommonLib.Channels.Layout)unitModel.Unit).m_nScreenMode == CommonLib.SCREEN_MODE.SCREEN_MODE_FOCUS_ON)
                                     {
-                                        foreach (EnhancedTreeViewItem viewItem in lytmodel.Children)
+                                        foreach (EnhancedTreeViewItem viewItem in layoutModel.Children)
                                         {
                                             Model.UnitModel item = (Model.UnitModel)viewItem;
                                             item.IsEmphasized = true;
@@ -581,10 +578,10 @@ namespace ConfigurationManager.ViewModel
                                 }
                                 else
                                 {
-                                    List<EnhancedTreeViewItem> layoutInSite = usroup.Children.ToList().FindAll(c => (c as Model.UnitModel).UnitType == typeof(CommonLib.Channels.Layout));
-                                    foreach (Model.UnitModel site in layoutInSite)
+                                    List<EnhancedTreeViewItem> layoutInSite = usergroup.Children.ToList().FindAll(c => (c as Model.UnitModel).UnitType == typeof(CommonLib.Channels.Layout));
+                                    foreach (Model.UnitModel layoutGroup in layoutInSite)
                                     {
-                                        Model.UnitModel tempLayoutUnitModel = CMCommUtil.FindUnitModelByUID(site.Children, unitModel.UID);
+                                        Model.UnitModel tempLayoutUnitModel = CMCommUtil.FindUnitModelByUID(layoutGroup.Children, unitModel.UID);
                                         if (tempLayoutUnitModel != null)
                                         {
                                             tempLayoutUnitModel.Unit = ConfigurationManager.Infrastructure.ObjectExtensions.Copy(unitModel.Unit);
@@ -624,7 +621,7 @@ namespace ConfigurationManager.ViewModel
             ObservableCollection<EnhancedTreeViewItem> result = new ObservableCollection<EnhancedTreeViewItem>();
 
             // 모델 Class별 정렬
-            IEnumerable<ConfigurationManager.Model.UnitModel> cbc = from e in units
+            IEnumerable<ConfigurationManager.Model.UnitModel> sortedUnitModels = from e in units
                                     orderby
                                     e.GetType() == typeof(CommonLib.Channels.Recorder) ? 0
                                     : e.GetType() == typeof(CommonLib.Channels.UserGroup) ? 1
@@ -646,7 +643,7 @@ namespace ConfigurationManager.ViewModel
                                     // Type에 따라 asc 정렬해 totalList로 copy
                                     select new ConfigurationManager.Model.UnitModel(e);
             // ListUnit을 Class별 정렬한 List로 복사 (unit 순서 유지)
-            List<ConfigurationManager.Model.UnitModel> totalList = cbc.ToList();
+            List<ConfigurationManager.Model.UnitModel> totalList = sortedUnitModels.ToList();
 
             cameraSiteDictionary.Clear();
             siteUserGroupDictionary.Clear();
@@ -700,8 +697,8 @@ namespace ConfigurationManager.ViewModel
                             {
                                 if (channel.m_nChannelType != CommonLib.CHANNEL_TYPE.SITE) continue;
 
-                                CommonLib.BaseUnit rc = m_DataCenter.GetChannel(channel.m_Uuid);
-                                if (rc == null)
+                                CommonLib.BaseUnit siteUnit = m_DataCenter.GetChannel(channel.m_Uuid);
+                                if (siteUnit == null)
                                 {
                                     continue;
                                 }
@@ -827,7 +824,7 @@ namespace ConfigurationManager.ViewModel
                         if (IsVisibleLayout)
                         {
                             // Load Layout
-                            ObservableCollection<EnhancedTreeViewItem> cbc3 = ConfigurationManager.Infrastructure.CMCommUtil.SortUnitListAsUnitModels
+                            ObservableCollection<EnhancedTreeViewItem> layoutModels = ConfigurationManager.Infrastructure.CMCommUtil.SortUnitListAsUnitModels
                                 (lstTempLayout, new EnhancedTreeViewItem(),//that channel.
                                 new List<System.Type>() { typeof(CommonLib.Channels.Layout) },//Unit Type
                                 x => !lstTempLayout.Exists(y => (y as CommonLib.Channels.BaseConfig).Uuid
@@ -836,7 +833,7 @@ namespace ConfigurationManager.ViewModel
                                 null,//Dic
                                 true);//show empty parent
 
-                            foreach (Model.UnitModel layout in cbc3)
+                            foreach (Model.UnitModel layout in layoutModels)
                             {
                                 unitModel.Children.Add(layout);
                                 layout.Parent = unitModel;
@@ -861,9 +858,8 @@ namespace ConfigurationManager.ViewModel
                         {
                             foreach (Model.UnitModel userGroup in siteUserGroupDictionary[unitModel.UID])
                             {
-                                Model.UnitModel ugTemp = userGroup;
                                 Model.UnitModel searchItem = ConfigurationManager.Infrastructure.CMCommUtil.FindUnitModelByUID(
-                                    ugTemp.Children, unitModel.UID);
+                                    userGroup.Children, unitModel.UID);
                                 if (searchItem == null)
                                     continue;
                                 searchItem.Unit = unitModel.Unit;
@@ -875,8 +871,7 @@ namespace ConfigurationManager.ViewModel
                                     {
                                         if (((CommonLib.Site)searchItem.Unit).m_lstOrdering.Exists(x => x.m_nDeviceID == tempDevice.UID))
                                         {
-                                            uint orderingNumber = ((CommonLib.Site)searchItem.Unit).m_lstOrdering.FirstOrDefault(x => x.m_nDeviceID == tempDevice.UID).m_nOrderingNumber;
-                                            tempDevice.OrderingNumber = (int)orderingNumber;
+                                            tempDevice.OrderingNumber = (int)((CommonLib.Site)searchItem.Unit).m_lstOrdering.FirstOrDefault(x => x.m_nDeviceID == tempDevice.UID).m_nOrderingNumber;
                                         }
                                         foreach (Model.UnitModel camera in tempDevice.Children)
                                         {
@@ -922,15 +917,14 @@ namespace ConfigurationManager.ViewModel
                         {
                             foreach (Model.UnitModel usergroup in layoutUserGroupDictionary[unitModel.UID])
                             {
-                                Model.UnitModel usroup = usergroup;
-                                Model.UnitModel lytmodel = usroup.Children.ToList().Find(c => ((Model.UnitModel)c).UID == unitModel.UID) as Model.UnitModel;
-                                if (lytmodel != null)
+                                Model.UnitModel layoutModel = usergroup.Children.ToList().Find(c => ((Model.UnitModel)c).UID == unitModel.UID) as Model.UnitModel;
+                                if (layoutModel != null)
                                 {
-                                    lytmodel.Unit = unitModel.Unit;
-                                    lytmodel.UpdateTreeViewItemHeaderImageStrings();
+                                    layoutModel.Unit = unitModel.Unit;
+                                    layoutModel.UpdateTreeViewItemHeaderImageStrings();
                                     if (((CommonLib.Channels.Layout)unitModel.Unit).m_nScreenMode == CommonLib.SCREEN_MODE.SCREEN_MODE_FOCUS_ON)
                                     {
-                                        foreach (EnhancedTreeViewItem viewItem in lytmodel.Children)
+                                        foreach (EnhancedTreeViewItem viewItem in layoutModel.Children)
                                         {
                                             Model.UnitModel item = (Model.UnitModel)viewItem;
                                             item.IsEmphasized = true;
@@ -940,10 +934,10 @@ namespace ConfigurationManager.ViewModel
                                 else
                                 {
                                     //layout under site
-                                    List<EnhancedTreeViewItem> layoutInSite = usroup.Children.ToList().FindAll(c => (c as Model.UnitModel).UnitType == typeof(CommonLib.Channels.Layout));
-                                    foreach (Model.UnitModel site in layoutInSite)
+                                    List<EnhancedTreeViewItem> layoutInSite = usergroup.Children.ToList().FindAll(c => (c as Model.UnitModel).UnitType == typeof(CommonLib.Channels.Layout));
+                                    foreach (Model.UnitModel layoutGroup in layoutInSite)
                                     {
-                                        Model.UnitModel tempLayoutUnitModel = CMCommUtil.FindUnitModelByUID(site.Children, unitModel.UID);
+                                        Model.UnitModel tempLayoutUnitModel = CMCommUtil.FindUnitModelByUID(layoutGroup.Children, unitModel.UID);
                                         if (tempLayoutUnitModel != null)
                                         {
                                             tempLayoutUnitModel.Unit = ConfigurationManager.Infrastructure.ObjectExtensions.Copy(unitModel.Unit);
@@ -1006,8 +1000,7 @@ namespace ConfigurationManager.ViewModel
         {
             for (int i = 0; i < RootUnits.Count; i++)
             {
-                Model.UnitModel unit = (Model.UnitModel)RootUnits[i];
-                ConfigurationManager.Infrastructure.CMCommUtil.RefreshDeviceAndCameraName(unit);
+                ConfigurationManager.Infrastructure.CMCommUtil.RefreshDeviceAndCameraName(RootUnits[i]);
             }
         }
         #endregion

@@ -230,8 +230,7 @@ namespace ConfigurationManager.ViewModel {
         }
 
 		private void AfterSelectedUnit(Message message) {
-			BackupModel storageSolution = (BackupModel)message.Payload;
-			this.SelectedBackup = storageSolution;
+			this.SelectedBackup = (BackupModel)message.Payload;
 			this.RaisePropertyChanged("IsBackupEnabled");
 		}
         #endregion
@@ -486,11 +485,11 @@ namespace ConfigurationManager.ViewModel {
 
 			this.AssignmentBackupViewModel.SetUnitAssignedToBackup(message.Payload as IEnumerable<BaseObj>);
 
-			List<Type> exclTypes = new List<Type>() { typeof(ScheduleInfo) };
+			List<Type> scheduleTypes = new List<Type>() { typeof(ScheduleInfo) };
 			UnitModel rootItem = new UnitModel(new BaseConfig());
 			this.Schedules = CMCommUtil.SortUnitListAsUnitModels((IEnumerable<BaseObj>)message.Payload,
 																				rootItem,
-																				exclTypes,
+																				scheduleTypes,
 																				x => { return 
 																					(x.UnitType == typeof(ScheduleInfo) 
 																					&& !(((ScheduleInfo)x.Unit).m_nTimeCycle == ScheduleInfo.TIME_CYCLE.ALLOFF));

@@ -126,7 +126,7 @@ namespace ConfigurationManager.ViewModel
         {
             get
             {
-                return (((CommonLib.BaseUnit)((CommonLib.Channels.Camera)SelectedUnit.BaseUnit)).Capability & CommonLib.CAPABILITY.CAP_PANORAMA_360) == CommonLib.CAPABILITY.CAP_PANORAMA_360 ? false : true;
+                return (SelectedUnit.BaseUnit.Capability & CommonLib.CAPABILITY.CAP_PANORAMA_360) == CommonLib.CAPABILITY.CAP_PANORAMA_360 ? false : true;
             }
 
             set

@@ -201,17 +201,17 @@ namespace ConfigurationManager.ViewModel
                             return;
                 }
 
-                UnitModel parentCamera = CMCommUtil.FindUnitModelByUID(Cameras, unit.UID);
+                UnitModel cameraModel = CMCommUtil.FindUnitModelByUID(Cameras, unit.UID);
 
-                if (parentCamera == null)
+                if (cameraModel == null)
                 {
                     LogManager.OutputDebugString(LOG_TYPE.L_ERROR, this, "RefreshResolution FindParentCam Null!!", SUB_LOG_TYPE.L_USER_EVENT);
                     return;
                 }
 
-                CameraResolutionModel model = new CameraResolutionModel(parentCamera, entityDictionary);
+                CameraResolutionModel model = new CameraResolutionModel(cameraModel, entityDictionary);
 
-                BaseUnit parentUnit = configMan.GetUnitWithUID(parentCamera.ParentUuid);
+                BaseUnit parentUnit = configMan.GetUnitWithUID(cameraModel.ParentUuid);
 
                 if (parentUnit == null) return;
 
@@ -241,16 +241,16 @@ namespace ConfigurationManager.ViewModel
                         }
 
 
-                        UnitModel parentCamera = CMCommUtil.FindUnitModelByUID(Cameras, child_unit.UID);
+                        UnitModel cameraModel = CMCommUtil.FindUnitModelByUID(Cameras, child_unit.UID);
 
-                        if (parentCamera == null)
+                        if (cameraModel == null)
                         {
                             LogManager.OutputDebugString(LOG_TYPE.L_ERROR, this, "RefreshResolution FindParentCam Null!!", SUB_LOG_TYPE.L_USER_EVENT);
                             return;
                         }
 
-                        CameraResolutionModel model = new CameraResolutionModel(parentCamera, entityDictionary);
-                        BaseUnit parentUnit = configMan.GetUnitWithUID(parentCamera.ParentUuid);
+                        CameraResolutionModel model = new CameraResolutionModel(cameraModel, entityDictionary);
+                        BaseUnit parentUnit = configMan.GetUnitWithUID(cameraModel.ParentUuid);
 
                         if (parentUnit == null) return;
 

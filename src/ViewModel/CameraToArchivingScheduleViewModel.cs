@@ -222,7 +222,7 @@ namespace ConfigurationManager.ViewModel
             // 해당 소속 카메라중 할당된 카메라를 제외하고 보이기
             foreach (MediaServerModel camera in CamerasForSelectedMediaServer)
             {
-                if (mediaServerArchivingScheduleViewModel.CameraUidListForRecordingserver.Exists(a => Guid.Parse(a.ToString()) == camera.UID))
+                if (mediaServerArchivingScheduleViewModel.CameraUidListForRecordingserver.Exists(a => a == camera.UID))
                     camera.IsEnabled = false;
                 else
                     camera.IsEnabled = true;
@@ -238,7 +238,7 @@ namespace ConfigurationManager.ViewModel
             // 해당 소속 카메라중 할당된 카메라를 제외하고 보이기
             foreach (MediaServerModel camera in CamerasForSelectedMediaServer)
             {
-                if (mediaServerArchivingScheduleViewModel.CameraUidListForRecordingserver.Exists(a => Guid.Parse(a.ToString()) == camera.UID))
+                if (mediaServerArchivingScheduleViewModel.CameraUidListForRecordingserver.Exists(a => a == camera.UID))
                     camera.IsEnabled = false;
                 else
                     camera.IsEnabled = true;
@@ -252,11 +252,10 @@ namespace ConfigurationManager.ViewModel
             {
                 if (dicMsCameras.ContainsKey(UID))
                 {
-                    IEnumerable<MediaServerModel> cms = mediaServerArchivingScheduleViewModel.dicCamerasInMediaServers[UID].Select
+                    cameras = new ObservableCollection<EnhancedTreeViewItem>(mediaServerArchivingScheduleViewModel.dicCamerasInMediaServers[UID].Select
                                                                                                 (
                                                                                                     e => new MediaServerModel(e, true)
-                                                                                                );
-                    cameras = new ObservableCollection<EnhancedTreeViewItem>(cms);
+                                                                                                ));
 
                     MsCamera[] camInfos = dicMsCameras[UID];
                     foreach (MediaServerModel cameraModel in cameras)
@@ -341,8 +340,7 @@ namespace ConfigurationManager.ViewModel
             mediaServerArchivingScheduleViewModel.UpdateDeviceAndCameraNameByUseDeviceNameOption();
             for(int i=0; i<CamerasForSelectedMediaServer.Count; i++)
             {
-                var unitInfo = (UnitModel)CamerasForSelectedMediaServer[i];
-                CMCommUtil.RefreshDeviceAndCameraName(unitInfo);
+                CMCommUtil.RefreshDeviceAndCameraName(CamerasForSelectedMediaServer[i]);
             }
         }
 
@@ -456,7 +454,7 @@ namespace ConfigurationManager.ViewModel
                     }
                     deassignCamUids.Add(archivingSchedule.BaseUnit.Uuid.ToString());
                 }
-                List<string> tmpMsCamArchivingCameraUid = new List<string>();
+                List<string> remainingCameraUids = new List<string>();
                 foreach (MsArchivingCameraUid msArchivingCameraUid in ((ArchivingScheduleModel)mediaServerArchivingScheduleViewModel.SelectedItem.Parent).MsArchivingSchedule.MsArchivingCameraUid)
                 {
                     if (msArchivingCameraUid == null)
@@ -465,17 +463,17 @@ namespace ConfigurationManager.ViewModel
                     }
                     else
                     {
-                        tmpMsCamArchivingCameraUid.Add(msArchivingCameraUid.DbCamGuid);
+                        remainingCameraUids.Add(msArchivingCameraUid.DbCamGuid);
                     }
                 }
 
-                tmpMsCamArchivingCameraUid.RemoveAll(a => a == deassignCamUids.FirstOrDefault(b => b == a));
+                remainingCameraUids.RemoveAll(a => a == deassignCamUids.FirstOrDefault(b => b == a));
 
-                msArchivingSchedules[0].MsArchivingCameraUid = new MsArchivingCameraUid[tmpMsCamArchivingCameraUid.Count];
-                for (int i = 0; i < tmpMsCamArchivingCameraUid.Count; i++)
+                msArchivingSchedules[0].MsArchivingCameraUid = new MsArchivingCameraUid[remainingCameraUids.Count];
+                for (int i = 0; i < remainingCameraUids.Count; i++)
                 {
                     msArchivingSchedules[0].MsArchivingCameraUid[i] = new MsArchivingCameraUid();
-                    msArchivingSchedules[0].MsArchivingCameraUid[i].DbCamGuid = tmpMsCamArchivingCameraUid[i];
+                    msArchivingSchedules[0].MsArchivingCameraUid[i].DbCamGuid = remainingCameraUids[i];
                 }
                 ObjectList setObject = new ObjectList();
                 setObject.MsArchivingSchedule = msArchivingSchedules;

@@ -107,7 +107,7 @@ namespace ConfigurationManager.ViewModel
                             OnUpdateMediaServerCameraInfo((ObjectList)payload[0]);
                             messenger.DoLoading(false);
                         }
-                        else if ((int)(RES_CODE)payload[1] == (int)RES_CODE.OVER_RECALL_LIMIT)
+                        else if ((RES_CODE)payload[1] == RES_CODE.OVER_RECALL_LIMIT)
                         {
                             TwoBtnMessageViewModel tbmessage = new TwoBtnMessageViewModel();
                             tbmessage.Message = Language.GetInstance().GetText("IDS_CMS_ARB_RECORDING_PERFORMANCE_POPUP");
@@ -212,7 +212,7 @@ namespace ConfigurationManager.ViewModel
                             targetMSModel.Children.Remove(deleteModel);
                         }
                     }
-                    else if (diskInfo.DiskStatus == 1) // DISK_STATUS.NORMAL(1) 정상  
+                    else if (diskInfo.DiskStatus == (uint)DISK_STATUS.NORMAL) // DISK_STATUS.NORMAL(1) 정상  
                     {
                         MediaServerModel addModel = targetMSModel.Children.FirstOrDefault(d => ((MediaServerModel)d).diskInfo.DiskName == diskInfo.DiskName) as MediaServerModel;
                         if (addModel == null)
@@ -420,8 +420,7 @@ namespace ConfigurationManager.ViewModel
             assignmentMediaServerViewModel.UpdateDeviceAndCameraNameByUseDeviceNameOption();
             for (int i = 0; i < CamerasForSelectedMediaServer.Count; i++)
             {
-                UnitModel unitModel = (CamerasForSelectedMediaServer[i] as UnitModel);
-                CMCommUtil.RefreshDeviceAndCameraName(unitModel);
+                CMCommUtil.RefreshDeviceAndCameraName(CamerasForSelectedMediaServer[i]);
             }
         }
 

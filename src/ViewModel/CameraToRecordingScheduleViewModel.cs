@@ -282,14 +282,14 @@ namespace ConfigurationManager.ViewModel
                                                 }
 
                                                 // 녹화서버에 카메라 유니트를 생성시킴.
-                                                UnitModel deassigneddMsCameraUnit = (UnitModel)assignedMediaServer.
+                                                UnitModel assignedMsCameraUnit = (UnitModel)assignedMediaServer.
                                                     Children.FirstOrDefault(u => ((UnitModel)u).UID == Guid.Parse(assignedMsCamera.DbGuid.ToString()));
-                                                if (deassigneddMsCameraUnit == null) continue;
-                                                UnitModel child = new UnitModel(deassigneddMsCameraUnit.BaseUnit);
+                                                if (assignedMsCameraUnit == null) continue;
+                                                UnitModel child = new UnitModel(assignedMsCameraUnit.BaseUnit);
                                                 recordingMs.AddChild(child);
                                                 child.Parent = recordingMs;
 
-                                                deassigneddMsCameraUnit.IsEnabled = false;
+                                                assignedMsCameraUnit.IsEnabled = false;
                                             }
 
                                             // 할당된 카메라를 생성순으로 정렬 하여준다.
@@ -640,8 +640,7 @@ namespace ConfigurationManager.ViewModel
             foreach (var element in dicRequestData.Values)
             {
                 ObjectList objList = new ObjectList();
-                List<MsCamera> msCameraCollection = element;
-                objList.MsCamera = msCameraCollection.ToArray();
+                objList.MsCamera = element.ToArray();
 
                 configMan.RequestCall(REQ_TYPE.ASSIGN_TO_CRUD, SUB_REQ_TYPE.ASSIGN_RECORDING_SCHEDULE_TO_CAMERA, objList);
 
@@ -715,9 +714,8 @@ namespace ConfigurationManager.ViewModel
             // 여기서 동작이 끝나면 할당과 뭉탱이에 관한 모든 동작이 끝난 것이다.
             foreach (var element in dicRequestData.Values)
             {
-                List<MsCamera> msCameraCollection = element;
                 ObjectList objList = new ObjectList();
-                objList.MsCamera = msCameraCollection.ToArray();
+                objList.MsCamera = element.ToArray();
                 configMan.RequestCall(REQ_TYPE.ASSIGN_TO_CRUD, SUB_REQ_TYPE.ASSIGN_RECORDING_SCHEDULE_TO_CAMERA, objList);
             }
 

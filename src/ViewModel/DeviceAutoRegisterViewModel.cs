@@ -203,9 +203,9 @@ namespace ConfigurationManager.ViewModel
                 RaisePropertyChanged("Units");
 
                 AllRegisteredDevices.Clear();
-                foreach (UnitModel uPAR in units)
+                foreach (UnitModel gateway in units)
                 {
-                    foreach (UnitModel camera in uPAR.Children)
+                    foreach (UnitModel camera in gateway.Children)
                     {
                         DeviceModel device = new DeviceModel((BaseUnit)camera.Unit.Copy<BaseObj>());
                         AllRegisteredDevices.Add(device);
@@ -227,12 +227,11 @@ namespace ConfigurationManager.ViewModel
                 {
                     foreach (UnitModel unit in units)
                     {
-                        UnitModel pAR = (UnitModel)unit;
-                        foreach (UnitModel mGC in pAR.Children)
+                        foreach (UnitModel mediaServer in unit.Children)
                         {
-                            if (mGC.UID == selectedMG.UID)
+                            if (mediaServer.UID == selectedMG.UID)
                             {
-                                foreach (UnitModel camera in mGC.Children)
+                                foreach (UnitModel camera in mediaServer.Children)
                                 {
                                     if (camera.BaseUnit is Camera)
                                     {
@@ -250,11 +249,9 @@ namespace ConfigurationManager.ViewModel
                 {
                     foreach (UnitModel unit in units)
                     {
-                        UnitModel IAR = (UnitModel)unit;
-
-                        if (IAR.UID == selectedMG.UID)
+                        if (unit.UID == selectedMG.UID)
                         {
-                            foreach (UnitModel camera in IAR.Children)
+                            foreach (UnitModel camera in unit.Children)
                             {
 
                                 if (camera.Unit.GetType() == typeof(Recorder))
@@ -662,8 +659,8 @@ namespace ConfigurationManager.ViewModel
                 if (resObj.m_nResCode != RES_CODE.NONE)
                     Thread.Sleep(1000);
 
-                string[] tmp = inputID.Split('_');
-                bool isVirtualDevice = tmp[0] == "vir" ? true : false;
+                string[] idParts = inputID.Split('_');
+                bool isVirtualDevice = idParts[0] == "vir" ? true : false;
                 if (isVirtualDevice)
                     ReqRegisterVirtualDevice();
                 else
@@ -798,8 +795,8 @@ namespace ConfigurationManager.ViewModel
                                         TwoBtnMessageViewModel vm = new TwoBtnMessageViewModel();
                                         vm.Message = CommonLanguage.GetText("IDS_CMS_MSG_INUSE_CONNECT");
                                         vm.MessageType = IMAGE_TYPE.WARNING_ICON;
-                                        IDialogService ie = App.GetContainer().Resolve<IDialogService>();
-                                        if (ie.ShowDialog(this, vm) == false)
+                                        IDialogService dialogService = App.GetContainer().Resolve<IDialogService>();
+                                        if (dialogService.ShowDialog(this, vm) == false)
                                         {
                                             IsDuplicatedDevice = true;
                                         }
@@ -944,7 +941,7 @@ namespace ConfigurationManager.ViewModel
                 {
                     for (int i = 0; i < devices.Count; i++)
                     {
-                        DeviceIpScanModel d = (DeviceIpScanModel)devices[i];
+                        DeviceIpScanModel d = devices[i];
                         if (SelectedVendorIndex == 0 && d.MACAddress == devInfo.MACAddress && d.ModelName == devInfo.ModelName)
                         {
                             if (SelectedProtocolIndex == false && ipScan.m_nDeviceProtocolType == DEVICE_PROTOCOL_TYPE.ONVIF)
@@ -1086,26 +1083,25 @@ namespace ConfigurationManager.ViewModel
                 }
             }
 
-            string[] tmp = inputID.Split('_');
-            if (tmp[0] == "vir")   // 가상디바이스를 등록할 경우
+            string[] idParts = inputID.Split('_');
+            if (idParts[0] == "vir")   // 가상디바이스를 등록할 경우
             {
-                if (tmp.Length != 3)
+                if (idParts.Length != 3)
                 {
                     MessageBox.Show(string.Format("★★★   VirtualDevice 등록 방법   ★★★ \n\n ID : vir_모델명_IP주소 \n PW : 시작포트_끝포트 \n\n ★ 예시 ★ \n ID : vir_SNC-B2331_203.0.113.171 \n PW :10001_10025 \n\n 주의사항 : 값을 잘못 입력한 경우엔 책임 못집니다 ^^;"));
                 }
                 else
                 {
-                    modelName = tmp[1];
-                    ipAddr = tmp[2];
+                    modelName = idParts[1];
+                    ipAddr = idParts[2];
                     string[] tempPort = inputPW.Split('_');
                     port = Convert.ToInt32(tempPort[0]);
                     port2 = Convert.ToInt32(tempPort[1]);
-                    int numberOfDevices = (Convert.ToInt32(port2) - Convert.ToInt32(port)) / 6;
+                    int numberOfDevices = (port2 - port) / 6;
                     for (int k = 0; k <= numberOfDevices; k++)
                     {
                         CommonLib.Control.DeviceIpScan devInfo = new CommonLib.Control.DeviceIpScan();
-                        DeviceIpScanModel tempConnectDevices = new DeviceIpScanModel(devInfo);
-                        ConnectDevices.Add(tempConnectDevices);
+                        ConnectDevices.Add(new DeviceIpScanModel(devInfo));
                     }
                     ReqRegisterVirtualDevice();
                 }
@@ -1258,9 +1254,8 @@ namespace ConfigurationManager.ViewModel
 
                     RegistryKey vendorKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Quavilor\Velnelor\TSM-2100\XNS\Vendor", false);
                     if (vendorKey == null) return;
-                    List<string> tempvSubKeyNames =  vendorKey.GetSubKeyNames().ToList();
                     List<ComboBoxItem> result = new List<ComboBoxItem>();
-                    foreach (var item in tempvSubKeyNames)
+                    foreach (var item in vendorKey.GetSubKeyNames())
                     {
                         if (!LicenseHandler.CheckActivation(LICENSE_CAP.SSM) && item != "Quavilor")
                             continue;
@@ -1328,9 +1323,7 @@ namespace ConfigurationManager.ViewModel
         private void ReqRegisterDevice(Recorder priorityDevice)
         {
             if (IsMS) return;
-            Recorder recorder = null;
-            var d = (Recorder)(priorityDevice as BaseUnit).Copy<BaseUnit>();
-            recorder = d;
+            Recorder recorder = (Recorder)(priorityDevice as BaseUnit).Copy<BaseUnit>();
             RequestObj tempReqObj = new RequestObj(REQ_TYPE.ADD_DEVICE, SUB_REQ_TYPE.NET_DEVICE_LOGIN);
             tempReqObj.m_lstData = new List<BaseObj> { recorder };
             tempReqObj.m_nParam = 8204;
@@ -1448,12 +1441,10 @@ namespace ConfigurationManager.ViewModel
 
         private int GetDeviceIDFromRegistry(string model)
         {
-            int v;
             RegistryKey vModelKey
                 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Quavilor\Velnelor\TSM-2100\XNS\Vendor\Quavilor\" + model, false);
 
-            v = (int)vModelKey.GetValue("Device ID");
-            return v;
+            return (int)vModelKey.GetValue("Device ID");
         }
 
         private int GetDeviceIDFormRSVendor(string model)

@@ -590,7 +590,7 @@ namespace ConfigurationManager.ViewModel
         }
         public bool IsConnectDevice
         {
-            get { return !(((long)selectedUnit.STATUS & 0x01L) == 0x01); }
+            get { return !(((long)selectedUnit.STATUS & (long)ENTITY_STATUS.CONNECTED) == (long)ENTITY_STATUS.CONNECTED); }
             set
             {
                 RaisePropertyChanged("IsConnectDevice");
@@ -598,7 +598,7 @@ namespace ConfigurationManager.ViewModel
         }
         public bool IsDisConnectDevice
         {
-            get { return ((long)selectedUnit.STATUS & 0x01L) == 0x01; }
+            get { return ((long)selectedUnit.STATUS & (long)ENTITY_STATUS.CONNECTED) == (long)ENTITY_STATUS.CONNECTED; }
             set
             {
                 RaisePropertyChanged("IsDisConnectDevice");
@@ -693,21 +693,19 @@ namespace ConfigurationManager.ViewModel
 
             foreach (string vendorName in vendorNames)
             {
-                string sVendorName = vendorName;
-                if (sVendorName != "Quavilor")
+                if (vendorName != "Quavilor")
                     continue;
-                RegistryKey regModelKey = Registry.LocalMachine.OpenSubKey(regVendorKeyPath + "\\" + sVendorName, false);
+                RegistryKey regModelKey = Registry.LocalMachine.OpenSubKey(regVendorKeyPath + "\\" + vendorName, false);
                 if (regModelKey == null) continue;
                 List<string> deviceNames = regModelKey.GetSubKeyNames().ToList<string>();
                 SortDeviceModel(deviceNames);
                 regModelKey.Close();
                 foreach (string deviceName in deviceNames)
                 {
-                    string sDeviceName = deviceName;
-                    if (sDeviceName == "Quavilor SUNAPI")
+                    if (deviceName == "Quavilor SUNAPI")
                         continue;
                     var cboItem = new ComboBoxItem();
-                    cboItem.Content = sDeviceName.Replace("Quavilor", "Fensafen");
+                    cboItem.Content = deviceName.Replace("Quavilor", "Fensafen");
                     combolist.Add(cboItem);
                 }
             }
@@ -716,11 +714,10 @@ namespace ConfigurationManager.ViewModel
             {
                 foreach (string vendorName in vendorNames)
                 {
-                    string sVendorName = vendorName;
-                    if (sVendorName == "Quavilor")
+                    if (vendorName == "Quavilor")
                         continue;
 
-                    RegistryKey regModelKey = Registry.LocalMachine.OpenSubKey(regVendorKeyPath + "\\" + sVendorName, false);
+                    RegistryKey regModelKey = Registry.LocalMachine.OpenSubKey(regVendorKeyPath + "\\" + vendorName, false);
 
                     if (regModelKey != null)
                     {

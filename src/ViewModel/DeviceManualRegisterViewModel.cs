@@ -49,9 +49,9 @@ namespace ConfigurationManager.ViewModel
         {
             messenger.Messenger.Register<Message>("OnResponse", OnResponse);
             messenger.Messenger.Register<Message>("ResGetIPAddrForRegister", ResGetIPAddrForRegister);
-            Recorder camera = new Recorder();
-            camera.ParentUuid = this.SelectedMG.UID;
-            this.ManualAddDevice = new DeviceConnectionInfoViewModel(new DeviceModel(camera));
+            Recorder recorder = new Recorder();
+            recorder.ParentUuid = this.SelectedMG.UID;
+            this.ManualAddDevice = new DeviceConnectionInfoViewModel(new DeviceModel(recorder));
             this.ManualAddDevice.IsVisibleConnect = false;
         }
 
@@ -163,23 +163,23 @@ namespace ConfigurationManager.ViewModel
 
         private void ResGetIPAddrForRegister(Message message)
         {
-            Recorder camera = (Recorder)ManualAddDevice.SelectedUnit.BaseUnit;
+            Recorder recorder = (Recorder)ManualAddDevice.SelectedUnit.BaseUnit;
             string ipAddr = (string)message.Payload;
 
-            if (camera.NetInfo.m_strModelType == "SNS-SF004" || camera.NetInfo.m_strModelType == "SNS-SF008" || camera.NetInfo.m_strModelType == "SNS-SF016" || camera.NetInfo.m_strModelType == "SSM-RS00")
+            if (recorder.NetInfo.m_strModelType == "SNS-SF004" || recorder.NetInfo.m_strModelType == "SNS-SF008" || recorder.NetInfo.m_strModelType == "SNS-SF016" || recorder.NetInfo.m_strModelType == "SSM-RS00")
             {
                 if (GetFreeNIWCnt() != 0 && !LicenseHandler.CheckActivation(LICENSE_CAP.NETWORK_INTERFACE_WIZARD_ENABLE)) return;
             }
 
             OneBtnMessageViewModel ompVM;
-            if (ManualAddDevice.IsDevicePortVisible && (camera.NetInfo.GetPort(ADDRESS_TYPE.CONTROL) < 0 || camera.NetInfo.GetPort(ADDRESS_TYPE.CONTROL) > 65535))
+            if (ManualAddDevice.IsDevicePortVisible && (recorder.NetInfo.GetPort(ADDRESS_TYPE.CONTROL) < 0 || recorder.NetInfo.GetPort(ADDRESS_TYPE.CONTROL) > 65535))
             {
                 ompVM = new OneBtnMessageViewModel();
                 ompVM.Message = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_CONFIRM_DEVICE_PORT");
                 ompVM.MessageType = IMAGE_TYPE.WARNING_ICON;
                 dialog.ShowDialog(this, ompVM);
             }
-            else if ((ManualAddDevice.IsHttpPortVisible || ManualAddDevice.IsSpinHttpPortVisible) && (camera.NetInfo.GetPort(ADDRESS_TYPE.WEB_SERVER) < 0 || camera.NetInfo.GetPort(ADDRESS_TYPE.WEB_SERVER) > 65535))
+            else if ((ManualAddDevice.IsHttpPortVisible || ManualAddDevice.IsSpinHttpPortVisible) && (recorder.NetInfo.GetPort(ADDRESS_TYPE.WEB_SERVER) < 0 || recorder.NetInfo.GetPort(ADDRESS_TYPE.WEB_SERVER) > 65535))
             {
                 ompVM = new OneBtnMessageViewModel();
                 ompVM.Message = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_CONFIRM_HTTP_PORT");
@@ -200,7 +200,7 @@ namespace ConfigurationManager.ViewModel
                 ompVM.MessageType = IMAGE_TYPE.WARNING_ICON;
                 dialog.ShowDialog(this, ompVM);
             }
-            else if (camera.NetInfo.m_strID == "" && ManualAddDevice.IsIDEnabled)
+            else if (recorder.NetInfo.m_strID == "" && ManualAddDevice.IsIDEnabled)
             {
                 ompVM = new OneBtnMessageViewModel();
                 ompVM.Message = (string)TranslationManager.Instance.Translate("IDS_CMS_MSG_EMPTY_ID");
@@ -215,45 +215,45 @@ namespace ConfigurationManager.ViewModel
                 {
                     Camera newCam = new Camera(Guid.Empty, Guid.Empty);
                     newCam.ParentUuid = this.SelectedMG.UID;
-                    newCam.NetInfo.m_strModelName = camera.NetInfo.m_strModelName;
-                    newCam.NetInfo.m_strModelType = camera.NetInfo.m_strModelType.Replace("Fensafen", "Quavilor");
-                    newCam.NetInfo.m_strVendorName = camera.NetInfo.m_strVendorName;
-                    newCam.NetInfo.m_nConnectType = camera.NetInfo.m_nConnectType;
-                    newCam.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, camera.NetInfo.GetAddress(ADDRESS_TYPE.CONTROL));
-                    newCam.NetInfo.m_strMacAddress = camera.NetInfo.m_strMacAddress;
-                    newCam.NetInfo.SetPort(ADDRESS_TYPE.CONTROL, camera.NetInfo.GetPort(ADDRESS_TYPE.CONTROL));
-                    newCam.NetInfo.SetPort(ADDRESS_TYPE.WEB_SERVER, camera.NetInfo.GetPort(ADDRESS_TYPE.WEB_SERVER));
-                    newCam.NetInfo.m_strDdnsID = camera.NetInfo.m_strDdnsID;
-                    newCam.NetInfo.m_strID = camera.NetInfo.m_strID;
-                    if (newCam.NetInfo.m_strModelType == "ONVIF") camera.NetInfo.m_nDevProtocolType = DEVICE_PROTOCOL_TYPE.ONVIF;
-                    newCam.NetInfo.m_nDevProtocolType = camera.NetInfo.m_nDevProtocolType;
-                    newCam.NetInfo.m_nMedProtocolType = camera.NetInfo.m_nMedProtocolType;
-                    if (camera.NetInfo.m_nConnectType == CONNECT_TYPE.IP) newCam.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, ipAddr);
-                    string pwForCopy = camera.NetInfo.m_strPassword;
+                    newCam.NetInfo.m_strModelName = recorder.NetInfo.m_strModelName;
+                    newCam.NetInfo.m_strModelType = recorder.NetInfo.m_strModelType.Replace("Fensafen", "Quavilor");
+                    newCam.NetInfo.m_strVendorName = recorder.NetInfo.m_strVendorName;
+                    newCam.NetInfo.m_nConnectType = recorder.NetInfo.m_nConnectType;
+                    newCam.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, recorder.NetInfo.GetAddress(ADDRESS_TYPE.CONTROL));
+                    newCam.NetInfo.m_strMacAddress = recorder.NetInfo.m_strMacAddress;
+                    newCam.NetInfo.SetPort(ADDRESS_TYPE.CONTROL, recorder.NetInfo.GetPort(ADDRESS_TYPE.CONTROL));
+                    newCam.NetInfo.SetPort(ADDRESS_TYPE.WEB_SERVER, recorder.NetInfo.GetPort(ADDRESS_TYPE.WEB_SERVER));
+                    newCam.NetInfo.m_strDdnsID = recorder.NetInfo.m_strDdnsID;
+                    newCam.NetInfo.m_strID = recorder.NetInfo.m_strID;
+                    if (newCam.NetInfo.m_strModelType == "ONVIF") recorder.NetInfo.m_nDevProtocolType = DEVICE_PROTOCOL_TYPE.ONVIF;
+                    newCam.NetInfo.m_nDevProtocolType = recorder.NetInfo.m_nDevProtocolType;
+                    newCam.NetInfo.m_nMedProtocolType = recorder.NetInfo.m_nMedProtocolType;
+                    if (recorder.NetInfo.m_nConnectType == CONNECT_TYPE.IP) newCam.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, ipAddr);
+                    string pwForCopy = recorder.NetInfo.m_strPassword;
                     StrongPW pw = new StrongPW();
-                    byte[] encryptPW = pw.EncryptPW(camera.NetInfo.m_strPassword);
+                    byte[] encryptPW = pw.EncryptPW(recorder.NetInfo.m_strPassword);
                     newCam.NetInfo.m_strPassword = BitConverter.ToString(encryptPW);
                     configMan.RequestCall(REQ_TYPE.REQUEST, SUB_REQ_TYPE.CONNECT_ONVIF_CAM, new List<BaseObj> { newCam });
-                    camera.NetInfo.m_strPassword = pwForCopy;
+                    recorder.NetInfo.m_strPassword = pwForCopy;
                 }
                 else
                 {
-                    camera.ParentUuid = this.SelectedMG.UID;
-                    camera.NetInfo.m_strModelType = camera.NetInfo.m_strModelType.Replace("Fensafen", "Quavilor");
-                    if (camera.NetInfo.m_nConnectType == CONNECT_TYPE.IP)
+                    recorder.ParentUuid = this.SelectedMG.UID;
+                    recorder.NetInfo.m_strModelType = recorder.NetInfo.m_strModelType.Replace("Fensafen", "Quavilor");
+                    if (recorder.NetInfo.m_nConnectType == CONNECT_TYPE.IP)
                     {
-                        camera.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, ipAddr);
-                        camera.NetInfo.SetAddress(ADDRESS_TYPE.WEB_SERVER, ipAddr);                        
+                        recorder.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, ipAddr);
+                        recorder.NetInfo.SetAddress(ADDRESS_TYPE.WEB_SERVER, ipAddr);                        
                     }                        
-                    else if (camera.NetInfo.m_nConnectType == CONNECT_TYPE.DDNS)
-                        camera.NetInfo.SetAddress(ADDRESS_TYPE.WEB_SERVER, camera.NetInfo.GetAddress(ADDRESS_TYPE.CONTROL));
-                    if (camera.NetInfo.GetAddress(ADDRESS_TYPE.CONTROL) == "...") camera.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, "");
-                    string pwForCopy = camera.NetInfo.m_strPassword;
+                    else if (recorder.NetInfo.m_nConnectType == CONNECT_TYPE.DDNS)
+                        recorder.NetInfo.SetAddress(ADDRESS_TYPE.WEB_SERVER, recorder.NetInfo.GetAddress(ADDRESS_TYPE.CONTROL));
+                    if (recorder.NetInfo.GetAddress(ADDRESS_TYPE.CONTROL) == "...") recorder.NetInfo.SetAddress(ADDRESS_TYPE.CONTROL, "");
+                    string pwForCopy = recorder.NetInfo.m_strPassword;
                     StrongPW pw = new StrongPW();
-                    byte[] encryptPW = pw.EncryptPW(camera.NetInfo.m_strPassword);
-                    camera.NetInfo.m_strPassword = BitConverter.ToString(encryptPW);
-                    configMan.RequestCall(REQ_TYPE.REQUEST, SUB_REQ_TYPE.CONNECT_DEV, new List<BaseObj> { camera });
-                    camera.NetInfo.m_strPassword = pwForCopy;
+                    byte[] encryptPW = pw.EncryptPW(recorder.NetInfo.m_strPassword);
+                    recorder.NetInfo.m_strPassword = BitConverter.ToString(encryptPW);
+                    configMan.RequestCall(REQ_TYPE.REQUEST, SUB_REQ_TYPE.CONNECT_DEV, new List<BaseObj> { recorder });
+                    recorder.NetInfo.m_strPassword = pwForCopy;
                 }
             }
         }
@@ -268,9 +268,9 @@ namespace ConfigurationManager.ViewModel
         private int GetFreeNIWCnt()
         {
             int freeCnt = 0;
-            foreach (UnitModel dev in RegisteredDevices)
+            foreach (DeviceModel dev in RegisteredDevices)
             {
-                string model = ((DeviceModel)dev).Model;
+                string model = dev.Model;
                 if(model == "SNS-SF004" || model == "SNS-SF008" || model == "SNS-SF016" || model == "SSM-RS00")
                     freeCnt++;
             }

@@ -211,7 +211,7 @@ namespace ConfigurationManager.ViewModel
                         }
 
                         var msUnit = configMan.GetUnitWithUID(((CameraConnectionInfoViewModel)this.SelectedViewModel).SelectedUnit.ParentUuid) as Recorder;
-                        if (((long)msUnit.Status & 1L) != 1L)
+                        if (((long)msUnit.Status & (long)ENTITY_STATUS.CONNECTED) != (long)ENTITY_STATUS.CONNECTED)
                         {
                             var onemsg = new OneBtnMessageViewModel();
                             onemsg.Message = TranslationManager.Instance.Translate("IDS_CMS_LOG_DISCONNECT").ToString();
@@ -232,10 +232,9 @@ namespace ConfigurationManager.ViewModel
 
                         foreach (var unit in SelectedUnits)
                         {
-                            var unitmodel = unit;
-                            ((Camera)unitmodel.Unit).m_lstTempParam.Add("DELETE_RECORD", msg.IsCheckedDelRecordFile.ToString());
+                            ((Camera)unit.Unit).m_lstTempParam.Add("DELETE_RECORD", msg.IsCheckedDelRecordFile.ToString());
 
-                            configMan.RequestCall(REQ_TYPE.DEV, msgType, new List<BaseObj>() { unitmodel.Unit });
+                            configMan.RequestCall(REQ_TYPE.DEV, msgType, new List<BaseObj>() { unit.Unit });
                         }
 
                         return;
@@ -254,8 +253,7 @@ namespace ConfigurationManager.ViewModel
             List<BaseObj> list = new List<BaseObj>();
             foreach (var unit in SelectedUnits)
             {
-                UnitModel model = unit;
-                list.Add(model.Unit);
+                list.Add(unit.Unit);
             }
             LogManager.OutputDebugString(4, this, "장비 삭제 요청 log. 장비 타입: " + msgType + "장비대수: " + list.Count, SUB_LOG_TYPE.None);
             configMan.RequestCall(REQ_TYPE.DEV, msgType, list);

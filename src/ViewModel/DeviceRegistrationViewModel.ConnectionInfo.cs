@@ -369,7 +369,7 @@ namespace ConfigurationManager.ViewModel
             bInfoChange = ((camera.Name != targetUnitData.Name) ||
                           (camera.Description != targetUnitData.Description) ||
                             camera.m_nInstType != targetUnitData.m_nInstType ||
-                            ((Camera)camera).ChannelSubType != ((Camera)targetUnitData).ChannelSubType ||
+                            camera.ChannelSubType != targetUnitData.ChannelSubType ||
                             camera.m_strShortCut != targetUnitData.m_strShortCut);
 
             bPWChange = (camera.NetInfo.m_nConnectType != MSTargetUnitData.NetInfo.m_nConnectType)

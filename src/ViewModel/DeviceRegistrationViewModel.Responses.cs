@@ -48,20 +48,20 @@ namespace ConfigurationManager.ViewModel
             }
             else
             {
-                TransactionServer recorder = null;
-                recorder = (TransactionServer)SelectedUnit.Unit;
+                TransactionServer transactionServer = null;
+                transactionServer = (TransactionServer)SelectedUnit.Unit;
 
                 StrongPW pw = new StrongPW();
 
                 
-                byte[] byteAAA = pw.EncryptPW(recorder.Uuid.ToString());
-                string strXXX = BitConverter.ToString(byteAAA);
-                strXXX = strXXX.Replace("-", "");
+                byte[] encryptedUuid = pw.EncryptPW(transactionServer.Uuid.ToString());
+                string sessionId = BitConverter.ToString(encryptedUuid);
+                sessionId = sessionId.Replace("-", "");
 
                 string strDefalutBrowser = GetSystemDefaultBrowser();
 
 
-                string strURL = string.Format("http://{0}:{1}/web/index.html?sessionid={2}", recorder.NetInfo.GetAddress(ADDRESS_TYPE.ADDR_FIRST), recorder.NetInfo.GetPort(NET_PORT_TYPE.PORT_FIRST), strXXX);
+                string strURL = string.Format("http://{0}:{1}/web/index.html?sessionid={2}", transactionServer.NetInfo.GetAddress(ADDRESS_TYPE.ADDR_FIRST), transactionServer.NetInfo.GetPort(NET_PORT_TYPE.PORT_FIRST), sessionId);
 
                 System.Diagnostics.Process.Start(strDefalutBrowser, strURL);
             }
@@ -135,8 +135,7 @@ namespace ConfigurationManager.ViewModel
 
         private void EvtIsInProgressDevOption(Message message)
         {
-            bool result = (bool)message.Payload;
-            this.IsInProgressDevOption = result;
+            this.IsInProgressDevOption = (bool)message.Payload;
         }
         #endregion
 
@@ -362,7 +361,7 @@ namespace ConfigurationManager.ViewModel
                         break;
                     case RES_CODE.ERR_LOGIN_TIME_MISMATCH:
                         strStat = CommonLanguage.GetText("IDS_CMS_MSG_FAIL_CONNECTION");
-                        LogManager.OutputDebugString(4, this, "Res ERR_LOGIN_TIME_MISMATCH", 0);
+                        LogManager.OutputDebugString(4, this, "Res ERR_LOGIN_TIME_MISMATCH", SUB_LOG_TYPE.NONE);
                         break;
                     case RES_CODE.ERR_LOGIN_3TIMES:
                         strStat = CommonLanguage.GetText("IDS_CMS_MSG_FAIL_LOGIN_3TIMES");
@@ -374,7 +373,7 @@ namespace ConfigurationManager.ViewModel
                         strStat = CommonLanguage.GetText("IDS_CMS_NOTSUPPORT_PROTOCOL");
                         break;
                     case RES_CODE.ERR_UNKNOWN:
-                        LogManager.OutputDebugString(4, this, "Res ERR_UNKNOWN", 0);
+                        LogManager.OutputDebugString(4, this, "Res ERR_UNKNOWN", SUB_LOG_TYPE.NONE);
                         return;
                     default:
                         strStat = CommonLanguage.GetText("IDS_CMS_MSG_FAIL_CONNECTION") + ResObj.m_nResCode.ToString();
@@ -424,7 +423,7 @@ namespace ConfigurationManager.ViewModel
 
                                 twoVm.Message = strStat;
                                 twoVm.MessageType = IMAGE_TYPE.WARNING_ICON;
-                                if ((bool)dialog.ShowDialog(this, twoVm).Value)
+                                if (dialog.ShowDialog(this, twoVm).Value)
                                 {
                                     configMan.RequestCall(REQ_TYPE.CMD_TS_MSG, SUB_REQ_TYPE.SUB_CMD_RES_REGISTER_ENHCAMERA, new System.Collections.Generic.List<CommonLib.BaseObj>() { ResObj.m_lstData[0] });
                                     return;
@@ -473,7 +472,7 @@ namespace ConfigurationManager.ViewModel
 
                                 twoVm.Message = strStat;
                                 twoVm.MessageType = IMAGE_TYPE.WARNING_ICON;
-                                if ((bool)dialog.ShowDialog(this, twoVm).Value)
+                                if (dialog.ShowDialog(this, twoVm).Value)
                                 {
                                     configMan.RequestCall(REQ_TYPE.CMD_TS_MSG, SUB_REQ_TYPE.SUB_CMD_RES_UPDATE_ENHCAMERA, new System.Collections.Generic.List<CommonLib.BaseObj>() { ResObj.m_lstData[0] });
                                     return;
@@ -488,7 +487,7 @@ namespace ConfigurationManager.ViewModel
                         strStat = strStat + "\n" + CommonLanguage.GetText("IDS_CMS_MSG_CONTINUE");
                         twoVm.Message = strStat;
                         twoVm.MessageType = IMAGE_TYPE.WARNING_ICON;
-                        if ((bool)dialog.ShowDialog(this, twoVm).Value)
+                        if (dialog.ShowDialog(this, twoVm).Value)
                         {
                             return;
                         }
@@ -501,7 +500,7 @@ namespace ConfigurationManager.ViewModel
             {
                 if (SelectedUnit.UnitType == typeof(Recorder))
                 {
-                    if (ReqDeviceInfo.Disable || ReqDeviceInfo.Status == 0)
+                    if (ReqDeviceInfo.Disable || ReqDeviceInfo.Status == ENTITY_STATUS.DISCONNECTED)
                         ReqDeviceInfo.Disable = false;
 
                     if (isMismatchName)
@@ -515,7 +514,7 @@ namespace ConfigurationManager.ViewModel
                 }
                 else
                 {
-                    if (ReqCameraInfo.Disable || ReqCameraInfo.Status == 0)
+                    if (ReqCameraInfo.Disable || ReqCameraInfo.Status == ENTITY_STATUS.DISCONNECTED)
                         ReqCameraInfo.Disable = false;
 
                     if (isMismatchName)
@@ -569,7 +568,7 @@ namespace ConfigurationManager.ViewModel
             twoVm.Message = (string)ConfigurationManager.Infrastructure.Localization.TranslationManager.Instance.Translate("IDS_CMS_MOVE_OTHER_MG");
             twoVm.MessageType = IMAGE_TYPE.WARNING_ICON;
 
-            if (!(bool)dialog.ShowDialog(this, twoVm).Value)
+            if (!dialog.ShowDialog(this, twoVm).Value)
             {
                 messenger.ResCheckPopChangeMediaGateway(false);
             } else {
@@ -580,7 +579,7 @@ namespace ConfigurationManager.ViewModel
         private void RequestChangeMediaGateway(Message message)
         {
             CommonLib.Control.ChangeMediagatewayInfo changeMgInfo = (CommonLib.Control.ChangeMediagatewayInfo) message.Payload;
-            this.configMan.RequestCall((REQ_TYPE)SUB_REQ_TYPE.SUB_CMD_REQ_MOVE_TO_SERVER, 0, new List<BaseObj> { changeMgInfo });
+            this.configMan.RequestCall(REQ_TYPE.CHANGE_MG_INFO, SUB_REQ_TYPE.NONE, new List<BaseObj> { changeMgInfo });
             messenger.DoLoading(true);
         }
     

@@ -281,21 +281,21 @@ namespace ConfigurationManager.ViewModel
                 var target = this.Devices.FirstOrDefault(u => ((UnitModel)u).UID == selectedUnit.UID) as UnitModel;
 
                 if (target != null)
-                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), target, types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, null, null, false);
+                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), target, types, x => x.BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, null, null, false);
             }
             else if (addingUnits[0] is Camera)
             {
-                var other = linearDevices[((Camera)addingUnits[0]).ParentUuid];
+                var parentModels = linearDevices[((Camera)addingUnits[0]).ParentUuid];
 
-                if (other.Count > 0)
+                if (parentModels.Count > 0)
                 {
-                    var child = other[0];
+                    var parentModel = parentModels[0];
 
-                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), child, types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => child, false);
+                    rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), parentModel, types, x => x.BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => x.BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED, x => parentModel, false);
                 }
             }
             else
-                rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
+                rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, x => x.BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
 
             CMCommUtil.GetLinearUnitModelsFromRootUnitModels(rootUnits, ref linearDevices);
 
@@ -464,7 +464,7 @@ namespace ConfigurationManager.ViewModel
                     typeof(MediaGateway), typeof(TransactionServer), typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay), typeof(Epos)
                 };
 
-            rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, x => ((UnitModel)x).BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
+            rootUnits = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload), new EnhancedTreeViewItem(), types, x => x.BaseUnit.Status != EnumStatusInfo.LOCAL_DELETED);
 
             Action removeDevices = () =>
             {

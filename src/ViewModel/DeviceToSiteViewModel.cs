@@ -256,8 +256,7 @@ namespace ConfigurationManager.ViewModel
             List<BaseObj> objList = message.Payload as List<BaseObj>;
             if (objList != null)
             {
-                UserGroup userGroup = (UserGroup)objList.Find(b => b.GetType() == typeof(UserGroup) && ((UserGroup)b).Uuid == DEF_VALUE.DEFAULT_USER_GROUP_UID);
-                adminUserGroup = userGroup as UserGroup;
+                adminUserGroup = (UserGroup)objList.Find(b => b.GetType() == typeof(UserGroup) && ((UserGroup)b).Uuid == DEF_VALUE.DEFAULT_USER_GROUP_UID);
             }
 
             messenger.Messenger.DeRegister("GetUnitList", new Action<Message>(this.OnGetUnitList));
@@ -811,7 +810,7 @@ namespace ConfigurationManager.ViewModel
                 {
                     if (unit.Parent == null) continue;
                     if (unit.Parent.Parent == null) continue;
-                    siteTableReq.ParentNodeGuid = ((UnitModel)(((UnitModel)unit).Parent.Parent)).UID;
+                    siteTableReq.ParentNodeGuid = ((UnitModel)(unit.Parent.Parent)).UID;
                 }
                 if(siteTableReq.ParentNodeGuid == Guid.Empty) continue;
 

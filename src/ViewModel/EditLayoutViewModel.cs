@@ -410,19 +410,18 @@ namespace ConfigurationManager.ViewModel
                         }
 
                         List<BaseUnit> fixedPTZList = m_DataCenter.GetChannelList(CHANNEL_TYPE.CAMERA);
-                        var fixedPTZLayout = from item in fixedPTZList
-                                             where ((long)item.Capability & (long)CONFIG_CAP_INDEX.PTZ_CONTROL) == (long)CONFIG_CAP_INDEX.PTZ_CONTROL
-                                                   && (((long)(item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ) == (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ
-                                                       || ((long)(item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.PTZ) == (long)UNIT_CHANNEL_SUBTYPE.PTZ)
-                                                   && this.AssignmentSiteViewModel.cameraSiteDictionary.ContainsKey((item as Camera).Uuid)
-                                             select item;
-                        fixedPTZList = fixedPTZLayout.ToList();
+                        fixedPTZList = (from item in fixedPTZList
+                                        where ((long)item.Capability & (long)CONFIG_CAP_INDEX.PTZ_CONTROL) == (long)CONFIG_CAP_INDEX.PTZ_CONTROL
+                                              && (((long)(item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ) == (long)UNIT_CHANNEL_SUBTYPE.FIXED_PTZ
+                                                  || ((long)(item as Camera).ChannelSubType & (long)UNIT_CHANNEL_SUBTYPE.PTZ) == (long)UNIT_CHANNEL_SUBTYPE.PTZ)
+                                              && this.AssignmentSiteViewModel.cameraSiteDictionary.ContainsKey((item as Camera).Uuid)
+                                        select item).ToList();
                         List<EnhancedTreeViewItem> newPtzList = new List<EnhancedTreeViewItem>();
                         List<string> fixedPtzNameList = new List<string>();
                         ptzList.Clear();
                         foreach (var fixedPTZ in fixedPTZList)
                         {
-                            UnitModel ptz = new UnitModel((BaseUnit)fixedPTZ);
+                            UnitModel ptz = new UnitModel(fixedPTZ);
                             newPtzList.Add(ptz);
                             fixedPtzNameList.Add(ptz.Name);
                         }

@@ -95,7 +95,7 @@ namespace ConfigurationManager.ViewModel
                 }
                 else
                 {
-                    this.selectedItem = (Aga.Controls.Tree.TreeNode)value;
+                    this.selectedItem = value;
                     this.SelectedEvent = (EventInfoModel)this.selectedItem.Tag;
 
                     RaisePropertyChanged("SelectedItem");
@@ -341,18 +341,17 @@ namespace ConfigurationManager.ViewModel
                     List<EventInfo> playoutList = EvtTable.GetList(eventInfoItem.UnitType);
                     foreach(EventInfo playoutEventItem in playoutList)
                     {
-                        EventInfo evtItem = playoutEventItem;
-                        if (evtItem.m_bExternal == false)
+                        if (playoutEventItem.m_bExternal == false)
                         {
                             if (eventInfoItem.IsEditableControlDescription == true && eventInfoItem.EventDescription != this.EvtTable.GetDefaultEventDescription(eventInfoItem.LogType)
                                 && eventInfoItem.EventDescription != "")
 
-                                evtTable.Update(evtItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
-                                    evtItem.m_strName, evtItem.m_strDescription, false, evtItem.m_strExtKey);
+                                evtTable.Update(playoutEventItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
+                                    playoutEventItem.m_strName, playoutEventItem.m_strDescription, false, playoutEventItem.m_strExtKey);
 
                             else
-                                evtTable.Update(evtItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
-                                    evtItem.m_strName, "", true, evtItem.m_strExtKey);
+                                evtTable.Update(playoutEventItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
+                                    playoutEventItem.m_strName, "", true, playoutEventItem.m_strExtKey);
                         }
                     }
                 }
@@ -361,39 +360,38 @@ namespace ConfigurationManager.ViewModel
                     List<EventInfo> dvaList = EvtTable.GetList(eventInfoItem.UnitType);
                     foreach(EventInfo dvaEventItem in dvaList)
                     {
-                        EventInfo evtItem = dvaEventItem;
-                        if (evtItem.m_nLogType == LOG_TYPE.EVT_LOG_DVA_STT_COMULATION
-                            || evtItem.m_nLogType == LOG_TYPE.EVT_LOG_DVA_STT_COMULATION_DETAIL)
+                        if (dvaEventItem.m_nLogType == LOG_TYPE.EVT_LOG_DVA_STT_COMULATION
+                            || dvaEventItem.m_nLogType == LOG_TYPE.EVT_LOG_DVA_STT_COMULATION_DETAIL)
                         {
                             EventInfo evtStartItem = new EventInfo();
-                            evtStartItem = EvtTable.Get(evtItem.m_nLogType);
-                            evtTable.Update(evtItem.m_nLogType, evtItem.m_nUseType, evtStartItem.m_nPriority, evtStartItem.m_Color,
-                                            evtItem.m_strName, evtItem.m_strDescription, false, evtItem.m_strExtKey);
+                            evtStartItem = EvtTable.Get(dvaEventItem.m_nLogType);
+                            evtTable.Update(dvaEventItem.m_nLogType, dvaEventItem.m_nUseType, evtStartItem.m_nPriority, evtStartItem.m_Color,
+                                            dvaEventItem.m_strName, dvaEventItem.m_strDescription, false, dvaEventItem.m_strExtKey);
 
                         }
-                        else if (evtItem.m_nLogType >= LOG_TYPE.EVT_LOG_DVA_STT_RED && evtItem.m_nLogType <= LOG_TYPE.EVT_LOG_DVA_STT_PRIJECTOR)
+                        else if (dvaEventItem.m_nLogType >= LOG_TYPE.EVT_LOG_DVA_STT_RED && dvaEventItem.m_nLogType <= LOG_TYPE.EVT_LOG_DVA_STT_PRIJECTOR)
                         {
                             EventInfo evtStartItem = new EventInfo();
                             evtStartItem = EvtTable.Get(LOG_TYPE.EVT_LOG_DVA_STT_RED);
                             if (eventInfoItem.IsEditableControlDescription == true && eventInfoItem.EventDescription != this.EvtTable.GetDefaultEventDescription(eventInfoItem.LogType)
                                 && eventInfoItem.EventDescription != "")
 
-                            evtTable.Update(evtItem.m_nLogType, evtItem.m_nUseType, evtStartItem.m_nPriority, evtStartItem.m_Color,
-                                            evtItem.m_strName, evtItem.m_strDescription, false, evtItem.m_strExtKey);
+                            evtTable.Update(dvaEventItem.m_nLogType, dvaEventItem.m_nUseType, evtStartItem.m_nPriority, evtStartItem.m_Color,
+                                            dvaEventItem.m_strName, dvaEventItem.m_strDescription, false, dvaEventItem.m_strExtKey);
                             else
-                                evtTable.Update(evtItem.m_nLogType, evtItem.m_nUseType, evtStartItem.m_nPriority, evtStartItem.m_Color,
-                                            evtItem.m_strName, "", true, evtItem.m_strExtKey);
+                                evtTable.Update(dvaEventItem.m_nLogType, dvaEventItem.m_nUseType, evtStartItem.m_nPriority, evtStartItem.m_Color,
+                                            dvaEventItem.m_strName, "", true, dvaEventItem.m_strExtKey);
                         }
-                        else if (evtItem.m_bExternal == false && evtItem.m_nLogType != LOG_TYPE.EVT_LOG_DVA_STT_COMULATION_ZONE && evtItem.m_nLogType != LOG_TYPE.EVT_LOG_DVA_STT_COMULATION_ZONE_DETAIL)
+                        else if (dvaEventItem.m_bExternal == false && dvaEventItem.m_nLogType != LOG_TYPE.EVT_LOG_DVA_STT_COMULATION_ZONE && dvaEventItem.m_nLogType != LOG_TYPE.EVT_LOG_DVA_STT_COMULATION_ZONE_DETAIL)
                         {
                             if (eventInfoItem.IsEditableControlDescription == true && eventInfoItem.EventDescription != this.EvtTable.GetDefaultEventDescription(eventInfoItem.LogType)
                             && eventInfoItem.EventDescription != "")
 
-                            evtTable.Update(evtItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
-                                            evtItem.m_strName, evtItem.m_strDescription, false, evtItem.m_strExtKey);
+                            evtTable.Update(dvaEventItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
+                                            dvaEventItem.m_strName, dvaEventItem.m_strDescription, false, dvaEventItem.m_strExtKey);
                             else
-                                evtTable.Update(evtItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
-                                            evtItem.m_strName, "", true, evtItem.m_strExtKey);
+                                evtTable.Update(dvaEventItem.m_nLogType, eventInfoItem.UseType, eventInfoItem.EventPriorityIndex, eventInfoItem.EventDrawColor,
+                                            dvaEventItem.m_strName, "", true, dvaEventItem.m_strExtKey);
                         }
                     }
                 }
@@ -411,12 +409,10 @@ namespace ConfigurationManager.ViewModel
                     List<EventInfo> trackingList = new List<EventInfo>();
                     foreach (EventInfo evtItem in evtInfo)
                     {
-                        EventInfo ei = evtItem;
                         foreach (LOG_TYPE logType in logTypes)
                         {
-                            LOG_TYPE type = logType;
-                            if (ei.m_nLogType == type)
-                                trackingList.Add(ei);
+                            if (evtItem.m_nLogType == logType)
+                                trackingList.Add(evtItem);
                         }
                     }
 
@@ -450,12 +446,10 @@ namespace ConfigurationManager.ViewModel
                     List<EventInfo> vasList = new List<EventInfo>();
                     foreach (EventInfo evtItem in evtInfo)
                     {
-                        EventInfo ei = evtItem;
                         foreach (LOG_TYPE logType in logTypes)
                         {
-                            LOG_TYPE type = logType;
-                            if (ei.m_nLogType == type)
-                                vasList.Add(ei);
+                            if (evtItem.m_nLogType == logType)
+                                vasList.Add(evtItem);
                         }
                     }
 
@@ -648,7 +642,7 @@ namespace ConfigurationManager.ViewModel
             {
                 this.NewEventName = "";
                 this.NewEventDescription = "";
-                this.NewEventUseTypeIdx = 1;
+                this.NewEventUseTypeIdx = (int)EVENT_USE_TYPE.EUT_RECORDING;
                 this.NewEventKey = "";
                 System.Windows.Media.Color color = new System.Windows.Media.Color();
                 color.R = 255; color.G = 255; color.B = 255;
@@ -658,14 +652,12 @@ namespace ConfigurationManager.ViewModel
         }
         private System.Drawing.Color MediaToDrawingColor(System.Windows.Media.Color mediaColor)
         {
-            System.Drawing.Color drawingColor = System.Drawing.Color.FromArgb(mediaColor.R, mediaColor.G, mediaColor.B);
-            return drawingColor;
+            return System.Drawing.Color.FromArgb(mediaColor.R, mediaColor.G, mediaColor.B);
         }
 
         private System.Windows.Media.Color DrawingToMediaColor(System.Drawing.Color drawColor)
         {
-            System.Windows.Media.Color colorM = System.Windows.Media.Color.FromRgb(drawColor.R, drawColor.G, drawColor.B);
-            return colorM;
+            return System.Windows.Media.Color.FromRgb(drawColor.R, drawColor.G, drawColor.B);
         }
 
         public RelayCommand<CheckBox> PopAddExEventCommand

@@ -163,8 +163,7 @@ namespace ConfigurationManager.ViewModel
 
             if (ResObj.m_nCommand == REQ_TYPE.CFG && ResObj.m_nSubCommand == SUB_REQ_TYPE.CFG_EXTDEVICE_REGI)
             {
-                CommonLib.RES_CODE resCode = ResObj.m_nResCode;
-                switch (resCode)
+                switch (ResObj.m_nResCode)
                 {
                     case RES_CODE.OK:
                         strMessage = language.GetText("IDS_CMS_MSG_REGISTERED");

@@ -134,7 +134,7 @@ namespace ConfigurationManager.ViewModel
             if (subscribe.m_nCommand == REQ_TYPE.CMD_DELETE || subscribe.m_nCommand == REQ_TYPE.CMD_MODIFY)
             {
                 String strMsgDispText = "";
-                if ((int)subscribe.m_nSubCommand == (int)SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE || (int)subscribe.m_nSubCommand == (int)SUB_REQ_TYPE.URREQUEST_MODIFY || (int)subscribe.m_nSubCommand == (int)SUB_REQ_TYPE.GET_FEDERATION_EVENT_LIST)
+                if (subscribe.m_nSubCommand == SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE || subscribe.m_nSubCommand == SUB_REQ_TYPE.URREQUEST_MODIFY || subscribe.m_nSubCommand == SUB_REQ_TYPE.GET_FEDERATION_EVENT_LIST)
                 {
                     switch (subscribe.m_nResCode)
                     {
@@ -145,7 +145,7 @@ namespace ConfigurationManager.ViewModel
                                 vmBtnMessageViewModel.Message = language.GetText(strMsgDispText);
                                 vmBtnMessageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
                                 dialog.ShowDialog(this, vmBtnMessageViewModel);
-                                if ((int)subscribe.m_nSubCommand == (int)SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE)
+                                if (subscribe.m_nSubCommand == SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE)
                                 {
                                     SelectedSite.Status = GetStatusDescription((subscribe.m_lstData[0] as FederationSiteRequestInfo).m_fedStatus);
                                     SelectedSite.StatusColor = GetStatusColor((subscribe.m_lstData[0] as FederationSiteRequestInfo).m_fedStatus);
@@ -168,7 +168,7 @@ namespace ConfigurationManager.ViewModel
                                     SelectedSiteStatus = SelectedSite.Status;
                                 }
 
-                                if ((int)subscribe.m_nSubCommand == (int)SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE && subscribe.m_nCommand == CommonLib.REQ_TYPE.CMD_DELETE)
+                                if (subscribe.m_nSubCommand == SUB_REQ_TYPE.URREQUEST_HANDLE_FEDE && subscribe.m_nCommand == CommonLib.REQ_TYPE.CMD_DELETE)
                                 {
                                     SelectedSite.FederationStatus = FederationStatus.Default;
                                     SelectedSite.Status = GetStatusDescription(FederationStatus.Default);
@@ -315,8 +315,7 @@ namespace ConfigurationManager.ViewModel
             twoBtnMessageViewModel.Message = Language.GetInstance().GetText("IDS_CMS_FEDERATION_REJECT_SELECT_SITE");
             twoBtnMessageViewModel.MessageType = IMAGE_TYPE.INFO_ICON;
             twoBtnMessageViewModel.IsNoteTextBoxVisible = Visibility.Visible;
-            bool bResult = dialog.ShowDialog(this, twoBtnMessageViewModel).Value;
-            if (bResult)
+            if (dialog.ShowDialog(this, twoBtnMessageViewModel).Value)
             {
                 SelectedSite.Note = twoBtnMessageViewModel.Note;
                 (SelectedSite.Unit as FederationSiteRequestInfo).m_fedStatus = FederationStatus.Rejected;
@@ -354,8 +353,7 @@ namespace ConfigurationManager.ViewModel
             twoBtnMessageViewModel.Message = Language.GetInstance().GetText("IDS_CMS_MSG_DELETE_SITE");
             twoBtnMessageViewModel.MessageType = IMAGE_TYPE.INFO_ICON;
             twoBtnMessageViewModel.IsNoteTextBoxVisible = Visibility.Visible;
-            bool bResult = dialog.ShowDialog(this, twoBtnMessageViewModel).Value;
-            if (bResult)
+            if (dialog.ShowDialog(this, twoBtnMessageViewModel).Value)
             {
                 SelectedSite.Note = twoBtnMessageViewModel.Note;
                 (SelectedSite.Unit as FederationSiteRequestInfo).m_fedStatus = CommonLib.FederationStatus.Default;

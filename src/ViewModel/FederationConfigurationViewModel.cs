@@ -294,7 +294,7 @@ namespace ConfigurationManager.ViewModel
             {
                 if (value != null)
                 {
-                    selectedFerderationSite = new UnitModel((FederationSiteInfo)((FederationSiteInfo)value.Unit).Copy<FederationSiteInfo>());
+                    selectedFerderationSite = new UnitModel(((FederationSiteInfo)value.Unit).Copy<FederationSiteInfo>());
                     SelectedFederatedModel = new FederationConfigurationModel(SelectedFerderationSite.BaseConfig);
                     RaisePropertyChanged("SelectedFerderationSite");
 
@@ -486,143 +486,143 @@ namespace ConfigurationManager.ViewModel
             string message = string.Empty;
             Language lang = Language.GetInstance();
 
-            if ((int)nResCode == (int)RES_CODE.FEDERATION_ALREADY_FEDERATED)
+            if (nResCode == RES_CODE.FEDERATION_ALREADY_FEDERATED)
             {
                 message = "IDS_CMS_FEDERATION_ALREADY_FEDERATED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_JOB_CREATION_FAILED)
+            else if (nResCode == RES_CODE.FEDERATION_JOB_CREATION_FAILED)
             {
                 message = "IDS_CMS_FEDERATION_JOB_CREATION_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_JOB_DUPLICATE)
+            else if (nResCode == RES_CODE.FEDERATION_JOB_DUPLICATE)
             {
                 message = "IDS_CMS_FEDERATION_JOB_DUPLICATE";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_JOB_MODIFICATION_FAILED)
+            else if (nResCode == RES_CODE.FEDERATION_JOB_MODIFICATION_FAILED)
             {
                 message = "IDS_CMS_FEDERATION_JOB_MODIFICATION_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_DATA_PARSING_ERROR)
+            else if (nResCode == RES_CODE.FEDERATION_DATA_PARSING_ERROR)
             {
                 message = "IDS_CMS_FEDERATION_DATA_PARSING_ERROR";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_SYNC_FAILED)
+            else if (nResCode == RES_CODE.FEDERATION_SYNC_FAILED)
             {
                 message = "IDS_CMS_FEDERATION_SYNC_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_DELETE_JOB_FAILED)
+            else if (nResCode == RES_CODE.FEDERATION_DELETE_JOB_FAILED)
             {
                 message = "IDS_CMS_FEDERATION_DELETE_SITE_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_FETCH_JOB_FAILED)
+            else if (nResCode == RES_CODE.FEDERATION_FETCH_JOB_FAILED)
             {
                 message = "IDS_CMS_FEDERATION_JOB_FETCH_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_SITE_NOT_AVAILABLE)
+            else if (nResCode == RES_CODE.FEDERATION_SITE_NOT_AVAILABLE)
             {
                 message = "IDS_CMS_FEDERATION_NO_SITE_INFO_AVAILABLE";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_FAILED_TO_SAVE_DATA)
+            else if (nResCode == RES_CODE.FEDERATION_FAILED_TO_SAVE_DATA)
             {
                 message = "IDS_CMS_FEDERATION_DATA_SAVE_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_FAILED_TO_ADD_SITE)
+            else if (nResCode == RES_CODE.FEDERATION_FAILED_TO_ADD_SITE)
             {
                 message = "IDS_CMS_FEDERATION_ADD_SITE_FAILED";
             }
 
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_FAILED_TO_UPDATE_SITE)
+            else if (nResCode == RES_CODE.FEDERATION_FAILED_TO_UPDATE_SITE)
             {
                 message = "IDS_CMS_FEDERATION_UPDATE_SITE_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_FAILED_TO_DELETE_SITE)
+            else if (nResCode == RES_CODE.FEDERATION_FAILED_TO_DELETE_SITE)
             {
                 message = "IDS_CMS_FEDERATION_DELETE_SITE_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_CYCLIC_DEPENDENCY)
+            else if (nResCode == RES_CODE.FEDERATION_CYCLIC_DEPENDENCY)
             {
                 message = "IDS_CMS_FEDERATION_CYCLIC_DEPENDENCY";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_DUPLICATE_SITE)
+            else if (nResCode == RES_CODE.FEDERATION_DUPLICATE_SITE)
             {
                 message = "IDS_CMS_FEDERATION_DUPLICATE_SITE";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_NOT_DIRECTLY_FEDERATED)
+            else if (nResCode == RES_CODE.FEDERATION_NOT_DIRECTLY_FEDERATED)
             {
                 message = "IDS_CMS_FEDERATION_NOT_DIRECTLY_FEDERATED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_CURRENT_SYSTEM_IP)
+            else if (nResCode == RES_CODE.FEDERATION_CURRENT_SYSTEM_IP)
             {
                 message = "IDS_CMS_FEDERATION_CURRENT_SYSTEM_IP";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_SYNC_JOB_ALREADY_ENABLED)
+            else if (nResCode == RES_CODE.FEDERATION_SYNC_JOB_ALREADY_ENABLED)
             {
                 message = "IDS_CMS_FEDERATION_SYNC_JOB_ALREADY_ENABLED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_SYNC_JOB_ALREADY_PAUSED)
+            else if (nResCode == RES_CODE.FEDERATION_SYNC_JOB_ALREADY_PAUSED)
             {
                 message = "IDS_CMS_FEDERATION_SYNC_JOB_ALREADY_PAUSED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_FAILED_TO_ADDCONSUMER)
+            else if (nResCode == RES_CODE.FEDERATION_FAILED_TO_ADDCONSUMER)
             {
                 message = "IDS_CMS_FEDERATION_ADDCONSUMER_FAILED";
             }
 
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_SYNC_JOB_IN_PROGRESS)
+            else if (nResCode == RES_CODE.FEDERATION_SYNC_JOB_IN_PROGRESS)
             {
                 message = "IDS_CMS_FEDERATION_SYNC_JOB_IN_PROGRESS";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_INVALID_FEDERATED_SITE_RESPONSE)
+            else if (nResCode == RES_CODE.FEDERATION_INVALID_FEDERATED_SITE_RESPONSE)
             {
                 message = "IDS_CMS_FEDERATION_INVALID_FEDERATED_SITE_RESPONSE";
             }
 
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_SYSTEM_OID_UPDATED_FAILED)
+            else if (nResCode == RES_CODE.FEDERATION_SYSTEM_OID_UPDATED_FAILED)
             {
                 message = "IDS_CMS_FEDERATION_SYSTEM_OID_UPDATED_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_CONNECTION_HOST_FAIL)
+            else if (nResCode == RES_CODE.FEDERATION_CONNECTION_HOST_FAIL)
             {
                 message = "IDS_CMS_FEDERATION_CONNECTION_HOST_FAIL";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_EVENT_CONFIG_FAIL)
+            else if (nResCode == RES_CODE.FEDERATION_EVENT_CONFIG_FAIL)
             {
                 message = "IDS_CMS_FEDERATION_EVENT_CONFIG_FAIL";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_INVALID_CHILD_UPADTE)
+            else if (nResCode == RES_CODE.FEDERATION_INVALID_CHILD_UPADTE)
             {
                 message = "IDS_CMS_FEDERATION_INVALID_CHILD_UPADTE";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_JOB_ADDITION_FAILED)
+            else if (nResCode == RES_CODE.FEDERATION_JOB_ADDITION_FAILED)
             {
                 message = "IDS_CMS_FEDERATION_JOB_ADDITION_FAILED";
             }
-            else if ((int)nResCode == (int)RES_CODE.FEDERATION_SITE_ID_DIFFERENT)
+            else if (nResCode == RES_CODE.FEDERATION_SITE_ID_DIFFERENT)
             {
                 message = "IDS_CMS_FEDERATION_SITE_ID_DIFFERENT";
             }
 
-            else if ((int)nResCode == (int)RES_CODE.NO_WRONGID)
+            else if (nResCode == RES_CODE.NO_WRONGID)
             {
                 message = "IDS_CMS_POP_WRONG_ID";
             }
-            else if ((int)nResCode == (int)RES_CODE.NO_NOTMATCH_PW)
+            else if (nResCode == RES_CODE.NO_NOTMATCH_PW)
             {
                 message = "IDS_CMS_POP_NOTMATCH_PW";
             }
-            else if ((int)nResCode == (int)RES_CODE.NO_USER_CONFLICT)
+            else if (nResCode == RES_CODE.NO_USER_CONFLICT)
             {
                 message = "IDS_CMS_POP_USER_CONFLICT";
             }
-            else if ((int)nResCode == (int)RES_CODE.NO_MONTHCHECK)
+            else if (nResCode == RES_CODE.NO_MONTHCHECK)
             {
                 message = "IDS_CMS_MSG_PWD_MONTH_CHECK";
             }
-            else if ((int)nResCode == (int)RES_CODE.NO_INUSE_CONNECTION)
+            else if (nResCode == RES_CODE.NO_INUSE_CONNECTION)
             {
                 message = "IDS_CMS_MSG_INUSE_CONNECT";
             }
-            else if ((int)nResCode == (int)RES_CODE.NO_ALREADY_CONNECTED)
+            else if (nResCode == RES_CODE.NO_ALREADY_CONNECTED)
             {
                 message = "IDS_CMS_ALREADY_ADMINGROUP_LOGIN";
             }
@@ -654,10 +654,10 @@ namespace ConfigurationManager.ViewModel
         {
             if (SelectedFerderationSite == null)
             {
-                OneBtnMessageViewModel fields = new OneBtnMessageViewModel();
-                fields.Message = string.Format(TranslationManager.Instance.Translate("IDS_CMS_SELECT_DELETE_UNIT2") as string, TranslationManager.Instance.Translate("IDS_CMS_SITE") as string);
-                fields.MessageType = IMAGE_TYPE.WARNING_ICON;
-                dialog.ShowDialog(this, fields);
+                OneBtnMessageViewModel messageViewModel = new OneBtnMessageViewModel();
+                messageViewModel.Message = string.Format(TranslationManager.Instance.Translate("IDS_CMS_SELECT_DELETE_UNIT2") as string, TranslationManager.Instance.Translate("IDS_CMS_SITE") as string);
+                messageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
+                dialog.ShowDialog(this, messageViewModel);
                 return;
             }
 
@@ -681,10 +681,10 @@ namespace ConfigurationManager.ViewModel
             }
             else if (SelectedFerderationSite.Unit.ParentUuid == Guid.Empty)
             {
-                OneBtnMessageViewModel fields = new OneBtnMessageViewModel();
-                fields.Message = string.Format(TranslationManager.Instance.Translate("IDS_CMS_MSG_CANNOT_DEL_SITE") as string, TranslationManager.Instance.Translate("IDS_CMS_SITE") as string);
-                fields.MessageType = IMAGE_TYPE.WARNING_ICON;
-                dialog.ShowDialog(this, fields);
+                OneBtnMessageViewModel messageViewModel = new OneBtnMessageViewModel();
+                messageViewModel.Message = string.Format(TranslationManager.Instance.Translate("IDS_CMS_MSG_CANNOT_DEL_SITE") as string, TranslationManager.Instance.Translate("IDS_CMS_SITE") as string);
+                messageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
+                dialog.ShowDialog(this, messageViewModel);
             }
             else if (SelectedFerderationSite.Unit.ParentUuid != Guid.Empty
                 && SelectedFerderationSite.Unit.Uuid != Guid.Empty)
@@ -787,10 +787,10 @@ namespace ConfigurationManager.ViewModel
             }
             if (SelectedFerderationSite == null)
             {
-                OneBtnMessageViewModel fields = new OneBtnMessageViewModel();
-                fields.Message = string.Format(TranslationManager.Instance.Translate("IDS_CMS_SELECT_DELETE_UNIT2") as string, TranslationManager.Instance.Translate("IDS_CMS_SITE") as string);
-                fields.MessageType = IMAGE_TYPE.WARNING_ICON;
-                dialog.ShowDialog(this, fields);
+                OneBtnMessageViewModel messageViewModel = new OneBtnMessageViewModel();
+                messageViewModel.Message = string.Format(TranslationManager.Instance.Translate("IDS_CMS_SELECT_DELETE_UNIT2") as string, TranslationManager.Instance.Translate("IDS_CMS_SITE") as string);
+                messageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
+                dialog.ShowDialog(this, messageViewModel);
                 return;
             }
             if (IsAutoSyncEnabled)
@@ -883,10 +883,10 @@ namespace ConfigurationManager.ViewModel
 
             if (!success)
             {
-                OneBtnMessageViewModel fields = new OneBtnMessageViewModel();
-                fields.Message = message;
-                fields.MessageType = IMAGE_TYPE.WARNING_ICON;
-                dialog.ShowDialog(this, fields);
+                OneBtnMessageViewModel messageViewModel = new OneBtnMessageViewModel();
+                messageViewModel.Message = message;
+                messageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
+                dialog.ShowDialog(this, messageViewModel);
                 return false;
             }
 

@@ -568,16 +568,16 @@ namespace ConfigurationManager.ViewModel
             {
                 count++;
                 var newName = "Layer" + count;
-                bool isUnique = false;
-                foreach (EnhancedTreeViewItem use in gmapRootUnits)
+                bool isDuplicate = false;
+                foreach (EnhancedTreeViewItem rootUnit in gmapRootUnits)
                 {
-                    if (((GMapModel)use).Name.ToUpper() == newName.ToUpper())
+                    if (((GMapModel)rootUnit).Name.ToUpper() == newName.ToUpper())
                     {
-                        isUnique = true;
+                        isDuplicate = true;
                         break;
                     }
                 }
-                if (!isUnique)
+                if (!isDuplicate)
                 {
                     return newName;
                 }
@@ -1648,13 +1648,13 @@ namespace ConfigurationManager.ViewModel
 
         protected void OnGetUnitList(Message message)
         {
-            List<BaseObj> allUserGroupList = message.Payload as List<BaseObj>;
-            if (allUserGroupList != null)
+            List<BaseObj> allUnits = message.Payload as List<BaseObj>;
+            if (allUnits != null)
             {
                 UserGroup loginUserGroup = configMan.GetLoginUserGroup();
                 if (loginUserGroup != null)
                 {
-                    UserGroup loginedUserGroup = allUserGroupList.Find(b => b.Uuid == loginUserGroup.Uuid) as UserGroup;
+                    UserGroup loginedUserGroup = allUnits.Find(b => b.Uuid == loginUserGroup.Uuid) as UserGroup;
                     googleMapViewer.SetCurrentUserGroup(loginedUserGroup);
                 }
             }
@@ -1664,11 +1664,11 @@ namespace ConfigurationManager.ViewModel
             List<Guid> newDeviceIDList = assignmentSiteViewModel.GetDeviceIDList();
 
             linearDevices = new SortedList<Guid, List<UnitModel>>();
-            List<Type> TypesForFascination = new List<Type>() { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) };
+            List<Type> deviceTypes = new List<Type>() { typeof(Recorder), typeof(Camera), typeof(Sensor), typeof(Relay) };
 
             Devices = CMCommUtil.SortUnitListAsUnitModels(((IEnumerable<BaseObj>)message.Payload),
                                                           root,
-                                                          TypesForFascination,
+                                                          deviceTypes,
                                                           x1 => x1.UnitType == typeof(Recorder),
                                                           x2 => (x2.UnitType == typeof(Camera) || x2.UnitType == typeof(Sensor) || x2.UnitType == typeof(Relay)) &&
                                                                 assignmentSiteViewModel.cameraSiteDictionary.ContainsKey(x2.UID),
@@ -1679,10 +1679,10 @@ namespace ConfigurationManager.ViewModel
 
             for (int i = 0; i < Devices.Count; i++)
             {
-                UnitModel Recorder = Devices[i] as UnitModel;
-                if (!Recorder.Children.ToList<EnhancedTreeViewItem>().Exists(c => ((UnitModel)c).IsEnabled == true))//자신 및 자식 중에
+                UnitModel deviceModel = Devices[i] as UnitModel;
+                if (!deviceModel.Children.ToList<EnhancedTreeViewItem>().Exists(c => ((UnitModel)c).IsEnabled == true))//자신 및 자식 중에
                 {
-                    Recorder.IsEnabled = false;
+                    deviceModel.IsEnabled = false;
                 }
             }
 
@@ -1733,8 +1733,7 @@ namespace ConfigurationManager.ViewModel
             this.AssignmentSiteViewModel.UpdateDeviceAndCameraNameByUseDeviceNameOption();
             for (int i = 0; i < Devices.Count; i++)
             {
-                UnitModel deviceBaseModel = Devices[i] as UnitModel;
-                CMCommUtil.RefreshDeviceAndCameraName(deviceBaseModel);
+                CMCommUtil.RefreshDeviceAndCameraName(Devices[i]);
             }
         }
 

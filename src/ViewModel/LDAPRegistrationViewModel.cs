@@ -444,7 +444,7 @@ namespace ConfigurationManager.ViewModel
                 messageModel.Message = (string)Localization.TranslationManager.Instance.Translate(StringConst.IDS_CMS_MSG_CONFIRM_DELETE);
                 messageModel.MessageType = IMAGE_TYPE.WARNING_ICON;
 
-                if ((bool)!dialog.ShowDialog(this, messageModel).Value)
+                if (!dialog.ShowDialog(this, messageModel).Value)
                 {
                     return;
                 }

@@ -423,8 +423,8 @@ namespace ConfigurationManager.ViewModel
                     {
                         findParent.AddChild(rootModel);
                         (rootModel as UnitModel).Parent = findParent;
-                        if (((rootModel as UnitModel).Unit) is Layout && ((findParent as UnitModel).Unit) is Layout)
-                            ((rootModel as UnitModel).Unit as Layout).m_nOwnerShip = ((findParent as UnitModel).Unit as Layout).m_nOwnerShip;
+                        if (((rootModel as UnitModel).Unit) is Layout && (findParent.Unit) is Layout)
+                            ((rootModel as UnitModel).Unit as Layout).m_nOwnerShip = (findParent.Unit as Layout).m_nOwnerShip;
                         configMan.RequestCall(REQ_TYPE.MGMT_UPDATE, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { (rootModel as UnitModel).Unit });
                     }
                 }
@@ -663,23 +663,23 @@ namespace ConfigurationManager.ViewModel
         #region Add
         private void AddLayoutExecute(bool isCameraLayout)
         {
-            Layout newDeviceDatum = new Layout();
+            Layout newLayout = new Layout();
 
             if (selectedUnit != null)
             {
                 if ((selectedUnit.Unit as Layout).m_nScreenMode == SCREEN_MODE.PANORAMA_TOP)
-                    newDeviceDatum.ParentUuid = selectedUnit.UID;
+                    newLayout.ParentUuid = selectedUnit.UID;
                 else if (this.selectedUnit.ParentUuid != DEF_VALUE.DEFAULT_MGMT_UID)
-                    newDeviceDatum.ParentUuid = ((UnitModel)selectedUnit.Parent).UID;
+                    newLayout.ParentUuid = ((UnitModel)selectedUnit.Parent).UID;
                 else
-                    newDeviceDatum.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
+                    newLayout.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
             }
             else
             {
-                newDeviceDatum.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
+                newLayout.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
             }
 
-            if (newDeviceDatum.ParentUuid != DEF_VALUE.DEFAULT_MGMT_UID)
+            if (newLayout.ParentUuid != DEF_VALUE.DEFAULT_MGMT_UID)
             {
                 if (isCameraLayout)
                 {
@@ -692,19 +692,19 @@ namespace ConfigurationManager.ViewModel
                 }
             }
 
-            newDeviceDatum.Name = configMan.GetNewName(newDeviceDatum);
+            newLayout.Name = configMan.GetNewName(newLayout);
             if (isCameraLayout)
             {
-                newDeviceDatum.m_nScreenMode = CommonLib.SCREEN_MODE.SINGLE;
-                newDeviceDatum.m_nPattern = LAYOUT_PATTERN.PATTERN_1X1;
+                newLayout.m_nScreenMode = CommonLib.SCREEN_MODE.SINGLE;
+                newLayout.m_nPattern = LAYOUT_PATTERN.PATTERN_1X1;
             }
             else 
             {
-                newDeviceDatum.m_nScreenMode = CommonLib.SCREEN_MODE.MATRIX;
-                newDeviceDatum.m_nPattern = LAYOUT_PATTERN.PATTERN_2X2;
+                newLayout.m_nScreenMode = CommonLib.SCREEN_MODE.MATRIX;
+                newLayout.m_nPattern = LAYOUT_PATTERN.PATTERN_2X2;
             }
             
-            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
+            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newLayout });
         }
         #endregion
         #region Add Group
@@ -720,46 +720,46 @@ namespace ConfigurationManager.ViewModel
                 return;
             }
 
-            Layout newDeviceDatum = new Layout();
-            newDeviceDatum.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
+            Layout newLayout = new Layout();
+            newLayout.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
 
-            newDeviceDatum.Name = configMan.GetNewName(newDeviceDatum);
-            newDeviceDatum.m_nScreenMode = CommonLib.SCREEN_MODE.PANORAMA_TOP;
+            newLayout.Name = configMan.GetNewName(newLayout);
+            newLayout.m_nScreenMode = CommonLib.SCREEN_MODE.PANORAMA_TOP;
 
-            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
+            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newLayout });
         }
         #endregion
         #region Add Panorama
         private void AddPanoramaExecute()
         {
-            Layout newDeviceDatum = new Layout();
+            Layout newLayout = new Layout();
             if (selectedUnit != null)
             {
                 if ((selectedUnit.Unit as Layout).m_nScreenMode == SCREEN_MODE.PANORAMA_TOP)
-                    newDeviceDatum.ParentUuid = selectedUnit.UID;
+                    newLayout.ParentUuid = selectedUnit.UID;
                 else if (this.selectedUnit.ParentUuid != DEF_VALUE.DEFAULT_MGMT_UID)
-                    newDeviceDatum.ParentUuid = ((UnitModel)selectedUnit.Parent).UID;
+                    newLayout.ParentUuid = ((UnitModel)selectedUnit.Parent).UID;
                 else
-                    newDeviceDatum.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
+                    newLayout.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
             }
             else
             {
-                newDeviceDatum.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
+                newLayout.ParentUuid = DEF_VALUE.DEFAULT_MGMT_UID;
             }
 
-            newDeviceDatum.m_nScreenMode = SCREEN_MODE.PANORAMA;
-            newDeviceDatum.m_nPattern = LAYOUT_PATTERN.PATTERN_2X2;
-                newDeviceDatum.m_PanoramaInfo.m_nStartPanAngle = 100;
-            newDeviceDatum.m_PanoramaInfo.m_nEndPanAngle = 250;
-            newDeviceDatum.m_PanoramaInfo.m_nStartTiltAngle = 0;
-            newDeviceDatum.m_PanoramaInfo.m_nEndTiltAngle = 40;
-            newDeviceDatum.m_PanoramaInfo.m_nPanMoveValue = 50;
-            newDeviceDatum.m_PanoramaInfo.m_nTiltMoveValue = 20;
-            newDeviceDatum.m_PanoramaInfo.m_fHorFov = 0.0f;
-            newDeviceDatum.m_PanoramaInfo.m_fVerFov = 0.0f;
+            newLayout.m_nScreenMode = SCREEN_MODE.PANORAMA;
+            newLayout.m_nPattern = LAYOUT_PATTERN.PATTERN_2X2;
+                newLayout.m_PanoramaInfo.m_nStartPanAngle = 100;
+            newLayout.m_PanoramaInfo.m_nEndPanAngle = 250;
+            newLayout.m_PanoramaInfo.m_nStartTiltAngle = 0;
+            newLayout.m_PanoramaInfo.m_nEndTiltAngle = 40;
+            newLayout.m_PanoramaInfo.m_nPanMoveValue = 50;
+            newLayout.m_PanoramaInfo.m_nTiltMoveValue = 20;
+            newLayout.m_PanoramaInfo.m_fHorFov = 0.0f;
+            newLayout.m_PanoramaInfo.m_fVerFov = 0.0f;
 
-            newDeviceDatum.Name = configMan.GetNewName(newDeviceDatum);
-            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newDeviceDatum });
+            newLayout.Name = configMan.GetNewName(newLayout);
+            configMan.RequestCall(REQ_TYPE.MGMT_ADD, SUB_REQ_TYPE.SUB_REQ_AT_NONE, new List<BaseObj>() { newLayout });
         }
         #endregion
         #region Delete
@@ -807,8 +807,7 @@ namespace ConfigurationManager.ViewModel
         #region FineScreen Layout
         private void LayoutFullScreen(Message message)
         {
-            bool isChecked = (bool)message.Payload;
-            this.IsUnCheckedFullScreen = isChecked;
+            this.IsUnCheckedFullScreen = (bool)message.Payload;
             if (!isUnCheckedFullScreen)
                 this.ColumnIndexforFullScreen = 0;
             else

@@ -184,12 +184,12 @@ namespace ConfigurationManager.ViewModel
             if (findDialog == null)
             {
                 findViewModel = new FindObjectViewModel(assignmentSiteViewModel.RootUnits, this, dialog.GetViewFromViewModel(this));
-                findDialog = (Window)dialog.ShowWindow(this, findViewModel);
+                findDialog = dialog.ShowWindow(this, findViewModel);
             }
             else
             {
                 findDialog.Close();
-                findDialog = (Window)dialog.ShowWindow(this, findViewModel);
+                findDialog = dialog.ShowWindow(this, findViewModel);
             }
         }
 
@@ -412,17 +412,17 @@ namespace ConfigurationManager.ViewModel
             }
             foreach (PanoramaAssignInfo.PanoramaAssignCamInfo tempAssignCam in tempAssignInfo.m_lstPanoramaAssignCamInfo)
             {
-                bool exist = true;
+                bool isMissing = true;
                 foreach (UnitModel createdAssignedCam in AssignedCameras)
                 {
                     if (tempAssignCam.m_BoxCamUuid == createdAssignedCam.UID)
                     {
-                        exist = false;
+                        isMissing = false;
                         break;
                     }
                 }
 
-                if (exist)
+                if (isMissing)
                     return true;
             }
             return false;

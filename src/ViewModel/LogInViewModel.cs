@@ -170,9 +170,7 @@ namespace ConfigurationManager.ViewModel
                 {
                     sMainFdns = URL;
                 }
-                IPolisInfo ptAddress = IPolisDDNS.GetAddress(7016, sMainFdns.Trim());
-
-                return ptAddress;
+                return IPolisDDNS.GetAddress(7016, sMainFdns.Trim());
             }
             catch
             {
@@ -185,10 +183,7 @@ namespace ConfigurationManager.ViewModel
         /// <returns>URL</returns>
         public string GetDDNS()
         {
-            string sValue         = "";
-
-            sValue = CommUtil.GetRegValueEx("COMMON", "SMDDNS");
-            return sValue;
+            return CommUtil.GetRegValueEx("COMMON", "SMDDNS");
         }
         #endregion region
 
@@ -274,7 +269,7 @@ namespace ConfigurationManager.ViewModel
             ptLogInInfo.m_nPort = (uint)nPort;
             ptLogInInfo.m_strID = this.userID;
             ptLogInInfo.m_strPassword = pwBox.Password;
-            ptLogInInfo.m_nSMSelectedType = (int)nPort;
+            ptLogInInfo.m_nSMSelectedType = nPort;
 
             if (isSaveID)
             {
@@ -293,7 +288,7 @@ namespace ConfigurationManager.ViewModel
                 this.m_mainThreadDispatcher.BeginInvoke((Action)delegate
                 {
                     this.loadingPage.Close();
-                    this.PopupMessage(700, 0, 0);
+                    this.PopupMessage((int)RES_CODE.NO_WRONGID, 0, 0);
                     this.IsVisible = true;
                 }, null);
             }
@@ -333,7 +328,7 @@ namespace ConfigurationManager.ViewModel
             int nLockTime = (int)payload[1];
             int nLogInFailCnt = (int)payload[2];
 
-            if (responseCode == 0 || responseCode == 4124)
+            if (responseCode == (int)RES_CODE.SUCCESS || responseCode == (int)RES_CODE.UNITHELPER_ERR_NOT_FOUND)
             {
                 m_nLoginFailCnt = 0;
                 this.m_mainThreadDispatcher.BeginInvoke((Action)delegate
@@ -361,13 +356,11 @@ namespace ConfigurationManager.ViewModel
             IMainWindowViewModel mainWindowViewModel = App.GetContainer().Resolve<IMainWindowViewModel>();
             Boolean bModuleCorrection = false;
             CommonLib.Channels.UserGroup userGroup = App.GetContainer().Resolve<IConfigurationMan>().GetLoginUserGroup();
-            bool bAdmin = ((((int)userGroup.m_nPermission) & 2048) == 2048);
-
-            bool bIsAdminUser = bAdmin;
+            bool bIsAdminUser = ((((int)userGroup.m_nPermission) & (int)USER_CAP.PERM_SETUP) == (int)USER_CAP.PERM_SETUP);
 
             if (bIsAdminUser)
             {
-                if (responseCode == 4124)
+                if (responseCode == (int)RES_CODE.UNITHELPER_ERR_NOT_FOUND)
                 {
                     SelectPageView selectPageView = new SelectPageView();
                     SelectPageViewModel dataContext = new SelectPageViewModel();
@@ -439,7 +432,7 @@ namespace ConfigurationManager.ViewModel
 
         private void PopupMessage(int responseCode, int nLockTime, int nLogInFailCnt)
         {
-            if (responseCode == 0x2BC || responseCode == 0x1000)        //ID Error
+            if (responseCode == (int)RES_CODE.NO_WRONGID || responseCode == 0x1000)        //ID Error
             {
                 OneBtnMessageViewModel oneBtnMessageViewModel = new OneBtnMessageViewModel();
                 oneBtnMessageViewModel.Message = ("LOGIN_ID_ERROR.");
@@ -447,7 +440,7 @@ namespace ConfigurationManager.ViewModel
                 oneBtnMessageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
                 this.dialog.ShowDialog(this, oneBtnMessageViewModel);
             }
-            else if (responseCode == 0x2BD || responseCode == 0x1001)   //Password Error
+            else if (responseCode == (int)RES_CODE.NO_NOTMATCH_PW || responseCode == 0x1001)   //Password Error
             {
                 OneBtnMessageViewModel oneBtnMessageViewModel = new OneBtnMessageViewModel();
                 oneBtnMessageViewModel.Message = ("LOGIN_PASSWORD_ERROR");
@@ -455,7 +448,7 @@ namespace ConfigurationManager.ViewModel
                 oneBtnMessageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
                 this.dialog.ShowDialog(this, oneBtnMessageViewModel);
             }
-            else if (responseCode == 709)                                             //DUPLICATE_CONNECT_MSG
+            else if (responseCode == (int)RES_CODE.NO_INUSE_CONNECTION)                                             //DUPLICATE_CONNECT_MSG
             {
                 TwoBtnMessageViewModel twoBtnMessageViewModel = new TwoBtnMessageViewModel();
                 twoBtnMessageViewModel.Message = (string)TranslationManager.Instance.TranslationProvider.Translate("IDS_CMS_MSG_INUSE_CONNECT");
@@ -469,7 +462,7 @@ namespace ConfigurationManager.ViewModel
                 }
                 else return;
             }
-            else if (responseCode == 702)             //DUPLICATE_LOGIN
+            else if (responseCode == (int)RES_CODE.NO_USER_CONFLICT)             //DUPLICATE_LOGIN
             {
                 OneBtnMessageViewModel oneBtnMessageViewModel = new OneBtnMessageViewModel();
                 oneBtnMessageViewModel.Message = ("DUPLICATE_LOGIN");
@@ -477,14 +470,14 @@ namespace ConfigurationManager.ViewModel
                 oneBtnMessageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
                 this.dialog.ShowDialog(this, oneBtnMessageViewModel);
             }
-            else if (responseCode == 0x2C2)             //PASSWORD CHANGE
+            else if (responseCode == (int)RES_CODE.NO_MONTHCHECK)             //PASSWORD CHANGE
             {
                 PasswordChangeViewModel passwordChangeViewModel = App.GetContainer().Resolve<PasswordChangeViewModel>();
                 passwordChangeViewModel.setLogInUserID(m_logInInfo.m_strID);
 
                 this.dialog.ShowDialog(this, passwordChangeViewModel);
             }
-            else if (responseCode == 710)
+            else if (responseCode == (int)RES_CODE.NO_ALREADY_CONNECTED)
             {
                 OneBtnMessageViewModel oneBtnMessageViewModel = new OneBtnMessageViewModel();
                 oneBtnMessageViewModel.Message = ("ALREADY_LOGIN_ADMINGROUP");
