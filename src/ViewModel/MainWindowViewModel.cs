@@ -24,7 +24,7 @@ namespace ConfigurationManager.ViewModel
         private HeaderViewModel headerViewModel;
         private MainMenuViewModel mainMenuViewModel;
         private ConfigViewModel selectedConfigViewModel;
-        private IConfigurationMan IConfigMan;
+        private IConfigurationMan configMan;
         private System.Windows.Threading.Dispatcher mainThreadDispatcher;
         private bool isModeChanging = false;
         private bool isAdminUser = true;
@@ -56,7 +56,7 @@ namespace ConfigurationManager.ViewModel
                     return;
 
                 if ( ((string[])x.Payload).Length > 1 )
-                    ChangeConfigView((string)((string[])x.Payload)[1]);
+                    ChangeConfigView(((string[])x.Payload)[1]);
             });
 
             this.messenger.Messenger.Register<Message>("OnLogoutEvent", x =>
@@ -65,7 +65,7 @@ namespace ConfigurationManager.ViewModel
                     return;
 
                 if (((string[])x.Payload).Length > 1)
-                    ChangeConfigView((string)((string[])x.Payload)[1]);
+                    ChangeConfigView(((string[])x.Payload)[1]);
             });
 
             this.messenger.Messenger.Register<Message>("LayoutFullScreen", LayoutFullScreen);
@@ -324,7 +324,7 @@ namespace ConfigurationManager.ViewModel
         /// <param name="interfaceConfigMan"></param>
         public void SetInterface(IConfigurationMan interfaceConfigMan)
         {
-            this.IConfigMan = interfaceConfigMan;
+            this.configMan = interfaceConfigMan;
         }
         #endregion
 
@@ -614,14 +614,12 @@ namespace ConfigurationManager.ViewModel
 
         private void LayoutFullScreen(Message message)
         {
-            var payload = (bool)message.Payload;
-            IsUnCheckedFullScreen = payload;
+            IsUnCheckedFullScreen = (bool)message.Payload;
         }
 
         private void EvtIsInProgressDevOption(Message message)
         {
-            var payload = (bool)message.Payload;
-            IsInProgressDevOption = payload;
+            IsInProgressDevOption = (bool)message.Payload;
         }
         #endregion
 
@@ -675,7 +673,7 @@ namespace ConfigurationManager.ViewModel
         public void MainWindowCloseExecute()
         {
             // Device status
-            IConfigMan.RequestCall((REQ_TYPE)REQ_TYPE.CONFIG_SEND_MONITORING,
+            configMan.RequestCall(REQ_TYPE.CONFIG_SEND_MONITORING,
                                         SUB_REQ_TYPE.CONFIG_SEND_EXIT,
                                         null);
 
@@ -699,7 +697,6 @@ namespace ConfigurationManager.ViewModel
             if (this.MainMenuViewModel.SelectedMenu.FullMenuName == "Map / Layout")
             {
                 LayoutManagementViewModel lvm = (LayoutManagementViewModel)SelectedConfigViewModel;
-                EditLayoutViewModel elvm = lvm.EditLayoutViewModel;
 
                 if (SelectedConfigViewModel.CheckModification())
                 {
@@ -801,15 +798,15 @@ namespace ConfigurationManager.ViewModel
                 this.mainMenuViewModel.SelectedMenu = null;
             }
 
-            this.IConfigMan = App.GetContainer().Resolve<IConfigurationMan>();
-            this.IConfigMan.Exit(bAppOnOff);
+            this.configMan = App.GetContainer().Resolve<IConfigurationMan>();
+            this.configMan.Exit(bAppOnOff);
             
         }
 
         public void Restart(bool bAppOnOff)
         {
-            if (this.IConfigMan != null)
-                this.IConfigMan.Restart(bAppOnOff);
+            if (this.configMan != null)
+                this.configMan.Restart(bAppOnOff);
         }
     }
 }

@@ -191,8 +191,7 @@ namespace ConfigurationManager.ViewModel
                         if (dicDisksInRecordingServers != null)
                         {
                             this.CurrentMediaServer.DiskNameList = new ObservableCollection<string>();
-                            ObservableCollection<String> tempList = dicDisksInRecordingServers[CurrentMediaServer.UID];
-                            this.CurrentMediaServer.DiskNameList = tempList.Copy();
+                            this.CurrentMediaServer.DiskNameList = dicDisksInRecordingServers[CurrentMediaServer.UID].Copy();
                         }
                     }
                     else
@@ -203,8 +202,7 @@ namespace ConfigurationManager.ViewModel
                             if (dicDisksInRecordingServers != null)
                             {
                                 this.CurrentMediaServer.DiskNameList = new ObservableCollection<string>();
-                                ObservableCollection<String>    tempList = dicDisksInRecordingServers[CurrentMediaServer.UID];
-                                this.CurrentMediaServer.DiskNameList = tempList.Copy();
+                                this.CurrentMediaServer.DiskNameList = dicDisksInRecordingServers[CurrentMediaServer.UID].Copy();
                             }
                         }
                     }
@@ -276,15 +274,13 @@ namespace ConfigurationManager.ViewModel
 
             if (lstMediaServer == null) return;
 
-            bool doWhenSuccess(BaseObj e) {
+            bool isCameraOfMediaServer(BaseObj e) {
                 if (!(e is Camera)) return false;
                 return lstMediaServer.ToList().Exists(m => ((Camera)e).ParentUuid == m.UID);
             }
 
 
-            List<Camera> m_Cameras = units.Where(doWhenSuccess).Select(e => (Camera)e).ToList();
-
-            foreach (Camera thisCamera in m_Cameras)
+            foreach (Camera thisCamera in units.Where(isCameraOfMediaServer).Select(e => (Camera)e).ToList())
             {
                 if (!dicCamerasInMediaServers.ContainsKey(thisCamera.ParentUuid))
                     dicCamerasInMediaServers.Add(thisCamera.ParentUuid, new List<Camera>());
@@ -306,8 +302,7 @@ namespace ConfigurationManager.ViewModel
                             break;
                         }
 
-                        BaseConfig obj = new BaseConfig();
-                        ArchivingScheduleModel asm = new ArchivingScheduleModel(obj);
+                        ArchivingScheduleModel asm = new ArchivingScheduleModel(new BaseConfig());
 
                         asm.MsArchivingSchedule = item2;
                         asm.Name = item2.name;
@@ -350,8 +345,7 @@ namespace ConfigurationManager.ViewModel
                             break;
                         } 
 
-                        BaseConfig obj = new BaseConfig();
-                        ArchivingScheduleModel asm = new ArchivingScheduleModel(obj);
+                        ArchivingScheduleModel asm = new ArchivingScheduleModel(new BaseConfig());
 
                         asm.MsArchivingSchedule = item2;
                         asm.Name = item2.name;
@@ -368,8 +362,7 @@ namespace ConfigurationManager.ViewModel
                                 {
                                     if (item3 != null)
                                     {
-                                        BaseConfig obj2 = new BaseConfig();
-                                        ArchivingScheduleModel asm2 = new ArchivingScheduleModel(obj2);
+                                        ArchivingScheduleModel asm2 = new ArchivingScheduleModel(new BaseConfig());
 
                                         asm2.MsArchivingTask = item3;
                                         asm2.modelType = ArchivingScheduleModel.ModelType.ARCHIVING_TASK;
@@ -390,14 +383,11 @@ namespace ConfigurationManager.ViewModel
                             {
                                 foreach (var item3 in item2.MsArchivingCameraUid)
                                 {
-                                    String tspr = item3.DbCamGuid;
-                                    BaseUnit HotChannel = m_DataCenter.GetChannel(Guid.Parse(item3.DbCamGuid.ToString()));
-                                    if (HotChannel == null)
+                                    BaseUnit channel = m_DataCenter.GetChannel(Guid.Parse(item3.DbCamGuid.ToString()));
+                                    if (channel == null)
                                         continue;
                                     
-                                    Camera cam = (Camera)HotChannel;
-
-                                    ArchivingScheduleModel asm2 = new ArchivingScheduleModel(cam);
+                                    ArchivingScheduleModel asm2 = new ArchivingScheduleModel((Camera)channel);
                                     asm2.Parent = asm;
                                     asm.AddChild(asm2);
                                 }
@@ -458,8 +448,7 @@ namespace ConfigurationManager.ViewModel
                                     {
                                         if (item3 != null)
                                         {
-                                            BaseConfig obj2 = new BaseConfig();
-                                            ArchivingScheduleModel asm3 = new ArchivingScheduleModel(obj2);
+                                            ArchivingScheduleModel asm3 = new ArchivingScheduleModel(new BaseConfig());
 
                                             asm3.MsArchivingTask = item3;
                                             asm3.modelType = ArchivingScheduleModel.ModelType.ARCHIVING_TASK;
@@ -484,13 +473,11 @@ namespace ConfigurationManager.ViewModel
                                 {
                                     foreach (var item3 in item2.MsArchivingCameraUid)
                                     {
-                                        String tspr = item3.DbCamGuid;
-                                        BaseUnit HotChannel = m_DataCenter.GetChannel(Guid.Parse(item3.DbCamGuid.ToString()));
-                                        if (HotChannel == null)
+                                        BaseUnit channel = m_DataCenter.GetChannel(Guid.Parse(item3.DbCamGuid.ToString()));
+                                        if (channel == null)
                                             continue;
-                                        Camera cam = (Camera)HotChannel;
 
-                                        ArchivingScheduleModel asm3 = new ArchivingScheduleModel(cam);
+                                        ArchivingScheduleModel asm3 = new ArchivingScheduleModel((Camera)channel);
                                         asm3.Parent = asm2;
                                         asm2.AddChild(asm3);
                                     }
@@ -508,8 +495,7 @@ namespace ConfigurationManager.ViewModel
         {
             for (int i = 0; i < this.MediaServers.Count; i++)
             {
-                UnitModel temp = (UnitModel)MediaServers[i];
-                CMCommUtil.RefreshDeviceAndCameraName(temp);
+                CMCommUtil.RefreshDeviceAndCameraName((UnitModel)MediaServers[i]);
             }
         }
 

@@ -214,8 +214,7 @@ namespace ConfigurationManager.ViewModel
                 {
                     if (selectedUnit.UnitType == typeof(Recorder) && selectedUnit.Tag != null)
                     {
-                        var recInfo = (RecordInfo) selectedUnit.Tag;
-                        maxPreRec = recInfo.MaxPreRec;
+                        maxPreRec = ((RecordInfo)selectedUnit.Tag).MaxPreRec;
                     }
                 }
                 
@@ -559,11 +558,11 @@ namespace ConfigurationManager.ViewModel
                     popup.Message = Language.GetInstance().GetText("IDS_CMS_ARB_RECORDING_PERFORMANCE_POPUP");
                     popup.MessageType = IMAGE_TYPE.INFO_ICON;
                     var result = dialog.ShowDialog(this, popup).Value;
-                    var mediaServers = new ObjectList();
-                    mediaServers.MsCamera = tempMediaServerCameras.Where(e => e.camInfo != null).Select(e => e.camInfo).ToArray();
+                    var cameraSettings = new ObjectList();
+                    cameraSettings.MsCamera = tempMediaServerCameras.Where(e => e.camInfo != null).Select(e => e.camInfo).ToArray();
                     if(result == false )
                     {
-                        configMan.RequestCall(REQ_TYPE.CONFIG_SET, SUB_REQ_TYPE.CONFIG_MEDIASERVER_INFO_FORCE, mediaServers);
+                        configMan.RequestCall(REQ_TYPE.CONFIG_SET, SUB_REQ_TYPE.CONFIG_MEDIASERVER_INFO_FORCE, cameraSettings);
                         isLoading = true;
                         messenger.DoLoading(isLoading);
                     }
@@ -585,11 +584,11 @@ namespace ConfigurationManager.ViewModel
 
         private void OnGetUnitList(Message message)
         {
-            var cameras = message.Payload as List<BaseObj>;
+            var units = message.Payload as List<BaseObj>;
 
-            mediaServerCameraViewModel.SetMediaServerModels(cameras);
+            mediaServerCameraViewModel.SetMediaServerModels(units);
 
-            var backedUpList = ObjectExtensions.Copy(cameras);
+            var backedUpList = ObjectExtensions.Copy(units);
 
 
             if (mediaServerCameraViewModel.MediaServers != null)
@@ -896,8 +895,7 @@ namespace ConfigurationManager.ViewModel
 
             for (int i = 0; i < mediaServerCameras.Count; i++)
             {
-                var item = mediaServerCameras[i];
-                CMCommUtil.RefreshDeviceAndCameraName(item);
+                CMCommUtil.RefreshDeviceAndCameraName(mediaServerCameras[i]);
             }
         }
 
@@ -906,10 +904,10 @@ namespace ConfigurationManager.ViewModel
 
             if (mediaServerCameras.Count > 0)
             {
-                var mediaServers = new ObjectList();
-                mediaServers.MsCamera = mediaServerCameras.Where(e => e.camInfo != null).Select(e => e.camInfo).ToArray();
+                var cameraSettings = new ObjectList();
+                cameraSettings.MsCamera = mediaServerCameras.Where(e => e.camInfo != null).Select(e => e.camInfo).ToArray();
 
-                configMan.RequestCall(REQ_TYPE.CONFIG_SET, SUB_REQ_TYPE.CONFIG_MEDIASERVER_INFO_FORCE, mediaServers);
+                configMan.RequestCall(REQ_TYPE.CONFIG_SET, SUB_REQ_TYPE.CONFIG_MEDIASERVER_INFO_FORCE, cameraSettings);
                 isLoading = true;
                 messenger.DoLoading(isLoading);
             }

@@ -204,10 +204,10 @@ namespace ConfigurationManager.ViewModel
         {
             this.messenger.Messenger.DeRegister(this);
 
-            int result = (int)message.Payload;
+            RES_CODE result = (RES_CODE)message.Payload;
 
             OneBtnMessageViewModel viewModel;
-            if (0 == result)
+            if (RES_CODE.SUCCESS == result)
             {
                 viewModel = new OneBtnMessageViewModel() { Message = (string)Localization.TranslationManager.Instance.TranslationProvider.Translate("IDS_CMS_MSG_PWD_SUCCESS"), MessageType = IMAGE_TYPE.WARNING_ICON };
                 this.dialog.ShowDialog(this, viewModel);

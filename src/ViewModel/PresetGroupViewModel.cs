@@ -140,36 +140,36 @@ namespace ConfigurationManager.ViewModel
             {
                 if (PresetGroup == null) return 0;
 
-                int idx = PresetGroup.m_nPresetDuration == 3 ? (int)0 :
-                          PresetGroup.m_nPresetDuration == 4 ? (int)1 :
-                          PresetGroup.m_nPresetDuration == 5 ? (int)2 :
-                          PresetGroup.m_nPresetDuration == 6 ? (int)3 :
-                          PresetGroup.m_nPresetDuration == 7 ? (int)4 :
-                          PresetGroup.m_nPresetDuration == 8 ? (int)5 :
-                          PresetGroup.m_nPresetDuration == 9 ? (int)6 :
-                          PresetGroup.m_nPresetDuration == 10 ? (int)7 : 
-                          PresetGroup.m_nPresetDuration == 15 ? (int)8 :
-                          PresetGroup.m_nPresetDuration == 20 ? (int)9 : 
-                          PresetGroup.m_nPresetDuration == 25 ? (int)10 :
-                          PresetGroup.m_nPresetDuration == 30 ? (int)11 : (int)7;
+                int idx = PresetGroup.m_nPresetDuration == 3 ? 0 :
+                          PresetGroup.m_nPresetDuration == 4 ? 1 :
+                          PresetGroup.m_nPresetDuration == 5 ? 2 :
+                          PresetGroup.m_nPresetDuration == 6 ? 3 :
+                          PresetGroup.m_nPresetDuration == 7 ? 4 :
+                          PresetGroup.m_nPresetDuration == 8 ? 5 :
+                          PresetGroup.m_nPresetDuration == 9 ? 6 :
+                          PresetGroup.m_nPresetDuration == 10 ? 7 : 
+                          PresetGroup.m_nPresetDuration == 15 ? 8 :
+                          PresetGroup.m_nPresetDuration == 20 ? 9 : 
+                          PresetGroup.m_nPresetDuration == 25 ? 10 :
+                          PresetGroup.m_nPresetDuration == 30 ? 11 : 7;
 
                 return idx;
             }
             set
             {
                 if (PresetGroup == null) return;
-                PresetGroup.m_nPresetDuration = value == (int)0 ? 3 :
-                          value == (int)1 ? 4 :
-                          value == (int)2 ? 5 :
-                          value == (int)3 ? 6 :
-                          value == (int)4 ? 7 :
-                          value == (int)5 ? 8 :
-                          value == (int)6 ? 9 :
-                          value == (int)7 ? 10 :
-                          value == (int)8 ? 15 :
-                          value == (int)9 ? 20 :
-                          value == (int)10 ? 25 :
-                          value == (int)11 ? 30 : 10;
+                PresetGroup.m_nPresetDuration = value == 0 ? 3 :
+                          value == 1 ? 4 :
+                          value == 2 ? 5 :
+                          value == 3 ? 6 :
+                          value == 4 ? 7 :
+                          value == 5 ? 8 :
+                          value == 6 ? 9 :
+                          value == 7 ? 10 :
+                          value == 8 ? 15 :
+                          value == 9 ? 20 :
+                          value == 10 ? 25 :
+                          value == 11 ? 30 : 10;
                 RaisePropertyChanged("PresetDurationSelectedIdx");
             }
         }

@@ -237,7 +237,7 @@ namespace ConfigurationManager.ViewModel
 						if (this.isSelectedCameraHasHomePosition)
 						{
 							// 홈포지션이 있는 카메라로서....
-							if ((uint)SelectedCameraptzCtrl.LstItemModel[i].Index == (uint)selectedPresetIndex)
+							if (SelectedCameraptzCtrl.LstItemModel[i].Index == (uint)selectedPresetIndex)
 							{
 								this.SelectedPresetName = SelectedCameraptzCtrl.LstItemModel[i].Name;
 								isHasSelectedIndex = true;
@@ -247,7 +247,7 @@ namespace ConfigurationManager.ViewModel
 						}
 						else
 						{
-							if ((uint)SelectedCameraptzCtrl.LstItemModel[i].Index == (uint)selectedPresetIndex + 1)
+							if (SelectedCameraptzCtrl.LstItemModel[i].Index == (uint)selectedPresetIndex + 1)
 							{
 								this.SelectedPresetName = SelectedCameraptzCtrl.LstItemModel[i].Name;
 								isHasSelectedIndex = true;
@@ -286,7 +286,7 @@ namespace ConfigurationManager.ViewModel
 				bool isFind = false;
 				foreach (PtzCtrlModel.ListItemModel item in selectedCameraptzCtrl.LstItemModel)
 				{
-					if ((uint)item.Index == this.selectedPresetIndex)
+					if (item.Index == this.selectedPresetIndex)
 					{
 						isFind = true;
 						break;
@@ -300,7 +300,7 @@ namespace ConfigurationManager.ViewModel
 
 				foreach (PtzCtrlModel.ListItemModel item in selectedCameraptzCtrl.LstItemModel)
 				{
-					if ((uint)item.Index == this.selectedPresetIndex)
+					if (item.Index == this.selectedPresetIndex)
 						return (this.isEnabledPreset && !item.IsHomePosition);//homeposition 이면 이름 수정 못함
 				}
 
@@ -520,8 +520,7 @@ namespace ConfigurationManager.ViewModel
 			IsEnabledPresetGroup = false;
 			RaisePropertyChanged("IsEnabledPresetName");
 			
-			PtzCtrl tempPtzCtrl = new PtzCtrl();
-			this.SelectedCameraptzCtrl = new PtzCtrlModel(tempPtzCtrl, SUB_REQ_TYPE.PRESET_LIST);
+			this.SelectedCameraptzCtrl = new PtzCtrlModel(new PtzCtrl(), SUB_REQ_TYPE.PRESET_LIST);
 
 			if (this.AssignmentSiteViewModel.SelectedUnit.UnitType == typeof(CommonLib.Channels.Camera))
 			{
@@ -613,8 +612,7 @@ namespace ConfigurationManager.ViewModel
 
 		private void ResGetTileStatus(Message message)
 		{
-			TileStatus tileStatus = (TileStatus)message.Payload;
-			FisheyeDewarpOn = tileStatus.m_bFishEyeDewarpOn;
+			FisheyeDewarpOn = ((TileStatus)message.Payload).m_bFishEyeDewarpOn;
 			GetCameraPresetList();
 		}
 
@@ -910,7 +908,7 @@ namespace ConfigurationManager.ViewModel
 
 		private void GetAbsPosition(Message message)
 		{
-			PtzCtrl _ptzCtrl = (PtzCtrl)message.Payload;
+			PtzCtrl absPosition = (PtzCtrl)message.Payload;
 
 			messenger.Messenger.DeRegister("GetAbsPosition", new Action<Message>(GetAbsPosition));
 
@@ -934,9 +932,9 @@ namespace ConfigurationManager.ViewModel
 				item.m_nIndex = (uint)this.SelectedPresetIndex + 1;
 
 			item.m_strName = this.SelectedPresetName;
-			item.m_fPan = _ptzCtrl.m_fPan;
-			item.m_fTilt = _ptzCtrl.m_fTilt;
-			item.m_fZoom = _ptzCtrl.m_fZoom;
+			item.m_fPan = absPosition.m_fPan;
+			item.m_fTilt = absPosition.m_fTilt;
+			item.m_fZoom = absPosition.m_fZoom;
 
 			bool bNoFind = true;
 			int iInsertIdx = -1;
@@ -1012,7 +1010,7 @@ namespace ConfigurationManager.ViewModel
 				{
 					if(isSelectedCameraHasHomePosition)
 					{
-						if ((uint)ptzCtrl.m_lstItem[i].m_nIndex == SelectedPresetIndex)
+						if (ptzCtrl.m_lstItem[i].m_nIndex == SelectedPresetIndex)
 						{
 							nDelIndex = (int)ptzCtrl.m_lstItem[i].m_nIndex;
 							ptzCtrl.m_lstItem.RemoveAt( i );
@@ -1020,7 +1018,7 @@ namespace ConfigurationManager.ViewModel
 					}
 					else
 					{
-						if ((uint)ptzCtrl.m_lstItem[i].m_nIndex == SelectedPresetIndex+1)
+						if (ptzCtrl.m_lstItem[i].m_nIndex == SelectedPresetIndex+1)
 						{
 							nDelIndex = (int)ptzCtrl.m_lstItem[i].m_nIndex;
 							ptzCtrl.m_lstItem.RemoveAt( i );
@@ -1073,7 +1071,7 @@ namespace ConfigurationManager.ViewModel
 			{
 				BaseUnit tempSelected = null;
 				if (units.Any(u => u.Uuid == this.SelectedCamera.UID))
-                    tempSelected = (BaseUnit)units.First(u => u.Uuid == this.SelectedCamera.UID);
+                    tempSelected = units.First(u => u.Uuid == this.SelectedCamera.UID);
 
 				if (tempSelected != null)
 				{
@@ -1081,7 +1079,7 @@ namespace ConfigurationManager.ViewModel
 					{
 						List<ConfigurationManager.Model.UnitModel> tempList = AssignmentSiteViewModel.linearDevices[tempSelected.Uuid];
 						if (tempList.Count == 1)
-							this.SelectedCamera = new CameraModel((BaseUnit)(object)tempList[0].Unit, null);
+							this.SelectedCamera = new CameraModel((BaseUnit)tempList[0].Unit, null);
 					}
 				}
 			}
@@ -1389,7 +1387,7 @@ namespace ConfigurationManager.ViewModel
 		{
 			if(findDialog == null)
 			{
-				findViewModel = new FindObjectViewModel(assignmentSiteViewModel.RootUnits, (Infrastructure.ObservableObject)this, dialog.GetViewFromViewModel(this));
+				findViewModel = new FindObjectViewModel(assignmentSiteViewModel.RootUnits, this, dialog.GetViewFromViewModel(this));
 				findDialog = dialog.ShowWindow(this, findViewModel);
 			}
 			else

@@ -26,8 +26,7 @@ namespace ConfigurationManager.ViewModel
             messageWindow.Close();
             if (this.IsReqLogOut)
             {
-                string dBFilePathRegValue = CommonLib.CommUtil.GetDBFilePathRegValue();
-                CommonLib.XMLManager manager = new CommonLib.XMLManager(dBFilePathRegValue);
+                CommonLib.XMLManager manager = new CommonLib.XMLManager(CommonLib.CommUtil.GetDBFilePathRegValue());
                 CommonLib.Control.LogInInfo logInInfo = manager.GetLogInInfo();
                 CommonLib.Channels.SystemInfo systemInfo = manager.GetSystemInfo();
                 App.SetUseDeviceName(systemInfo.m_bViewCamName2);

@@ -36,7 +36,7 @@ namespace ConfigurationManager.ViewModel
             this.assignmentRecordingScheduleViewModel = new ConfigurationManager.ViewModel.AssignmentRecordingScheduleViewModel();
             this.dicScheduleInfos = new Dictionary<Guid, UnitModel>();
             this.mainThreadDispatcher = Dispatcher.CurrentDispatcher;
-            this.assignmentRecordingScheduleViewModel.DoSomethingWhenSelectionChange = (Func<UnitModel, object>) (newValue => this.OnSelectedRecordingScheduleChanged(newValue));
+            this.assignmentRecordingScheduleViewModel.DoSomethingWhenSelectionChange = newValue => this.OnSelectedRecordingScheduleChanged(newValue);
         }
 
         private void AddExecute()
@@ -77,8 +77,7 @@ namespace ConfigurationManager.ViewModel
                     Message = Language.GetInstance().GetText("IDS_CMS_MSG_CONFIRM_DELETE"),
                     MessageType = IMAGE_TYPE.WARNING_ICON
                 };
-                bool? nullable = this.dialog.ShowDialog(this, viewModel2);
-                if (!nullable.Value)
+                if (!this.dialog.ShowDialog(this, viewModel2).Value)
                 {
                     return;
                 }
@@ -200,11 +199,9 @@ namespace ConfigurationManager.ViewModel
         private object OnSelectedRecordingScheduleChanged(UnitModel newUnitModel)
         {
             RecordingScheduleModel model;
-            BaseConfig unit;
             if (newUnitModel == null)
             {
-                unit = new RecordSchedule();
-                model = new RecordingScheduleModel(unit);
+                model = new RecordingScheduleModel(new RecordSchedule());
             }
             else
             {
@@ -221,10 +218,9 @@ namespace ConfigurationManager.ViewModel
             if (list != null)
             {
                 this.assignmentRecordingScheduleViewModel.UpdateUnitList(list);
-                IEnumerable<RecordSchedule> source = from e in message.Payload as IEnumerable<BaseObj>
+                if ((from e in message.Payload as IEnumerable<BaseObj>
                     where e.GetType() == typeof(RecordSchedule)
-                    select (RecordSchedule) e;
-                if (source.Count<RecordSchedule>() > 0)
+                    select (RecordSchedule) e).Count<RecordSchedule>() > 0)
                 {
                     OneBtnMessageViewModel viewModel = new OneBtnMessageViewModel {
                         Message = (string) TranslationManager.Instance.Translate("STRING_FINISHED"),

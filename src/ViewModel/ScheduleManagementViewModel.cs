@@ -196,16 +196,13 @@ namespace ConfigurationManager.ViewModel
                 var vm = new TwoBtnMessageViewModel();
                 vm.Message = (string)TranslationManager.Instance.Translate("IDS_CMS_SCHEDULE_INFO_INIT_ON_CHANGE_CYCLE");
                 vm.MessageType = IMAGE_TYPE.WARNING_ICON;
-                var ret = dialog.ShowDialog(this, vm).Value;
-                if (!ret)
+                if (!dialog.ShowDialog(this, vm).Value)
                 {
-                    Action act = () =>
+                    mainThreadDispatcher.BeginInvoke(new Action(() =>
                     {
                         selectedTimeSchedule = prevSelectedTimeSchedule;
                         RaisePropertyChanged("SelectedTimeSchedule");
-                    };
-
-                    mainThreadDispatcher.BeginInvoke(act);
+                    }));
                     return;
                 }
 
@@ -314,8 +311,8 @@ namespace ConfigurationManager.ViewModel
 
                     if (findUnit.UnitType == typeof(ScheduleInfo) && unit.GetType() == typeof(ScheduleInfo))
                     {
-                        ((ScheduleInfo)findUnit.BaseConfig).m_nTimeCycle = ((ScheduleInfo)unit).m_nTimeCycle;
-                        ((ScheduleInfo)findUnit.BaseConfig).m_lstSchedule = ((ScheduleInfo)unit).m_lstSchedule;
+                        ((ScheduleInfo)findUnit.BaseConfig).m_nTimeCycle = unit.m_nTimeCycle;
+                        ((ScheduleInfo)findUnit.BaseConfig).m_lstSchedule = unit.m_lstSchedule;
                     }
                 }
             }

@@ -11,11 +11,11 @@ namespace ConfigurationManager.ViewModel
 
     public class SelectPageViewModel : ObservableObject
     {
-        private IConfigurationMan IConfigMan;
+        private IConfigurationMan configMan;
 
         public void SetInterface(IConfigurationMan interfaceConfigMan)
         {
-            this.IConfigMan = interfaceConfigMan;
+            this.configMan = interfaceConfigMan;
         }
 
         private void EasyGuideExecute(Window selectPageWindow)
@@ -32,7 +32,7 @@ namespace ConfigurationManager.ViewModel
 
         private void QuitExecute()
         {
-            this.IConfigMan.RequestCall(CommonLib.REQ_TYPE.REQ_LOGOUT, CommonLib.SUB_REQ_TYPE.NONE, null);
+            this.configMan.RequestCall(CommonLib.REQ_TYPE.REQ_LOGOUT, CommonLib.SUB_REQ_TYPE.NONE, null);
             Environment.Exit(0);
         }
 

@@ -111,22 +111,22 @@ namespace ConfigurationManager.ViewModel
                 {
                     if (((Sensor)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_TEMPERATURE)
                         return 0;
-                    if ((long)((Sensor)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_SMOKE)
+                    if (((Sensor)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_SMOKE)
                         return 1;
-                    if ((long)((Sensor)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_DOOR)
+                    if (((Sensor)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_DOOR)
                         return 2;
-                    if ((long)((Sensor)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_ETC)
+                    if (((Sensor)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_ETC)
                         return 3;
                 }
                 else if (selectedUnit.UnitType == typeof(Relay))
                 {
                     if (((Relay)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_ALARM_OUT)
                         return 0;
-                    if ((long)((Relay)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_SIREN)
+                    if (((Relay)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_SIREN)
                         return 1;
-                    if ((long)((Relay)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_LIGHT)
+                    if (((Relay)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_LIGHT)
                         return 2;
-                    if ((long)((Relay)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_ETC_OUT)
+                    if (((Relay)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_ETC_OUT)
                         return 3;
                 }
 
@@ -186,11 +186,11 @@ namespace ConfigurationManager.ViewModel
             {
                 if (selectedUnit.UnitType == typeof(Sensor))
                 {
-                    if ((long)((Sensor)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_DOOR)
+                    if (((Sensor)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_DOOR)
                         return 0;
-                    if ((long)((Sensor)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_ETC)
+                    if (((Sensor)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_ETC)
                         return 1;
-                    if ((long)((Sensor)selectedUnit.BaseUnit).ChannelSubType == (long)CHANNEL_SUB_TYPE.CHANNEL_SUB_TEMPERATURE)
+                    if (((Sensor)selectedUnit.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.CHANNEL_SUB_TEMPERATURE)
                         return 2;
                 }
 

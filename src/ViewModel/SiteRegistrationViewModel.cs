@@ -42,7 +42,7 @@ namespace ConfigurationManager.ViewModel
             set
             {
                 Site site = value == null ? null : value.Unit as Site;
-                selectedUnit = site == null ? null : new UnitModel((BaseUnit)site.Copy());
+                selectedUnit = site == null ? null : new UnitModel(site.Copy());
                 RaisePropertyChanged("SelectedUnit");
             }
         }
@@ -166,7 +166,7 @@ namespace ConfigurationManager.ViewModel
             foreach (BaseUnit _unit in updateUnits)
             {
                 UnitModel unitModel;
-                if ((unitModel = CMCommUtil.FindUnitModelByUID(Sites, ((BaseObj)_unit).Uuid)) != null)
+                if ((unitModel = CMCommUtil.FindUnitModelByUID(Sites, _unit.Uuid)) != null)
                 {
                     unitModel.Name = _unit.Name;
                 }

@@ -141,7 +141,7 @@ namespace ConfigurationManager.ViewModel
 
         protected void OnGetUnitList(Message message)
         {
-            IEnumerable<BaseObj> camList = ((IEnumerable<BaseObj>)message.Payload).Where(e => (e is Camera) || (e.GetType() == typeof(Recorder) && ((Recorder)e).RecorderType != CommonLib.Channels.RECORDER_TYPE.RECORDER_FISHEYE));
+            IEnumerable<BaseObj> devicesAndCameras = ((IEnumerable<BaseObj>)message.Payload).Where(e => (e is Camera) || (e.GetType() == typeof(Recorder) && ((Recorder)e).RecorderType != CommonLib.Channels.RECORDER_TYPE.RECORDER_FISHEYE));
             CMCommUtil.IsFederationRequiredForDevices = true;
 
             List<Type> paramList = new List<Type> { typeof(Recorder), typeof(Camera) };
@@ -152,7 +152,7 @@ namespace ConfigurationManager.ViewModel
              * 3. 카메라가 없는 레코더 IsEnalbe = false 설정
              */
             linearDevices = new SortedList<Guid, List<UnitModel>>();
-            Devices = CMCommUtil.SortUnitListAsUnitModels(camList, root, paramList,
+            Devices = CMCommUtil.SortUnitListAsUnitModels(devicesAndCameras, root, paramList,
                 x => x.UnitType == typeof(Recorder), // functionChildrenCondition
                 x => x.UnitType == typeof(Camera) && assignmentBackupViewModel.cameraBackupDictionary.ContainsKey(x.UID), // visibilityCondition
                 x => x.IsEnabled = false, // isEnableHAndler
@@ -204,8 +204,6 @@ namespace ConfigurationManager.ViewModel
                                 BackupModel exDevice;
                                 BackupModel existDevice;
                                 UnitModel findDevice;
-                                Predicate<EnhancedTreeViewItem> exPred;
-
                                 var unitAssignInfo = item.m_lstSBAssignTable[i];
 
                                 #region 할당 Record & Camera 가 있을 떄 해야하는 일
@@ -229,8 +227,7 @@ namespace ConfigurationManager.ViewModel
 
                                     foreach (var assignedCamUID in unitAssignInfo.m_lstCHUID)
                                     {
-                                        Predicate<EnhancedTreeViewItem> exPredicate = new Predicate<EnhancedTreeViewItem>(u => ((UnitModel)u).UID == assignedCamUID);
-                                        UnitModel assignedCamera = (UnitModel)findDevice.Children.ToList().Find(exPredicate);
+                                        UnitModel assignedCamera = (UnitModel)findDevice.Children.ToList().Find(u => ((UnitModel)u).UID == assignedCamUID);
                                         BackupModel assigningCam = new BackupModel(assignedCamera.Unit);
                                         assigningCam.Parent = existDevice;
 
@@ -268,9 +265,8 @@ namespace ConfigurationManager.ViewModel
                                             var deviceSearchResult = (UnitModel)Devices.ToList().Find(d => ((UnitModel)d).UID == (Guid)exDevice.UuID);
                                             if (deviceSearchResult != null)
                                             {
-                                                exPred = new Predicate<EnhancedTreeViewItem>(u => ((UnitModel)u).UID == deassigningCamUID);
                                                 var redeemedCamera = 
-                                                    deviceSearchResult.Children.ToList().Find(exPred);
+                                                    deviceSearchResult.Children.ToList().Find(u => ((UnitModel)u).UID == deassigningCamUID);
                                                 if (redeemedCamera != null)
                                                 {
                                                     ((UnitModel)redeemedCamera).IsEnabled = true;
@@ -314,7 +310,7 @@ namespace ConfigurationManager.ViewModel
         {
             IEnumerable<BaseUnit> unitCandidates = (message.Payload as IEnumerable<BaseObj>)
                                                                         .Where(e => ((e.GetType() == typeof(Recorder) ||
-                                                                                        ((BaseObj)e) is Camera)))
+                                                                                        e is Camera)))
                                                                         .Select(e => (BaseUnit)e);
             AssignmentBackupViewModel.UpdateUnitList(unitCandidates);
 
@@ -330,7 +326,7 @@ namespace ConfigurationManager.ViewModel
                     if (um != null)
                     {
                         if (App.GetUseDeviceName())
-                            um.Name = (unit.GetType() == typeof(Recorder) ? ((Recorder)unit).Name2 : ((BaseObj)unit) is Camera ? ((Camera)unit).Name2 : unit.Name);
+                            um.Name = (unit.GetType() == typeof(Recorder) ? ((Recorder)unit).Name2 : unit is Camera ? ((Camera)unit).Name2 : unit.Name);
                         else
                             um.Name = unit.Name;
                         um.UpdateTreeViewItemHeaderImageStrings();
@@ -394,10 +390,10 @@ namespace ConfigurationManager.ViewModel
 
             // 그리고 하나의 오퍼레이션만 생성해 편집될 엔티티에 주입한다.
             editingSiteBackup.Backup.m_lstSBAssignTable = new List<SBBackupList.SBAssignTable>();   // 오퍼레이션 주입을 위해 새 형태의 SBAssigntbl List 생성
-            var installNessecitySelectedUnitModels = SelectedUnits.Where(e => !SelectedUnits.ToList().Exists(u => u.UID == e.ParentUuid)).ToList();  // 일단 부모가 같이 선택되지 않은 유닛만 추출
+            var topmostSelectedUnits = SelectedUnits.Where(e => !SelectedUnits.ToList().Exists(u => u.UID == e.ParentUuid)).ToList();  // 일단 부모가 같이 선택되지 않은 유닛만 추출
 
             #region 위 Ulist에서 Operation 형태로 수정
-            foreach (var unit in installNessecitySelectedUnitModels)
+            foreach (var unit in topmostSelectedUnits)
             {
                 if (unit.UnitType == typeof(Camera))
                 {
@@ -471,11 +467,11 @@ namespace ConfigurationManager.ViewModel
 
             // 우선 편집될 엔티티부터 만들고
             List<BaseObj> editingSiteBackups = new List<BaseObj>();
-            var installDeNessecitySelectedUnitModels = unitsForDeassign.Where(e => !unitsForDeassign.ToList()  // 선택된 유닛 중에
+            var topmostUnitsToDeassign = unitsForDeassign.Where(e => !unitsForDeassign.ToList()  // 선택된 유닛 중에
                                                                                     .Exists(u => (Guid)u.UuID == e.Unit.ParentUuid)).ToList();// 부모가 같이 선택되지 않은 유닛만 추출
 
             // 편집될 엔티티에 하나의 오퍼레이션만 주입
-            foreach (var deassigningUnit in installDeNessecitySelectedUnitModels)
+            foreach (var deassigningUnit in topmostUnitsToDeassign)
             {
                 SBBackupList targetBackup = null;
 

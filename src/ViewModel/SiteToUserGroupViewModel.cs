@@ -313,8 +313,7 @@ namespace ConfigurationManager.ViewModel
                                             device.Parent = child;
                                             if (((Site)ancestor.Unit).m_lstOrdering.Exists(x => x.m_nDeviceID == device.UID))
                                             {
-                                                UInt32 orderingNumber = (UInt32)((Site)ancestor.Unit).m_lstOrdering.FirstOrDefault(x => x.m_nDeviceID == device.UID).m_nOrderingNumber;
-                                                device.OrderingNumber = (int)orderingNumber;
+                                                device.OrderingNumber = (int)((Site)ancestor.Unit).m_lstOrdering.FirstOrDefault(x => x.m_nDeviceID == device.UID).m_nOrderingNumber;
                                             }
 
                                             int index = child.Children.ToList().FindIndex(c => ((UnitModel)c).OrderingNumber > device.OrderingNumber);
@@ -448,8 +447,7 @@ namespace ConfigurationManager.ViewModel
             }
             else
             {
-                IOrderedEnumerable<UnitModel> siteFirstSelectedUnits = AssignmentSiteViewModel.SelectedUnits.OrderBy(e => e.UnitType == typeof(Site) ? 1 : 2);
-                List<UnitModel> selectedChannels = siteFirstSelectedUnits.ToList();
+                List<UnitModel> selectedChannels = AssignmentSiteViewModel.SelectedUnits.OrderBy(e => e.UnitType == typeof(Site) ? 1 : 2).ToList();
 
                 SiteTableInfo updateSiteTable = new SiteTableInfo();
                 updateSiteTable.Uuid = this.AssignmentUserGroupViewModel.SelectedUnit.UID;
@@ -537,8 +535,7 @@ namespace ConfigurationManager.ViewModel
             }
             else
             {
-                IOrderedEnumerable<UnitModel> siteFirstSelectedUnits = selectedChannels.OrderBy(e => e.UnitType == typeof(Site) ? 1 : 2);
-                List<UnitModel> sortedSelectedUnits = siteFirstSelectedUnits.ToList();
+                List<UnitModel> sortedSelectedUnits = selectedChannels.OrderBy(e => e.UnitType == typeof(Site) ? 1 : 2).ToList();
 
                 UnitModel updateUnitModel = null;
                 foreach (UnitModel sortedUnit in sortedSelectedUnits)

@@ -92,13 +92,13 @@ namespace ConfigurationManager.ViewModel
         {
             RequestObj requestObj = (RequestObj)message.Payload;
 
-            if (requestObj.m_lstData != null && (int)requestObj.m_nCommand == (int)REQ_TYPE.REQ_GET_LICENSE_INFO)
+            if (requestObj.m_lstData != null && requestObj.m_nCommand == REQ_TYPE.REQ_GET_LICENSE_INFO)
             {
-                var modelInfo = requestObj.m_lstData;
+                var licenses = requestObj.m_lstData;
                 var newList = new List<License>();
-                for (int nCnt = 0; nCnt < modelInfo.Count; nCnt++)
+                for (int nCnt = 0; nCnt < licenses.Count; nCnt++)
                 {
-                    newList.Add((License)(object)modelInfo[nCnt]);
+                    newList.Add((License)licenses[nCnt]);
                 }
                 messenger.SetLicenseTree(newList);
             }
@@ -106,10 +106,10 @@ namespace ConfigurationManager.ViewModel
 
         private void OnUpdateUnitList(Message message)
         {
-            var systemInfoList = message.Payload as IEnumerable<BaseObj>;
-            var configs = from e in systemInfoList
+            var units = message.Payload as IEnumerable<BaseObj>;
+            var configs = from e in units
                           where e.GetType() == typeof(SystemInfo)
-                          select (BaseConfig)(object)e;
+                          select (BaseConfig)e;
 
             foreach (var config in configs)
             {

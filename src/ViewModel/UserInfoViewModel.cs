@@ -237,8 +237,7 @@ namespace ConfigurationManager.ViewModel
             get
             {
                 bool isSupportSuperXpress = !this.IsForAddUser && LicenseHandler.CheckActivation(LICENSE_CAP.ACTIVATION_CAP_NO_12);
-                bool retVal = !isSupportSuperXpress;
-                return retVal;
+                return !isSupportSuperXpress;
             }
         }
 
@@ -262,7 +261,7 @@ namespace ConfigurationManager.ViewModel
         {
             get
             {
-                return new RelayCommand<System.Windows.UIElement>(UIElement => PopModifyServerInfoExecute(UIElement));
+                return new RelayCommand<System.Windows.UIElement>(ui => PopModifyServerInfoExecute(ui));
             }
         }
         private void PopModifyServerInfoExecute(System.Windows.UIElement targetUI)

@@ -67,7 +67,7 @@ namespace ConfigurationManager.ViewModel
             {
                 if (value.UnitType == (typeof(UserGroup)))
                 {
-                    selectedUnit = new UnitModel((BaseConfig)((UserGroup)value.BaseConfig).Copy());
+                    selectedUnit = new UnitModel(((UserGroup)value.BaseConfig).Copy());
                 }
                 else
                 {
@@ -169,7 +169,6 @@ namespace ConfigurationManager.ViewModel
 
             foreach (UnitModel rootModel in addItems)
             {
-                Action addAction = null;
                 UnitModel parentModel = null;
                 if ((parentModel = CMCommUtil.FindUnitModelByUID(Users, rootModel.ParentUuid)) == null)
                 {
@@ -177,8 +176,7 @@ namespace ConfigurationManager.ViewModel
                 }
                 else
                 {
-                    addAction = () => parentModel.AddChild(rootModel);
-                    mainThreadDispatcher.BeginInvoke(addAction);
+                    mainThreadDispatcher.BeginInvoke(new Action(() => parentModel.AddChild(rootModel)));
                 }
             }
         }
@@ -198,7 +196,6 @@ namespace ConfigurationManager.ViewModel
 
             foreach (UnitModel rootModel in deleteItems)
             {
-                Action deleteAction = null;
                 UnitModel parentModel = null;
                 if ((parentModel = CMCommUtil.FindUnitModelByUID(Users, rootModel.ParentUuid)) == null)
                 {
@@ -210,8 +207,7 @@ namespace ConfigurationManager.ViewModel
                 }
                 else
                 {
-                    deleteAction = () => parentModel.DeleteChild(rootModel);
-                    mainThreadDispatcher.BeginInvoke(deleteAction);
+                    mainThreadDispatcher.BeginInvoke(new Action(() => parentModel.DeleteChild(rootModel)));
                 }
             }
         }
@@ -383,7 +379,7 @@ namespace ConfigurationManager.ViewModel
 
         public ICommand AddUserCommand
         {
-            get { return new RelayCommand<UIElement>((UIElement) => AddUserExecute(UIElement)); }
+            get { return new RelayCommand<UIElement>((ui) => AddUserExecute(ui)); }
         }
 
         private bool isEnabledUserInfoBaseView = true;
