@@ -92,17 +92,16 @@ namespace ConfigurationManager.View
             {
                 string path = panoramaLayoutMediator.GetFilePath();
 
-                string imgTempPath = string.Format("{0}\\PanoramaMap.jpg", path);
-                xScreen.SetPanoramaMapImage(imgTempPath);
+                xScreen.SetPanoramaMapImage(string.Format("{0}\\PanoramaMap.jpg", path));
                 System.Threading.Thread.Sleep(1000);
             }
         }
 
-        public void SetEnabled(bool booleanVal)
+        public void SetEnabled(bool enabled)
         {
-            this.xScreen.IsDoRender = booleanVal;
+            this.xScreen.IsDoRender = enabled;
             if (this.lstXScreen != null || this.lstXScreen.Count != 0)
-                this.lstXScreen[0].IsDoRender = booleanVal;
+                this.lstXScreen[0].IsDoRender = enabled;
         }
 
         public PanoImage GetCaptureImage(Guid nCamUID)
@@ -111,10 +110,10 @@ namespace ConfigurationManager.View
 
             int nImgWidth = 0;
             int nImgHeight = 0;
-            byte[] m_CaptureImage = null; 
+            byte[] captureImage = null; 
             XTile.Tile tile = xScreen.GetTileFromCamUID(nCamUID);
-            tile.GetCaptureImage(ref nImgWidth, ref nImgHeight, ref m_CaptureImage);
-            System.Drawing.Bitmap bitImage = CommonMenuControlLib.CommonFunction.CopyDataToBitmap(nImgWidth, nImgHeight, m_CaptureImage);
+            tile.GetCaptureImage(ref nImgWidth, ref nImgHeight, ref captureImage);
+            System.Drawing.Bitmap bitImage = CommonMenuControlLib.CommonFunction.CopyDataToBitmap(nImgWidth, nImgHeight, captureImage);
             byte[] btFrame = panoramaLayoutMediator.ConvertBGRAImage(bitImage);
 
             image = new PanoImage
@@ -134,8 +133,7 @@ namespace ConfigurationManager.View
             {
                 string path = panoramaLayoutMediator.GetFilePath();
 
-                string imgTempPath = string.Format("{0}\\PanoramaMap.jpg", path);
-                xScreen.SetPanoramaMapImage(imgTempPath);
+                xScreen.SetPanoramaMapImage(string.Format("{0}\\PanoramaMap.jpg", path));
                 ProgressWindow.ProgressValue = 0;
                 ProgressWindow.OKBtnIsEnabled = false;
                 ProgressWindow.CancelBtnIsEnabled = true;
@@ -183,9 +181,7 @@ namespace ConfigurationManager.View
 
         public void CreatePanoramaImage(Message message)
         {
-            bool bOk = (bool)(message.Payload);
-
-            if (bOk)
+            if ((bool)message.Payload)
             {
                 ((Layout)(((EditLayoutViewModel)DataContext).SelectedLayout.Unit)).m_PanoramaInfo.m_nStartPanAngle = PanoramaSetupViewModel.PanStart;
                 ((Layout)(((EditLayoutViewModel)DataContext).SelectedLayout.Unit)).m_PanoramaInfo.m_nEndPanAngle = PanoramaSetupViewModel.PanEnd;
@@ -216,7 +212,7 @@ namespace ConfigurationManager.View
                 /// 파노라마 등록 시 PTZ 타일 해상도 변경.
                 TileStatus stTileStatus =  xScreen.GetTileStatusFromCamUID(newLayout.m_PanoramaInfo.m_nPanoramaCamGUID); 
 
-                PanoramaLayoutMediator.PanoramaInfoErrorCode bError = panoramaLayoutMediator.SetCreatePanoramaPath(newLayout, bManual);                
+                PanoramaLayoutMediator.PanoramaInfoErrorCode errorCode = panoramaLayoutMediator.SetCreatePanoramaPath(newLayout, bManual);                
 
                 ProgressWindow.ProgressValue = 0;
                 ProgressWindow.OKBtnIsEnabled = false;
@@ -255,7 +251,7 @@ namespace ConfigurationManager.View
 
             if (panoProgInfo.ErrorCode == PanoProgressInfo.ERROR_CODE.NONE)
             {
-                string nPerPro = "(" + panoProgInfo.nPerProgress + "%)";
+                string percentText = "(" + panoProgInfo.nPerProgress + "%)";
 
                 if (panoProgInfo.progressStat == PanoProgressInfo.ProgressStatus.BGR_STAGE)
                 {
@@ -263,8 +259,8 @@ namespace ConfigurationManager.View
                 }
                 else if (panoProgInfo.progressStat == PanoProgressInfo.ProgressStatus.ADD_IAMGE_STAGE)
                 {
-                    string nCurTotImgCnt = "( " + panoProgInfo.nCurrentImageIndex + "/" + panoProgInfo.nTotalImageCount + ")";
-                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_ADDING_IMAGES") + nCurTotImgCnt;
+                    string imageCountText = "( " + panoProgInfo.nCurrentImageIndex + "/" + panoProgInfo.nTotalImageCount + ")";
+                    ProgressWindow.Status = CommonLib.Language.GetInstance().GetText("IDS_CMS_PANORAMA_ADDING_IMAGES") + imageCountText;
                 }
                 else if (panoProgInfo.progressStat == PanoProgressInfo.ProgressStatus.STICH_STAGE)
                 {
@@ -277,7 +273,7 @@ namespace ConfigurationManager.View
                     ProgressWindow.CancelBtnIsEnabled = false;
                 }
 
-                ProgressWindow.ProgressPercentage = nPerPro;
+                ProgressWindow.ProgressPercentage = percentText;
                 ProgressWindow.ProgressValue = panoProgInfo.nPerProgress;
             }
             else
@@ -359,7 +355,7 @@ namespace ConfigurationManager.View
 
         public void InitXScreen()
         {
-            xScreen.Initialize(2, 0, Request, 64, SCREEN_TYPE.CONFIG, MAN_TYPE.NET, CMCommUtil.ShowMessageForXscreen);
+            xScreen.Initialize(2, 0, Request, Layout.MAX_TILE, SCREEN_TYPE.CONFIG, MAN_TYPE.NET, CMCommUtil.ShowMessageForXscreen);
             xScreen.DeleChangeIconName = ChangeIconName;
             xScreen.DeleGetGpsData = OnGetGpsData;
             xScreen.IsDoRender = false;
@@ -404,10 +400,10 @@ namespace ConfigurationManager.View
             if (this.DataContext != null && this.DataContext.GetType() == typeof(EditLayoutViewModel) &&
                 ((EditLayoutViewModel)this.DataContext).SelectedLayout != null)
             {
-                Layout newLayout = (Layout)((EditLayoutViewModel)this.DataContext).SelectedLayout.Unit;
-                if (newLayout != null)
+                Layout selectedLayout = (Layout)((EditLayoutViewModel)this.DataContext).SelectedLayout.Unit;
+                if (selectedLayout != null)
                 {
-                    if (SCREEN_MODE.SCREEN_MODE_GRAPHICAL == newLayout.m_nScreenMode)
+                    if (SCREEN_MODE.SCREEN_MODE_GRAPHICAL == selectedLayout.m_nScreenMode)
                     {
                         this.displayRatioForm = new CommonMenuControlLib.DisplayRatioForm();
                         this.displayRatioForm.SetScreenMode(SCREEN_MODE.SCREEN_MODE_GRAPHICAL);
@@ -421,9 +417,9 @@ namespace ConfigurationManager.View
                         this.displayRatioForm.Left = (int)(actualPoint.X);
                         this.displayRatioForm.Show();
                     }
-                    else if (newLayout.m_nScreenMode == SCREEN_MODE.SCREEN_MODE_MAP ||
-                        newLayout.m_nScreenMode == SCREEN_MODE.SCREEN_MODE_AR ||
-                        newLayout.m_nScreenMode == SCREEN_MODE.SCREEN_MODE_IPTV)
+                    else if (selectedLayout.m_nScreenMode == SCREEN_MODE.SCREEN_MODE_MAP ||
+                        selectedLayout.m_nScreenMode == SCREEN_MODE.SCREEN_MODE_AR ||
+                        selectedLayout.m_nScreenMode == SCREEN_MODE.SCREEN_MODE_IPTV)
                     {
                         this.mapDisplayRatioForm = new CommonMenuControlLib.MapDisplayRatioForm();
 

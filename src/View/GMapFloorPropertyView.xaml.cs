@@ -45,8 +45,8 @@ namespace ConfigurationManager.View
                 GMapFloorLayer = new GMapFloorLayer( Guid.NewGuid().ToString(), "Floor", 
                     new PointLatLng(), new PointLatLng(), "",
                     String.Empty, 0, GMapObjectType.FloorLayer, String.Empty, true);
-                double im = 0;
-                xTextBoxImageRotateAngle.Text = im.ToString();
+                double rotateAngle = 0;
+                xTextBoxImageRotateAngle.Text = rotateAngle.ToString();
                 isNewFloor = true;
             }
             else

@@ -53,7 +53,7 @@ namespace ConfigurationManager.View
 
 
             this.existIconNameList = existIconNameList;
-            double lat, lng, width, height;
+            double objectX, objectY, width, height;
             if (gmapIcon == null)
             {
                 GMapIcon = new GMapIcon(Guid.NewGuid().ToString(), "Icon", new PointLatLng(), string.Empty, 12, Brushes.Black.ToString(), true, GMapTextPosition.Bottom, string.Empty, "", true, true, true, 36, 36, 20, 30, 36, 36, "");
@@ -80,13 +80,13 @@ namespace ConfigurationManager.View
                 else xTextBoxFilePath.Text = string.Empty;
                 iconOriginSize = GMapImageUtil.GetImageSize(this.xTextBoxFilePath.Text);
 
-                lat = 0;
-                lng = 0;
+                objectX = 0;
+                objectY = 0;
                 width = 0;
                 height = 0;
 
-                double.TryParse(this.GMapIcon.ObjectX.ToString(), out lat);
-                double.TryParse(this.GMapIcon.ObjectY.ToString(), out lng);
+                double.TryParse(this.GMapIcon.ObjectX.ToString(), out objectX);
+                double.TryParse(this.GMapIcon.ObjectY.ToString(), out objectY);
                 double.TryParse(this.GMapIcon.ObjectWidth.ToString(), out width);
                 double.TryParse(this.GMapIcon.ObjectHeight.ToString(), out height);
 
@@ -431,8 +431,7 @@ namespace ConfigurationManager.View
             dlg.CheckFileExists = true;
             dlg.CheckPathExists = true;
 
-            System.Windows.Forms.DialogResult retDlgBtn = dlg.ShowDialog();
-            if (retDlgBtn == System.Windows.Forms.DialogResult.OK)
+            if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 if (System.IO.File.Exists(dlg.FileName) == false)
                 {

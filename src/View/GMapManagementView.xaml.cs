@@ -40,14 +40,14 @@ namespace ConfigurationManager.View
         {
             InitializeComponent();
 
-            configMan = App.GetContainer().Resolve<IConfigurationMan>() as IConfigurationMan;
+            configMan = App.GetContainer().Resolve<IConfigurationMan>();
             // The screen's view model waits for the unit list from its start (the map's devices and the site tree).
             IsVisibleChanged += (s, e) =>
             {
                 if ((bool)e.NewValue)
                     configMan.RequestCall(CommonLib.REQ_TYPE.GET_UNIT_LIST, CommonLib.SUB_REQ_TYPE.ALL_UNIT, new List<CommonLib.BaseObj>());
             };
-            messenger = App.GetContainer().Resolve<IMessengerService>() as IMessengerService;
+            messenger = App.GetContainer().Resolve<IMessengerService>();
             messenger.Messenger.Register<Message>("ChangeConfigView", (x) =>
             {
                 if (x.Payload is string[])
@@ -60,8 +60,7 @@ namespace ConfigurationManager.View
             {
                 try
                 {
-                    bool isMove = (bool)x.Payload;
-                    if (true == isMove)
+                    if ((bool)x.Payload)
                     {
                         Point screenPostion = xGoogleMapViewerWPF.PointToScreen(new Point(0, 0));
                         xGoogleMapViewerWPF.OnMoveEvent(new System.Drawing.Point((int)screenPostion.X - 60, (int)screenPostion.Y - 40));
@@ -80,8 +79,7 @@ namespace ConfigurationManager.View
             {
                 try
                 {
-                    WindowState windowState = (WindowState)x.Payload;
-                    xGoogleMapViewerWPF.SetWebBrowserWrapperViewWindowState(windowState);
+                    xGoogleMapViewerWPF.SetWebBrowserWrapperViewWindowState((WindowState)x.Payload);
                 }
                 catch (Exception ex)
                 {
@@ -144,11 +142,10 @@ namespace ConfigurationManager.View
 
         void Instance_eGMapLayerTreeCheckBoxStatusChanged(object sender, GMapModelEventArgs e)
         {
-            GMapModel aGMapModel = (this.DataContext as GMapManagementViewModel).FindGMapModel(e.ParentID, e.ID);
-            EnhancedTreeViewItem aTreeViewItem = aGMapModel as EnhancedTreeViewItem;
-            if (aTreeViewItem != null)
+            EnhancedTreeViewItem treeViewItem = (this.DataContext as GMapManagementViewModel).FindGMapModel(e.ParentID, e.ID);
+            if (treeViewItem != null)
             {
-                EnhancedTreeView.SelectItem(xTreeViewLayer, aTreeViewItem);
+                EnhancedTreeView.SelectItem(xTreeViewLayer, treeViewItem);
             }
         }
 
@@ -472,9 +469,9 @@ namespace ConfigurationManager.View
 
                 gMapIconView.GMapIcon.FileNameExtOnly = fileNameExtoOnly; // 이미지경로
 
-                Point leftTopLocalPoint = xGoogleMapViewerWPF.FromLatLngToLocal(gMapIconView.GMapIcon.CenterLatLng);
-                gMapIconView.GMapIcon.ObjectX = leftTopLocalPoint.X - gMapIconView.GMapIcon.ObjectWidth / 2;
-                gMapIconView.GMapIcon.ObjectY = leftTopLocalPoint.Y - gMapIconView.GMapIcon.ObjectHeight / 2;
+                Point centerLocalPoint = xGoogleMapViewerWPF.FromLatLngToLocal(gMapIconView.GMapIcon.CenterLatLng);
+                gMapIconView.GMapIcon.ObjectX = centerLocalPoint.X - gMapIconView.GMapIcon.ObjectWidth / 2;
+                gMapIconView.GMapIcon.ObjectY = centerLocalPoint.Y - gMapIconView.GMapIcon.ObjectHeight / 2;
 
                 if (null != selectedObject)
                     xGoogleMapViewerWPF.ModifyIcon(gMapIconView.GMapIcon);
@@ -569,7 +566,7 @@ namespace ConfigurationManager.View
 
         private void xButtonAreaMode_Click(object sender, RoutedEventArgs e)
         {
-            bool ret = xGoogleMapViewerWPF.ChangeBuildingLayerEditMode("");
+            xGoogleMapViewerWPF.ChangeBuildingLayerEditMode("");
         }
 
         private void xButtonLock_Click(object sender, RoutedEventArgs e)
@@ -766,15 +763,15 @@ namespace ConfigurationManager.View
 
         private void ShowPopup(string strMsg)
         {
-            OneBtnMessageView window1 = new OneBtnMessageView();
-            OneBtnMessageViewModel OneBtnMessageViewModel = new OneBtnMessageViewModel();
+            OneBtnMessageView view = new OneBtnMessageView();
+            OneBtnMessageViewModel viewModel = new OneBtnMessageViewModel();
             
-            OneBtnMessageViewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
-            OneBtnMessageViewModel.Message = strMsg;
+            viewModel.MessageType = IMAGE_TYPE.WARNING_ICON;
+            viewModel.Message = strMsg;
 
-            window1.DataContext = OneBtnMessageViewModel;
-            window1.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
-            window1.ShowDialog();
+            view.DataContext = viewModel;
+            view.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
+            view.ShowDialog();
         }
     }
 }

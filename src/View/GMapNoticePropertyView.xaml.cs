@@ -80,8 +80,8 @@ namespace ConfigurationManager.View
 
       private void xTextBoxTextSize_TextChanged( object sender, System.Windows.Controls.TextChangedEventArgs e )
       {
-         double dTemp = 12;
-         if ( double.TryParse(xTextBoxTextSize.Text, out dTemp) )
+         double size = 12;
+         if ( double.TryParse(xTextBoxTextSize.Text, out size) )
          {
             this.RefreshText();
          }
@@ -89,11 +89,11 @@ namespace ConfigurationManager.View
 
       private void RefreshText()
       {
-        double dTemp;
-        if (!double.TryParse(xTextBoxTextSize.Text, out dTemp)) return;
+        double textSize;
+        if (!double.TryParse(xTextBoxTextSize.Text, out textSize)) return;
 
         xTextBlockPreview.Foreground = new System.Windows.Media.SolidColorBrush(xColorPicker.SelectedColor);
-        xTextBlockPreview.FontSize = dTemp;
+        xTextBlockPreview.FontSize = textSize;
         xTextBlockPreview.Text = xTextBoxText.Text;
       }
 

@@ -40,18 +40,17 @@ namespace ConfigurationManager.View
 				   xSliderLineThickness.Value = GMapPolygon.LineThicknessMiter;
 				   xTextBoxLineThickness.Text = GMapPolygon.LineThicknessMiter.ToString();
 
-				   var colorBrush = ( new System.Windows.Media.BrushConverter() ).ConvertFromString(GMapPolygon.LineColor) as System.Windows.Media.SolidColorBrush;
-				   xColorPicker.SelectedColor = colorBrush.Color;
+				   xColorPicker.SelectedColor = (( new System.Windows.Media.BrushConverter() ).ConvertFromString(GMapPolygon.LineColor) as System.Windows.Media.SolidColorBrush).Color;
 			   }
 			   xTextBoxLineThickness.TextChanged += xTextBoxLineThickness_TextChanged;
 		  }
 		
 		private void xTextBoxLineThickness_TextChanged( object sender, System.Windows.Controls.TextChangedEventArgs e )
       {
-         int iTemp = 1;
-         if ( int.TryParse(xTextBoxLineThickness.Text, out iTemp) )
+         int thickness = 1;
+         if ( int.TryParse(xTextBoxLineThickness.Text, out thickness) )
          {
-            xSliderLineThickness.Value = iTemp;
+            xSliderLineThickness.Value = thickness;
          }
       }
 

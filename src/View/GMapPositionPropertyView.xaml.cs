@@ -67,15 +67,15 @@ namespace ConfigurationManager.View
             int.TryParse(this.xTextBoxDMSLngM.Text, out lngM);
             double.TryParse(this.xTextBoxDMSLngS.Text, out lngS);
 
-            DmsLocation location = new DmsLocation { Latitude = { Type = PointType.LATITUDE, Degrees = latD, Minutes = latM, Seconds = latS } , Longitude = { Type = PointType.LONGITUDE, Degrees = lngD, Minutes = lngM, Seconds = lngS } };
-            DecimalLocation location2 = GMapDMSDDDConverter.Convert(location);
+            DmsLocation dmsLocation = new DmsLocation { Latitude = { Type = PointType.LATITUDE, Degrees = latD, Minutes = latM, Seconds = latS } , Longitude = { Type = PointType.LONGITUDE, Degrees = lngD, Minutes = lngM, Seconds = lngS } };
+            DecimalLocation decimalLocation = GMapDMSDDDConverter.Convert(dmsLocation);
 
             if (this.xComboBoxLatType.Text == CommonLib.Language.GetInstance().GetText("IDS_CMS_SOUTH_LATITUDE"))
-                location2.Latitude = location2.Latitude * -1;
+                decimalLocation.Latitude = decimalLocation.Latitude * -1;
             if (this.xComboBoxLngType.Text == CommonLib.Language.GetInstance().GetText("IDS_CMS_WEST_LONGITUDE"))
-                location2.Longitude = location2.Longitude * -1;
+                decimalLocation.Longitude = decimalLocation.Longitude * -1;
 
-            return location2;
+            return decimalLocation;
         }
         private void RefreshDMS(double lat, double lng)
         {

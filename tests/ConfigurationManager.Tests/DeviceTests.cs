@@ -175,13 +175,13 @@ namespace ConfigurationManager.Tests
         {
             using (var cm = TestConfigurationMan.LoggedIn())
             {
-                var recorder = (Recorder)Nvr(cm).Copy();
+                var recorder = Nvr(cm).Copy();
                 recorder.Name = "NVR " + Guid.NewGuid().ToString("N").Substring(0, 6);
                 var res = Send<RequestObj>(cm, "OnResponse", REQ_TYPE.MODIFY, REQ_SAVE_TYPE.SAVE_RECORDER, recorder);
                 Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
                 Assert.Equal(recorder.Name, cm.GetUnitWithUID(recorder.Uuid).Name);
 
-                var cameras = Units(cm).OfType<Camera>().Where(c => c.ParentUuid == recorder.Uuid).Take(2).Select(c => (Camera)c.Copy()).ToList();
+                var cameras = Units(cm).OfType<Camera>().Where(c => c.ParentUuid == recorder.Uuid).Take(2).Select(c => c.Copy()).ToList();
                 cameras[0].m_strShortCut = Guid.NewGuid().ToString("N").Substring(0, 8);
                 Assert.Equal(RES_CODE.SUCCESS, Send<RequestObj>(cm, "OnResponse", REQ_TYPE.SAVE, SUB_REQ_TYPE.SAVE_CAMERA, cameras[0]).m_nResCode);
                 cameras[1].m_strShortCut = cameras[0].m_strShortCut;
@@ -220,7 +220,7 @@ namespace ConfigurationManager.Tests
         {
             using (var cm = TestConfigurationMan.LoggedIn())
             {
-                var recorder = (Recorder)Nvr(cm).Copy();
+                var recorder = Nvr(cm).Copy();
                 recorder.Disable = true;
                 var evt = (EventObj)cm.WaitFor("UpdateDeviceConnect", () => cm.RequestCall(REQ_TYPE.CONFIG_REC_CAMERA_DISABLE, SUB_REQ_TYPE.RECORDER, new List<BaseObj> { recorder }));
                 Assert.True(cm.GetUnitWithUID(recorder.Uuid).Disable);
@@ -304,7 +304,7 @@ namespace ConfigurationManager.Tests
         {
             using (var cm = TestConfigurationMan.LoggedIn())
             {
-                var recorder = (Recorder)Nvr(cm).Copy();
+                var recorder = Nvr(cm).Copy();
                 string name = "Lobby" + Guid.NewGuid().ToString("N").Substring(0, 4);
                 recorder.Name = name;
                 var list = new List<BaseObj> { recorder };
@@ -323,7 +323,7 @@ namespace ConfigurationManager.Tests
                 var target = NewMediaGateway(cm);
                 var info = new ChangeMediagatewayInfo { m_NewMediagatewayUuid = target.Uuid };
                 info.ltDevice.Add(new ChangeMediagatewayInfo.DeviceInfo { m_DeviceUuid = recorder.Uuid });
-                var res = Send<RequestObj>(cm, "ResChangeMGInfo", (REQ_TYPE)SUB_REQ_TYPE.SUB_CMD_REQ_MOVE_TO_SERVER, 0, info);
+                var res = Send<RequestObj>(cm, "ResChangeMGInfo", REQ_TYPE.CHANGE_MG_INFO, SUB_REQ_TYPE.NONE, info);
                 Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
                 Assert.Equal(target.Uuid, cm.GetUnitWithUID(recorder.Uuid).ParentUuid);
             }
@@ -341,7 +341,7 @@ namespace ConfigurationManager.Tests
                 device.NetInfo.SetAddress(ADDRESS_TYPE.MGMT, "10.0.0.5");
                 var res = Send<RequestObj>(cm, "OnResponse", REQ_TYPE.CFG, SUB_REQ_TYPE.CFG_EXTDEVICE_REGI, device);
                 Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
-                var added = (Recorder)((Recorder)res.m_lstData[0]).Copy();
+                var added = ((Recorder)res.m_lstData[0]).Copy();
                 Assert.NotNull(cm.GetUnitWithUID(added.Uuid));
                 // the external component screen's tree takes it from the unit list that announces it
                 Assert.Contains((IEnumerable<BaseObj>)cm.WaitFor("AddUnitList", () => { }), u => u.Uuid == added.Uuid);

@@ -79,7 +79,7 @@ namespace ConfigurationManager.Tests
                 Assert.Equal(ms.Uuid.ToString(), disks.DbParentGuid);
                 Assert.Equal(2, disks.DiskInfo.Length);
 
-                uint status = disks.DiskInfo[0].DiskStatus == 1 ? 2u : 1u, overwrite = 1 - rec.UseOverwrite;
+                uint status = disks.DiskInfo[0].DiskStatus == (uint)DISK_STATUS.NORMAL ? 2u : (uint)DISK_STATUS.NORMAL, overwrite = 1 - rec.UseOverwrite;
                 disks.DiskInfo[0].DiskStatus = status;
                 rec.UseOverwrite = overwrite;
                 var apply = new ObjectList { DbGuid = ms.Uuid.ToString(), DiskInfo = disks.DiskInfo, RecordInfo = new[] { rec } };

@@ -20,7 +20,7 @@ namespace ConfigurationManager.Tests
         }
 
         [Theory]
-        [InlineData("admin", "wrong#2468", 701)]
+        [InlineData("admin", "wrong#2468", (int)RES_CODE.NO_NOTMATCH_PW)]
         public void LogInIsRefusedWithTheCodeLogInViewModelKnows(string id, string password, int code)
         {
             using (var cm = new TestConfigurationMan())
@@ -60,7 +60,7 @@ namespace ConfigurationManager.Tests
                 Func<string, string, object> change = (oldPw, newPw) => cm.WaitFor("OnPasswordChangeResponse", () => cm.RequestCall(REQ_TYPE.PASSWORD_CHANGE_REQUEST, SUB_REQ_TYPE.NONE,
                     new List<BaseObj> { new PasswordChangeInfo { m_strUserID = id, m_strOldPassword = oldPw, m_strNewPassword = newPw } }));
 
-                Assert.Equal(701, (int)change("Wrong#2468", "Newer#9753"));
+                Assert.Equal((int)RES_CODE.NO_NOTMATCH_PW, (int)change("Wrong#2468", "Newer#9753"));
                 Assert.NotEqual(0, (int)change("Oper#2468", "1111"));
                 Assert.Equal(0, (int)change("Oper#2468", "Newer#9753"));
                 using (var other = new TestConfigurationMan())

@@ -363,7 +363,7 @@ namespace DllSystemMan
                 DbGuid = strGuid, MsCamera = new MsCamera[0], MsArchivingSchedule = new MsArchivingSchedule[0],
                 DiskInfo = new[] { "D:", "E:" }.Select((d, i) => new DiskInfo
                 {
-                    Uuid = Guid.NewGuid(), DbParentGuid = strGuid, DiskName = d, diskname = d, diskpath = d + "\\", DiskStatus = 1, diskstatus = 1,
+                    Uuid = Guid.NewGuid(), DbParentGuid = strGuid, DiskName = d, diskname = d, diskpath = d + "\\", DiskStatus = (uint)DataManMS.Enumerations.DISK_STATUS.NORMAL, diskstatus = (int)DataManMS.Enumerations.DISK_STATUS.NORMAL,
                     DiskType = 1, TotalSpace = 2000000, UsedSpace = 250000u * (uint)(i + 1), FreeSpace = 2000000 - 250000u * (uint)(i + 1)
                 }).ToArray(),
                 RecordInfo = new[] { new RecordInfo { DbParentGuid = strGuid, Type = 0x29, MaxPreRec = 10, UseOverwrite = 1 } },
