@@ -131,7 +131,7 @@ namespace ConfigurationManager.Tests
                 var holiday = ((IEnumerable<BaseObj>)cm.WaitFor("GetUnitList", () => cm.RequestCall(REQ_TYPE.REQ_GET, SUB_REQ_TYPE.REQ_GET_RCD_SCHEDULE, new List<BaseObj>())))
                     .OfType<ScheduleInfo>().First(s => s.m_nTimeCycle == ScheduleInfo.TIME_CYCLE.HOLIDAY);
                 edit.m_nRecordScheduleGuidArray[2] = holiday.Uuid;
-                cm.WaitFor("UpdateUnitList", () => cm.RequestCall(REQ_TYPE.REQ_CANCEL, SUB_REQ_TYPE.REQ_SET_RCD_SCHEDULE, new List<BaseObj> { edit }));
+                cm.WaitFor("UpdateUnitList", () => cm.RequestCall(REQ_TYPE.REQ_SET, SUB_REQ_TYPE.REQ_SET_RCD_SCHEDULE, new List<BaseObj> { edit }));
                 Assert.Equal(holiday.Uuid, ((RecordSchedule)cm.GetConfigWithUID(edit.Uuid)).m_nRecordScheduleGuidArray[2]);
             }
         }
