@@ -25,7 +25,7 @@ namespace ConfigurationManager.ViewModel
         public BackupModel SelectedUnit
         {
             get { return this.selectedUnit; }
-            set { this.selectedUnit = value.Copy(); originalSelectedUnit = value; RaisePropertyChanged("SelectedUnit"); }
+            set { this.selectedUnit = value == null ? null : value.Copy(); originalSelectedUnit = value; RaisePropertyChanged("SelectedUnit"); }
         }
 
         private BackupModel originalSelectedUnit;

@@ -44,7 +44,7 @@ namespace ConfigurationManager.ViewModel
             get { return selectedUnit; }
             set
             {
-                selectedUnit = value.Copy();
+                selectedUnit = value == null ? null : value.Copy();
                 RaisePropertyChanged("SelectedUnit");
 
                 ChangeLDAPInfoView(selectedUnit);
