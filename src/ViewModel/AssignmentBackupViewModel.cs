@@ -106,19 +106,7 @@ namespace ConfigurationManager.ViewModel
             {
                 BackupModel backupModel = new BackupModel(backup);
 
-                foreach (SBBackupList.SBAssignTable assignTable in backup.m_lstSBAssignTable)
-                {
-                    if (!this.deviceBackupDictionary.ContainsKey(assignTable.m_nDeviceUID))
-                        this.deviceBackupDictionary[assignTable.m_nDeviceUID] = new List<BackupModel>();
-                    this.deviceBackupDictionary[assignTable.m_nDeviceUID].Add(backupModel);
-
-                    foreach (Guid cameraUid in assignTable.m_lstCHUID)
-                    {
-                        if (!this.cameraBackupDictionary.ContainsKey(cameraUid))
-                            this.cameraBackupDictionary[cameraUid] = new List<BackupModel>();
-                        this.cameraBackupDictionary[cameraUid].Add(backupModel);
-                    }
-                }
+                AddToAssignDictionaries(backup, backupModel);
 
                 backupCollection.Add(backupModel);
             }
@@ -127,25 +115,31 @@ namespace ConfigurationManager.ViewModel
             this.RootUnits = new ObservableCollection<BackupModel>(from x in backupCollection orderby x.Name select x);
         }
 
+        // The backup lists that each assigned device and camera belongs to (UpdateUnitList and SetUnitAssignedToBackup look them up).
+        private void AddToAssignDictionaries(SBBackupList backup, BackupModel backupModel)
+        {
+            foreach (SBBackupList.SBAssignTable assignTable in backup.m_lstSBAssignTable)
+            {
+                if (!this.deviceBackupDictionary.ContainsKey(assignTable.m_nDeviceUID))
+                    this.deviceBackupDictionary[assignTable.m_nDeviceUID] = new List<BackupModel>();
+                this.deviceBackupDictionary[assignTable.m_nDeviceUID].Add(backupModel);
+
+                foreach (Guid cameraUid in assignTable.m_lstCHUID)
+                {
+                    if (!this.cameraBackupDictionary.ContainsKey(cameraUid))
+                        this.cameraBackupDictionary[cameraUid] = new List<BackupModel>();
+                    this.cameraBackupDictionary[cameraUid].Add(backupModel);
+                }
+            }
+        }
+
         public void AddScheduleBackupList(IEnumerable<SBBackupList> backupList)
         {
             foreach (SBBackupList backup in backupList)
             {
                 BackupModel backupModel = new BackupModel(backup);
 
-                foreach (SBBackupList.SBAssignTable assignTable in backup.m_lstSBAssignTable)
-                {
-                    if (!this.deviceBackupDictionary.ContainsKey(assignTable.m_nDeviceUID))
-                        this.deviceBackupDictionary[assignTable.m_nDeviceUID] = new List<BackupModel>();
-                    this.deviceBackupDictionary[assignTable.m_nDeviceUID].Add(backupModel);
-
-                    foreach (Guid cameraUid in assignTable.m_lstCHUID)
-                    {
-                        if (!this.cameraBackupDictionary.ContainsKey(cameraUid))
-                            this.cameraBackupDictionary[cameraUid] = new List<BackupModel>();
-                        this.cameraBackupDictionary[cameraUid].Add(backupModel);
-                    }
-                }
+                AddToAssignDictionaries(backup, backupModel);
 
                 this.RootUnits.Add(backupModel);
             }
