@@ -27,7 +27,7 @@ namespace ConfigurationManager.ViewModel
         private Dictionary<Guid, PanoramaAssignInfo.PanoramaAssignCamInfo> dicDelAssignInfo = new Dictionary<Guid, PanoramaAssignInfo.PanoramaAssignCamInfo>();
         private List<PanoramaAssignInfo> lstPanoramaAssignInfo = new List<PanoramaAssignInfo>();
 
-        private PanoramaAssignInfo tempAssignInfo = null;
+        private PanoramaAssignInfo tempAssignInfo = new PanoramaAssignInfo();
 
         private Window findDialog;
         private FindObjectViewModel findViewModel;
@@ -212,7 +212,7 @@ namespace ConfigurationManager.ViewModel
 
             PanoramaAssignInfo existList = lstPanoramaAssignInfo.Find(a => a.Uuid == SelectedPanoramaCamera.UID);
             if (existList == null)
-                return;
+                existList = new PanoramaAssignInfo();
             tempAssignInfo = existList;
             for (int i = 0; i < existList.m_lstPanoramaAssignCamInfo.Count; i++)
             {
@@ -438,7 +438,7 @@ namespace ConfigurationManager.ViewModel
             PanoramaCameras = CMCommUtil.SortUnitListAsUnitModels((message.Payload as IEnumerable<BaseObj>), new EnhancedTreeViewItem(), childTypes, x => x.UnitType == typeof(PanoramaCamera) && ((PanoramaCamera)x.BaseUnit).ChannelSubType == CHANNEL_SUB_TYPE.PANORAMA_CAM);
             childTypes = new List<Type>() { typeof(Camera) };
             Cameras = CMCommUtil.SortUnitListAsUnitModels((message.Payload as IEnumerable<BaseObj>), new EnhancedTreeViewItem(), childTypes, x => x.UnitType == typeof(Camera));
-            IEnumerable<BaseObj> lstUnits = (message.Payload as IEnumerable<BaseObj>).Where(e => e is Site || e is Recorder || (e is Camera && ((Camera)e).ChannelSubType != CHANNEL_SUB_TYPE.PANORAMA_CAM && ((Camera)e).ChannelSubType == CHANNEL_SUB_TYPE.PTZ));
+            IEnumerable<BaseObj> lstUnits = (message.Payload as IEnumerable<BaseObj>).Where(e => e is Site || e is Recorder || (e is Camera && ((Camera)e).ChannelSubType != CHANNEL_SUB_TYPE.PANORAMA_CAM && ((Camera)e).ChannelSubType != CHANNEL_SUB_TYPE.PTZ));
             assignmentSiteViewModel.SetUnits(lstUnits);
             messenger.Messenger.DeRegister("GetUnitList", new Action<Message>(OnGetUnitList));
 
