@@ -274,7 +274,9 @@ namespace ConfigurationManager.ViewModel
             var units = from e in ((IEnumerable<BaseObj>)message.Payload) where e.GetType() == typeof(ScheduleInfo) select e;
             foreach (ScheduleInfo unit in units)
             {
-                Schedules.RemoveAt(Schedules.ToList().FindIndex(u => ((UnitModel)u).UID == unit.Uuid));
+                int index = Schedules.ToList().FindIndex(u => ((UnitModel)u).UID == unit.Uuid);
+                if (index != -1)
+                    Schedules.RemoveAt(index);
             }
 
             if (Schedules.Count == 0)
