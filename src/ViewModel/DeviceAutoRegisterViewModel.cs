@@ -975,6 +975,10 @@ namespace ConfigurationManager.ViewModel
                             if (d.DevicePort != devInfo.DevicePort || d.HttpPort != devInfo.HttpPort ||
                                d.SubnetMask != devInfo.SubnetMask || d.Gateway != devInfo.Gateway)
                             {
+                                d.DevicePort = devInfo.DevicePort;
+                                d.HttpPort = devInfo.HttpPort;
+                                d.SubnetMask = devInfo.SubnetMask;
+                                d.Gateway = devInfo.Gateway;
                                 devInfo.IndexOfList = d.IndexOfList;
                                 d = devInfo;
                                 if (SelectedDeviceIpScanInfo != null
@@ -1292,7 +1296,7 @@ namespace ConfigurationManager.ViewModel
 
                     recorder.ParentUuid = SelectedMG.UID;
                     StrongPW encrypt = new StrongPW();
-                    byte[] pw = encrypt.EncryptPW(inputPW);
+                    byte[] pw = encrypt.EncryptPW(recorder.NetInfo.m_strPassword);
                     recorder.NetInfo.m_strPassword = BitConverter.ToString(pw);
 
                     if (SelectedSunapiMediaProtocolIdx == 0)
@@ -1599,7 +1603,7 @@ namespace ConfigurationManager.ViewModel
         private void LoadNIVSMVDB(string dbFile)
         {
             MigrateDB mdb = new MigrateDB(dbFile, INI_VALUE.CONFIG_CAN_LOAD_NIV_SMV_DB);
-            List<CommonLib.Channels.Recorder> Devices = null;
+            List<CommonLib.Channels.Recorder> Devices = mdb.LoadDeviceList();
 
             if (Devices == null) return;
 
